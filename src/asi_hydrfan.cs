@@ -1,0 +1,332 @@
+using System;
+using System.Runtime.InteropServices;
+using lorvenor;
+using static lorvenor.asi;
+
+/// <summary>
+/// Two-port hydraulic fan part with a single model that always writes a constant output.
+/// </summary>
+public class asi_hydrfan : asiobj
+{
+  /// <summary>
+  /// Sequential layout with pack 8 fixes the block size in dllinit; field order is shared with
+  /// acodata.
+  /// </summary>
+  [StructLayout(
+    LayoutKind.Sequential,
+    Pack = 8)]
+  public class datas
+  {
+    public int posx___;
+    public int posy___;
+    public uint rotation___;
+    public uint largeur___;
+    public uint hauteur___;
+    public int selectionne___;
+    public uint model___;
+    public int etat1___;
+    public int etat2___;
+    public double seuilpression___;
+    /// <summary>
+    /// Marshalled as exactly 512 chars, so any array stored here must have 512 elements.
+    /// </summary>
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
+    public char[] desi___;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
+    public char[] ref___;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
+    public char[] fourni___;
+    public double fetat1___;
+    public uint color___;
+    public int unit___;
+    public uint remplissage___;
+    public int pleaseredraw___;
+  }
+
+  private class properties
+  {
+  }
+
+  public asi_hydrfan.datas D = new asi_hydrfan.datas();
+  private int gcount___;
+  private IntPtr acodata;
+  private const int NMODELS = 1;
+
+  public override object getD() => (object) this.D;
+
+  public override void draw___(
+    gdiobj staticpen,
+    gdiobj mobilpen,
+    gdiobj connexionpen,
+    int rotation)
+  {
+    this.D.pleaseredraw___ &= 254;
+    resetminmax();
+    SelectObject(staticpen);
+    SelectObject(staticpen);
+    SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, new Decimal(0), new Decimal(10L), null);
+    LineTo_(rotation, new Decimal(25L), new Decimal(10L));
+    MoveToEx_(rotation, new Decimal(0), new Decimal(30L), null);
+    LineTo_(rotation, new Decimal(25L), new Decimal(30L));
+    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
+    MoveToEx_(rotation, new Decimal(30L), new Decimal(25L), null);
+    LineTo_(rotation, new Decimal(30L), new Decimal(15L));
+    LineTo_(rotation, new Decimal(35L), new Decimal(20L));
+    LineTo_(rotation, new Decimal(40L), new Decimal(15L));
+    LineTo_(rotation, new Decimal(40L), new Decimal(25L));
+    MoveToEx_(rotation, new Decimal(48L), new Decimal(15L), null);
+    LineTo_(rotation, new Decimal(62L), new Decimal(15L));
+    MoveToEx_(rotation, new Decimal(48L), new Decimal(25L), null);
+    LineTo_(rotation, new Decimal(62L), new Decimal(25L));
+    // Both small ellipses share a box edge at x 60 to 70; the second has its bottom at 0, so it
+    // spans y 0 to 20 above the first.
+    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal(40L));
+    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal());
+  }
+
+  public override void visudraw___(
+    gdiobj truepen,
+    gdiobj falsepen,
+    gdiobj unknowpen,
+    int rotation)
+  {
+    this.D.pleaseredraw___ &= 253;
+    SelectObject(GetStockObject(NULL_BRUSH));
+    // The symbol outline is redrawn in a black pen, so the live layer shows no pin state colour.
+    SelectObject(GetStockObject(BLACK_PEN));
+    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
+    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal(40L));
+    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal());
+    MoveToEx_(rotation, new Decimal(0), new Decimal(10L), null);
+    LineTo_(rotation, new Decimal(25L), new Decimal(10L));
+    MoveToEx_(rotation, new Decimal(0), new Decimal(30L), null);
+    LineTo_(rotation, new Decimal(25L), new Decimal(30L));
+    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
+    MoveToEx_(rotation, new Decimal(30L), new Decimal(25L), null);
+    LineTo_(rotation, new Decimal(30L), new Decimal(15L));
+    LineTo_(rotation, new Decimal(35L), new Decimal(20L));
+    LineTo_(rotation, new Decimal(40L), new Decimal(15L));
+    LineTo_(rotation, new Decimal(40L), new Decimal(25L));
+  }
+
+  /// <summary>
+  /// Flips etat1 between 0 and 1 every 20 calls; any non-zero value, including -1, becomes 0.
+  /// </summary>
+  public override void animate___()
+  {
+    asi_hydrfan asiHydrfan = this;
+    int num = asiHydrfan.gcount___ + 1;
+    asiHydrfan.gcount___ = num;
+    if (num < 20)
+      return;
+    this.D.etat1___ = this.D.etat1___ != 0 ? 0 : 1;
+    this.gcount___ = 0;
+  }
+
+  public override void run___(
+    int iEllapsed,
+    ref double[] matrixin,
+    ref double[] matrixout,
+    ref int[] matrixwrite)
+  {
+    // Writes only the first output, with mode 2, and the value is 1.0 whatever the inputs.
+    matrixwrite[0] = 2;
+    matrixout[0] = 1.0;
+  }
+
+  public override void getconnexion___(
+    ref int[] nconnexion,
+    ref int[] connexiontype,
+    ref Decimal[] connexionsx,
+    ref Decimal[] connexionsy)
+  {
+    uint index = 0;
+    // Both ports sit on the left edge at y 10 and y 30, matching the drawn lines.
+    connexiontype[(int) index] = 3;
+    connexionsx[(int) index] = new Decimal();
+    connexionsy[(int) index] = new Decimal(10L);
+    ++index;
+    connexiontype[(int) index] = 3;
+    connexionsx[(int) index] = new Decimal();
+    connexionsy[(int) index] = new Decimal(30L);
+    ++index;
+    nconnexion[0] = (int) index;
+  }
+
+  public override int getproperties___(int propertie, ref object value)
+  {
+    switch (propertie)
+    {
+      case 0:
+        value = (object) this.D.largeur___;
+        return 1;
+      case 1:
+        value = (object) ((uint) this.D.hauteur___ * 2U);
+        return 1;
+      case 2:
+        value = (object) this.D.selectionne___;
+        return 1;
+      case 3:
+        value = (object) 0;
+        return 1;
+      case 4:
+        value = (object) this.D.rotation___;
+        return 1;
+      case 5:
+        value = (object) this.D.posx___;
+        return 1;
+      case 6:
+        value = (object) this.D.posy___;
+        return 1;
+      case 7:
+        value = (object) this.D.ref___;
+        return 1;
+      case 8:
+        value = (object) this.D.desi___;
+        return 1;
+      case 9:
+        value = (object) this.D.fourni___;
+        return 1;
+      case 1342177279:
+        value = (object) this.D.pleaseredraw___;
+        return 1;
+      case 1719109785:
+        value = (object) 2147483650U;
+        return 1;
+      default:
+        return 0;
+    }
+  }
+
+  public override int setproperties___(int propertie, object value)
+  {
+    switch (propertie)
+    {
+      case 0:
+        return 0;
+      case 1:
+        return 0;
+      case 2:
+        this.D.selectionne___ = (int) value;
+        return 1;
+      case 3:
+        return 1;
+      case 4:
+        this.D.rotation___ = (uint) (int) value;
+        return 1;
+      case 5:
+        this.D.posx___ = (int) value;
+        return 1;
+      case 6:
+        this.D.posy___ = (int) value;
+        return 1;
+      case 7:
+        this.D.ref___ = (char[]) value;
+        return 1;
+      case 8:
+        this.D.desi___ = (char[]) value;
+        return 1;
+      case 9:
+        this.D.fourni___ = (char[]) value;
+        return 1;
+      case 513:
+        this.D.unit___ = (int) value;
+        return 1;
+      case 1342177279:
+        this.D.pleaseredraw___ = (int) value;
+        return 1;
+      // Sets both etat1 and etat2 to the same value and asks for a live redraw only when one of
+      // them changes; like every other case it returns 0.
+      case 1610612736:
+        if (this.D.etat1___ != (int) value)
+        {
+          this.D.pleaseredraw___ |= 2;
+          this.D.etat1___ = (int) value;
+        }
+        if (this.D.etat2___ != (int) value)
+        {
+          this.D.pleaseredraw___ |= 2;
+          this.D.etat2___ = (int) value;
+        }
+        break;
+    }
+    // Cases that write a field with return 1 before reaching here; this case and unknown ones
+    // return 0.
+    return 0;
+  }
+
+  public override void getactionzones___(
+    int rotation,
+    ref Decimal[] nactionzones,
+    ref int[] rect,
+    ref int[] id)
+  {
+    nactionzones[0] = new Decimal();
+  }
+
+  public override void init___()
+  {
+    this.D.pleaseredraw___ |= 1;
+    this.D.etat1___ = -1;
+    this.D.etat2___ = -1;
+    this.D.seuilpression___ = 400.0;
+  }
+
+  public override void mouseevent___(int _event, int zone)
+  {
+  }
+
+  /// <summary>
+  /// Fields are copied to unmanaged memory before colour and the char arrays are set, so the block
+  /// holds the earlier values until validatedata writes it.
+  /// </summary>
+  public override IntPtr dllinit___(asi asi, ref uint datasize)
+  {
+    this.gasi = asi;
+    this.D.hauteur___ = 20U;
+    this.D.largeur___ = 70U;
+    datasize = (uint) Marshal.SizeOf<asi_hydrfan.datas>(this.D);
+    IntPtr pData = Marshal.AllocHGlobal((int) datasize);
+    Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, pData, false);
+    this.D.etat1___ = -1;
+    this.D.etat2___ = -1;
+    this.D.color___ = lorvenor.asi.RGB(255U, 0U, 0U);
+    this.D.desi___ = new char[512];
+    this.D.ref___ = new char[512];
+    this.D.fourni___ = new char[512];
+    this.acodata = pData;
+    return pData;
+  }
+
+  public override void validatedata___(bool read)
+  {
+    if (read)
+      Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, this.acodata, false);
+    else
+      Marshal.PtrToStructure<asi_hydrfan.datas>(this.acodata, this.D);
+  }
+
+  public override object getconf___(out uint model, out int nmodel)
+  {
+    asi_hydrfan.properties properties = new asi_hydrfan.properties();
+    model = this.D.model___;
+    nmodel = 1;
+    return (object) properties;
+  }
+
+  /// <summary>
+  /// uint.MaxValue leaves the model as it is; a real change sets all redraw bits and returns 2.
+  /// </summary>
+  public override int setconf___(uint model, object P)
+  {
+    int num = 0;
+    if (model != uint.MaxValue && this.D.model___ != model)
+    {
+      this.D.pleaseredraw___ |= 15;
+      this.D.model___ = model;
+      num |= 2;
+    }
+    return num;
+  }
+}
