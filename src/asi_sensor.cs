@@ -164,7 +164,7 @@ SetTextColor(asi.RGB(0,0,0));
   
   }
   SelectObject(connexionpen);
-  SelectObject(GetStockObject(asi.NULL_BRUSH));
+  SelectObject(GetStockObject(NULL_BRUSH));
   // This connection circle must match the hit rectangle built in run___. If one moves, contacts
   // are detected away from the drawn point.
   if (D.model___==asi.TELERUPTEUR||D.model___==asi.TELECONTACT)

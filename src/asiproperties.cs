@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Reflection;
 using UnityEngine.UI;
 using lorvenor;
-using RuntimeInspectorNamespace;
 
 public partial class asiproperties : MonoBehaviour
 {

@@ -8,7 +8,6 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 
 
 #if UNITY_STANDALONE
@@ -442,7 +441,7 @@ namespace lorvenor
 	     case 2147483651:
 	      uint dcv_yc=0;
 	      getmatrixconnexions((uint)o,ref dcv_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EDCV,o,connexionx[0],connexiony[0],1u,false);
+	      addyo_e(reason,o,ref gbbe,ref ooky,ElementDcVoltage,o,connexionx[0],connexiony[0],1u,false);
 	      double dcvalue=0.0;
 	      if(property==2147483649) dcvalue=24.0;
 	      else if(property==2147483650) dcvalue=getdoubleproperty(o,1024);
@@ -454,12 +453,12 @@ namespace lorvenor
 	     case 2147483654:
 	      uint acv_yc=0;
 	      getmatrixconnexions((uint)o,ref acv_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EACV,o,connexionx[0],connexiony[0],3u,false);
+	      addyo_e(reason,o,ref gbbe,ref ooky,ElementAcVoltage,o,connexionx[0],connexiony[0],3u,false);
 	      double acphase=0.0;
 	      if(property==2147483653) acphase=120.0;
 	      else if(property==2147483654) acphase=240.0;
 	      Array.Copy(BitConverter.GetBytes(220.0),0,gbbe,ooky,8); ooky+=8;  // v1
-	      Array.Copy(BitConverter.GetBytes((double)yacfreq),0,gbbe,ooky,8); ooky+=8;  // fq
+	      Array.Copy(BitConverter.GetBytes((double)YacFrequency),0,gbbe,ooky,8); ooky+=8;  // fq
 	      Array.Copy(BitConverter.GetBytes(acphase),0,gbbe,ooky,8); ooky+=8;  // phi1
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("error#"+(property-2147483647)); return -1; }
 	      break;
@@ -882,12 +881,12 @@ namespace lorvenor
 		case 2:
 		case 3:
 		case 6:
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_EDCV,o,1u,connexionx,connexiony,1u,false);
+		 addyo_e(reason,o,ref gbbe,ref ooky,ElementDcVoltage,o,1u,connexionx,connexiony,1u,false);
 		 Array.Copy(BitConverter.GetBytes(sub==3 ? 24.0 : 0.0),0,gbbe,ooky,8); ooky+=8;
 		 break;
 		case 1:
 		case 7:
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_EIN,o,1u,connexionx,connexiony,0u,false);
+		 addyo_e(reason,o,ref gbbe,ref ooky,ElementInput,o,1u,connexionx,connexiony,0u,false);
 		 break;
 		case 5:
 		 string planevalref=getstrproperty(o,1177);
@@ -907,7 +906,7 @@ namespace lorvenor
 		   getmatrixconnexions((uint)o,ref ref_yc,ref connexionx2,ref connexiony2,ref technology2);
 		   connexionx[1]=connexionx2[0];
 		   connexiony[1]=connexiony2[0];
-		   addyo_e(reason,o,ref gbbe,ref ooky,Y_ER,o,2u,connexionx,connexiony,1u,false);
+		   addyo_e(reason,o,ref gbbe,ref ooky,ElementResistor,o,2u,connexionx,connexiony,1u,false);
 		   Array.Copy(BitConverter.GetBytes(1e8),0,gbbe,ooky,8); ooky+=8;
 		  }
 		 break;

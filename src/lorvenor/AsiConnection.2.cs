@@ -12,7 +12,7 @@ namespace lorvenor
     /// 
     /// This is the main class unit!
     /// </summary>
-    public partial class AsiConnection
+    public partial class asi
     {
         /// <summary>
         /// Adds objects from a file/memory buffer.

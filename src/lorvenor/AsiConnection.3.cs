@@ -1,6 +1,6 @@
 namespace lorvenor
 {
-	public partial class AsiConnection
+	public partial class asi
 	{
 		// Calculate proper valves for a given model and value
 		private void calcpropvalve(int model, uint userparam, double value, ref double pV0, ref double pV1, ref double pV2)

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using lorvenor;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
-using SimpleFileBrowser;
 using TMPro;
-using RuntimeInspectorNamespace;
-using Unity.VectorGraphics;
 
 
 namespace lorvenor
 {
-    public partial class AsiConnection
+    public partial class asi
     {
         /// <summary>
         /// Every method ending in an underscore applies the symbol transform in the same order: the
@@ -1141,7 +1137,7 @@ namespace lorvenor
         /// Marks every object for which IntersectRect reports a match against the drag rectangle,
         /// passing selectgroup through. Always returns true.
         /// </summary>
-        bool SelectObjects(Rect rect, double zoomlevel, bool selectgroup)
+        bool SelectObjects(Rect rect, double zoomlevel, bool selectgroup = true)
         {
             int count = GetObjectNumber();
             for (int i = 0; i < count; i++)

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace lorvenor
 {
-    public partial class AsiConnection
+    public partial class asi
     {
         /// <summary>
         /// Only 1 (pneumatic) and 3 (hydraulic) are stored; any other technology value is ignored.
@@ -219,7 +219,7 @@ namespace lorvenor
         /// Fields are packed with no padding.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public class GdiObject
+        public class gdiobj
         {
             public const int GDIPEN = 1;
             public const int GDIBRUSH = 2;
@@ -231,7 +231,7 @@ namespace lorvenor
             public const int TRANSPARENT = 0;
             public uint style;
 
-            public GdiObject(int t, Color32 c)
+            public gdiobj(int t, Color32 c)
             {
                 type = t;
                 // The colour is packed as 0xAARRGGBB with the alpha byte forced to 0xFF. Example:
@@ -239,20 +239,20 @@ namespace lorvenor
                 value = (uint)c.r << 16 | (uint)c.g << 8 | (uint)c.b | 4278190080U;
             }
 
-            public GdiObject(int t, Color32 c, uint s)
+            public gdiobj(int t, Color32 c, uint s)
             {
                 type = t;
                 value = (uint)c.r << 16 | (uint)c.g << 8 | (uint)c.b | 4278190080U;
                 style = s;
             }
 
-            public GdiObject(int t, uint v)
+            public gdiobj(int t, uint v)
             {
                 type = t;
                 value = v;
             }
 
-            public GdiObject(int t, uint v, uint s)
+            public gdiobj(int t, uint v, uint s)
             {
                 type = t;
                 value = v;
@@ -266,7 +266,7 @@ namespace lorvenor
             public const uint DT_CALCRECT = 1024U;
             public const uint DT_RIGHT = 2U;
 
-            public GdiObject(int t, Color32 c, byte a)
+            public gdiobj(int t, Color32 c, byte a)
             {
                 type = t;
                 // This overload uses RRGGBBAA order with the given alpha, unlike the other colour
@@ -345,9 +345,19 @@ namespace lorvenor
         private static uint Y_MOTOR = 8U;
         private static uint Y_HREGUL = 9U;
         private static uint Y_HVANNE = 10U;
+        public const uint TELERUPTEUR = 0U, TELECONTACT = 1U, TELEDETECTEUR = 2U;
+        public const int CONNEXIONINT = 2;
 
         public class asiobj
         {
+            // Property ids as sums: ASIOBJ+NPARAM+READONLY is the engine command (0x55667788),
+            // ASIOBJ+TYPE+READONLY the type (0x66778899), AUTROIDU+POINTEURDE+ONLYREDRAW the redraw
+            // id (0x4FFFFFFF), and DLLVERSION+YENGINE the detector's engine command (0x80000011).
+            public const int ASIOBJ = 0, READONLY = 0, NPARAM = 0x55667788, TYPE = 0x66778899;
+            public const int LARGEUR = 0, HAUTEUR = 1, SELECT = 2, NBDYNAMICLABEL = 3, ROTATION = 4, POSX = 5, POSY = 6, REF = 7, DESI = 8, FOURNI = 9, SYMBOL = 1280;
+            public const int AUTROIDU = 0x4FFFFFF0, POINTEURDE = 0xE, ONLYREDRAW = 1, ONLYVISUALISATION = 2, ONLYMODEL = 4, ONLYVALIDATEDATA = 8;
+            public const int DLLVERSION = 0x11, YENGINE = unchecked((int)0x80000000);
+
             /// <summary>
             /// The stock objects use packed values: 0 for null, all bits set for white, and alpha
             /// only for black.
@@ -355,12 +365,12 @@ namespace lorvenor
             public asiobj()
             {
                 yengineref = -1;
-                NULL_BRUSH = new GdiObject(2, 0U);
-                WHITE_BRUSH = new GdiObject(2, uint.MaxValue);
-                BLACK_BRUSH = new GdiObject(2, 4278190080U);
-                NULL_PEN = new GdiObject(1, 0U);
-                BLACK_PEN = new GdiObject(1, 4278190080U);
-                WHITE_PEN = new GdiObject(1, uint.MaxValue);
+                NULL_BRUSH = new gdiobj(2, 0U);
+                WHITE_BRUSH = new gdiobj(2, uint.MaxValue);
+                BLACK_BRUSH = new gdiobj(2, 4278190080U);
+                NULL_PEN = new gdiobj(1, 0U);
+                BLACK_PEN = new gdiobj(1, 4278190080U);
+                WHITE_PEN = new gdiobj(1, uint.MaxValue);
             }
 
             /// <summary>
@@ -415,7 +425,7 @@ namespace lorvenor
             /// at 12, property at 16, value as double at 20. BitConverter uses the machine's byte
             /// order.
             /// </summary>
-            public int yfastevent___(AsiConnection gasi, int property, double val)
+            public int yfastevent___(asi gasi, int property, double val)
             {
                 byte[] array = new byte[28];
                 Array.Copy(BitConverter.GetBytes(286370578u), 0, array, 0, 4);
@@ -442,7 +452,7 @@ namespace lorvenor
             /// Same message layout as yfastevent___, but it takes ids from unics and sends through
             /// writepipeclient.
             /// </summary>
-            public int yfasteventh___(AsiConnection gasi, int property, double val)
+            public int yfasteventh___(asi gasi, int property, double val)
             {
                 byte[] array = new byte[28];
                 Array.Copy(BitConverter.GetBytes(286370578u), 0, array, 0, 4);
@@ -611,7 +621,7 @@ namespace lorvenor
                 }
                 else
                 {
-                    AsiConnection.WriteASISymbol(symbol, value);
+                    asi.WriteASISymbol(symbol, value);
                     result = true;
                 }
                 return result;
@@ -621,7 +631,7 @@ namespace lorvenor
             {
                 bool found = false;
                 uint position = 0U;
-                value = AsiConnection.ReadASISymbol(symbol, ref found, ref position);
+                value = asi.ReadASISymbol(symbol, ref found, ref position);
                 bool result;
                 if (found)
                 {
@@ -629,7 +639,7 @@ namespace lorvenor
                 }
                 else
                 {
-                    AsiConnection.WriteASISymbol(symbol, 0);
+                    asi.WriteASISymbol(symbol, 0);
                     value = 0;
                     result = true;
                 }
@@ -686,12 +696,12 @@ namespace lorvenor
                 gasi.Polylines_(modifier, point, len);
             }
 
-            public void SelectObject(GdiObject o)
+            public void SelectObject(gdiobj o)
             {
                 gasi.SelectObject(o);
             }
 
-            public GdiObject GetStockObject(GdiObject o)
+            public gdiobj GetStockObject(gdiobj o)
             {
                 return gasi.GetStockObject(o);
             }
@@ -733,7 +743,7 @@ namespace lorvenor
                 gasi.ArcTransformed(modifier, (int)x1, (int)y1, (int)x2, (int)y2, (int)x3, (int)y3, (int)x4, (int)y4);
             }
 
-            public void MoveToEx_(int modifier, decimal x, decimal y, object notused)
+            public void MoveToEx_(int modifier, decimal x, decimal y, object notused = null)
             {
                 gasi.MoveToEx_(modifier, (int)x, (int)y);
             }
@@ -782,7 +792,7 @@ namespace lorvenor
                 return 0;
             }
 
-            public virtual IntPtr dllinit___(AsiConnection asi, ref uint datasize)
+            public virtual IntPtr dllinit___(asi asi, ref uint datasize)
             {
                 return IntPtr.Zero;
             }
@@ -812,19 +822,19 @@ namespace lorvenor
             {
             }
 
-            public virtual void draw___(GdiObject staticpen, GdiObject mobilpen, GdiObject connexionpen, int modifier)
+            public virtual void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int modifier)
             {
             }
 
-            public virtual void visudraw___(GdiObject truepen, GdiObject falsepen, GdiObject unknowpen, int rotation)
+            public virtual void visudraw___(gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
             {
             }
 
-            public virtual void drawdyn___(draw2d d2d, GdiObject staticpen, GdiObject mobilpen, GdiObject connexionpen, int modifier)
+            public virtual void drawdyn___(draw2d d2d, gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int modifier)
             {
             }
 
-            public virtual void visudrawdyn___(draw2d d2d, GdiObject truepen, GdiObject falsepen, GdiObject unknowpen, int rotation)
+            public virtual void visudrawdyn___(draw2d d2d, gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
             {
             }
 
@@ -919,12 +929,12 @@ namespace lorvenor
             public const int ASI_TECHNOLOGY_ELEC = 2;
             public const int ASI_TECHNOLOGY_HYDR = 3;
             public const int ASI_TECHNOLOGY_MEC = 4;
-            public GdiObject NULL_BRUSH;
-            public GdiObject WHITE_BRUSH;
-            public GdiObject BLACK_BRUSH;
-            public GdiObject NULL_PEN;
-            public GdiObject BLACK_PEN;
-            public GdiObject WHITE_PEN;
+            public gdiobj NULL_BRUSH;
+            public gdiobj WHITE_BRUSH;
+            public gdiobj BLACK_BRUSH;
+            public gdiobj NULL_PEN;
+            public gdiobj BLACK_PEN;
+            public gdiobj WHITE_PEN;
             private int gx;
             private int gy;
             public const int TRANSPARENT = 0;
@@ -948,7 +958,7 @@ namespace lorvenor
             public const uint DT_LEFT = 0U;
             public const int AD_COUNTERCLOCKWISE = 1;
             public const int AD_CLOCKWISE = 0;
-            public AsiConnection gasi;
+            public asi gasi;
 
             public struct monotoringvariable
             {

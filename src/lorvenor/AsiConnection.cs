@@ -1,4 +1,3 @@
-using SimpleFileBrowser;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 namespace lorvenor
 {
-    public partial class AsiConnection
+    public partial class asi
     {
         public asiproperties Properties;
         public library LIB;
@@ -47,16 +46,16 @@ namespace lorvenor
         public static byte[] fromyengine_e;
         public static UInt32 fromyenginelen_e;
         public static int fromyenginepos_e;
-        public GdiObject staticpen = new GdiObject(1, Color.black);
-        public GdiObject mobilepen = new GdiObject(1, Color.blue);
-        public GdiObject connexionpen = new GdiObject(1, Color.grey);
-        public GdiObject truepen = new GdiObject(1, Color.red);
-        public GdiObject falsepen = new GdiObject(1, Color.blue);
-        public GdiObject NULL_BRUSH = new GdiObject(2, 0u);
-        public GdiObject WHITE_BRUSH = new GdiObject(2, 0xFFFFFFFF);
-        public GdiObject BLACK_BRUSH = new GdiObject(2, 0xFF000000);
-        public GdiObject NULL_PEN = new GdiObject(1, 0u);
-        public GdiObject BLACK_PEN = new GdiObject(1, 0xFF000000);
+        public gdiobj staticpen = new gdiobj(1, Color.black);
+        public gdiobj mobilepen = new gdiobj(1, Color.blue);
+        public gdiobj connexionpen = new gdiobj(1, Color.grey);
+        public gdiobj truepen = new gdiobj(1, Color.red);
+        public gdiobj falsepen = new gdiobj(1, Color.blue);
+        public gdiobj NULL_BRUSH = new gdiobj(2, 0u);
+        public gdiobj WHITE_BRUSH = new gdiobj(2, 0xFFFFFFFF);
+        public gdiobj BLACK_BRUSH = new gdiobj(2, 0xFF000000);
+        public gdiobj NULL_PEN = new gdiobj(1, 0u);
+        public gdiobj BLACK_PEN = new gdiobj(1, 0xFF000000);
         static int minx;
         static int miny;
         static int maxx;
@@ -174,15 +173,15 @@ namespace lorvenor
         public Material highlightmaterial;
         public Material regularmaterial;
 
-        public GdiObject unknowpen = new GdiObject(1, new Color32(128, 128, 128, 255));
-        public GdiObject connexionpneupen = new GdiObject(1, new Color32(0, 255, 255, 255));
-        public GdiObject connexionelecpen = new GdiObject(1, new Color32(0, 128, 0, 255));
-        public GdiObject connexionhydrpen = new GdiObject(1, new Color32(128, 128, 0, 255));
-        public GdiObject connexionsfcapen = new GdiObject(1, new Color32(255, 0, 0, 255));
-        public GdiObject connexionsfcdpen = new GdiObject(1, new Color32(255, 0, 0, 255));
-        public GdiObject connexionsfcpen = new GdiObject(1, new Color32(255, 255, 0, 255));
-        public GdiObject connexionalpen = new GdiObject(1, new Color32(255, 255, 255, 255));
-        public GdiObject connexionaqpen = new GdiObject(1, new Color32(255, 0, 255, 255));
+        public gdiobj unknowpen = new gdiobj(1, new Color32(128, 128, 128, 255));
+        public gdiobj connexionpneupen = new gdiobj(1, new Color32(0, 255, 255, 255));
+        public gdiobj connexionelecpen = new gdiobj(1, new Color32(0, 128, 0, 255));
+        public gdiobj connexionhydrpen = new gdiobj(1, new Color32(128, 128, 0, 255));
+        public gdiobj connexionsfcapen = new gdiobj(1, new Color32(255, 0, 0, 255));
+        public gdiobj connexionsfcdpen = new gdiobj(1, new Color32(255, 0, 0, 255));
+        public gdiobj connexionsfcpen = new gdiobj(1, new Color32(255, 255, 0, 255));
+        public gdiobj connexionalpen = new gdiobj(1, new Color32(255, 255, 255, 255));
+        public gdiobj connexionaqpen = new gdiobj(1, new Color32(255, 0, 255, 255));
         Dictionary<UInt64, asimatrixitem> asimatrix = new Dictionary<UInt64, asimatrixitem>(1024);
         List<asimatrixconnexion> asimatrixconnexions = new List<asimatrixconnexion>(1024);
         public List<asiobj> asiobjs = new List<asiobj>();
@@ -258,13 +257,13 @@ namespace lorvenor
             new libasiobj("manometrediff.aco",typeof(asi_manod)),
             new libasiobj("transfo.aco",typeof(asi_transf)),
             new libasiobj("miscelec.aco",typeof(asi_miscelec)),
-            new libasiobj("recepteur.aco",typeof(PneumaticReceiver)),
+            new libasiobj("recepteur.aco",typeof(asi_receptpneu)),
             new libasiobj("recepteurhydr.aco",typeof(asi_recepthydr)),
             new libasiobj("refroidisseurs.aco",typeof(asi_refreh)),
             new libasiobj("sensor.aco",typeof(asi_sensor)),
             new libasiobj("seq.aco",typeof(asi_seq)),
             new libasiobj("static.aco",typeof(asi_static)),
-            new libasiobj("vanne.aco",typeof(PneumaticValveBody)),
+            new libasiobj("vanne.aco",typeof(asi_vannepneu)),
             new libasiobj("vannehydr.aco",typeof(asi_vannehydr)),
             new libasiobj("ventilateur.aco",typeof(asi_hydrfan))
         };
@@ -313,7 +312,6 @@ namespace lorvenor
         int GridX;
         int GridY;
         const uint DEFFONTSIZE = 8;
-        public static List<asisymbol> asisymbols;
         int TerminalX1, TerminalX2, TerminalX3;
         uint static_unic;
         int static_drvref;
@@ -338,7 +336,7 @@ namespace lorvenor
         /// <summary>
         /// Both engine channels start from the same unic value and phase 0.
         /// </summary>
-        public AsiConnection()
+        public asi()
         {
             ydynmodifrequired = 0;
             unic = 0x12345678;
@@ -762,17 +760,17 @@ namespace lorvenor
         /// The array is sized from nselectedobjects, so that counter must equal the number of
         /// objects with a nonzero selection flag. refreshsnelectedobjects recounts it.
         /// </summary>
-        public UInt32 GetSelectedObjects(ref UInt32[] list)
+        public UInt32 GetSelectedObjects(ref List<UInt32> list)
         {
             UInt32 n = 0;
             int m, i;
             m = GetObjectNumber();
-            list = new UInt32[nselectedobjects];
+            list = new List<UInt32>(nselectedobjects);
             for (i = 0; i < m; i++)
             {
                 if (IsSelectedObject((UInt32)i))
                 {
-                    list[(int)n] = (UInt32)i;
+                    list.Add((UInt32)i);
                     n++;
                 }
             }

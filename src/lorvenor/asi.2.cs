@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using RuntimeInspectorNamespace;
 using UnityEngine.UI;
 
 namespace lorvenor
@@ -347,26 +346,26 @@ namespace lorvenor
             }
             // The buffer is only grown, never shrunk. Bytes past nd_count may hold stale data, but
             // only index bytes are sent.
-            if (gbb.Length < nd_count)
+            if (ByteBuffer.Length < nd_count)
             {
-                gbb = new byte[nd_count];
+                ByteBuffer = new byte[nd_count];
             }
 
             // write the size:
             int index = 0;
             // The header is five 4-byte values written with BitConverter in machine byte order: a
             // fixed tag, the total length, the constant 1, reason, and the record count.
-            Array.Copy(BitConverter.GetBytes((uint)286370508), 0, gbb, index, 4);
+            Array.Copy(BitConverter.GetBytes((uint)286370508), 0, ByteBuffer, index, 4);
             index += 4;
             // This total is written before any record exists. The checks at the end ensure the
             // records really fill exactly nd_count bytes.
-            Array.Copy(BitConverter.GetBytes(nd_count), 0, gbb, index, 4);
+            Array.Copy(BitConverter.GetBytes(nd_count), 0, ByteBuffer, index, 4);
             index += 4;
-            Array.Copy(BitConverter.GetBytes(1), 0, gbb, index, 4);
+            Array.Copy(BitConverter.GetBytes(1), 0, ByteBuffer, index, 4);
             index += 4;
-            Array.Copy(BitConverter.GetBytes(reason), 0, gbb, index, 4);
+            Array.Copy(BitConverter.GetBytes(reason), 0, ByteBuffer, index, 4);
             index += 4;
-            Array.Copy(BitConverter.GetBytes(size), 0, gbb, index, 4);
+            Array.Copy(BitConverter.GetBytes(size), 0, ByteBuffer, index, 4);
             index += 4;
             // offset walks nd in step with the records written. count is compared with size at the
             // end.
@@ -388,7 +387,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint) i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HRESERVOIR,
                                     i,
@@ -406,7 +405,7 @@ namespace lorvenor
                                 addyo(
                                     reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HSOURCE,
                                     i,
@@ -418,12 +417,12 @@ namespace lorvenor
                                     false);
                                 count++;
 
-                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_MLIMM4)), 0, gbb,
+                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_MLIMM4)), 0, ByteBuffer,
                                     index, 8);
                                 index += 8;
                                 // Written in thousandths, for example 2500 becomes 2.5.
                                 Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_OHMMM4) / 1000),
-                                    0, gbb, index, 8);
+                                    0, ByteBuffer, index, 8);
                                 index += 8;
                                 // Each record is checked against its precomputed end offset. A
                                 // mismatch means the sizing and fill passes disagree for this
@@ -442,7 +441,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HRESERVOIR,
                                     i,
@@ -466,7 +465,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HWIRE,
                                     i,
@@ -490,7 +489,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HRESISTOR,
                                     i,
@@ -500,7 +499,7 @@ namespace lorvenor
                                     1,
                                     false);
                                 count++;
-                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_RESISTANCE)), 0, gbb,
+                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_RESISTANCE)), 0, ByteBuffer,
                                     index, 8);
                                 index += 8;
                                 if (index != nd[offset++])
@@ -519,7 +518,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HSOURCE,
                                     i,
@@ -530,12 +529,12 @@ namespace lorvenor
                                     false);
                                 count++;
 
-                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_MLIMM4)), 0, gbb,
+                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_MLIMM4)), 0, ByteBuffer,
                                     index, 8);
                                 index += 8;
                                 // This divisor is ten times the voltage source's, so 2500 becomes
                                 // 0.25.
-                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_OHMMM4) / 10000), 0, gbb,
+                                Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_OHMMM4) / 10000), 0, ByteBuffer,
                                     index, 8);
                                 index += 8;
                                 if (index != nd[offset++])
@@ -558,7 +557,7 @@ namespace lorvenor
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_CHECKVALVE,
                                     i,
@@ -583,7 +582,7 @@ namespace lorvenor
                                 int cpu_type = getintproperty(i, PROP_SUBTYPE);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_MOTOR,
                                     i,
@@ -595,21 +594,21 @@ namespace lorvenor
                                 Array.Copy(
                                     BitConverter.GetBytes(getdoubleproperty(i, PROP_kJ)),
                                     0,
-                                    gbb,
+                                    ByteBuffer,
                                     index,
                                     8);
                                 index += 8;
                                 Array.Copy(
                                     BitConverter.GetBytes(getdoubleproperty(i, PROP_kV)),
                                     0,
-                                    gbb,
+                                    ByteBuffer,
                                     index,
                                     8);
                                 index += 8;
                                 Array.Copy(
                                     BitConverter.GetBytes(getdoubleproperty(i, PROP_tempstep)),
                                     0,
-                                    gbb,
+                                    ByteBuffer,
                                     index,
                                     8);
                                 index += 8;
@@ -631,11 +630,11 @@ namespace lorvenor
                                 {
                                     uint connexions = 0;
                                     getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                    addyo(reason, i, ref gbb, ref index, Y_HVANNE, i, connexions,
+                                    addyo(reason, i, ref ByteBuffer, ref index, Y_HVANNE, i, connexions,
                                         connexionx,
                                         connexiony, 1, false);
                                     count++;
-                                    Array.Copy(BitConverter.GetBytes((double)subtval), 0, gbb,
+                                    Array.Copy(BitConverter.GetBytes((double)subtval), 0, ByteBuffer,
                                         index, 8);
                                     index += 8;
                                 }
@@ -653,7 +652,7 @@ namespace lorvenor
                                 int ck = getintproperty(i, PROP_CB_TYPE);
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HDACYLINDER,
                                     i,
@@ -666,20 +665,20 @@ namespace lorvenor
                                 // Seven fixed values follow: 10000, 32, 16, three zeros and
                                 // 100000. Together they form the 56 bytes counted in the sizing
                                 // pass.
-                                Array.Copy(BitConverter.GetBytes((double)10000), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)10000), 0, ByteBuffer, index, 8);
                                 index += 8;
-                                Array.Copy(BitConverter.GetBytes((double)(16 * 2)), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)(16 * 2)), 0, ByteBuffer, index, 8);
                                 index += 8;
-                                Array.Copy(BitConverter.GetBytes((double)(8 * 2)), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)(8 * 2)), 0, ByteBuffer, index, 8);
                                 index += 8;
                                 // (0 / 1) is integer division and always yields 0.0.
-                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, ByteBuffer, index, 8);
                                 index += 8;
-                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, ByteBuffer, index, 8);
                                 index += 8;
-                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)(0 / 1)), 0, ByteBuffer, index, 8);
                                 index += 8;
-                                Array.Copy(BitConverter.GetBytes((double)100000), 0, gbb, index, 8);
+                                Array.Copy(BitConverter.GetBytes((double)100000), 0, ByteBuffer, index, 8);
                                 index += 8;
                                 if (index != nd[offset++])
                                 {
@@ -703,11 +702,11 @@ namespace lorvenor
                                         {
                                             uint connexions = 0;
                                             getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                            addyo(reason, i, ref gbb, ref index, Y_HREGUL, i, 3, connexionx, connexiony, 2, false);
+                                            addyo(reason, i, ref ByteBuffer, ref index, Y_HREGUL, i, 3, connexionx, connexiony, 2, false);
                                             count++;
-                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, ByteBuffer, index, 8);
                                             index += 8;
-                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, ByteBuffer, index, 8);
                                             index += 8;
                                             break;
                                         }
@@ -718,11 +717,11 @@ namespace lorvenor
                                         {
                                             uint connexions = 0;
                                             getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                            addyo(reason, i, ref gbb, ref index, Y_HREGUL, i, 2, connexionx, connexiony, 2, false);
+                                            addyo(reason, i, ref ByteBuffer, ref index, Y_HREGUL, i, 2, connexionx, connexiony, 2, false);
                                             count++;
-                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, ByteBuffer, index, 8);
                                             index += 8;
-                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, ByteBuffer, index, 8);
                                             index += 8;
                                             break;
                                         }
@@ -731,11 +730,11 @@ namespace lorvenor
                                         {
                                             uint connexions = 0;
                                             getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                            addyo(reason, i, ref gbb, ref index, Y_HREGUL, i, connexions, connexionx, connexiony, 2, false);
+                                            addyo(reason, i, ref ByteBuffer, ref index, Y_HREGUL, i, connexions, connexionx, connexiony, 2, false);
                                             count++;
-                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes((double)regtype), 0, ByteBuffer, index, 8);
                                             index += 8;
-                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, gbb, index, 8);
+                                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_UB1000)), 0, ByteBuffer, index, 8);
                                             index += 8;
                                             break;
                                         }
@@ -774,7 +773,7 @@ namespace lorvenor
                             {
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HDACYLINDER,
                                     i,
@@ -788,7 +787,7 @@ namespace lorvenor
                             {
                                 addyo(reason,
                                     i,
-                                    ref gbb,
+                                    ref ByteBuffer,
                                     ref index,
                                     Y_HDACYLINDER,
                                     i,
@@ -800,26 +799,26 @@ namespace lorvenor
                             }
 
                             count++;
-                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_COMPSURFACE)), 0, gbb,
+                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_COMPSURFACE)), 0, ByteBuffer,
                                 index, 8);
                             index += 8;
                             Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_TAREAPISTON)), 0,
-                                gbb, index, 8);
+                                ByteBuffer, index, 8);
                             index += 8;
-                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_VOLDEAD)), 0, gbb,
+                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_VOLDEAD)), 0, ByteBuffer,
                                 index, 8);
                             index += 8;
                             Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_DEFVOLFLUID)), 0,
-                                gbb, index, 8);
+                                ByteBuffer, index, 8);
                             index += 8;
                             // The breaker type itself is sent as a double, alongside the six
                             // property values.
-                            Array.Copy(BitConverter.GetBytes((double)ck), 0, gbb, index, 8);
+                            Array.Copy(BitConverter.GetBytes((double)ck), 0, ByteBuffer, index, 8);
                             index += 8;
-                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_REARM)), 0, gbb,
+                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_REARM)), 0, ByteBuffer,
                                 index, 8);
                             index += 8;
-                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_FAC)), 0, gbb, index,
+                            Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_CB_FAC)), 0, ByteBuffer, index,
                                 8);
                             index += 8;
                             if (index != nd[offset++])
@@ -847,7 +846,7 @@ namespace lorvenor
 
                             addyo(reason,
                                 i,
-                                ref gbb,
+                                ref ByteBuffer,
                                 ref index,
                                 Y_HPRESSUREREDUCER,
                                 i,
@@ -859,10 +858,10 @@ namespace lorvenor
                             count++;
                             // Written in units of 100000, so 250000 becomes 2.5.
                             Array.Copy(BitConverter.GetBytes(getdoubleproperty(i, PROP_RESISTANCE) / 100000),
-                                0, gbb, index, 8);
+                                0, ByteBuffer, index, 8);
                             index += 8;
                             // The subtype travels as a double after the scaled resistance.
-                            Array.Copy(BitConverter.GetBytes((double)ck), 0, gbb, index, 8);
+                            Array.Copy(BitConverter.GetBytes((double)ck), 0, ByteBuffer, index, 8);
                             index += 8;
                             if (index != nd[offset++])
                             {
@@ -972,7 +971,7 @@ namespace lorvenor
                                                     addyo(
                                                         reason,
                                                         i,
-                                                        ref gbb,
+                                                        ref ByteBuffer,
                                                         ref index,
                                                         Y_HRESISTOR,
                                                         i,
@@ -983,9 +982,9 @@ namespace lorvenor
                                                         2,
                                                         true);
                                                     count++;
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve), 0, ByteBuffer, index, 8);
                                                     index += 8;
-                                                    Array.Copy(BitConverter.GetBytes(0.0), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(0.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     if (index != nd[offset++])
                                                     {
@@ -996,13 +995,13 @@ namespace lorvenor
 
                                                 if (w2[k] == 2)
                                                 {
-                                                    addyo(reason, i, ref gbb, ref index, Y_HRESISTOR, i,
+                                                    addyo(reason, i, ref ByteBuffer, ref index, Y_HRESISTOR, i,
                                                         connexionx[k], connexiony[k], connexionx[(int)out2[k]],
                                                         connexiony[(int)out2[k]], 2, true);
                                                     count++;
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve2), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve2), 0, ByteBuffer, index, 8);
                                                     index += 8;
-                                                    Array.Copy(BitConverter.GetBytes(1.0), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(1.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     if (index != nd[offset++])
                                                     {
@@ -1032,13 +1031,13 @@ namespace lorvenor
                                             {
                                                 if (w1[k] == 2)
                                                 {
-                                                    addyo(reason, i, ref gbb, ref index, Y_HRESISTOR, i,
+                                                    addyo(reason, i, ref ByteBuffer, ref index, Y_HRESISTOR, i,
                                                         connexionx[k], connexiony[k], connexionx[(int)out1[k]],
                                                         connexiony[(int)out1[k]], 2, true);
                                                     count++;
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve4), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve4), 0, ByteBuffer, index, 8);
                                                     index += 8;
-                                                    Array.Copy(BitConverter.GetBytes(0.0), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(0.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     if (index != nd[offset++])
                                                     {
@@ -1049,13 +1048,13 @@ namespace lorvenor
 
                                                 if (w2[k] == 2)
                                                 {
-                                                    addyo(reason, i, ref gbb, ref index, Y_HRESISTOR, i,
+                                                    addyo(reason, i, ref ByteBuffer, ref index, Y_HRESISTOR, i,
                                                         connexionx[k], connexiony[k], connexionx[(int)out2[k]],
                                                         connexiony[(int)out2[k]], 2, true);
                                                     count++;
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve5), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve5), 0, ByteBuffer, index, 8);
                                                     index += 8;
-                                                    Array.Copy(BitConverter.GetBytes(1.0), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(1.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     if (index != nd[offset++])
                                                     {
@@ -1066,15 +1065,15 @@ namespace lorvenor
 
                                                 if (w4[k] == 2)
                                                 {
-                                                    addyo(reason, i, ref gbb, ref index, Y_HRESISTOR, i,
+                                                    addyo(reason, i, ref ByteBuffer, ref index, Y_HRESISTOR, i,
                                                         connexionx[k], connexiony[k], connexionx[(int)out4[k]],
                                                         connexiony[(int)out4[k]], 2, true);
                                                     count++;
                                                     // The state-2 record reuses the second resistance
                                                     // value while carrying state tag 2.
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve5), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve5), 0, ByteBuffer, index, 8);
                                                     index += 8;
-                                                    Array.Copy(BitConverter.GetBytes(2.0), 0, gbb, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(2.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     if (index != nd[offset++])
                                                     {
@@ -1102,7 +1101,7 @@ namespace lorvenor
                                     {
                                         addyo(reason,
                                             i,
-                                            ref gbb,
+                                            ref ByteBuffer,
                                             ref index,
                                             Y_HWIRE,
                                             i,
@@ -1143,7 +1142,7 @@ namespace lorvenor
 
             // Only the first index bytes are sent, and yphase moves to 1 only after a successful
             // send.
-            writepipeclient((uint)index, gbb);
+            writepipeclient((uint)index, ByteBuffer);
             yphase = 1;
             return 0;
         }

@@ -514,7 +514,7 @@ namespace lorvenor
             }
             // Every change pushes a full snapshot, so popundo can return the state from before the
             // last change.
-            pushundo(save(-2));
+            pushundo(SaveBytes(-2));
             refreshsnelectedobjects();
             if (!dontsetmodifiedflag)
             {

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using SimpleFileBrowser;
 
 namespace lorvenor
 {
@@ -140,7 +139,7 @@ public partial class asi
                             // plain click from moving it.
                             if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASI_DDRIVE_BUTTON || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASI_DDRIVE_BUTTON)
                             {
-                                AP.hideconf();
+                                Properties.hideconf();
                                 inspectedobjnum = -1;
                                 moving = true;
 
@@ -199,7 +198,7 @@ public partial class asi
                                 // selection once it passes the same threshold as a move.
                                 if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASI_DDRIVE_BUTTON || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASI_DDRIVE_BUTTON)
                                 {
-                                    AP.hideconf();
+                                    Properties.hideconf();
                                     inspectedobjnum = -1;
                                     selecting = true;
                                 }
@@ -238,7 +237,7 @@ public partial class asi
                 {
                     // A finished move marks the diagram modified only once, on release, not on
                     // every step of the drag.
-                    srlib.gameObject.transform.parent.gameObject.SetActive(true);
+                    LibraryScroll.gameObject.transform.parent.gameObject.SetActive(true);
                     setmodified(true, false);
                     moving = false;
                 }
@@ -618,20 +617,20 @@ public partial class asi
                                     if (LIB.gameObject.activeSelf)
                                         LIB.hidelib();
 
-                                    AP.gameObject.SetActive(true);
+                                    Properties.gameObject.SetActive(true);
                                     mainasi2.pleaseupdatebuttons = 2;
-                                    AP.Initialize(asiobjs[inspectedobjnum], this, inspectedobjnum, inspectedobj, type, typeext);
+                                    Properties.Initialize(asiobjs[inspectedobjnum], this, inspectedobjnum, inspectedobj, type, typeext);
                                 }
                             }
                             else
                             {
-                                AP.hideconf();
+                                Properties.hideconf();
                                 inspectedobjnum = -1;
                             }
                         }
                         else
                         {
-                            AP.hideconf();
+                            Properties.hideconf();
                             inspectedobjnum = -1;
                         }
                     }
@@ -685,8 +684,8 @@ public partial class asi
                 nposy += (int)nobjw;
                 break;
             }
-			dx = nposx;
-			dy = nposy;
+			DeltaX = nposx;
+			DeltaY = nposy;
 
 			curd2d = asiobjs[i].d2ddrawstatic;
 

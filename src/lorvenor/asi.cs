@@ -3,13 +3,9 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Collections.Generic;
 using TMPro;
-using Unity.VectorGraphics;
-using RuntimeInspectorNamespace;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.Events;
-using SimpleFileBrowser;
 using SharpCircuit;
 using System.Net.Sockets;
 
@@ -160,9 +156,9 @@ namespace lorvenor
 						switch (f)
 						{
 							case 5: /* pl */
-								// matrixout[i] is used as an index into ASI3803PL, so it has to
+								// matrixout[i] is used as an index into Values3803PL, so it has to
 								// lie within that table.
-								setmatrixfuturevalue(X, Y, ASI3803PL[(int)matrixout[i]], connexiontype[i]);
+								setmatrixfuturevalue(X, Y, Values3803PL[(int)matrixout[i]], connexiontype[i]);
 								break;
 							case 6: /* ac */
 								setmatrixfuturevalue(X, Y, ASIAC * matrixout[i], connexiontype[i]);
@@ -360,7 +356,7 @@ namespace lorvenor
 
 
 				i2 = Environment.TickCount;
-				GTT = i2 - i1;
+				GlobalTimer = i2 - i1;
 
 				/* ask yengine */
 				ygetanswer_e();
@@ -512,22 +508,22 @@ namespace lorvenor
 		{
 			if (leninpipeclient() > 8)
 			{
-				if (readpipeclient(8, 8, ref gbb) == 8)
+				if (readpipeclient(8, 8, ref ByteBuffer) == 8)
 				{
-					uint t = BitConverter.ToUInt32(gbb, 0);
-					uint s = BitConverter.ToUInt32(gbb, 4);
+					uint t = BitConverter.ToUInt32(ByteBuffer, 0);
+					uint s = BitConverter.ToUInt32(ByteBuffer, 4);
 
 					// The total length must be more than the header and less than 0x10000000.
 					// Other lengths drop the header without further processing.
 					if (s > 8 && s < 0x10000000)
 					{
 						s -= 8;
-						if (gbb.Length < s)
-							gbb = new byte[s];
+						if (ByteBuffer.Length < s)
+							ByteBuffer = new byte[s];
 
 						if ((uint)(leninpipeclient()) >= s)
 						{
-							if (readpipeclient((int)s, (int)s, ref gbb) == s)
+							if (readpipeclient((int)s, (int)s, ref ByteBuffer) == s)
 							{
 								if (t == 0x2222AB11)
 								{
@@ -538,9 +534,9 @@ namespace lorvenor
 										return;
 									}
 									int FFFF = 0;
-									uint userparam = BitConverter.ToUInt32(gbb, FFFF);
+									uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 									FFFF += 4;
-									uint ppd = BitConverter.ToUInt32(gbb, FFFF);
+									uint ppd = BitConverter.ToUInt32(ByteBuffer, FFFF);
 									// Sync flag 1 asks for re-init in phase 4, 0 is normal, and
 									// any other value drops the message without changing the
 									// phase.
@@ -549,18 +545,18 @@ namespace lorvenor
 									FFFF += 4;
 									if (ppd != 0 && ppd != 1)
 										return; /* can not corect syncronzie */
-									gesyengine = BitConverter.ToDouble(gbb, FFFF);
+									gesyengine = BitConverter.ToDouble(ByteBuffer, FFFF);
 									FFFF += 8;
-									gmatsizeyengine = BitConverter.ToInt32(gbb, FFFF);
+									gmatsizeyengine = BitConverter.ToInt32(ByteBuffer, FFFF);
 									FFFF += 4;
-									int lll = BitConverter.ToInt32(gbb, FFFF);
+									int lll = BitConverter.ToInt32(ByteBuffer, FFFF);
 									FFFF += 4;
 									int xxx;
 									for (xxx = 0; xxx < lll; ++xxx)
 									{
-										userparam = BitConverter.ToUInt32(gbb, FFFF);
+										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										FFFF += 4;
-										userparam = BitConverter.ToUInt32(gbb, FFFF);
+										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										// A component index past the object count is taken to mean
 										// the engine is out of step, so the phase goes to 4, where
 										// it re-inits or asks again.
@@ -570,13 +566,13 @@ namespace lorvenor
 											return;
 										}
 										FFFF += 4;
-										int numbervalue = BitConverter.ToInt32(gbb, FFFF);
+										int numbervalue = BitConverter.ToInt32(ByteBuffer, FFFF);
 										FFFF += 4;
 										int ly;
 										int asiobjtype = getintproperty((int)userparam, 0x66778899);
 										for (ly = 0; ly < numbervalue; ly++)
 										{
-											double valued = BitConverter.ToDouble(gbb, FFFF);
+											double valued = BitConverter.ToDouble(ByteBuffer, FFFF);
 											FFFF += 8;
 
 											// Each value goes to the property or pin picked by its
@@ -825,9 +821,9 @@ namespace lorvenor
 									if (s == 8)
 									{
 										int FFFF = 0;
-										uint userparam = BitConverter.ToUInt32(gbb, FFFF);
+										uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										FFFF += 4;
-										uint ppd = BitConverter.ToUInt32(gbb, FFFF);
+										uint ppd = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										if (ppd != 0)
 										{
 											UnityEngine.Debug.LogError("ygetanswer error#4:" + (int)ppd);

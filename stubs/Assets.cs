@@ -1,0 +1,35 @@
+// Plain stand-in of the asset library APIs named below (TextMesh Pro, SharpCircuit, AwesomeCharts, Battlehub UIControls) for building and testing without the engine.
+
+// TextMesh Pro
+namespace TMPro
+{
+    public class TMP_Text : UnityEngine.MonoBehaviour
+    {
+        public string text;
+    }
+}
+
+// SharpCircuit
+namespace SharpCircuit
+{
+    public static class Program_e
+    {
+        // Monotonic tick count in milliseconds (the same unit as asi.GetTickCount).
+        public static long GetTick() => System.Environment.TickCount64;
+    }
+}
+
+// AwesomeCharts
+namespace AwesomeCharts
+{
+    public class AxisLabelRendererExtry { }
+    public class BarEntry { }
+    public class LineEntry { }
+}
+
+// Battlehub UIControls
+namespace Battlehub.UIControls
+{
+    public class ItemContainer { }
+    public class PopupWindowArgs { }
+}

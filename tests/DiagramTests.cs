@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using lorvenor;
+using Xunit;
+
+public class DiagramTests
+{
+    [Fact]
+    public void SavedDiagramLoadsBackWithSameParts()
+    {
+        asi a = new asi();
+        int s = Helpers.Add(a, "static.aco");
+        int q = Helpers.Add(a, "seq.aco");
+        Assert.Equal(0, s);
+        Assert.Equal(1, q);
+        a.SetObjectPos((uint)s, 10, 20, 0);
+        a.SetObjectPos((uint)q, 40, 50, 0);
+        a.SetObjectSize((uint)q, 100, 120);
+        a.asiobjs[q].setconf___(2, null);
+        a.asiobjs[q].init___();
+        byte[] saved = a.SaveBytes();
+
+        asi b = new asi();
+        List<uint> added = new();
+        uint n = 0;
+        Assert.True(b.AddObject(null, ref saved, ref added, ref n, false, false, true));
+        Assert.Equal(2, b.GetObjectNumber());
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(a.asiobjs[i].GetType(), b.asiobjs[i].GetType());
+            int x1 = 0, y1 = 0, r1 = 0, x2 = 0, y2 = 0, r2 = 0;
+            uint w1 = 0, h1 = 0, w2 = 0, h2 = 0;
+            a.GetObjectPos(i, ref x1, ref y1, ref r1); b.GetObjectPos(i, ref x2, ref y2, ref r2);
+            a.GetObjectSize(i, ref w1, ref h1); b.GetObjectSize(i, ref w2, ref h2);
+            Assert.Equal((x1, y1, r1, w1, h1), (x2, y2, r2, w2, h2));
+            a.asiobjs[i].getconf___(out uint m1, out _); b.asiobjs[i].getconf___(out uint m2, out _);
+            Assert.Equal(m1, m2);
+        }
+        Assert.Equal((10, 20), Pos(b, s));
+        b.asiobjs[q].getconf___(out uint model, out _);
+        Assert.Equal(2u, model);
+    }
+
+    [Fact]
+    public void UndoGivesBackTheStateBeforeTheLastChangeAndKeepsTen()
+    {
+        asi a = new asi();
+        Helpers.Add(a, "static.aco");
+        a.SetObjectPos(0, 10, 10, 0);
+        a.setmodified();
+        a.SetObjectPos(0, 30, 10, 0);
+        a.setmodified();
+        byte[] before = a.popundo();
+        asi b = new asi();
+        List<uint> added = new();
+        uint n = 0;
+        b.AddObject(null, ref before, ref added, ref n, false, false, true);
+        Assert.Equal((10, 10), Pos(b, 0));
+        Assert.Null(a.popundo());
+        for (int i = 0; i < 15; i++) a.setmodified();
+        Assert.Equal(10, a.undo.Count);
+    }
+
+    static (int, int) Pos(asi a, int o) { int x = 0, y = 0, r = 0; a.GetObjectPos(o, ref x, ref y, ref r); return (x, y); }
+}
