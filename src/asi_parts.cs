@@ -5,12 +5,8 @@ public class asi_contact : asiobj { }
 public class asi_coil : asiobj { }
 public class asi_alim24v : asiobj { }
 public class asi_alim0v : asiobj { }
-public class asi_linkhelec : asiobj { }
-public class asi_linkvelec : asiobj { }
 public class asi_alimhydr : asiobj { }
 public class asi_alimexhydr : asiobj { }
-public class HydraulicLinkH : asiobj { }
-public class HydraulicLinkV : asiobj { }
 public class HydraulicCylinder : asiobj { }
 public class asi_valvehydr : asiobj { }
 public class PneumaticValve : asiobj { }
@@ -23,8 +19,6 @@ public class asi_alimpneu : asiobj { }
 public class PneumaticCylinder : asiobj { }
 public class asi_alimechap : asiobj { }
 public class asi_alimobtur : asiobj { }
-public class PneuLinkH : asiobj { }
-public class PneuLinkV : asiobj { }
 public class asi_mischydr : asiobj { }
 public class HydraulicRegulator : asiobj { }
 public class PneumaticMisc : asiobj { }
