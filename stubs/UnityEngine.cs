@@ -253,6 +253,10 @@ namespace UnityEngine
         // The keys held down; the host fills it.
         public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         public static bool GetKey(KeyCode key) => held.Contains(key);
+        // The pointer in screen units (y up) and the mouse buttons held (0 left, 1 right); the host fills them.
+        public static Vector3 mousePosition;
+        public static readonly HashSet<int> buttons = new HashSet<int>();
+        public static bool GetMouseButton(int button) => buttons.Contains(button);
     }
 }
 

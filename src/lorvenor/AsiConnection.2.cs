@@ -340,8 +340,8 @@ namespace lorvenor
 					        int num31 = num29;
 					        int num34 = num30;
 					        GetObjectSize((int)addedobjects[0], ref num32, ref num33);
-					        int num35 = num31 + (int)num32;
-					        int num36 = num34 + (int)num33;
+					        int num35 = num31 + (int)num32 / 10;
+					        int num36 = num34 + (int)num33 / 10;
 				            for (num26 = 1u; num26 < i; num26++)
                             {
 						        GetObjectPos((int)addedobjects[(int)num26], ref num29, ref num30, ref rot);
@@ -368,7 +368,7 @@ namespace lorvenor
 
 					        while (true)
                             {
-						        new Rect(num31 + num27, num34 + num28, num35 - num31, num36 - num34);
+						        Rect r1 = new Rect(num31 + num27, num34 + num28, num35 - num31, num36 - num34);
 						        int num37 = (int)num4;
 						        int num38 = 0;
 						        while (num38 < num37)
@@ -381,7 +381,9 @@ namespace lorvenor
 							        GetObjectSize(num38, ref width, ref height);
 							        width /= 10;
 							        height /= 10;
-							        new Rect(num39, y, (int)width, (int)height);
+							        Rect r2 = new Rect(num39, y, (int)width, (int)height);
+							        // The place is taken when the two areas (left, top, width, height) overlap.
+							        if (r1.left < r2.left + r2.right && r2.left < r1.left + r1.right && r1.top < r2.top + r2.bottom && r2.top < r1.top + r1.bottom) break;
 							        num38++;
 						        }
 						        if (num38 == num37)
