@@ -332,6 +332,8 @@ namespace lorvenor
 				        int num28 = 0;
 				        if (putinafreeplace)
                         {
+					        // A part's size comes from init___, so the added parts get it before a place is sought.
+					        for (num26 = 0u; num26 < i; num26++) asiobjs[(int)addedobjects[(int)num26]].init___();
 					        int num29 = 0;
 					        int num30 = 0;
 					        uint num32 = 0;
