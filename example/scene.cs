@@ -1,4 +1,4 @@
-// Does the engine's part for the scene, and no more: builds the scene's objects (prefabs built
+// Plain stand-in for the engine's part, and no more: builds the scene's objects (prefabs built
 // here, art left blank), sets the scripts' fields, calls Awake/Start and then Update once a frame,
 // and hands the scene the host's events, one command line at a time.
 using System;

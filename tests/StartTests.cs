@@ -40,6 +40,9 @@ public class StartTests
         Assert.Equal(2, A(s).GetObjectNumber());
         Assert.IsType<asi_static>(A(s).asiobjs[1]);
         Assert.Equal((8, 8), Pos(s, 1));
+        Assert.Equal("added 2", s.command("add seq.aco"));
+        Assert.Equal((12, 12), Pos(s, 2));
+        s.command("pointer 400 400");
         asi.asiobj seq = A(s).asiobjs[0];
         Assert.Contains(seq.d2ddrawstatic.shown, i => i.kind == "rect");
         Assert.Equal(new Vector3(80, scene.H - 80, 0), A(s).asiobjs[1].linkedo.transform.localPosition);
