@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using lorvenor;
 
@@ -269,11 +270,6 @@ public partial class asiproperties : MonoBehaviour
     {
         hideconf();
     }
-    /// <summary>
-    /// The panel's pointer enter and exit events.
-    /// </summary>
-    public void setover(bool over)
-    {
-        overproperties = over;
-    }
+    public void OnPointerEnter(PointerEventData e) { overproperties = true; }
+    public void OnPointerExit(PointerEventData e) { overproperties = false; }
 }
