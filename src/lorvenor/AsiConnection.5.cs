@@ -351,12 +351,14 @@ namespace lorvenor
         public class asiobj
         {
             // Property ids as sums: ASIOBJ+NPARAM+READONLY is the engine command (0x55667788),
-            // ASIOBJ+TYPE+READONLY the type (0x66778899), AUTROIDU+POINTEURDE+ONLYREDRAW the redraw
-            // id (0x4FFFFFFF), and DLLVERSION+YENGINE the detector's engine command (0x80000011).
-            public const int ASIOBJ = 0, READONLY = 0, NPARAM = 0x55667788, TYPE = 0x66778899;
+            // ASIOBJ+TYPE+READONLY the model (0x50000000, as the other parts answer it),
+            // AUTROIDU+POINTEURDE+ONLYREDRAW the redraw id (0x4FFFFFFF), and DLLVERSION+YENGINE the
+            // detector's engine command, the sensor kind 0xC000001C: inityengine_e sizes it for
+            // model 2 with three points, and a 0xC... kind still runs its own run___.
+            public const int ASIOBJ = 0, READONLY = 0, NPARAM = 0x55667788, TYPE = 0x50000000;
             public const int LARGEUR = 0, HAUTEUR = 1, SELECT = 2, NBDYNAMICLABEL = 3, ROTATION = 4, POSX = 5, POSY = 6, REF = 7, DESI = 8, FOURNI = 9, SYMBOL = 1280;
             public const int AUTROIDU = 0x4FFFFFF0, POINTEURDE = 0xE, ONLYREDRAW = 1, ONLYVISUALISATION = 2, ONLYMODEL = 4, ONLYVALIDATEDATA = 8;
-            public const int DLLVERSION = 0x11, YENGINE = unchecked((int)0x80000000);
+            public const int DLLVERSION = 0x1C, YENGINE = unchecked((int)0xC0000000);
 
             /// <summary>
             /// The stock objects use packed values: 0 for null, all bits set for white, and alpha
