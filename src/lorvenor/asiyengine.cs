@@ -59,11 +59,11 @@ namespace lorvenor
 
         /// <summary>
         /// The _e channel's twin of ygetanswer: reads one answer from fromyengine_e. An init
-        /// acknowledgement with status 0 moves phase 1 to 2. A values answer moves phase 3 to 4,
-        /// held 50 ticks, after giving each object its values by the kind that inityengine_e sent
-        /// it as: value 0 is the measured value (0x202), value 1+k the potential of point k, which
-        /// goes to the matrix and sets state 0x60000000+k above 0.01. Objects of other kinds use up
-        /// their values and ignore them.
+        /// acknowledgement with status 0 moves phase 1 to 2. A values answer moves phase 3 to 4
+        /// after giving each object its values by the kind that inityengine_e sent it as: value 0
+        /// is the measured value (0x202), value 1+k the potential of point k, which goes to the
+        /// matrix and sets state 0x60000000+k above 0.01. Objects of other kinds use up their
+        /// values and ignore them.
         /// </summary>
         void ygetanswer_e()
         {
@@ -119,7 +119,6 @@ namespace lorvenor
                     }
                 }
                 yphase_e = 4;
-                lastyeinforequesttime = Environment.TickCount + 50;
             }
             else if (t == 0x2222AACC)
             {
