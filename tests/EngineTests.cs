@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using lorvenor;
+using Xunit;
+
+public class EngineTests
+{
+    // miscelec, flip-flop and detector go to the _e channel, transformer and valve to the other.
+    static readonly (string aco, uint model)[] parts = { ("miscelec.aco", 0), ("ff.aco", 0), ("transfo.aco", 0), ("vannehydr.aco", 0), ("sensor.aco", asi.TELEDETECTEUR) };
+    readonly StringWriter err = new StringWriter();
+    readonly asi a = new asi();
+    readonly yenginepipe pipe = new yenginepipe();
+    readonly byte[] init, init_e;
+
+    public EngineTests()
+    {
+        Console.SetError(err);
+        for (int i = 0; i < parts.Length; i++)
+        {
+            Helpers.Add(a, parts[i].aco);
+            a.SetObjectPos((uint)i, 100 * i, 10, 0);
+            a.asiobjs[i].setconf___(parts[i].model, null);
+            a.asiobjs[i].init___();
+        }
+        a.gotorunmode();
+        (init, init_e) = (Queued(asi.toyengine, asi.toyenginelen), Queued(asi.toyengine_e, asi.toyenginelen_e));
+    }
+
+    // One frame of run mode: the diagram runs, then the pipe carries the queued frames. Returns
+    // the frames that were queued for the engine on (channel, _e channel with its fast events).
+    (byte[], byte[]) Frame()
+    {
+        Thread.Sleep(60);
+        a.run();
+        var sent = (Queued(asi.toyengine, asi.toyenginelen), Queued(asi.toyenginefast_e, asi.toyenginefastlen_e).Concat(Queued(asi.toyengine_e, asi.toyenginelen_e)).ToArray());
+        pipe.transfer();
+        return sent;
+    }
+
+    static byte[] Queued(byte[] b, uint len) => b == null ? new byte[0] : b[..(int)len];
+
+    static List<(uint tag, int at)> Frames(byte[] b)
+    {
+        var l = new List<(uint, int)>();
+        for (int p = 0; p < b.Length; p += (int)BitConverter.ToUInt32(b, p + 4))
+            l.Add((BitConverter.ToUInt32(b, p), p));
+        return l;
+    }
+
+    // Walks the records of an init frame: (type, object, id) of each.
+    static List<(uint, uint, uint)> Records(byte[] b)
+    {
+        Assert.Equal((uint)b.Length, BitConverter.ToUInt32(b, 4));
+        var l = new List<(uint, uint, uint)>();
+        int p = 20;
+        while (p < b.Length)
+        {
+            Assert.Equal(1u, BitConverter.ToUInt32(b, p));
+            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12)));
+            int n = (int)BitConverter.ToUInt32(b, p + 16);
+            p += 24 + 8 * n + 8 * (int)BitConverter.ToUInt32(b, p + 20 + 8 * n);
+        }
+        Assert.Equal(b.Length, p);
+        Assert.Equal((uint)l.Count, BitConverter.ToUInt32(b, 16));
+        return l;
+    }
+
+    static byte[] ValuesAnswer(uint obj, params double[] values)
+    {
+        var b = new List<byte>();
+        foreach (uint w in new uint[] { 0x2222AB11, (uint)(44 + 8 * values.Length), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
+        b.AddRange(BitConverter.GetBytes(0.0));
+        foreach (uint w in new uint[] { 0, 1, 0, obj, (uint)values.Length }) b.AddRange(BitConverter.GetBytes(w));
+        foreach (double v in values) b.AddRange(BitConverter.GetBytes(v));
+        return b.ToArray();
+    }
+
+    double Matrix(int x, int y) => (double)typeof(asi).GetMethod("getmatrixcurvalue", BindingFlags.NonPublic | BindingFlags.Instance, new[] { typeof(int), typeof(int) }).Invoke(a, new object[] { x, y });
+
+    [Fact]
+    public void RunModeSendsBothInitFramesWhole()
+    {
+        Assert.Equal(0x1111AACCu, BitConverter.ToUInt32(init, 0));
+        Assert.Equal(0x1212AACCu, BitConverter.ToUInt32(init_e, 0));
+        var r = Records(init);
+        var r_e = Records(init_e);
+        Assert.Equal(new[] { (0u, 2u), (10u, 3u) }, r.ConvertAll(x => (x.Item1, x.Item2)));
+        Assert.Equal(new[] { (7u, 0u), (18u, 1u), (21u, 4u) }, r_e.ConvertAll(x => (x.Item1, x.Item2)));
+        // Each element has its own id, kept for the fast events that address it.
+        Assert.NotEqual(r[0].Item3, r[1].Item3);
+        Assert.Equal(3, new HashSet<uint>(r_e.ConvertAll(x => x.Item3)).Count);
+        Assert.Equal("", err.ToString());
+    }
+
+    [Fact]
+    public void BothChannelsCycleThroughRequestsAndAnswers()
+    {
+        int requests = 0, requests_e = 0;
+        for (int f = 0; f < 6; f++)
+        {
+            var (sent, sent_e) = Frame();
+            requests += Frames(sent).FindAll(x => x.tag == 0x1111AB11).Count;
+            requests_e += Frames(sent_e).FindAll(x => x.tag == 0x1111AB11).Count;
+        }
+        // Each request after the first needs the answer to the one before: phases 2, 3, 4, 3, ...
+        Assert.True(requests >= 4 && requests_e >= 3, requests + " " + requests_e);
+        Assert.Equal("", err.ToString());
+    }
+
+    [Fact]
+    public void ValuesAnswersSetPropertiesAndMatrix()
+    {
+        Frame();
+        Frame();
+        // The transformer (led kind): value 0 is its first pin and state, value 1 its second pin.
+        asi.fromyengine = ValuesAnswer(2, 0.5, 0.0);
+        asi.fromyenginelen = (uint)asi.fromyengine.Length;
+        // The flip-flop: value 0 is its measured value, values 1.. its four pins.
+        asi.fromyengine_e = ValuesAnswer(1, 9, 1.0, 0, 3.0, 0);
+        asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
+        Frame();
+        var t = ((asi_transf)a.asiobjs[2]).D;
+        Assert.Equal((1, 0), (t.etat1___, t.etat2___));
+        Assert.Equal(0.5, Matrix(200, 12));
+        Assert.Equal((1.0, 3.0), (Matrix(100, 11), Matrix(106, 11)));
+    }
+
+    [Fact]
+    public void ValveBranchesAndDetectorEventReachTheEngine()
+    {
+        a.updatepropvalve(0, 3, 4);
+        var (sent, sent_e) = Frame();
+        var branches = Frames(sent).FindAll(x => x.tag == 0x1111AB13);
+        Assert.Equal(new[] { 40.0, 60.0 }, branches.ConvertAll(x => Math.Round(BitConverter.ToDouble(sent, x.at + 20), 6)));
+        // The detector reports its first state under the id its init record gave it.
+        var ev = Frames(sent_e).Find(x => x.tag == 0x1111AB12);
+        Assert.Equal(Records(init_e)[2].Item3, BitConverter.ToUInt32(sent_e, ev.at + 12));
+        Assert.Equal(0.0, BitConverter.ToDouble(sent_e, ev.at + 20));
+    }
+
+    [Fact]
+    public void ChangeInRunModeSendsInitAgainUnderTheSameIds()
+    {
+        Frame();
+        Frame();
+        a.setmodified();
+        var again = new Dictionary<uint, byte[]>();
+        for (int f = 0; f < 4; f++)
+        {
+            var (sent, sent_e) = Frame();
+            foreach (byte[] b in new[] { sent, sent_e })
+                foreach (var x in Frames(b).Where(x => (x.tag & 0xFFFF) == 0xAACC))
+                    again[x.tag] = b[x.at..(x.at + (int)BitConverter.ToUInt32(b, x.at + 4))];
+        }
+        Assert.Equal((2, 2), (BitConverter.ToInt32(again[0x1111AACC], 12), BitConverter.ToInt32(again[0x1212AACC], 12)));
+        Assert.Equal(Records(init), Records(again[0x1111AACC]));
+        Assert.Equal(Records(init_e), Records(again[0x1212AACC]));
+    }
+}
