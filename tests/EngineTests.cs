@@ -7,38 +7,42 @@ using System.Threading;
 using lorvenor;
 using Xunit;
 
+// Run mode as the start drives it: the example's scene, its run button and frames; the scene's
+// pipe carries the frames between asi and the engine stand-in after each run.
 public class EngineTests
 {
     // miscelec, flip-flop and detector go to the _e channel, transformer and valve to the other.
     static readonly (string aco, uint model)[] parts = { ("miscelec.aco", 0), ("ff.aco", 0), ("transfo.aco", 0), ("vannehydr.aco", 0), ("sensor.aco", asi.TELEDETECTEUR) };
     readonly StringWriter err = new StringWriter();
-    readonly asi a = new asi();
-    readonly yenginepipe pipe = new yenginepipe();
+    readonly scene s = new scene { framems = 60 };
+    readonly asi a;
     readonly byte[] init, init_e;
 
     public EngineTests()
     {
         Console.SetError(err);
+        a = s.main.asi;
         for (int i = 0; i < parts.Length; i++)
         {
-            Helpers.Add(a, parts[i].aco);
+            s.command("add " + parts[i].aco);
             a.SetObjectPos((uint)i, 100 * i, 10, 0);
             a.asiobjs[i].setconf___(parts[i].model, null);
             a.asiobjs[i].init___();
         }
-        a.gotorunmode();
+        s.command("click run");
         (init, init_e) = (Queued(asi.toyengine, asi.toyenginelen), Queued(asi.toyengine_e, asi.toyenginelen_e));
     }
 
-    // One frame of run mode: the diagram runs, then the pipe carries the queued frames. Returns
-    // the frames that were queued for the engine on (channel, _e channel with its fast events).
-    (byte[], byte[]) Frame()
+    // The tags of the answers waiting for asi after a frame, on both channels.
+    static (uint, uint) Waiting() => (asi.fromyengine == null ? 0 : BitConverter.ToUInt32(asi.fromyengine, asi.fromyenginepos), asi.fromyengine_e == null ? 0 : BitConverter.ToUInt32(asi.fromyengine_e, asi.fromyenginepos_e));
+
+    // A run of the simulation between two frames: what it queued for the engine on both
+    // channels (the _e one with its fast events first), before the next frame carries it.
+    (byte[], byte[]) Run()
     {
         Thread.Sleep(60);
         a.run();
-        var sent = (Queued(asi.toyengine, asi.toyenginelen), Queued(asi.toyenginefast_e, asi.toyenginefastlen_e).Concat(Queued(asi.toyengine_e, asi.toyenginelen_e)).ToArray());
-        pipe.transfer();
-        return sent;
+        return (Queued(asi.toyengine, asi.toyenginelen), Queued(asi.toyenginefast_e, asi.toyenginefastlen_e).Concat(Queued(asi.toyengine_e, asi.toyenginelen_e)).ToArray());
     }
 
     static byte[] Queued(byte[] b, uint len) => b == null ? new byte[0] : b[..(int)len];
@@ -99,30 +103,30 @@ public class EngineTests
     [Fact]
     public void BothChannelsCycleThroughRequestsAndAnswers()
     {
-        int requests = 0, requests_e = 0;
-        for (int f = 0; f < 6; f++)
+        s.command("frames 1");
+        Assert.Equal((0x2222AACCu, 0x2222AACCu), Waiting());
+        // From then on each frame reads an answer (phase 3 to 4), asks again (4 or 2 to 3) and
+        // gets the stand-in's next answer; the acknowledgement moved phase 1 to 2.
+        for (int f = 0; f < 4; f++)
         {
-            var (sent, sent_e) = Frame();
-            requests += Frames(sent).FindAll(x => x.tag == 0x1111AB11).Count;
-            requests_e += Frames(sent_e).FindAll(x => x.tag == 0x1111AB11).Count;
+            s.command("frames 1");
+            Assert.Equal((0x2222AB11u, 0x2222AB11u), Waiting());
         }
-        // Each request after the first needs the answer to the one before: phases 2, 3, 4, 3, ...
-        Assert.True(requests >= 4 && requests_e >= 3, requests + " " + requests_e);
+        Assert.Equal(3, a.gmatsizeyengine_e);
         Assert.Equal("", err.ToString());
     }
 
     [Fact]
     public void ValuesAnswersSetPropertiesAndMatrix()
     {
-        Frame();
-        Frame();
+        s.command("frames 2");
         // The transformer (led kind): value 0 is its first pin and state, value 1 its second pin.
         asi.fromyengine = ValuesAnswer(2, 0.5, 0.0);
         asi.fromyenginelen = (uint)asi.fromyengine.Length;
         // The flip-flop: value 0 is its measured value, values 1.. its four pins.
         asi.fromyengine_e = ValuesAnswer(1, 9, 1.0, 0, 3.0, 0);
         asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
-        Frame();
+        s.command("frames 1");
         var t = ((asi_transf)a.asiobjs[2]).D;
         Assert.Equal((1, 0), (t.etat1___, t.etat2___));
         Assert.Equal(0.5, Matrix(200, 12));
@@ -133,7 +137,7 @@ public class EngineTests
     public void ValveBranchesAndDetectorEventReachTheEngine()
     {
         a.updatepropvalve(0, 3, 4);
-        var (sent, sent_e) = Frame();
+        var (sent, sent_e) = Run();
         var branches = Frames(sent).FindAll(x => x.tag == 0x1111AB13);
         Assert.Equal(new[] { 40.0, 60.0 }, branches.ConvertAll(x => Math.Round(BitConverter.ToDouble(sent, x.at + 20), 6)));
         // The detector reports its first state under the id its init record gave it.
@@ -145,17 +149,13 @@ public class EngineTests
     [Fact]
     public void ChangeInRunModeSendsInitAgainUnderTheSameIds()
     {
-        Frame();
-        Frame();
+        s.command("frames 2");
         a.setmodified();
         var again = new Dictionary<uint, byte[]>();
-        for (int f = 0; f < 4; f++)
-        {
-            var (sent, sent_e) = Frame();
-            foreach (byte[] b in new[] { sent, sent_e })
-                foreach (var x in Frames(b).Where(x => (x.tag & 0xFFFF) == 0xAACC))
-                    again[x.tag] = b[x.at..(x.at + (int)BitConverter.ToUInt32(b, x.at + 4))];
-        }
+        var (sent, sent_e) = Run();
+        foreach (byte[] b in new[] { sent, sent_e })
+            foreach (var x in Frames(b).Where(x => (x.tag & 0xFFFF) == 0xAACC))
+                again[x.tag] = b[x.at..(x.at + (int)BitConverter.ToUInt32(b, x.at + 4))];
         Assert.Equal((2, 2), (BitConverter.ToInt32(again[0x1111AACC], 12), BitConverter.ToInt32(again[0x1212AACC], 12)));
         Assert.Equal(Records(init), Records(again[0x1111AACC]));
         Assert.Equal(Records(init_e), Records(again[0x1212AACC]));
