@@ -52,7 +52,7 @@ public class asi_link : asi_stdobj<asi_stddatas>
   /// </summary>
   public override int getproperties___(int propertie, ref object value)
   {
-    if (propertie == TYPE && technology == ASI_TECHNOLOGY_HYDR)
+    if (propertie == (int)propertyname.type___ && technology == ASI_TECHNOLOGY_HYDR)
     {
       value = 0x80000002u;
       return 1;
