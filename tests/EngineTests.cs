@@ -56,7 +56,7 @@ public class EngineTests
     }
 
     // Walks the records of an init frame: (type, object, id) of each.
-    static List<(uint, uint, uint)> Records(byte[] b)
+    internal static List<(uint, uint, uint)> Records(byte[] b)
     {
         Assert.Equal((uint)b.Length, BitConverter.ToUInt32(b, 4));
         var l = new List<(uint, uint, uint)>();
