@@ -75,6 +75,14 @@ public partial class asiproperties : MonoBehaviour
         new fielddesc { aclass = typeof(asi_receptpneu), varname = "seuilpression___", label = "Threshold ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
         new fielddesc { aclass = typeof(asi_receptpneu), varname = "possymbol___", label = "Position symbol", type = Fieldtype._str },
         new fielddesc { aclass = typeof(asi_vannepneu), varname = "seuilpression___", label = "Threshold ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
+        // Pneumatic parts
+
+        // Electrical parts
+
+        // Hydraulic parts
+
+        // Logic and display parts
+
     };
     asi myasi;
     int objnum;
