@@ -100,6 +100,7 @@ public class scene
         make("slider", r).AddComponent<Slider>();
         make("toggle", r).AddComponent<Toggle>();
         fo.colorimg = make("color", r).AddComponent<Image>();
+        fo.colorimg.gameObject.SetActive(false);
         r.SetActive(false);
         return r;
     }
@@ -165,7 +166,8 @@ public class scene
     T widget<T>(string row) => props.fields[int.Parse(row)].GetComponentsInChildren<T>()[0];
 
     /// <summary>
-    /// Each object's number, class, position, size, selection and model, and the probe's text.
+    /// Each object's number, class, position, size, selection and model, the probe's text, and
+    /// while the panel is shown its rows.
     /// </summary>
     public string report()
     {
@@ -181,7 +183,24 @@ public class scene
             s.AppendLine($"{i} {d.asiobjs[i].GetType().Name} pos {x},{y} rot {r} size {w}x{h} model {(nmodel < 0 ? "-" : model)}{(d.IsSelectedObject((uint)i) ? " selected" : "")}");
         }
         if (active(main.overobjinfos)) s.AppendLine("probe " + main.overobjinfostxt.text);
+        if (active(props.gameObject))
+            for (int i = 0; i < props.fields.Count; i++) s.AppendLine($"row {i} {shown(props.fields[i])}");
         return s.ToString().TrimEnd();
+    }
+
+    /// <summary>
+    /// What a panel row shows: its label (a separator's second text), then the input's text, the
+    /// slider's value, the toggle's state or the colour, whichever of them the row shows.
+    /// </summary>
+    static string shown(GameObject row)
+    {
+        Text[] t = row.GetComponentsInChildren<Text>();
+        string s = t[1].text;
+        foreach (InputField f in row.GetComponentsInChildren<InputField>()) s += ": " + f.text;
+        foreach (Slider l in row.GetComponentsInChildren<Slider>()) s += Invariant($": slider {l.value}");
+        foreach (Toggle g in row.GetComponentsInChildren<Toggle>()) s += g.isOn ? ": on" : ": off";
+        foreach (Image c in row.GetComponentsInChildren<Image>()) { Color32 k = c.color; s += $": #{k.r:X2}{k.g:X2}{k.b:X2}"; }
+        return s;
     }
 
     /// <summary>

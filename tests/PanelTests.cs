@@ -40,6 +40,16 @@ public class PanelTests
     }
 
     [Fact]
+    public void PrintListsTheShownRowsWhileThePanelIsOpen()
+    {
+        asi.setdefunit___(1, asi.ASI_PUNIT_BAR);
+        scene s = Open("seq.aco", out _);
+        Assert.EndsWith("selected\nrow 0 Threshold (bar): 1.00\nrow 1 State: off\nrow 2 Model: slider 0", s.report().Replace("\r", ""));
+        s.command("click close");
+        Assert.DoesNotContain("row", s.report());
+    }
+
+    [Fact]
     public void TypedNumbersAreStoredAndClampedToTheLimits()
     {
         scene s = Open("miscelec.aco", out asi.asiobj o);
