@@ -31,14 +31,6 @@ public class asi_inpu : asiobj { }
 public class asi_conn : asiobj { }
 
 // Hydraulic
-public class asi_alimhydr : asiobj { }
-public class asi_alimexhydr : asiobj { }
-public class HydraulicCylinder : asiobj { }
-public class asi_valvehydr : asiobj { }
-public class asi_mischydr : asiobj { }
-public class HydraulicRegulator : asiobj { }
-public class HydraulicAccumulator : asiobj { }
-public class asi_dethydr : asiobj { }
 
 // Logic and display
 public class SevenSegment : asiobj { }

@@ -80,6 +80,12 @@ public partial class asiproperties : MonoBehaviour
         // Electrical parts
 
         // Hydraulic parts
+        new fielddesc { aclass = typeof(asi_alimhydr), varname = "pressure___", label = "Pressure ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_HYDR },
+        new fielddesc { aclass = typeof(asi_alimhydr), varname = "flow___", label = "Flow", type = Fieldtype._double },
+        new fielddesc { aclass = typeof(asi_mischydr), varname = "resistance___", label = "Resistance", type = Fieldtype._double },
+        new fielddesc { aclass = typeof(HydraulicRegulator), varname = "pressure___", label = "Set pressure ([PU])", type = Fieldtype._doublepressureregulhydr, techno = asi.ASI_TECHNOLOGY_HYDR },
+        new fielddesc { aclass = typeof(HydraulicAccumulator), varname = "pressure___", label = "Precharge pressure ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_HYDR },
+        new fielddesc { aclass = typeof(HydraulicAccumulator), varname = "volume___", label = "Volume", type = Fieldtype._double },
 
         // Logic and display parts
 
