@@ -25,6 +25,8 @@ public class HydraulicAccumulator : asi_stdobj<HydraulicAccumulator.datas>
     resetminmax();
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, 0, 40, null);
+    LineTo_(rotation, 30, 40);
     Ellipse_(rotation, 5, 0, 25, 30);
     MoveToEx_(rotation, 5, 15, null);
     LineTo_(rotation, 25, 15);

@@ -26,6 +26,10 @@ public class HydraulicRegulator : asi_stdobj<HydraulicRegulator.datas>
     resetminmax();
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, 0, 30, null);
+    LineTo_(rotation, 10, 30);
+    MoveToEx_(rotation, 40, 30, null);
+    LineTo_(rotation, 50, 30);
     Rectangle_(rotation, 10, 10, 40, 40);
     MoveToEx_(rotation, 10, 30, null);
     LineTo_(rotation, 20, 30);

@@ -26,6 +26,10 @@ public class asi_dethydr : asi_stdobj<asi_dethydr.datas>
     resetminmax();
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, 10, 40, null);
+    LineTo_(rotation, 10, 50);
+    MoveToEx_(rotation, 30, 40, null);
+    LineTo_(rotation, 30, 50);
     Rectangle_(rotation, 0, 20, 40, 40);
     int y = D.value___ == 1 ? 4 : 0;
     MoveToEx_(rotation, 20, y + 8, null);

@@ -29,6 +29,10 @@ public class asi_mischydr : asi_stdobj<asi_mischydr.datas>
     resetminmax();
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, 0, 10, null);
+    LineTo_(rotation, 10, 10);
+    MoveToEx_(rotation, 30, 10, null);
+    LineTo_(rotation, 40, 10);
     if (D.model___ == 0)
     {
       int x = D.closed___ == 1 ? 16 : 11;

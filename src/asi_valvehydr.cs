@@ -28,6 +28,10 @@ public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
     resetminmax();
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
+    MoveToEx_(rotation, 0, 20, null);
+    LineTo_(rotation, 10, 20);
+    MoveToEx_(rotation, 40, 20, null);
+    LineTo_(rotation, 50, 20);
     Rectangle_(rotation, 10, 10, 40, 30);
     MoveToEx_(rotation, 25, 10, null);
     LineTo_(rotation, 25, 5);

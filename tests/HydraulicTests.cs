@@ -130,4 +130,84 @@ public class HydraulicTests
             s.command("frames 1");
         }
     }
+
+    [Fact]
+    public void AValuesAnswerMovesTheCylinderAndIsShownByTheOthers()
+    {
+        scene s = Parts(all);
+        s.command("click run");
+        s.command("frames 2");
+        // Cylinder: position (half the stroke), second value; valve, regulator, detector: the
+        // measured value, then port 1 pressurised, port 2 not; accumulator: the two ports; check
+        // valve: its ports, the right one above the left, which seats the ball.
+        Answer(ValuesAnswer((2, new[] { 5000, 1.5 }), (3, new[] { 0, 2.0, 0 }), (6, new[] { 3.5, 2.0, 0, 0 }),
+            (8, new[] { 0, 2.0, 0 }), (7, new[] { 2.0, 0 }), (4, new[] { 0, 0, 0.02 })));
+        s.command("frames 1");
+        var c = D<HydraulicCylinder.datas>(s, 2);
+        Assert.Equal((5000.0, 1.5), (c.position___, c.value2___));
+        Assert.Equal((1, 0), (D<asi_valvehydr.datas>(s, 3).etat1___, D<asi_valvehydr.datas>(s, 3).etat2___));
+        var r = D<HydraulicRegulator.datas>(s, 6);
+        Assert.Equal((3.5, 1, 0), (r.measure___, r.etat1___, r.etat2___));
+        Assert.Equal((1, 0), (D<asi_dethydr.datas>(s, 8).etat1___, D<asi_dethydr.datas>(s, 8).etat2___));
+        Assert.Equal((1, 0), (D<HydraulicAccumulator.datas>(s, 7).etat1___, D<HydraulicAccumulator.datas>(s, 7).etat2___));
+        var m = D<asi_mischydr.datas>(s, 4);
+        Assert.Equal((0, 1, 1), (m.etat1___, m.etat2___, m.closed___));
+        // Drawn: the piston half way (x 25) with its rod, the values as text (the running state's
+        // layer is drawn from the 19th frame of run mode on).
+        s.framems = 0;
+        s.command("frames 20");
+        string svg = s.svg();
+        Assert.Contains("<rect x=\"25\" y=\"8\" width=\"60\" height=\"4\"", svg);
+        Assert.Contains(">1.50</text>", svg);
+        Assert.Contains(">3.50</text>", svg);
+    }
+
+    [Fact]
+    public void TheDetectorSeesTheRodAndTellsTheEngine()
+    {
+        // The detector's roller is where the rod's end comes when the rod is out.
+        scene s = Parts(("cylinderhydr.aco", 0, 0, 10), ("detecthydr.aco", 0, 9, 11));
+        asi a = s.main.asi;
+        s.command("click run");
+        uint id = EngineTests.Records(asi.toyengine[..(int)asi.toyenginelen])[1].Item3;
+        s.command("frames 2");
+        Assert.Equal(0, D<asi_dethydr.datas>(s, 1).value___);
+        Answer(ValuesAnswer((0, new[] { 10000, 0.0 })));
+        Assert.Contains((0x1111AB12u, id, 1.0), Run(a));
+        Assert.Equal(1, D<asi_dethydr.datas>(s, 1).value___);
+        Answer(ValuesAnswer((0, new[] { 0, 0.0 })));
+        Assert.Contains((0x1111AB12u, id, 0.0), Run(a));
+    }
+
+    [Fact]
+    public void ASavedAndReopenedDiagramKeepsEachPartWithItsValues()
+    {
+        string f = Path.GetTempFileName();
+        scene s = Parts(all);
+        // The supply's values typed in its panel (pressures in bar); the others' set in them.
+        asi.setdefunit___(asi.ASI_TECHNOLOGY_HYDR, asi.ASI_PUNIT_BAR);
+        s.command("pointer 5 5 L");
+        s.command("pointer 5 5");
+        s.command("pointer 5 5 L");
+        s.command("pointer 5 5");
+        s.command("frames 2");
+        s.command("type 0 150");
+        s.command("type 1 12.5");
+        s.command("click validate");
+        D<asi_mischydr.datas>(s, 5).resistance___ = 250;
+        D<HydraulicRegulator.datas>(s, 6).pressure___ = 123400;
+        (D<HydraulicAccumulator.datas>(s, 7).pressure___, D<HydraulicAccumulator.datas>(s, 7).volume___) = (7000, 2.5);
+        s.main.asi.asiobjs[3].setconf___(1, null);
+        s.command("save " + f);
+        scene b = new scene();
+        b.command("open " + f);
+        b.command("pointer 700 500");
+        Assert.Equal(s.report().Replace(" selected", ""), b.report().Replace(" selected", ""));
+        Assert.Equal((15000.0, 12.5), (D<asi_alimhydr.datas>(b, 0).pressure___, D<asi_alimhydr.datas>(b, 0).flow___));
+        Assert.Equal((1u, 250.0), (D<asi_mischydr.datas>(b, 5).model___, D<asi_mischydr.datas>(b, 5).resistance___));
+        Assert.Equal(123400.0, D<HydraulicRegulator.datas>(b, 6).pressure___);
+        Assert.Equal((7000.0, 2.5), (D<HydraulicAccumulator.datas>(b, 7).pressure___, D<HydraulicAccumulator.datas>(b, 7).volume___));
+        Assert.Equal(1u, D<asi_valvehydr.datas>(b, 3).model___);
+        File.Delete(f);
+    }
 }
