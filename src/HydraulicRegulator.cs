@@ -90,7 +90,7 @@ public class HydraulicRegulator : asi_stdobj<HydraulicRegulator.datas>
     int v;
     switch (propertie)
     {
-      case 0x202: D.measure___ = Convert.ToDouble(value); D.pleaseredraw___ |= 2; return 1;
+      case 0x202: double m = Convert.ToDouble(value); if (m != D.measure___) { D.measure___ = m; D.pleaseredraw___ |= 2; } return 1;
       case 0x60000000: v = Convert.ToInt32(value); if (v != D.etat1___) { D.etat1___ = v; D.pleaseredraw___ |= 2; } return 1;
       case 0x60000001: v = Convert.ToInt32(value); if (v != D.etat2___) { D.etat2___ = v; D.pleaseredraw___ |= 2; } return 1;
     }

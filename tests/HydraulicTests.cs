@@ -34,17 +34,17 @@ public class HydraulicTests
 
     static T D<T>(scene s, int o) => (T)s.main.asi.asiobjs[o].getD();
 
-    // The records of an init frame, whole: (type, object, the doubles that follow it).
+    // The records of an init frame, which EngineTests.Records checks whole: (type, object, the
+    // doubles that follow each).
     static List<(uint type, uint obj, double[] values)> Records(byte[] b)
     {
-        Assert.Equal(EngineTests.Records(b).Count, BitConverter.ToInt32(b, 16));
+        EngineTests.Records(b);
         var l = new List<(uint, uint, double[])>();
         for (int p = 20; p < b.Length;)
         {
-            int n = (int)BitConverter.ToUInt32(b, p + 16), v = (int)BitConverter.ToUInt32(b, p + 20 + 8 * n);
-            p += 24 + 8 * n;
-            l.Add((BitConverter.ToUInt32(b, p - 24 - 8 * n + 4), BitConverter.ToUInt32(b, p - 24 - 8 * n + 8), Enumerable.Range(0, v).Select(k => BitConverter.ToDouble(b, p + 8 * k)).ToArray()));
-            p += 8 * v;
+            int n = (int)BitConverter.ToUInt32(b, p + 16), v = (int)BitConverter.ToUInt32(b, p + 20 + 8 * n), at = p + 24 + 8 * n;
+            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), Enumerable.Range(0, v).Select(k => BitConverter.ToDouble(b, at + 8 * k)).ToArray()));
+            p = at + 8 * v;
         }
         return l;
     }
