@@ -67,7 +67,8 @@ public class asi_dethydr : asi_stdobj<asi_dethydr.datas>
   }
 
   /// <summary>
-  /// run calls it with eventobject set to this part, whose id the fast event takes.
+  /// The roller's square, in the part's own units, is tested against the others' mechanical
+  /// connexions; run calls this with eventobject set to this part, whose id the fast event takes.
   /// </summary>
   public override void run___(int iEllapsed, ref double[] matrixin, ref double[] matrixout, ref int[] matrixwrite)
   {

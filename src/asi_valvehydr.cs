@@ -4,11 +4,11 @@ using static lorvenor.asi;
 
 /// <summary>
 /// Hydraulic 2/2 valve: one box between two ports, a through arrow when open and two stops when
-/// closed, its drive above it. The drive is the model: 0 a lever that a press on the valve
-/// throws over, 1 a push button that holds it open while pressed and a spring that closes it on
-/// release, its spring drawn below. The valve keeps its position and tells it to the engine by a fast event under its id,
-/// as asi_vannehydr does; the engine takes it by the type 0x80000015 with subtype 0, and a values
-/// answer gives the states of its ports (0x60000000, 0x60000001), drawn on them.
+/// closed, its drive above it. The drive is the model: 0 a lever that a press on the valve throws
+/// over, 1 a push button that holds it open while pressed, with a spring (drawn below) that
+/// closes it on release. The valve keeps its position and tells it to the engine by a fast event
+/// under its id, as asi_vannehydr does; the engine takes it by the type 0x80000015 with subtype 0,
+/// and a values answer gives the states of its ports (0x60000000, 0x60000001), drawn on them.
 /// </summary>
 public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
 {
