@@ -194,6 +194,7 @@ public class HydraulicTests
         s.command("type 0 150");
         s.command("type 1 12.5");
         s.command("click validate");
+        s.command("click close");
         D<asi_mischydr.datas>(s, 5).resistance___ = 250;
         D<HydraulicRegulator.datas>(s, 6).pressure___ = 123400;
         (D<HydraulicAccumulator.datas>(s, 7).pressure___, D<HydraulicAccumulator.datas>(s, 7).volume___) = (7000, 2.5);
