@@ -3,16 +3,6 @@ using static lorvenor.asi;
 // Library parts listed in asi.libasiobjs whose drawing and behaviour are not written yet.
 
 // Pneumatic
-public class asi_alimpneu : asiobj { }
-public class asi_alimechap : asiobj { }
-public class asi_alimobtur : asiobj { }
-public class PneumaticCylinder : asiobj { }
-public class PneumaticValve : asiobj { }
-public class PneumaticRegulator : asiobj { }
-public class PneumaticMisc : asiobj { }
-public class PneumaticDetector : asiobj { }
-public class asi_acup : asiobj { }
-public class asi_manod : asiobj { }
 
 // Electrical
 public class asi_contact : asiobj { }

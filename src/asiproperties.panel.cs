@@ -76,6 +76,15 @@ public partial class asiproperties : MonoBehaviour
         new fielddesc { aclass = typeof(asi_receptpneu), varname = "possymbol___", label = "Position symbol", type = Fieldtype._str },
         new fielddesc { aclass = typeof(asi_vannepneu), varname = "seuilpression___", label = "Threshold ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
         // Pneumatic parts
+        new fielddesc { aclass = typeof(asi_alimpneu), varname = "pression___", label = "Pressure ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
+        new fielddesc { aclass = typeof(PneumaticCylinder), varname = "seuilpression___", label = "Threshold ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
+        new fielddesc { aclass = typeof(PneumaticValve), varname = "drive1___", label = "Left drive (1 spring, 2 button, 3 pilot, 4 symbol, 17 lever)", type = Fieldtype._int },
+        new fielddesc { aclass = typeof(PneumaticValve), varname = "drive2___", label = "Right drive (1 spring, 2 button, 3 pilot, 4 symbol, 17 lever)", type = Fieldtype._int },
+        new fielddesc { aclass = typeof(PneumaticValve), varname = "seuilpression___", label = "Pilot threshold ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
+        new fielddesc { aclass = typeof(PneumaticValve), varname = "symbol1___", label = "Left symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(PneumaticValve), varname = "symbol2___", label = "Right symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(PneumaticRegulator), varname = "pression___", label = "Pressure ([PU])", type = Fieldtype._doublepressureregulpneu, techno = asi.ASI_TECHNOLOGY_PNEU },
+        new fielddesc { aclass = typeof(asi_acup), varname = "pression___", label = "Pressure ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_PNEU },
 
         // Electrical parts
 
