@@ -46,8 +46,8 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
   // Push button held or lever thrown, at the left (1) and right (2) ends.
   private readonly int[] held = new int[3];
 
-  private string[] M => models[D.model___];
-  private int npos => M.Length - 2;
+  private string[] table => models[D.model___];
+  private int npos => table.Length - 2;
   private int width => 40 + 40 * npos;
   // The boxes from left to right: position 1, the rest, then position 2.
   private static int boxx(int pos) => 20 + 40 * (pos == 1 ? 0 : pos == 0 ? 1 : 2);
@@ -80,8 +80,8 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
     for (int row = 0; row < 2; row++)
       for (int k = 0; k < 3; k++)
       {
-        if (M[row][k] == '.') continue;
-        if (M[row][k] == c) { x = 10 * (k + 1); y = 10 + 20 * row; return n; }
+        if (table[row][k] == '.') continue;
+        if (table[row][k] == c) { x = 10 * (k + 1); y = 10 + 20 * row; return n; }
         n++;
       }
     return n;
@@ -96,8 +96,8 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
     {
       int bx = boxx(pos);
       Rectangle_(rotation, bx, 10, bx + 40, 30);
-      string joins = M[2 + pos];
-      foreach (char c in M[0] + M[1])
+      string joins = table[2 + pos];
+      foreach (char c in table[0] + table[1])
       {
         if (c == '.') continue;
         port(c, out int x, out int y);
@@ -221,7 +221,7 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
     }
     for (int i = 0; i < nports; i++)
       matrixwrite[i] = ASI_MATRIX_BLOCK;
-    foreach (string j in M[2 + pos].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+    foreach (string j in table[2 + pos].Split(' ', StringSplitOptions.RemoveEmptyEntries))
     {
       int i1 = port(j[0], out _, out _), i2 = port(j[1], out _, out _);
       matrixwrite[i1] = ASI_MATRIX_CONNECT;
@@ -236,7 +236,7 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
   public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
   {
     int n = 0;
-    foreach (char c in M[0] + M[1])
+    foreach (char c in table[0] + table[1])
     {
       if (c == '.') continue;
       port(c, out int x, out int y);
