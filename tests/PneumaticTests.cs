@@ -68,8 +68,8 @@ public class PneumaticTests
         var c = Circuit("exhaust.aco");
         s.command("click run");
         Assert.Equal("0.0000 bar", Probe(80, 100));
-        // Pressed on the button, then the pointer goes to the chamber's port still pressed.
-        // The probe is hidden while the button is held: the chamber's state is read instead.
+        // The probe is hidden while the button is held: the chamber's state is read instead. The
+        // release empties the chamber through the exhaust and the spring brings the rod back.
         s.command("pointer 10 120 L");
         s.command("frames 8");
         Assert.Equal((1, 30), (c.D.etat1___, c.D.position___));
@@ -80,6 +80,7 @@ public class PneumaticTests
     [Fact]
     public void APlugOnTheExhaustPortKeepsTheChamberFullAndTheRodOut()
     {
+        // As above, but nothing vents the chamber on release.
         var c = Circuit("plug.aco");
         s.command("click run");
         s.command("pointer 10 120 L");
