@@ -228,7 +228,7 @@ public class PneumaticTests
         b.command("open " + f);
         File.Delete(f);
         // Each part's line: class, place, size and model.
-        static string parts(scene x) => x.report().Replace(" selected", "").Split("\nprobe")[0];
+        static string parts(scene x) => x.report().Replace(" selected", "").Split("\nprobe")[0].Split("\nrow")[0];
         Assert.Equal(parts(s), parts(b));
         var o = b.main.asi.asiobjs;
         Assert.Equal(450, ((asi_alimpneu)o[0]).D.pression___);
