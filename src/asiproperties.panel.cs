@@ -78,6 +78,9 @@ public partial class asiproperties : MonoBehaviour
         // Pneumatic parts
 
         // Electrical parts
+        new fielddesc { aclass = typeof(asi_alimv), varname = "tension___", label = "Voltage (V)", type = Fieldtype._double, txtformat = "0.0" },
+        new fielddesc { aclass = typeof(asi_conn), varname = "symbol___", label = "Name", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(asi_conn), varname = "refsymbol___", label = "Joined to", type = Fieldtype._str },
 
         // Hydraulic parts
 

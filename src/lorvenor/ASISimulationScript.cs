@@ -360,7 +360,7 @@ namespace lorvenor
 		 break;
 		case 5:
 		 bytescount+=48;
-		 string planevalref=getstrproperty(o,1342177280);
+		 string planevalref=getstrproperty(o,1177);
 		 int vss=-1;
 		 // search another object with the same name
 		 if(planevalref!=null && planevalref!="")
@@ -894,7 +894,7 @@ namespace lorvenor
 		 // search the file object with this name
 		 for(int k=0;k<maxo;k++)
 		  {
-		   if(getintproperty(k,1432778632)==-1073741806 && getstrproperty(k,1280)==planevalref)
+		   if(planevalref!=null && planevalref!="" && getintproperty(k,1432778632)==-1073741806 && getstrproperty(k,1280)==planevalref)
 		    vss=k;
 		  }
 		 addyo_e(reason,o,ref gbbe,ref ooky,Y_ECON,o,1u,connexionx,connexiony,2u,false);
@@ -903,7 +903,7 @@ namespace lorvenor
 		 if(vss!=-1)
 		  {
 		   uint ref_yc=0;
-		   getmatrixconnexions((uint)o,ref ref_yc,ref connexionx2,ref connexiony2,ref technology2);
+		   getmatrixconnexions((uint)vss,ref ref_yc,ref connexionx2,ref connexiony2,ref technology2);
 		   connexionx[1]=connexionx2[0];
 		   connexiony[1]=connexiony2[0];
 		   addyo_e(reason,o,ref gbbe,ref ooky,ElementResistor,o,2u,connexionx,connexiony,1u,false);

@@ -1,0 +1,105 @@
+using System;
+using System.Runtime.InteropServices;
+using lorvenor;
+using static lorvenor.asi;
+
+[StructLayout(LayoutKind.Sequential, Pack = 8)]
+public class asi_lightdatas : asi_stddatas
+{
+  /// <summary>
+  /// -1 unknown (till the engine's first values), 0 off, 1 lit.
+  /// </summary>
+  public int lit___;
+}
+
+/// <summary>
+/// A light: a circle crossed, between two points. The engine is told of it as an output
+/// (0x8000000C, subtype 0); the measured value of its values answer (0x202) lights it when it is
+/// above 0.01 either way, the threshold the answer's own states use.
+/// </summary>
+public class asi_light : asi_stdobj<asi_lightdatas>
+{
+  public override IntPtr dllinit___(asi asi, ref uint datasize)
+  {
+    D.largeur___ = 40;
+    D.hauteur___ = 20;
+    D.lit___ = -1;
+    return base.dllinit___(asi, ref datasize);
+  }
+
+  public override void init___()
+  {
+    base.init___();
+    D.lit___ = -1;
+    D.pleaseredraw___ |= ONLYVISUALISATION;
+  }
+
+  void bulb(int rotation)
+  {
+    SelectObject(GetStockObject(NULL_BRUSH));
+    Ellipse_(rotation, 10, 0, 30, 20);
+    MoveToEx_(rotation, 13, 3, null);
+    LineTo_(rotation, 27, 17);
+    MoveToEx_(rotation, 27, 3, null);
+    LineTo_(rotation, 13, 17);
+  }
+
+  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  {
+    D.pleaseredraw___ &= 254;
+    resetminmax();
+    SelectObject(staticpen);
+    MoveToEx_(rotation, 0, 10, null);
+    LineTo_(rotation, 10, 10);
+    MoveToEx_(rotation, 30, 10, null);
+    LineTo_(rotation, 40, 10);
+    bulb(rotation);
+  }
+
+  public override void visudraw___(gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
+  {
+    D.pleaseredraw___ &= 253;
+    SelectObject(D.lit___ == 1 ? truepen : D.lit___ == 0 ? falsepen : unknowpen);
+    bulb(rotation);
+  }
+
+  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
+  {
+    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
+    connexionsx[0] = 0;
+    connexionsy[0] = 10;
+    connexiontype[1] = ASI_TECHNOLOGY_ELEC;
+    connexionsx[1] = 40;
+    connexionsy[1] = 10;
+    nconnexion[0] = 2;
+  }
+
+  public override int getproperties___(int propertie, ref object value)
+  {
+    switch (propertie)
+    {
+      case ASIOBJ + NPARAM + READONLY: value = 0x8000000Cu; return 1;
+      case ASIOBJ + TYPE + READONLY: value = 0; return 1;
+    }
+    return base.getproperties___(propertie, ref value);
+  }
+
+  public override int setproperties___(int propertie, object value)
+  {
+    switch (propertie)
+    {
+      case LARGEUR:
+      case HAUTEUR:
+        return 0;
+      case (int)propertyfield.DATA_SIGNEDFLOAT:
+        int lit = Math.Abs(Convert.ToDouble(value)) > 0.01 ? 1 : 0;
+        if (lit != D.lit___)
+        {
+          D.lit___ = lit;
+          D.pleaseredraw___ |= ONLYVISUALISATION;
+        }
+        return 1;
+    }
+    return base.setproperties___(propertie, value);
+  }
+}
