@@ -45,10 +45,11 @@ public class asi_conn : asi_stdobj<asi_conndatas>
     LineTo_(rotation, 6, 10);
     Rect rect = new Rect();
     SetBkMode(0);
+    string name = tostr(D.symbol___), joined = tostr(D.refsymbol___);
     SetRect(ref rect, -10, -10, 30, 2);
-    DrawText_(rotation, tostr(D.symbol___), tostr(D.symbol___).Length, ref rect, 293u);
+    DrawText_(rotation, name, name.Length, ref rect, 293u);
     SetRect(ref rect, -10, 18, 30, 30);
-    DrawText_(rotation, tostr(D.refsymbol___), tostr(D.refsymbol___).Length, ref rect, 293u);
+    DrawText_(rotation, joined, joined.Length, ref rect, 293u);
   }
 
   public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)

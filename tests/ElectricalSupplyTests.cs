@@ -83,29 +83,45 @@ public class ElectricalSupplyTests
         return b.ToArray();
     }
 
-    [Fact]
-    public void EachPartAddsItsRecordToTheElectricalInitFrame()
+    // Run mode's _e init frame for All(), record by record, with nothing logged on the way.
+    static List<(uint type, uint o, (int, int)[] pts, string v)> InitRecords()
     {
         var err = new StringWriter();
         Console.SetError(err);
         scene s = All();
         s.command("click run");
         var r = Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
+        Assert.Equal("", err.ToString());
+        return r;
+    }
+
+    [Fact]
+    public void EachSupplyTheLightAndTheDiodeAddTheirRecordToTheElectricalInitFrame()
+    {
+        var r = InitRecords();
         // DC sources (0) at 24 V, 0 V, N at 0 V and the typed 5 V; AC phases (1) at 220 V with the
         // frequency and their phase; the light an output (6) of subtype 0; the diode (13).
-        // Connections (16), subtype 5 and the object bearing the joined name: none for A, A for
-        // the second, which adds a resistor (2) from its point to A's.
         string f = " " + asi.YacFrequency + " ";
         var want = new (uint, uint, string)[]
         {
             (0, 0, "24"), (0, 1, "0"), (1, 2, "220" + f + "0"), (1, 3, "220" + f + "120"), (1, 4, "220" + f + "240"),
-            (0, 5, "0"), (0, 6, "5"), (6, 7, "0 0"), (13, 8, "0"), (16, 9, "5 -1"), (16, 10, "5 9"), (2, 10, "100000000")
+            (0, 5, "0"), (0, 6, "5"), (6, 7, "0 0"), (13, 8, "0")
         };
-        Assert.Equal(want, r.ConvertAll(x => (x.type, x.o, x.v)));
+        Assert.Equal(want, r.GetRange(0, 9).ConvertAll(x => (x.type, x.o, x.v)));
         Assert.Equal(new[] { (1, 2) }, r[0].pts);
         Assert.Equal(new[] { (40, 1), (44, 1) }, r[7].pts);
+    }
+
+    [Fact]
+    public void AConnectionIsJoinedToTheOneBearingTheNameItIsGivenThroughAResistor()
+    {
+        var r = InitRecords();
+        // Connections (16) with subtype 5 and the object bearing the joined name: none for A,
+        // whose joined name is empty, A for the second, which adds a resistor (2) from its point
+        // to A's.
+        Assert.Equal(new (uint, uint, string)[] { (16, 9, "5 -1"), (16, 10, "5 9"), (2, 10, "100000000") },
+                     r.GetRange(9, r.Count - 9).ConvertAll(x => (x.type, x.o, x.v)));
         Assert.Equal(new[] { (50, 11), (50, 1) }, r[11].pts);
-        Assert.Equal("", err.ToString());
     }
 
     [Fact]
