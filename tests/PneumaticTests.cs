@@ -98,6 +98,8 @@ public class PneumaticTests
         // Its roller at (162,66)-(170,74), where the rod's end comes past 20; a supply on its P.
         Part<PneumaticDetector>("detect.aco", 14, 5);
         Part<asi_alimpneu>("alimpneu.aco", 14, 9);
+        // A motor elsewhere, whose mechanical point the detector asks for too.
+        Part<asi_receptpneu>("recepteur.aco", 30, 30);
         s.command("click run");
         Assert.Equal("0.0000 bar", Probe(150, 50));
         foreach (string a in new[] { "6.00 bar", "0.0000 bar" })

@@ -537,9 +537,9 @@ namespace lorvenor
                 // Every object is tested, including num itself.
                 for (uint i = 0U; i < objectNumber; i += 1U)
                 {
-                    // Holds up to 128 entries. An override of getmecconnexion___ must supply the
-                    // Rect instances it reports, because the slots start as null.
-                    Rect[] rects = new Rect[128];
+                    // Holds up to 128 entries, each a Rect that an override of getmecconnexion___
+                    // fills in.
+                    Rect[] rects = Array.ConvertAll(new Rect[128], r => new Rect());
                     int nconnexion = 0;
                     gasi.asiobjs[(int)i].getmecconnexion___(ref nconnexion, ref rects);
                     // The position, orientation and size variables are overwritten with the values
