@@ -39,12 +39,3 @@ public class asi_mischydr : asiobj { }
 public class HydraulicRegulator : asiobj { }
 public class HydraulicAccumulator : asiobj { }
 public class asi_dethydr : asiobj { }
-
-// Logic and display
-public class SevenSegment : asiobj { }
-public class asi_affi : asiobj { }
-public class asi_rcod : asiobj { }
-public class asi_comp4 : asiobj { }
-public class asi_compt : asiobj { }
-public class asi_logic : asiobj { }
-public class asi_logice : asiobj { }

@@ -82,6 +82,11 @@ public partial class asiproperties : MonoBehaviour
         // Hydraulic parts
 
         // Logic and display parts
+        new fielddesc { aclass = typeof(asi_rcod), varname = "setting___", label = "Setting", type = Fieldtype._uint, min = 0u, max = 9u },
+        new fielddesc { aclass = typeof(asi_affi), varname = "resistance___", label = "Resistance (ohm)", type = Fieldtype._double },
+        new fielddesc { aclass = typeof(asi_compt), varname = "preset___", label = "Preset", type = Fieldtype._int, min = 0, max = 9999 },
+        new fielddesc { aclass = typeof(asi_logic), varname = "ninputs___", label = "Inputs", type = Fieldtype._uint, min = 2u, max = 8u },
+        new fielddesc { aclass = typeof(asi_logice), varname = "ninputs___", label = "Inputs", type = Fieldtype._uint, min = 2u, max = 8u },
 
     };
     asi myasi;
