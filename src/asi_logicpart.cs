@@ -85,10 +85,11 @@ public abstract class asi_logicpart<T> : asi_stdobj<T> where T : asi_logicdatas,
     foreach (var p in pins())
     {
       stub(rotation, p.x, p.y);
+      // A character is 6 wide: the label starts or ends 2 inside the box.
       if (p.x == 0)
-        text(rotation, p.label, 12, p.y - 4, 22, p.y + 4);
+        text(rotation, p.label, 12, p.y - 4, 12 + 6 * p.label.Length, p.y + 4);
       else
-        text(rotation, p.label, p.x - 24, p.y - 4, p.x - 12, p.y + 4);
+        text(rotation, p.label, p.x - 12 - 6 * p.label.Length, p.y - 4, p.x - 12, p.y + 4);
     }
     drawinside(staticpen, connexionpen, rotation);
   }
