@@ -15,8 +15,6 @@ public class asi_acup : asiobj { }
 public class asi_manod : asiobj { }
 
 // Electrical
-public class asi_contact : asiobj { }
-public class asi_coil : asiobj { }
 public class asi_alim24v : asiobj { }
 public class asi_alim0v : asiobj { }
 public class asi_aliml1 : asiobj { }
@@ -26,8 +24,6 @@ public class asi_alimn : asiobj { }
 public class asi_alimv : asiobj { }
 public class asi_light : asiobj { }
 public class asi_diode : asiobj { }
-public class Motor : asiobj { }
-public class asi_inpu : asiobj { }
 public class asi_conn : asiobj { }
 
 // Hydraulic

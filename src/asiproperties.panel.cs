@@ -78,6 +78,10 @@ public partial class asiproperties : MonoBehaviour
         // Pneumatic parts
 
         // Electrical parts
+        new fielddesc { aclass = typeof(asi_coil), varname = "symbol___", label = "Symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(asi_contact), varname = "symbol___", label = "Symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(Motor), varname = "voltage___", label = "Voltage (V)", type = Fieldtype._double, txtformat = "0.0" },
+        new fielddesc { aclass = typeof(Motor), varname = "speed___", label = "Speed (rpm)", type = Fieldtype._double, txtformat = "0" },
 
         // Hydraulic parts
 
