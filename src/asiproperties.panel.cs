@@ -90,6 +90,10 @@ public partial class asiproperties : MonoBehaviour
         new fielddesc { aclass = typeof(asi_alimv), varname = "tension___", label = "Voltage (V)", type = Fieldtype._double, txtformat = "0.0" },
         new fielddesc { aclass = typeof(asi_conn), varname = "symbol___", label = "Name", type = Fieldtype._str },
         new fielddesc { aclass = typeof(asi_conn), varname = "refsymbol___", label = "Joined to", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(asi_coil), varname = "symbol___", label = "Symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(asi_contact), varname = "symbol___", label = "Symbol", type = Fieldtype._str },
+        new fielddesc { aclass = typeof(Motor), varname = "voltage___", label = "Voltage (V)", type = Fieldtype._double, txtformat = "0.0" },
+        new fielddesc { aclass = typeof(Motor), varname = "speed___", label = "Speed (rpm)", type = Fieldtype._double, txtformat = "0" },
 
         // Hydraulic parts
         new fielddesc { aclass = typeof(asi_alimhydr), varname = "pressure___", label = "Pressure ([PU])", type = Fieldtype._doublepressure, techno = asi.ASI_TECHNOLOGY_HYDR },
