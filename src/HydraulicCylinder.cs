@@ -10,16 +10,20 @@ using static lorvenor.asi;
 /// that stroke) and a second value (0x66000001), shown beside the rod. The rod's end is the
 /// cylinder's mechanical connexion, which detectors see.
 /// </summary>
-public class HydraulicCylinder : asi_stdobj<HydraulicCylinder.datas>
+public class HydraulicCylinder : asi_hydrpart<HydraulicCylinder.datas>
 {
   const double STROKE = 10000;
 
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_hydrdatas
   {
     public double position___;
     public double value2___;
   }
+
+  public HydraulicCylinder() : base(110, 30, 0, (10, 30, 10, 20)) { }
+
+  protected override uint type() => 0x80000016u;
 
   // The piston's x: 5 retracted, 45 out.
   int piston()
@@ -27,15 +31,9 @@ public class HydraulicCylinder : asi_stdobj<HydraulicCylinder.datas>
     return 5 + (int)(40 * Math.Min(Math.Max(D.position___ / STROKE, 0), 1));
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(gdiobj mobilpen, int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
-    SelectObject(GetStockObject(NULL_BRUSH));
     Rectangle_(rotation, 0, 0, 60, 20);
-    MoveToEx_(rotation, 10, 20, null);
-    LineTo_(rotation, 10, 30);
     int x = piston();
     SelectObject(mobilpen);
     MoveToEx_(rotation, x, 0, null);
@@ -49,19 +47,8 @@ public class HydraulicCylinder : asi_stdobj<HydraulicCylinder.datas>
 
   public override void visudraw___(gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
   {
-    D.pleaseredraw___ &= 0xFD;
-    string text = D.value2___.ToString("0.00");
-    SetBkMode(0);
-    SetTextColor(RGB(0, 0, 0));
-    gasi.TextOut_(rotation, 65, 15, text, text.Length);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[0] = 10;
-    connexionsy[0] = 30;
-    nconnexion[0] = 1;
+    base.visudraw___(truepen, falsepen, unknowpen, rotation);
+    text(rotation, 65, 15, D.value2___);
   }
 
   public override void getmecconnexion___(ref int nconnexion, ref Rect[] rectconn)
@@ -71,51 +58,20 @@ public class HydraulicCylinder : asi_stdobj<HydraulicCylinder.datas>
     nconnexion = 1;
   }
 
-  public override int getproperties___(int propertie, ref object value)
-  {
-    if (propertie == (int)propertyname.type___)
-    {
-      value = 0x80000016u;
-      return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
   public override int setproperties___(int propertie, object value)
   {
     switch (propertie)
     {
-      case 0x66000000:
-        double p = Convert.ToDouble(value);
-        if (p != D.position___)
-        {
-          D.position___ = p;
-          D.pleaseredraw___ |= 3;
-        }
-        return 1;
-      case 0x66000001:
-        double v = Convert.ToDouble(value);
-        if (v != D.value2___)
-        {
-          D.value2___ = v;
-          D.pleaseredraw___ |= 2;
-        }
-        return 1;
+      case 0x66000000: return set(ref D.position___, Convert.ToDouble(value), 3);
+      case 0x66000001: return set(ref D.value2___, Convert.ToDouble(value), 2);
     }
     return base.setproperties___(propertie, value);
   }
 
   public override void init___()
   {
-    D.pleaseredraw___ |= 3;
+    base.init___();
     D.position___ = 0;
     D.value2___ = 0;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 110;
-    D.hauteur___ = 30;
-    return base.dllinit___(asi, ref datasize);
   }
 }

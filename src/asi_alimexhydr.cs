@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using lorvenor;
 using static lorvenor.asi;
 
@@ -7,43 +6,17 @@ using static lorvenor.asi;
 /// dips into. The engine takes it by the type 0x80000001, which inityengine writes as a reservoir
 /// at the port.
 /// </summary>
-public class asi_alimexhydr : asi_stdobj<asi_stddatas>
+public class asi_alimexhydr : asi_hydrpart<asi_hydrdatas>
 {
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  public asi_alimexhydr() : base(20, 20, 0, (10, 0, 10, 16)) { }
+
+  protected override uint type() => 0x80000001u;
+
+  protected override void symbol(gdiobj mobilpen, int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 8, null);
     LineTo_(rotation, 0, 20);
     LineTo_(rotation, 20, 20);
     LineTo_(rotation, 20, 8);
-    MoveToEx_(rotation, 10, 0, null);
-    LineTo_(rotation, 10, 16);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[0] = 10;
-    connexionsy[0] = 0;
-    nconnexion[0] = 1;
-  }
-
-  public override int getproperties___(int propertie, ref object value)
-  {
-    if (propertie == (int)propertyname.type___)
-    {
-      value = 0x80000001u;
-      return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
-  public override System.IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 20;
-    return base.dllinit___(asi, ref datasize);
   }
 }

@@ -11,28 +11,21 @@ using static lorvenor.asi;
 /// whether the left port's pressure is under the right one's (0x60000002): the ball then sits on
 /// its seat.
 /// </summary>
-public class asi_mischydr : asi_stdobj<asi_mischydr.datas>
+public class asi_mischydr : asi_hydrpart<asi_mischydr.datas>
 {
-  const int NMODELS = 2;
-
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_hydrdatas
   {
-    public uint model___;
     public double resistance___;
-    public int etat1___, etat2___, closed___;
+    public int closed___;
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  public asi_mischydr() : base(40, 20, 2, (0, 10, 10, 10), (40, 10, 30, 10)) { }
+
+  protected override uint type() => D.model___ == 0 ? 0x80000008u : 0x80000003u;
+
+  protected override void symbol(gdiobj mobilpen, int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
-    SelectObject(GetStockObject(NULL_BRUSH));
-    MoveToEx_(rotation, 0, 10, null);
-    LineTo_(rotation, 10, 10);
-    MoveToEx_(rotation, 30, 10, null);
-    LineTo_(rotation, 40, 10);
     if (D.model___ == 0)
     {
       int x = D.closed___ == 1 ? 16 : 11;
@@ -58,78 +51,32 @@ public class asi_mischydr : asi_stdobj<asi_mischydr.datas>
     }
   }
 
-  public override void visudraw___(gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
-  {
-    D.pleaseredraw___ &= 0xFD;
-    SelectObject(D.etat1___ < 0 ? unknowpen : D.etat1___ != 0 ? truepen : falsepen);
-    MoveToEx_(rotation, 0, 10, null);
-    LineTo_(rotation, 10, 10);
-    SelectObject(D.etat2___ < 0 ? unknowpen : D.etat2___ != 0 ? truepen : falsepen);
-    MoveToEx_(rotation, 30, 10, null);
-    LineTo_(rotation, 40, 10);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    connexiontype[1] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[1] = 40;
-    connexionsy[1] = 10;
-    nconnexion[0] = 2;
-  }
-
   public override int getproperties___(int propertie, ref object value)
   {
-    switch (propertie)
+    if (propertie == 0x101)
     {
-      case (int)propertyname.type___: value = D.model___ == 0 ? 0x80000008u : 0x80000003u; return 1;
-      case 0x101: value = D.resistance___; return 1;
+      value = D.resistance___;
+      return 1;
     }
     return base.getproperties___(propertie, ref value);
   }
 
   public override int setproperties___(int propertie, object value)
   {
-    int v;
-    switch (propertie)
-    {
-      case 0x60000000: v = Convert.ToInt32(value); if (v != D.etat1___) { D.etat1___ = v; D.pleaseredraw___ |= 2; } return 1;
-      case 0x60000001: v = Convert.ToInt32(value); if (v != D.etat2___) { D.etat2___ = v; D.pleaseredraw___ |= 2; } return 1;
-      case 0x60000002: v = Convert.ToInt32(value); if (v != D.closed___) { D.closed___ = v; D.pleaseredraw___ |= 3; } return 1;
-    }
+    if (propertie == 0x60000002)
+      return set(ref D.closed___, Convert.ToInt32(value), 3);
     return base.setproperties___(propertie, value);
   }
 
   public override void init___()
   {
-    D.pleaseredraw___ |= 3;
-    D.etat1___ = -1;
-    D.etat2___ = -1;
+    base.init___();
     D.closed___ = 0;
   }
 
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 40;
-    D.hauteur___ = 20;
     D.resistance___ = 100;
     return base.dllinit___(asi, ref datasize);
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = NMODELS;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___) return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }

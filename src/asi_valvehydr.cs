@@ -10,28 +10,20 @@ using static lorvenor.asi;
 /// under its id, as asi_vannehydr does; the engine takes it by the type 0x80000015 with subtype 0,
 /// and a values answer gives the states of its ports (0x60000000, 0x60000001), drawn on them.
 /// </summary>
-public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
+public class asi_valvehydr : asi_hydrpart<asi_valvehydr.datas>
 {
-  const int NMODELS = 2;
-
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_hydrdatas
   {
-    public uint model___;
     public int position___;
-    public int etat1___, etat2___;
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  public asi_valvehydr() : base(50, 40, 2, (0, 20, 10, 20), (50, 20, 40, 20)) { }
+
+  protected override uint type() => 0x80000015u;
+
+  protected override void symbol(gdiobj mobilpen, int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
-    SelectObject(GetStockObject(NULL_BRUSH));
-    MoveToEx_(rotation, 0, 20, null);
-    LineTo_(rotation, 10, 20);
-    MoveToEx_(rotation, 40, 20, null);
-    LineTo_(rotation, 50, 20);
     Rectangle_(rotation, 10, 10, 40, 30);
     MoveToEx_(rotation, 25, 10, null);
     LineTo_(rotation, 25, 5);
@@ -49,10 +41,7 @@ public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
     {
       MoveToEx_(rotation, 10, 20, null);
       LineTo_(rotation, 40, 20);
-      decimal[,] p = { { 33, 16 }, { 40, 20 }, { 33, 24 } };
-      SelectObject(GetStockObject(BLACK_BRUSH));
-      Polygon_(rotation, p, 3);
-      SelectObject(GetStockObject(NULL_BRUSH));
+      filled(rotation, new decimal[,] { { 33, 16 }, { 40, 20 }, { 33, 24 } });
     }
     else
     {
@@ -65,28 +54,6 @@ public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
       MoveToEx_(rotation, 32, 15, null);
       LineTo_(rotation, 32, 25);
     }
-  }
-
-  public override void visudraw___(gdiobj truepen, gdiobj falsepen, gdiobj unknowpen, int rotation)
-  {
-    D.pleaseredraw___ &= 0xFD;
-    SelectObject(D.etat1___ < 0 ? unknowpen : D.etat1___ != 0 ? truepen : falsepen);
-    MoveToEx_(rotation, 0, 20, null);
-    LineTo_(rotation, 10, 20);
-    SelectObject(D.etat2___ < 0 ? unknowpen : D.etat2___ != 0 ? truepen : falsepen);
-    MoveToEx_(rotation, 40, 20, null);
-    LineTo_(rotation, 50, 20);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[0] = 0;
-    connexionsy[0] = 20;
-    connexiontype[1] = ASI_TECHNOLOGY_HYDR;
-    connexionsx[1] = 50;
-    connexionsy[1] = 20;
-    nconnexion[0] = 2;
   }
 
   public override void getactionzones___(int rotation, ref decimal[] nactionzones, ref int[] rect, ref int[] id)
@@ -119,54 +86,9 @@ public class asi_valvehydr : asi_stdobj<asi_valvehydr.datas>
     }
   }
 
-  public override int getproperties___(int propertie, ref object value)
-  {
-    if (propertie == (int)propertyname.type___)
-    {
-      value = 0x80000015u;
-      return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
-  public override int setproperties___(int propertie, object value)
-  {
-    int v;
-    switch (propertie)
-    {
-      case 0x60000000: v = System.Convert.ToInt32(value); if (v != D.etat1___) { D.etat1___ = v; D.pleaseredraw___ |= 2; } return 1;
-      case 0x60000001: v = System.Convert.ToInt32(value); if (v != D.etat2___) { D.etat2___ = v; D.pleaseredraw___ |= 2; } return 1;
-    }
-    return base.setproperties___(propertie, value);
-  }
-
   public override void init___()
   {
-    D.pleaseredraw___ |= 3;
+    base.init___();
     D.position___ = 0;
-    D.etat1___ = -1;
-    D.etat2___ = -1;
-  }
-
-  public override System.IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 50;
-    D.hauteur___ = 40;
-    return base.dllinit___(asi, ref datasize);
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = NMODELS;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___) return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }
