@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 using lorvenor;
 using static lorvenor.asi;
@@ -14,8 +13,8 @@ public class HydraulicAccumulator : asi_hydrpart<HydraulicAccumulator.datas>
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_hydrdatas
   {
-    public double pressure___; // hundredths of a bar, as the panel's pressures
-    public double volume___;
+    public double pressure___ = 5000; // hundredths of a bar, as the panel's pressures
+    public double volume___ = 1;
   }
 
   public HydraulicAccumulator() : base(30, 40, 1, (0, 40, 15, 40), (30, 40, 15, 40)) { }
@@ -39,12 +38,5 @@ public class HydraulicAccumulator : asi_hydrpart<HydraulicAccumulator.datas>
       case 0x500: value = D.volume___; return 1;
     }
     return base.getproperties___(propertie, ref value);
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.pressure___ = 5000;
-    D.volume___ = 1;
-    return base.dllinit___(asi, ref datasize);
   }
 }

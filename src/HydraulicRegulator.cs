@@ -15,7 +15,7 @@ public class HydraulicRegulator : asi_hydrpart<HydraulicRegulator.datas>
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_hydrdatas
   {
-    public double pressure___; // ten-thousandths of a bar, as the panel's regulator pressures
+    public double pressure___ = 500000; // ten-thousandths of a bar, as the panel's regulator pressures
     public double measure___;
   }
 
@@ -67,11 +67,5 @@ public class HydraulicRegulator : asi_hydrpart<HydraulicRegulator.datas>
   {
     base.init___();
     D.measure___ = 0;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.pressure___ = 500000;
-    return base.dllinit___(asi, ref datasize);
   }
 }

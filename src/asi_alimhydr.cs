@@ -13,8 +13,8 @@ public class asi_alimhydr : asi_hydrpart<asi_alimhydr.datas>
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_hydrdatas
   {
-    public double pressure___; // hundredths of a bar, as the panel's pressures
-    public double flow___;
+    public double pressure___ = 10000; // hundredths of a bar, as the panel's pressures
+    public double flow___ = 10;
   }
 
   public asi_alimhydr() : base(20, 30, 1, (10, 30, 10, 20)) { }
@@ -35,12 +35,5 @@ public class asi_alimhydr : asi_hydrpart<asi_alimhydr.datas>
       case 0x500: value = D.flow___; return 1;
     }
     return base.getproperties___(propertie, ref value);
-  }
-
-  public override System.IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.pressure___ = 10000;
-    D.flow___ = 10;
-    return base.dllinit___(asi, ref datasize);
   }
 }

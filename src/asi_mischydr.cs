@@ -16,7 +16,7 @@ public class asi_mischydr : asi_hydrpart<asi_mischydr.datas>
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_hydrdatas
   {
-    public double resistance___;
+    public double resistance___ = 100;
     public int closed___;
   }
 
@@ -72,11 +72,5 @@ public class asi_mischydr : asi_hydrpart<asi_mischydr.datas>
   {
     base.init___();
     D.closed___ = 0;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.resistance___ = 100;
-    return base.dllinit___(asi, ref datasize);
   }
 }
