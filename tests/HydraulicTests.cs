@@ -12,19 +12,12 @@ public class HydraulicTests
 {
     readonly StringWriter err = new StringWriter();
 
-    // Parts by .aco name and model, each put at a grid position, as in LinkTests.
+    // Parts by .aco name and model, each put at a grid position, by LinkTests' helper.
     scene Parts(params (string aco, uint model, int x, int y)[] parts)
     {
         Console.SetError(err);
-        scene s = new scene { framems = 60 };
-        asi a = s.main.asi;
-        for (int i = 0; i < parts.Length; i++)
-        {
-            s.command("add " + parts[i].aco);
-            a.SetObjectPos((uint)i, parts[i].x, parts[i].y, 0);
-            a.asiobjs[i].setconf___(parts[i].model, null);
-            a.asiobjs[i].init___();
-        }
+        scene s = LinkTests.Parts(parts);
+        s.framems = 60;
         return s;
     }
 

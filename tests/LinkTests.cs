@@ -6,7 +6,7 @@ using Xunit;
 public class LinkTests
 {
     // Parts by .aco name and model, each put at a grid position.
-    static scene Parts(params (string aco, uint model, int x, int y)[] parts)
+    internal static scene Parts(params (string aco, uint model, int x, int y)[] parts)
     {
         scene s = new scene();
         asi a = s.main.asi;
