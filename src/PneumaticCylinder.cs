@@ -10,9 +10,8 @@ using static lorvenor.asi;
 /// spring return: out while its one port is above the threshold, else back. The rod moves one
 /// unit a step over a stroke of 30, and its end shows to detectors as a mechanical connexion.
 /// </summary>
-public class PneumaticCylinder : asi_stdobj<PneumaticCylinder.datas>
+public class PneumaticCylinder : asi_pneupart<PneumaticCylinder.datas>
 {
-  private const int NMODELS = 2;
   private const int COURSE = 30;
 
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
@@ -24,10 +23,12 @@ public class PneumaticCylinder : asi_stdobj<PneumaticCylinder.datas>
     public int etat1___, etat2___;
   }
 
+  public PneumaticCylinder() : base(100, 20, 2) { }
+
+  protected override uint curmodel { get => D.model___; set => D.model___ = value; }
+
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 100;
-    D.hauteur___ = 20;
     D.seuilpression___ = 100;
     return base.dllinit___(asi, ref datasize);
   }
@@ -39,11 +40,12 @@ public class PneumaticCylinder : asi_stdobj<PneumaticCylinder.datas>
     D.etat2___ = -1;
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  // The rear port, then the front one, which the single-acting model has not.
+  protected override (int x, int y)[] ports() =>
+    D.model___ == 0 ? new[] { (10, 20), (50, 20) } : new[] { (10, 20) };
+
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     int x = 10 + D.position___;
     Rectangle_(rotation, 0, 0, 60, 20);
     MoveToEx_(rotation, x, 1);
@@ -91,17 +93,6 @@ public class PneumaticCylinder : asi_stdobj<PneumaticCylinder.datas>
     }
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[0] = 10;
-    connexionsy[0] = 20;
-    connexiontype[1] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[1] = 50;
-    connexionsy[1] = 20;
-    nconnexion[0] = D.model___ == 0 ? 2 : 1;
-  }
-
   /// <summary>
   /// The rod's end, a 4 by 8 rectangle round it.
   /// </summary>
@@ -109,20 +100,5 @@ public class PneumaticCylinder : asi_stdobj<PneumaticCylinder.datas>
   {
     rectconn[0] = new Rect(68 + D.position___, 6, 72 + D.position___, 14);
     nconnexion = 1;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = NMODELS;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___) return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }

@@ -7,17 +7,12 @@ using static lorvenor.asi;
 /// on the right. While a mechanical connexion (a cylinder's rod end) touches the roller, P is
 /// joined to A; else A is exhausted to 0 and P blocked.
 /// </summary>
-public class PneumaticDetector : asi_stdobj<asi_stddatas>
+public class PneumaticDetector : asi_pneupart<asi_stddatas>
 {
   private uint num;
   private int touched;
 
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 30;
-    D.hauteur___ = 40;
-    return base.dllinit___(asi, ref datasize);
-  }
+  public PneumaticDetector() : base(30, 40) { }
 
   public override void setexternals___(uint num)
   {
@@ -30,11 +25,10 @@ public class PneumaticDetector : asi_stdobj<asi_stddatas>
     touched = 0;
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override (int x, int y)[] ports() => new[] { (10, 0), (10, 40) };
+
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 10, 0);
     LineTo_(rotation, 10, 10);
     MoveToEx_(rotation, 10, 30);
@@ -82,16 +76,5 @@ public class PneumaticDetector : asi_stdobj<asi_stddatas>
       matrixout[0] = 0;
       matrixwrite[1] = ASI_MATRIX_BLOCK;
     }
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[0] = 10;
-    connexionsy[0] = 0;
-    connexiontype[1] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[1] = 10;
-    connexionsy[1] = 40;
-    nconnexion[0] = 2;
   }
 }

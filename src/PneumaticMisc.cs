@@ -9,28 +9,24 @@ using static lorvenor.asi;
 /// the check valve: the left port is joined to the right one while it is above it, else both are
 /// blocked, so no air goes back.
 /// </summary>
-public class PneumaticMisc : asi_stdobj<PneumaticMisc.datas>
+public class PneumaticMisc : asi_pneupart<PneumaticMisc.datas>
 {
-  private const int NMODELS = 3;
-
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_stddatas
   {
     public uint model___;
   }
 
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 40;
-    D.hauteur___ = 20;
-    return base.dllinit___(asi, ref datasize);
-  }
+  public PneumaticMisc() : base(40, 20, 3) { }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override uint curmodel { get => D.model___; set => D.model___ = value; }
+
+  // The left and right ports, then the outlet on top, which the check valve has not.
+  protected override (int x, int y)[] ports() =>
+    D.model___ == 2 ? new[] { (0, 10), (40, 10) } : new[] { (0, 10), (40, 10), (20, 0) };
+
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     if (D.model___ == 2)
     {
       // The ball against its seat, air going from left to right.
@@ -86,34 +82,5 @@ public class PneumaticMisc : asi_stdobj<PneumaticMisc.datas>
         }
         break;
     }
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    connexiontype[1] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[1] = 40;
-    connexionsy[1] = 10;
-    connexiontype[2] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[2] = 20;
-    connexionsy[2] = 0;
-    nconnexion[0] = D.model___ == 2 ? 2 : 3;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = NMODELS;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___ || model >= NMODELS) return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using lorvenor;
 using static lorvenor.asi;
 
@@ -9,27 +8,20 @@ using static lorvenor.asi;
 /// ten-thousandths of a bar of the panel's pneumatic regulator rows (_doublepressureregulpneu),
 /// a hundred times the matrix's unit.
 /// </summary>
-public class PneumaticRegulator : asi_stdobj<PneumaticRegulator.datas>
+public class PneumaticRegulator : asi_pneupart<asi_pneudatas>
 {
-  [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
-  {
-    public double pression___;
-  }
+  public PneumaticRegulator() : base(40, 20, 1) { }
 
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 40;
-    D.hauteur___ = 20;
     D.pression___ = 30000;
     return base.dllinit___(asi, ref datasize);
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override (int x, int y)[] ports() => new[] { (0, 10), (40, 10) };
+
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 10);
     LineTo_(rotation, 10, 10);
     MoveToEx_(rotation, 30, 10);
@@ -49,23 +41,5 @@ public class PneumaticRegulator : asi_stdobj<PneumaticRegulator.datas>
   {
     matrixwrite[1] = ASI_MATRIX_WRITE;
     matrixout[1] = Math.Min(matrixin[0], D.pression___ / 100);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    connexiontype[1] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[1] = 40;
-    connexionsy[1] = 10;
-    nconnexion[0] = 2;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return D;
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using lorvenor;
 using static lorvenor.asi;
@@ -12,7 +13,7 @@ using static lorvenor.asi;
 /// acts. The left drive sets position 1, the right one position 2 (on a two-position valve, the
 /// rest). In run mode each port is joined to another or blocked, as the position says.
 /// </summary>
-public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
+public class PneumaticValve : asi_pneupart<PneumaticValve.datas>
 {
   /// <summary>
   /// By model: the rest box's top and bottom ports, at 10, 20 and 30 from its left ('.' for
@@ -52,13 +53,25 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
   // The boxes from left to right: position 1, the rest, then position 2.
   private static int boxx(int pos) => 20 + 40 * (pos == 1 ? 0 : pos == 0 ? 1 : 2);
 
+  // Made as model 0, the 3/2 valve: its two boxes and the drives at both ends.
+  public PneumaticValve() : base(120, 40, models.Length) { }
+
+  protected override uint curmodel
+  {
+    get => D.model___;
+    set
+    {
+      D.model___ = value;
+      D.position___ = 0;
+      D.largeur___ = (uint)width;
+    }
+  }
+
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
     D.drive1___ = ASI_DDRIVE_PUSHBUTTON;
     D.drive2___ = ASI_DDRIVE_SPRING;
     D.seuilpression___ = 100;
-    D.hauteur___ = 40;
-    D.largeur___ = (uint)width;
     return base.dllinit___(asi, ref datasize);
   }
 
@@ -87,11 +100,8 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
     return n;
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     for (int pos = 0; pos < npos; pos++)
     {
       int bx = boxx(pos);
@@ -233,30 +243,18 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
   /// <summary>
   /// The ports at the rest box, then the pilot ports of pilot drives, at mid-height of each end.
   /// </summary>
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
+  protected override (int x, int y)[] ports()
   {
-    int n = 0;
+    var l = new List<(int x, int y)>();
     foreach (char c in table[0] + table[1])
     {
       if (c == '.') continue;
       port(c, out int x, out int y);
-      connexiontype[n] = ASI_TECHNOLOGY_PNEU;
-      connexionsx[n] = boxx(0) + x;
-      connexionsy[n++] = y == 10 ? 0 : 40;
+      l.Add((boxx(0) + x, y == 10 ? 0 : 40));
     }
-    if (D.drive1___ == ASI_DDRIVE_PNEU)
-    {
-      connexiontype[n] = ASI_TECHNOLOGY_PNEU;
-      connexionsx[n] = 0;
-      connexionsy[n++] = 20;
-    }
-    if (D.drive2___ == ASI_DDRIVE_PNEU)
-    {
-      connexiontype[n] = ASI_TECHNOLOGY_PNEU;
-      connexionsx[n] = width;
-      connexionsy[n++] = 20;
-    }
-    nconnexion[0] = n;
+    if (D.drive1___ == ASI_DDRIVE_PNEU) l.Add((0, 20));
+    if (D.drive2___ == ASI_DDRIVE_PNEU) l.Add((width, 20));
+    return l.ToArray();
   }
 
   /// <summary>
@@ -289,22 +287,5 @@ public class PneumaticValve : asi_stdobj<PneumaticValve.datas>
     int drive = zone == 1 ? D.drive1___ : D.drive2___;
     if (drive == ASI_DDRIVE_PUSHBUTTON && (evt == 1 || evt == 2)) held[zone] = evt == 2 ? 1 : 0;
     if (drive == ASI_DDRIVE_LEVER && evt == 2) held[zone] ^= 1;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = models.Length;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___ || model >= models.Length) return 0;
-    D.model___ = model;
-    D.position___ = 0;
-    D.largeur___ = (uint)width;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }

@@ -7,16 +7,11 @@ using static lorvenor.asi;
 /// right. In run mode it shows the pressure of + less that of -, in the unit chosen for
 /// pneumatics.
 /// </summary>
-public class asi_manod : asi_stdobj<asi_stddatas>
+public class asi_manod : asi_pneupart<asi_stddatas>
 {
   private string shown = "";
 
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 40;
-    D.hauteur___ = 40;
-    return base.dllinit___(asi, ref datasize);
-  }
+  public asi_manod() : base(40, 40) { }
 
   public override void init___()
   {
@@ -24,11 +19,10 @@ public class asi_manod : asi_stdobj<asi_stddatas>
     shown = "";
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override (int x, int y)[] ports() => new[] { (10, 40), (30, 40) };
+
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
     Ellipse_(rotation, 5, 0, 35, 30);
     MoveToEx_(rotation, 10, 26);
     LineTo_(rotation, 10, 40);
@@ -69,16 +63,5 @@ public class asi_manod : asi_stdobj<asi_stddatas>
       shown = t;
       D.pleaseredraw___ |= 2;
     }
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[0] = 10;
-    connexionsy[0] = 40;
-    connexiontype[1] = ASI_TECHNOLOGY_PNEU;
-    connexionsx[1] = 30;
-    connexionsy[1] = 40;
-    nconnexion[0] = 2;
   }
 }
