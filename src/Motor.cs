@@ -8,16 +8,27 @@ using static lorvenor.asi;
 /// two for model 1. It turns while the value that the engine measures on it, value 0 of a values
 /// answer (0x202), is not 0.
 /// </summary>
-public class Motor : asi_stdobj<Motor.datas>
+public class Motor : asi_elecpart<Motor.datas>
 {
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_elecdatas
   {
-    public uint model___;
     public double voltage___;
     public double speed___;
     public double value___;
   }
+
+  /// <summary>
+  /// The engine command 0x80000010 makes inityengine_e write it as a motor (Y_EMOT), of three
+  /// points for subtype 0 and two for subtype 1 (0x50000000, the model), with its voltage
+  /// (0x50000001) and speed (0x50000002).
+  /// </summary>
+  public Motor() : base(0x80000010, 40, 50, 2, false) { }
+
+  protected override (int x, int y)[] points() =>
+    D.model___ == 0 ? new[] { (10, 0), (20, 0), (30, 0) } : new[] { (10, 0), (30, 0) };
+
+  protected override object subtype() => D.model___;
 
   bool turning() => Math.Abs(D.value___) > 0.01;
 
@@ -59,29 +70,10 @@ public class Motor : asi_stdobj<Motor.datas>
     Ellipse_(rotation, 0, 10, 40, 50);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    int n = 0;
-    for (int x = 10; x <= 30; x += D.model___ == 0 ? 10 : 20)
-    {
-      connexiontype[n] = ASI_TECHNOLOGY_ELEC;
-      connexionsx[n] = x;
-      connexionsy[n++] = 0;
-    }
-    nconnexion[0] = n;
-  }
-
-  /// <summary>
-  /// The engine command 0x80000010 makes inityengine_e write it as a motor (Y_EMOT), of three
-  /// points for subtype 0 and two for subtype 1 (0x50000000, the model), with its voltage
-  /// (0x50000001) and speed (0x50000002).
-  /// </summary>
   public override int getproperties___(int propertie, ref object value)
   {
     switch (propertie)
     {
-      case ASIOBJ + NPARAM + READONLY: value = 0x80000010u; return 1;
-      case ASIOBJ + TYPE + READONLY: value = D.model___; return 1;
       case ASIOBJ + TYPE + READONLY + 1: value = D.voltage___; return 1;
       case ASIOBJ + TYPE + READONLY + 2: value = D.speed___; return 1;
     }
@@ -116,26 +108,8 @@ public class Motor : asi_stdobj<Motor.datas>
   /// </summary>
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 40;
-    D.hauteur___ = 50;
     D.voltage___ = 220.0;
     D.speed___ = 1500.0;
     return base.dllinit___(asi, ref datasize);
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = 2;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___)
-      return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= ONLYREDRAW | ONLYVISUALISATION;
-    return 2;
   }
 }

@@ -9,25 +9,18 @@ using static lorvenor.asi;
 /// 0x80000003 as a DC source (0 V, 24 V, the adjustable supply's voltage, the neutral at 0 V) and
 /// 0x80000004 to 0x80000006 as the AC phases L1, L2, L3 (220 V at 0, 120 and 240 degrees).
 /// </summary>
-public class asi_alim<T> : asi_stdobj<T> where T : asi_stddatas, new()
+public class asi_alim<T> : asi_elecpart<T> where T : asi_elecdatas, new()
 {
-  private readonly uint command;
   private readonly string label;
 
-  protected asi_alim(uint command, string label)
+  protected asi_alim(uint command, string label, int nmodel) : base(command, 20, 20, nmodel, true)
   {
-    this.command = command;
     this.label = label;
   }
 
   protected virtual string text() => label;
 
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 20;
-    return base.dllinit___(asi, ref datasize);
-  }
+  protected override (int x, int y)[] points() => new[] { (10, 20) };
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -44,45 +37,17 @@ public class asi_alim<T> : asi_stdobj<T> where T : asi_stddatas, new()
     MoveToEx_(rotation, 10, 10, null);
     LineTo_(rotation, 10, 20);
   }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 10;
-    connexionsy[0] = 20;
-    nconnexion[0] = 1;
-  }
-
-  public override int getproperties___(int propertie, ref object value)
-  {
-    if (propertie == ASIOBJ + NPARAM + READONLY)
-    {
-      value = command;
-      return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
-  /// <summary>
-  /// The size is the drawing's, so width and height are refused, as the first commit's parts do.
-  /// </summary>
-  public override int setproperties___(int propertie, object value)
-  {
-    if (propertie == LARGEUR || propertie == HAUTEUR)
-      return 0;
-    return base.setproperties___(propertie, value);
-  }
 }
 
-public class asi_alim0v : asi_alim<asi_stddatas> { public asi_alim0v() : base(0x80000000, "0V") { } }
-public class asi_alim24v : asi_alim<asi_stddatas> { public asi_alim24v() : base(0x80000001, "+24V") { } }
-public class asi_alimn : asi_alim<asi_stddatas> { public asi_alimn() : base(0x80000003, "N") { } }
-public class asi_aliml1 : asi_alim<asi_stddatas> { public asi_aliml1() : base(0x80000004, "L1") { } }
-public class asi_aliml2 : asi_alim<asi_stddatas> { public asi_aliml2() : base(0x80000005, "L2") { } }
-public class asi_aliml3 : asi_alim<asi_stddatas> { public asi_aliml3() : base(0x80000006, "L3") { } }
+public class asi_alim0v : asi_alim<asi_elecdatas> { public asi_alim0v() : base(0x80000000, "0V", -1) { } }
+public class asi_alim24v : asi_alim<asi_elecdatas> { public asi_alim24v() : base(0x80000001, "+24V", -1) { } }
+public class asi_alimn : asi_alim<asi_elecdatas> { public asi_alimn() : base(0x80000003, "N", -1) { } }
+public class asi_aliml1 : asi_alim<asi_elecdatas> { public asi_aliml1() : base(0x80000004, "L1", -1) { } }
+public class asi_aliml2 : asi_alim<asi_elecdatas> { public asi_aliml2() : base(0x80000005, "L2", -1) { } }
+public class asi_aliml3 : asi_alim<asi_elecdatas> { public asi_aliml3() : base(0x80000006, "L3", -1) { } }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-public class asi_alimvdatas : asi_stddatas
+public class asi_alimvdatas : asi_elecdatas
 {
   public double tension___;
 }
@@ -92,7 +57,7 @@ public class asi_alimvdatas : asi_stddatas
 /// </summary>
 public class asi_alimv : asi_alim<asi_alimvdatas>
 {
-  public asi_alimv() : base(0x80000002, null) { }
+  public asi_alimv() : base(0x80000002, null, 1) { }
 
   protected override string text() => D.tension___.ToString("0.##") + "V";
 
@@ -110,15 +75,5 @@ public class asi_alimv : asi_alim<asi_alimvdatas>
       return 1;
     }
     return base.getproperties___(propertie, ref value);
-  }
-
-  /// <summary>
-  /// One model; the object given makes the editor open the panel on the part's values.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return new object();
   }
 }

@@ -10,15 +10,25 @@ using static lorvenor.asi;
 /// energised while the value that the engine measures on it, value 0 of a values answer (0x202),
 /// is not 0.
 /// </summary>
-public class asi_coil : asi_stdobj<asi_coil.datas>
+public class asi_coil : asi_elecpart<asi_coil.datas>
 {
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_elecdatas
   {
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
     public char[] symbol___ = new char[512];
     public int value___;
   }
+
+  /// <summary>
+  /// The engine command 0x80000008 makes inityengine_e write it as a coil (Y_ECOIL) of two points,
+  /// with its subtype (0x50000000): 0, the plain coil. One model.
+  /// </summary>
+  public asi_coil() : base(0x80000008, 20, 40, 1, false) { }
+
+  protected override (int x, int y)[] points() => new[] { (10, 0), (10, 40) };
+
+  protected override object subtype() => 0;
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -48,28 +58,12 @@ public class asi_coil : asi_stdobj<asi_coil.datas>
     Rectangle_(rotation, 0, 10, 20, 30);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 10;
-    connexionsy[0] = 0;
-    connexiontype[1] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[1] = 10;
-    connexionsy[1] = 40;
-    nconnexion[0] = 2;
-  }
-
-  /// <summary>
-  /// The engine command 0x80000008 makes inityengine_e write it as a coil (Y_ECOIL) of two points,
-  /// with its subtype (0x50000000): 0, the plain coil.
-  /// </summary>
   public override int getproperties___(int propertie, ref object value)
   {
-    switch (propertie)
+    if (propertie == ASIOBJ + SYMBOL)
     {
-      case ASIOBJ + NPARAM + READONLY: value = 0x80000008u; return 1;
-      case ASIOBJ + TYPE + READONLY: value = 0; return 1;
-      case ASIOBJ + SYMBOL: value = D.symbol___; return 1;
+      value = D.symbol___;
+      return 1;
     }
     return base.getproperties___(propertie, ref value);
   }
@@ -84,13 +78,8 @@ public class asi_coil : asi_stdobj<asi_coil.datas>
     {
       case ASIOBJ + SYMBOL: D.symbol___ = (char[])value; return 1;
       case (int)propertyfield.DATA_SIGNEDFLOAT:
-        int v = Math.Abs(Convert.ToDouble(value)) > 0.01 ? 1 : 0;
-        if (v != D.value___)
-        {
-          D.value___ = v;
-          D.pleaseredraw___ |= ONLYVISUALISATION;
-          quickvarwrite(D.symbol___, v);
-        }
+        if (onoff(ref D.value___, value))
+          quickvarwrite(D.symbol___, D.value___);
         return 1;
     }
     return base.setproperties___(propertie, value);
@@ -104,22 +93,5 @@ public class asi_coil : asi_stdobj<asi_coil.datas>
     base.init___();
     D.value___ = 0;
     quickvarwrite(D.symbol___, 0);
-  }
-
-  /// <summary>
-  /// One model; the panel opens on a part whose getconf___ gives something.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return D;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 40;
-    return base.dllinit___(asi, ref datasize);
   }
 }

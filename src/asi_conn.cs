@@ -4,7 +4,7 @@ using lorvenor;
 using static lorvenor.asi;
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-public class asi_conndatas : asi_stddatas
+public class asi_conndatas : asi_elecdatas
 {
   /// <summary>
   /// The connection's own name (1280) and the name of the connection it joins (1177).
@@ -21,14 +21,13 @@ public class asi_conndatas : asi_stddatas
 /// writes as a connection record carrying the object that bears the joined name, and a resistor
 /// from its point to that object's point.
 /// </summary>
-public class asi_conn : asi_stdobj<asi_conndatas>
+public class asi_conn : asi_elecpart<asi_conndatas>
 {
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 20;
-    return base.dllinit___(asi, ref datasize);
-  }
+  public asi_conn() : base(0xC0000012, 20, 20, 1, true) { }
+
+  protected override (int x, int y)[] points() => new[] { (0, 10) };
+
+  protected override object subtype() => 5;
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -52,20 +51,10 @@ public class asi_conn : asi_stdobj<asi_conndatas>
     DrawText_(rotation, joined, joined.Length, ref rect, 293u);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    nconnexion[0] = 1;
-  }
-
   public override int getproperties___(int propertie, ref object value)
   {
     switch (propertie)
     {
-      case ASIOBJ + NPARAM + READONLY: value = 0xC0000012u; return 1;
-      case ASIOBJ + TYPE + READONLY: value = 5; return 1;
       case SYMBOL: value = D.symbol___; return 1;
       case 1177: value = D.refsymbol___; return 1;
     }
@@ -76,22 +65,9 @@ public class asi_conn : asi_stdobj<asi_conndatas>
   {
     switch (propertie)
     {
-      case LARGEUR:
-      case HAUTEUR:
-        return 0;
       case SYMBOL: D.symbol___ = (char[])value; return 1;
       case 1177: D.refsymbol___ = (char[])value; return 1;
     }
     return base.setproperties___(propertie, value);
-  }
-
-  /// <summary>
-  /// One model; the object given makes the editor open the panel on the part's values.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return new object();
   }
 }

@@ -9,16 +9,26 @@ using static lorvenor.asi;
 /// its symbol names: the engine switches it with the coil of that name, and asi reads the symbol
 /// before each pass of the run to draw it; a driven contact leaves its rest position.
 /// </summary>
-public class asi_contact : asi_stdobj<asi_contact.datas>
+public class asi_contact : asi_elecpart<asi_contact.datas>
 {
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_elecdatas
   {
-    public uint model___;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 512)]
     public char[] symbol___ = new char[512];
     public int value___;
   }
+
+  /// <summary>
+  /// The engine command 0x8000000B makes inityengine_e write it as a contact (Y_ECONTACT) linked
+  /// to the coil of its symbol, with its count of poles (0x50000001), its start position
+  /// (0x50000000, the model: 0 open, 1 closed) and its final position (0x50000002), the other one.
+  /// </summary>
+  public asi_contact() : base(0x8000000B, 20, 40, 2, false) { }
+
+  protected override (int x, int y)[] points() => new[] { (10, 0), (10, 40) };
+
+  protected override object subtype() => D.model___;
 
   bool closed() => (D.value___ != 0) != (D.model___ == 1);
 
@@ -79,28 +89,10 @@ public class asi_contact : asi_stdobj<asi_contact.datas>
     }
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 10;
-    connexionsy[0] = 0;
-    connexiontype[1] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[1] = 10;
-    connexionsy[1] = 40;
-    nconnexion[0] = 2;
-  }
-
-  /// <summary>
-  /// The engine command 0x8000000B makes inityengine_e write it as a contact (Y_ECONTACT) linked
-  /// to the coil of its symbol, with its count of poles (0x50000001), its start position
-  /// (0x50000000, the model: 0 open, 1 closed) and its final position (0x50000002), the other one.
-  /// </summary>
   public override int getproperties___(int propertie, ref object value)
   {
     switch (propertie)
     {
-      case ASIOBJ + NPARAM + READONLY: value = 0x8000000Bu; return 1;
-      case ASIOBJ + TYPE + READONLY: value = D.model___; return 1;
       case ASIOBJ + TYPE + READONLY + 1: value = 1; return 1;
       case ASIOBJ + TYPE + READONLY + 2: value = (double)(1 - D.model___); return 1;
       case ASIOBJ + SYMBOL: value = D.symbol___; return 1;
@@ -125,28 +117,5 @@ public class asi_contact : asi_stdobj<asi_contact.datas>
   {
     base.init___();
     D.value___ = 0;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 40;
-    return base.dllinit___(asi, ref datasize);
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = 2;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == D.model___)
-      return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= ONLYREDRAW | ONLYVISUALISATION;
-    return 2;
   }
 }

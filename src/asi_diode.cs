@@ -6,14 +6,13 @@ using static lorvenor.asi;
 /// A diode: anode on the left point, cathode on the right. The engine is told of it by the
 /// command 0x8000000D with subtype 0, which inityengine_e writes as a two-point diode.
 /// </summary>
-public class asi_diode : asi_stdobj<asi_stddatas>
+public class asi_diode : asi_elecpart<asi_elecdatas>
 {
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 40;
-    D.hauteur___ = 20;
-    return base.dllinit___(asi, ref datasize);
-  }
+  public asi_diode() : base(0x8000000D, 40, 20, -1, true) { }
+
+  protected override (int x, int y)[] points() => new[] { (0, 10), (40, 10) };
+
+  protected override object subtype() => 0;
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -29,33 +28,5 @@ public class asi_diode : asi_stdobj<asi_stddatas>
     SelectObject(GetStockObject(BLACK_BRUSH));
     decimal[,] points = { { 15, 3 }, { 15, 17 }, { 25, 10 } };
     Polygon_(rotation, points, 3);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    connexiontype[1] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[1] = 40;
-    connexionsy[1] = 10;
-    nconnexion[0] = 2;
-  }
-
-  public override int getproperties___(int propertie, ref object value)
-  {
-    switch (propertie)
-    {
-      case ASIOBJ + NPARAM + READONLY: value = 0x8000000Du; return 1;
-      case ASIOBJ + TYPE + READONLY: value = 0; return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
-  public override int setproperties___(int propertie, object value)
-  {
-    if (propertie == LARGEUR || propertie == HAUTEUR)
-      return 0;
-    return base.setproperties___(propertie, value);
   }
 }

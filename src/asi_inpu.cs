@@ -8,13 +8,23 @@ using static lorvenor.asi;
 /// that it feeds. The engine holds it as an input element and takes each new state from a fast
 /// event.
 /// </summary>
-public class asi_inpu : asi_stdobj<asi_inpu.datas>
+public class asi_inpu : asi_elecpart<asi_inpu.datas>
 {
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
-  public class datas : asi_stddatas
+  public class datas : asi_elecdatas
   {
     public int value___;
   }
+
+  /// <summary>
+  /// The engine command 0xC0000012 with the subtype 1 (0x50000000) makes inityengine_e write it as
+  /// an input element (ElementInput) of one point.
+  /// </summary>
+  public asi_inpu() : base(0xC0000012, 20, 30, -1, false) { }
+
+  protected override (int x, int y)[] points() => new[] { (10, 30) };
+
+  protected override object subtype() => 1;
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -36,14 +46,6 @@ public class asi_inpu : asi_stdobj<asi_inpu.datas>
     SelectObject(D.value___ != 0 ? truepen : falsepen);
     SelectObject(GetStockObject(NULL_BRUSH));
     Rectangle_(rotation, 0, 0, 20, 20);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 10;
-    connexionsy[0] = 30;
-    nconnexion[0] = 1;
   }
 
   /// <summary>
@@ -74,32 +76,11 @@ public class asi_inpu : asi_stdobj<asi_inpu.datas>
   }
 
   /// <summary>
-  /// The engine command 0xC0000012 with the subtype 1 (0x50000000) makes inityengine_e write it as
-  /// an input element (ElementInput) of one point.
-  /// </summary>
-  public override int getproperties___(int propertie, ref object value)
-  {
-    switch (propertie)
-    {
-      case ASIOBJ + NPARAM + READONLY: value = 0xC0000012u; return 1;
-      case ASIOBJ + TYPE + READONLY: value = 1; return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
-  /// <summary>
   /// A run starts with the input off.
   /// </summary>
   public override void init___()
   {
     base.init___();
     D.value___ = 0;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 20;
-    D.hauteur___ = 30;
-    return base.dllinit___(asi, ref datasize);
   }
 }

@@ -4,7 +4,7 @@ using lorvenor;
 using static lorvenor.asi;
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-public class asi_lightdatas : asi_stddatas
+public class asi_lightdatas : asi_elecdatas
 {
   /// <summary>
   /// -1 unknown (till the engine's first values), 0 off, 1 lit.
@@ -17,12 +17,16 @@ public class asi_lightdatas : asi_stddatas
 /// (0x8000000C, subtype 0); the measured value of its values answer (0x202) lights it when it is
 /// above 0.01 either way, the threshold the answer's own states use.
 /// </summary>
-public class asi_light : asi_stdobj<asi_lightdatas>
+public class asi_light : asi_elecpart<asi_lightdatas>
 {
+  public asi_light() : base(0x8000000C, 40, 20, -1, true) { }
+
+  protected override (int x, int y)[] points() => new[] { (0, 10), (40, 10) };
+
+  protected override object subtype() => 0;
+
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 40;
-    D.hauteur___ = 20;
     D.lit___ = -1;
     return base.dllinit___(asi, ref datasize);
   }
@@ -63,42 +67,12 @@ public class asi_light : asi_stdobj<asi_lightdatas>
     bulb(rotation);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[0] = 0;
-    connexionsy[0] = 10;
-    connexiontype[1] = ASI_TECHNOLOGY_ELEC;
-    connexionsx[1] = 40;
-    connexionsy[1] = 10;
-    nconnexion[0] = 2;
-  }
-
-  public override int getproperties___(int propertie, ref object value)
-  {
-    switch (propertie)
-    {
-      case ASIOBJ + NPARAM + READONLY: value = 0x8000000Cu; return 1;
-      case ASIOBJ + TYPE + READONLY: value = 0; return 1;
-    }
-    return base.getproperties___(propertie, ref value);
-  }
-
   public override int setproperties___(int propertie, object value)
   {
-    switch (propertie)
+    if (propertie == (int)propertyfield.DATA_SIGNEDFLOAT)
     {
-      case LARGEUR:
-      case HAUTEUR:
-        return 0;
-      case (int)propertyfield.DATA_SIGNEDFLOAT:
-        int lit = Math.Abs(Convert.ToDouble(value)) > 0.01 ? 1 : 0;
-        if (lit != D.lit___)
-        {
-          D.lit___ = lit;
-          D.pleaseredraw___ |= ONLYVISUALISATION;
-        }
-        return 1;
+      onoff(ref D.lit___, value);
+      return 1;
     }
     return base.setproperties___(propertie, value);
   }
