@@ -52,45 +52,14 @@ public class ElectricalSupplyTests
         return s;
     }
 
-    // Each record of an init frame (its size checks passing): element type, object, points and
-    // the doubles that follow it, written out.
-    static List<(uint type, uint o, (int, int)[] pts, string v)> Records(byte[] b)
-    {
-        EngineTests.Records(b);
-        var l = new List<(uint, uint, (int, int)[], string)>();
-        for (int p = 20; p < b.Length;)
-        {
-            uint type = BitConverter.ToUInt32(b, p + 4), o = BitConverter.ToUInt32(b, p + 8);
-            var pts = new (int, int)[BitConverter.ToUInt32(b, p + 16)];
-            for (int k = 0; k < pts.Length; k++)
-                pts[k] = (BitConverter.ToInt32(b, p + 20 + 8 * k), BitConverter.ToInt32(b, p + 24 + 8 * k));
-            p += 24 + 8 * pts.Length;
-            var v = new double[BitConverter.ToUInt32(b, p - 4)];
-            for (int k = 0; k < v.Length; k++, p += 8)
-                v[k] = BitConverter.ToDouble(b, p);
-            l.Add((type, o, pts, string.Join(" ", v)));
-        }
-        return l;
-    }
-
-    static byte[] ValuesAnswer(uint obj, params double[] values)
-    {
-        var b = new List<byte>();
-        foreach (uint w in new uint[] { 0x2222AB11, (uint)(44 + 8 * values.Length), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
-        b.AddRange(BitConverter.GetBytes(0.0));
-        foreach (uint w in new uint[] { 0, 1, 0, obj, (uint)values.Length }) b.AddRange(BitConverter.GetBytes(w));
-        foreach (double v in values) b.AddRange(BitConverter.GetBytes(v));
-        return b.ToArray();
-    }
-
     // Run mode's _e init frame for All(), record by record, with nothing logged on the way.
-    static List<(uint type, uint o, (int, int)[] pts, string v)> InitRecords()
+    static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> InitRecords()
     {
         var err = new StringWriter();
         Console.SetError(err);
         scene s = All();
         s.command("click run");
-        var r = Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
+        var r = ElectricalTests.Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
         Assert.Equal("", err.ToString());
         return r;
     }
@@ -107,7 +76,7 @@ public class ElectricalSupplyTests
             (0, 0, "24"), (0, 1, "0"), (1, 2, "220" + f + "0"), (1, 3, "220" + f + "120"), (1, 4, "220" + f + "240"),
             (0, 5, "0"), (0, 6, "5"), (6, 7, "0 0"), (13, 8, "0")
         };
-        Assert.Equal(want, r.GetRange(0, 9).ConvertAll(x => (x.type, x.o, x.v)));
+        Assert.Equal(want, r.GetRange(0, 9).ConvertAll(x => (x.type, x.obj, string.Join(" ", x.values))));
         Assert.Equal(new[] { (1, 2) }, r[0].pts);
         Assert.Equal(new[] { (40, 1), (44, 1) }, r[7].pts);
     }
@@ -120,7 +89,7 @@ public class ElectricalSupplyTests
         // whose joined name is empty, A for the second, which adds a resistor (2) from its point
         // to A's.
         Assert.Equal(new (uint, uint, string)[] { (16, 9, "5 -1"), (16, 10, "5 9"), (2, 10, "100000000") },
-                     r.GetRange(9, r.Count - 9).ConvertAll(x => (x.type, x.o, x.v)));
+                     r.GetRange(9, r.Count - 9).ConvertAll(x => (x.type, x.obj, string.Join(" ", x.values))));
         Assert.Equal(new[] { (50, 11), (50, 1) }, r[11].pts);
     }
 
@@ -137,7 +106,7 @@ public class ElectricalSupplyTests
         string lamp = "<ellipse cx=\"20\" cy=\"10\" rx=\"10\" ry=\"10\" stroke=";
         foreach (var (value, lit, pen) in new[] { (-0.2, 1, "rgb(255,0,0)"), (0.0, 0, "rgb(0,0,255)") })
         {
-            asi.fromyengine_e = ValuesAnswer(1, value, 24.0, 0);
+            asi.fromyengine_e = EngineTests.ValuesAnswer(1, value, 24.0, 0);
             asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
             s.command("frames 1");
             Assert.Equal(lit, D.lit___);

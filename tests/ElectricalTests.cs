@@ -28,17 +28,20 @@ public class ElectricalTests
         return s;
     }
 
-    // The records of the _e init frame: type, object, id, points and the doubles that follow.
-    static List<(uint type, uint obj, uint id, int points, double[] values)> Records(byte[] b)
+    // The records of the _e init frame, which EngineTests.Records checks whole: type, object, id,
+    // points and the doubles that follow.
+    internal static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> Records(byte[] b)
     {
         EngineTests.Records(b);
-        var l = new List<(uint, uint, uint, int, double[])>();
+        var l = new List<(uint, uint, uint, (int, int)[], double[])>();
         for (int p = 20; p < b.Length;)
         {
-            int n = (int)BitConverter.ToUInt32(b, p + 16), v = p + 24 + 8 * n;
+            var pts = new (int, int)[BitConverter.ToUInt32(b, p + 16)];
+            for (int k = 0; k < pts.Length; k++) pts[k] = (BitConverter.ToInt32(b, p + 20 + 8 * k), BitConverter.ToInt32(b, p + 24 + 8 * k));
+            int v = p + 24 + 8 * pts.Length;
             double[] values = new double[BitConverter.ToUInt32(b, v - 4)];
             for (int k = 0; k < values.Length; k++) values[k] = BitConverter.ToDouble(b, v + 8 * k);
-            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12), n, values));
+            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12), pts, values));
             p = v + 8 * values.Length;
         }
         return l;
@@ -63,7 +66,7 @@ public class ElectricalTests
 
     // Run mode, past the frames that hold back the running-state layers, with the engine's init
     // acknowledged; the records of the _e init frame.
-    static List<(uint type, uint obj, uint id, int points, double[] values)> Run(scene s)
+    static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> Run(scene s)
     {
         s.command("click run");
         var r = Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
@@ -83,7 +86,7 @@ public class ElectricalTests
                           ("mot.aco", 0, "", 30, 0), ("mot.aco", 1, "", 40, 0), ("input.aco", 0, "", 50, 0)));
         Assert.Equal("", err.ToString());
         // Command blocks in object order, then the contacts, then the elements.
-        Assert.Equal(new[] { (4u, 0u, 2), (8u, 3u, 3), (8u, 4u, 2), (5u, 1u, 2), (5u, 2u, 2), (10u, 5u, 1) }, r.ConvertAll(x => (x.type, x.obj, x.points)));
+        Assert.Equal(new[] { (4u, 0u, 2), (8u, 3u, 3), (8u, 4u, 2), (5u, 1u, 2), (5u, 2u, 2), (10u, 5u, 1) }, r.ConvertAll(x => (x.type, x.obj, x.pts.Length)));
         // The coil: plain (subtype 0), no value, no other coil named. The contacts: the coil
         // they bear the name of (none for K9), one pole, start and final position, value mode.
         Assert.Equal(new[] { 0.0, 0, -1 }, r[0].values);

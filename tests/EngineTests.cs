@@ -73,7 +73,7 @@ public class EngineTests
         return l;
     }
 
-    static byte[] ValuesAnswer(uint obj, params double[] values)
+    internal static byte[] ValuesAnswer(uint obj, params double[] values)
     {
         var b = new List<byte>();
         foreach (uint w in new uint[] { 0x2222AB11, (uint)(44 + 8 * values.Length), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
