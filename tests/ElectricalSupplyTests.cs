@@ -59,7 +59,7 @@ public class ElectricalSupplyTests
         Console.SetError(err);
         scene s = All();
         s.command("click run");
-        var r = ElectricalTests.Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
+        var r = EngineTests.Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
         Assert.Equal("", err.ToString());
         return r;
     }
@@ -106,7 +106,7 @@ public class ElectricalSupplyTests
         string lamp = "<ellipse cx=\"20\" cy=\"10\" rx=\"10\" ry=\"10\" stroke=";
         foreach (var (value, lit, pen) in new[] { (-0.2, 1, "rgb(255,0,0)"), (0.0, 0, "rgb(0,0,255)") })
         {
-            asi.fromyengine_e = EngineTests.ValuesAnswer(1, value, 24.0, 0);
+            asi.fromyengine_e = EngineTests.ValuesAnswer((1, new[] { value, 24.0, 0 }));
             asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
             s.command("frames 1");
             Assert.Equal(lit, D.lit___);

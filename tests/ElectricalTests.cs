@@ -28,39 +28,10 @@ public class ElectricalTests
         return s;
     }
 
-    // The records of the _e init frame, which EngineTests.Records checks whole: type, object, id,
-    // points and the doubles that follow.
-    internal static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> Records(byte[] b)
-    {
-        EngineTests.Records(b);
-        var l = new List<(uint, uint, uint, (int, int)[], double[])>();
-        for (int p = 20; p < b.Length;)
-        {
-            var pts = new (int, int)[BitConverter.ToUInt32(b, p + 16)];
-            for (int k = 0; k < pts.Length; k++) pts[k] = (BitConverter.ToInt32(b, p + 20 + 8 * k), BitConverter.ToInt32(b, p + 24 + 8 * k));
-            int v = p + 24 + 8 * pts.Length;
-            double[] values = new double[BitConverter.ToUInt32(b, v - 4)];
-            for (int k = 0; k < values.Length; k++) values[k] = BitConverter.ToDouble(b, v + 8 * k);
-            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12), pts, values));
-            p = v + 8 * values.Length;
-        }
-        return l;
-    }
-
     // A values answer of the _e channel for some objects, each with its values.
     static void Answer(params (uint obj, double[] values)[] objs)
     {
-        var b = new List<byte>();
-        foreach (uint w in new uint[] { 0x2222AB11, (uint)(32 + objs.Sum(o => 12 + 8 * o.values.Length)), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
-        b.AddRange(BitConverter.GetBytes(0.0));
-        b.AddRange(BitConverter.GetBytes(0));
-        b.AddRange(BitConverter.GetBytes(objs.Length));
-        foreach (var o in objs)
-        {
-            foreach (uint w in new uint[] { 0, o.obj, (uint)o.values.Length }) b.AddRange(BitConverter.GetBytes(w));
-            foreach (double v in o.values) b.AddRange(BitConverter.GetBytes(v));
-        }
-        asi.fromyengine_e = b.ToArray();
+        asi.fromyengine_e = EngineTests.ValuesAnswer(objs);
         asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
     }
 
@@ -69,7 +40,7 @@ public class ElectricalTests
     static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> Run(scene s)
     {
         s.command("click run");
-        var r = Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
+        var r = EngineTests.Records(asi.toyengine_e[..(int)asi.toyenginelen_e]);
         s.command("frames 20");
         s.framems = 60;
         s.command("frames 2");

@@ -55,31 +55,42 @@ public class EngineTests
         return l;
     }
 
-    // Walks the records of an init frame: (type, object, id) of each.
-    internal static List<(uint, uint, uint)> Records(byte[] b)
+    // Walks the records of an init frame, checking the frame's sizes: type, object, id, points
+    // and the doubles that follow each.
+    internal static List<(uint type, uint obj, uint id, (int, int)[] pts, double[] values)> Records(byte[] b)
     {
         Assert.Equal((uint)b.Length, BitConverter.ToUInt32(b, 4));
-        var l = new List<(uint, uint, uint)>();
+        var l = new List<(uint, uint, uint, (int, int)[], double[])>();
         int p = 20;
         while (p < b.Length)
         {
             Assert.Equal(1u, BitConverter.ToUInt32(b, p));
-            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12)));
-            int n = (int)BitConverter.ToUInt32(b, p + 16);
-            p += 24 + 8 * n + 8 * (int)BitConverter.ToUInt32(b, p + 20 + 8 * n);
+            var pts = new (int, int)[BitConverter.ToUInt32(b, p + 16)];
+            for (int k = 0; k < pts.Length; k++) pts[k] = (BitConverter.ToInt32(b, p + 20 + 8 * k), BitConverter.ToInt32(b, p + 24 + 8 * k));
+            int v = p + 24 + 8 * pts.Length;
+            double[] values = new double[BitConverter.ToUInt32(b, v - 4)];
+            for (int k = 0; k < values.Length; k++) values[k] = BitConverter.ToDouble(b, v + 8 * k);
+            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), BitConverter.ToUInt32(b, p + 12), pts, values));
+            p = v + 8 * values.Length;
         }
         Assert.Equal(b.Length, p);
         Assert.Equal((uint)l.Count, BitConverter.ToUInt32(b, 16));
         return l;
     }
 
-    internal static byte[] ValuesAnswer(uint obj, params double[] values)
+    // A values answer of the engine's form giving values to some objects, each with its values.
+    internal static byte[] ValuesAnswer(params (uint obj, double[] values)[] objs)
     {
         var b = new List<byte>();
-        foreach (uint w in new uint[] { 0x2222AB11, (uint)(44 + 8 * values.Length), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
+        foreach (uint w in new uint[] { 0x2222AB11, (uint)(32 + objs.Sum(o => 12 + 8 * o.values.Length)), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
         b.AddRange(BitConverter.GetBytes(0.0));
-        foreach (uint w in new uint[] { 0, 1, 0, obj, (uint)values.Length }) b.AddRange(BitConverter.GetBytes(w));
-        foreach (double v in values) b.AddRange(BitConverter.GetBytes(v));
+        b.AddRange(BitConverter.GetBytes(0));
+        b.AddRange(BitConverter.GetBytes(objs.Length));
+        foreach (var o in objs)
+        {
+            foreach (uint w in new uint[] { 0, o.obj, (uint)o.values.Length }) b.AddRange(BitConverter.GetBytes(w));
+            foreach (double v in o.values) b.AddRange(BitConverter.GetBytes(v));
+        }
         return b.ToArray();
     }
 
@@ -121,10 +132,10 @@ public class EngineTests
     {
         s.command("frames 2");
         // The transformer (led kind): value 0 is its first pin and state, value 1 its second pin.
-        asi.fromyengine = ValuesAnswer(2, 0.5, 0.0);
+        asi.fromyengine = ValuesAnswer((2, new[] { 0.5, 0.0 }));
         asi.fromyenginelen = (uint)asi.fromyengine.Length;
         // The flip-flop: value 0 is its measured value, values 1.. its four pins.
-        asi.fromyengine_e = ValuesAnswer(1, 9, 1.0, 0, 3.0, 0);
+        asi.fromyengine_e = ValuesAnswer((1, new[] { 9, 1.0, 0, 3.0, 0 }));
         asi.fromyenginelen_e = (uint)asi.fromyengine_e.Length;
         s.command("frames 1");
         var t = ((asi_transf)a.asiobjs[2]).D;
@@ -157,7 +168,7 @@ public class EngineTests
             foreach (var x in Frames(b).Where(x => (x.tag & 0xFFFF) == 0xAACC))
                 again[x.tag] = b[x.at..(x.at + (int)BitConverter.ToUInt32(b, x.at + 4))];
         Assert.Equal((2, 2), (BitConverter.ToInt32(again[0x1111AACC], 12), BitConverter.ToInt32(again[0x1212AACC], 12)));
-        Assert.Equal(Records(init), Records(again[0x1111AACC]));
-        Assert.Equal(Records(init_e), Records(again[0x1212AACC]));
+        foreach (var (first, later) in new[] { (init, again[0x1111AACC]), (init_e, again[0x1212AACC]) })
+            Assert.Equal(Records(first).ConvertAll(x => (x.type, x.obj, x.id)), Records(later).ConvertAll(x => (x.type, x.obj, x.id)));
     }
 }

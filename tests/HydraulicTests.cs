@@ -27,37 +27,6 @@ public class HydraulicTests
 
     static T D<T>(scene s, int o) => (T)s.main.asi.asiobjs[o].getD();
 
-    // The records of an init frame, which EngineTests.Records checks whole: (type, object, the
-    // doubles that follow each).
-    static List<(uint type, uint obj, double[] values)> Records(byte[] b)
-    {
-        EngineTests.Records(b);
-        var l = new List<(uint, uint, double[])>();
-        for (int p = 20; p < b.Length;)
-        {
-            int n = (int)BitConverter.ToUInt32(b, p + 16), v = (int)BitConverter.ToUInt32(b, p + 20 + 8 * n), at = p + 24 + 8 * n;
-            l.Add((BitConverter.ToUInt32(b, p + 4), BitConverter.ToUInt32(b, p + 8), Enumerable.Range(0, v).Select(k => BitConverter.ToDouble(b, at + 8 * k)).ToArray()));
-            p = at + 8 * v;
-        }
-        return l;
-    }
-
-    // A values answer of the engine's form (ygetanswer's) giving values to several objects.
-    static byte[] ValuesAnswer(params (uint obj, double[] values)[] objs)
-    {
-        var b = new List<byte>();
-        foreach (uint w in new uint[] { 0x2222AB11, (uint)(32 + objs.Sum(o => 12 + 8 * o.values.Length)), 1, 0 }) b.AddRange(BitConverter.GetBytes(w));
-        b.AddRange(BitConverter.GetBytes(0.0));
-        b.AddRange(BitConverter.GetBytes(0));
-        b.AddRange(BitConverter.GetBytes(objs.Length));
-        foreach (var o in objs)
-        {
-            foreach (uint w in new uint[] { 0, o.obj, (uint)o.values.Length }) b.AddRange(BitConverter.GetBytes(w));
-            foreach (double v in o.values) b.AddRange(BitConverter.GetBytes(v));
-        }
-        return b.ToArray();
-    }
-
     static void Answer(byte[] b)
     {
         asi.fromyengine = b;
@@ -86,7 +55,7 @@ public class HydraulicTests
     {
         scene s = Parts(all);
         s.command("click run");
-        var r = Records(asi.toyengine[..(int)asi.toyenginelen]);
+        var r = EngineTests.Records(asi.toyengine[..(int)asi.toyenginelen]);
         // Simple kinds first, in object order, then the detector (0xC... kind). Supply: reservoir
         // and source; tank: reservoir; cylinder; valve; check valve; throttle (resistor);
         // regulator; accumulator (source); detector (pressure reducer).
@@ -133,7 +102,7 @@ public class HydraulicTests
         // Cylinder: position (half the stroke), second value; valve, regulator, detector: the
         // measured value, then port 1 pressurised, port 2 not; accumulator: the two ports; check
         // valve: its ports, the right one above the left, which seats the ball.
-        Answer(ValuesAnswer((2, new[] { 5000, 1.5 }), (3, new[] { 0, 2.0, 0 }), (6, new[] { 3.5, 2.0, 0, 0 }),
+        Answer(EngineTests.ValuesAnswer((2, new[] { 5000, 1.5 }), (3, new[] { 0, 2.0, 0 }), (6, new[] { 3.5, 2.0, 0, 0 }),
             (8, new[] { 0, 2.0, 0 }), (7, new[] { 2.0, 0 }), (4, new[] { 0, 0, 0.02 })));
         s.command("frames 1");
         var c = D<HydraulicCylinder.datas>(s, 2);
@@ -165,10 +134,10 @@ public class HydraulicTests
         uint id = EngineTests.Records(asi.toyengine[..(int)asi.toyenginelen])[1].Item3;
         s.command("frames 2");
         Assert.Equal(0, D<asi_dethydr.datas>(s, 1).value___);
-        Answer(ValuesAnswer((0, new[] { 10000, 0.0 })));
+        Answer(EngineTests.ValuesAnswer((0, new[] { 10000, 0.0 })));
         Assert.Contains((0x1111AB12u, id, 1.0), Run(a));
         Assert.Equal(1, D<asi_dethydr.datas>(s, 1).value___);
-        Answer(ValuesAnswer((0, new[] { 0, 0.0 })));
+        Answer(EngineTests.ValuesAnswer((0, new[] { 0, 0.0 })));
         Assert.Contains((0x1111AB12u, id, 0.0), Run(a));
     }
 
