@@ -30,12 +30,12 @@ public class SevenSegment : asi_logicpart<SevenSegment.datas>
   /// </summary>
   static readonly int[] lit = { 0x3F, 0x06, 0x5B, 0x4F, 0x66, 0x6D, 0x7D, 0x07, 0x7F, 0x6F, 0x77, 0x7C, 0x39, 0x5E, 0x79, 0x71 };
 
-  public SevenSegment() : base(0x80000011u) { }
+  public SevenSegment() : base(0x80000011u, 60, 50, -1) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[] { (0, 10, "1"), (0, 20, "2"), (0, 30, "4"), (0, 40, "8") };
 
-  protected override int subtype() => 1;
+  protected override object subtype() => 1;
 
   protected override object param() => 0;
 
@@ -72,12 +72,5 @@ public class SevenSegment : asi_logicpart<SevenSegment.datas>
   {
     base.init___();
     D.digit___ = -1;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 60;
-    D.hauteur___ = 50;
-    return base.dllinit___(asi, ref datasize);
   }
 }

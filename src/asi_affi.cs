@@ -17,12 +17,12 @@ public class asi_affi : asi_logicpart<asi_affi.datas>
     public double value___;
   }
 
-  public asi_affi() : base(0x8000000Cu) { }
+  public asi_affi() : base(0x8000000Cu, 80, 40, 1) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[] { (0, 10, "+"), (0, 30, "-") };
 
-  protected override int subtype() => 9;
+  protected override object subtype() => 9;
 
   protected override object param() => D.resistance___;
 
@@ -48,20 +48,8 @@ public class asi_affi : asi_logicpart<asi_affi.datas>
     D.value___ = 0;
   }
 
-  /// <summary>
-  /// One model; the panel opens on the part for its values.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return D;
-  }
-
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 80;
-    D.hauteur___ = 40;
     D.resistance___ = 1e6;
     return base.dllinit___(asi, ref datasize);
   }

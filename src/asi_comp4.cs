@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 using lorvenor;
 using static lorvenor.asi;
@@ -10,7 +9,7 @@ using static lorvenor.asi;
 /// </summary>
 public class asi_comp4 : asi_logicpart<asi_logicdatas>
 {
-  public asi_comp4() : base(0x80000017u) { }
+  public asi_comp4() : base(0x80000017u, 70, 90, -1) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[]
@@ -20,14 +19,7 @@ public class asi_comp4 : asi_logicpart<asi_logicdatas>
       (70, 20, "A>B"), (70, 40, "A=B"), (70, 60, "A<B"), (70, 80, "A≠B")
     };
 
-  protected override int subtype() => 0;
+  protected override object subtype() => 0;
 
   protected override object param() => 0;
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 70;
-    D.hauteur___ = 90;
-    return base.dllinit___(asi, ref datasize);
-  }
 }

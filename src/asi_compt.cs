@@ -14,12 +14,9 @@ public class asi_compt : asi_logicpart<asi_compt.datas>
   [StructLayout(LayoutKind.Sequential, Pack = 8)]
   public class datas : asi_logicdatas
   {
-    public uint model___;
     public int preset___;
     public int count___;
   }
-
-  private const int NMODELS = 5;
 
   static readonly (int x, int y, string label)[][] models =
   {
@@ -30,11 +27,11 @@ public class asi_compt : asi_logicpart<asi_compt.datas>
     new[] { (0, 10, "-"), (0, 20, "E"), (0, 30, "P"), (60, 40, "Z") },
   };
 
-  public asi_compt() : base(0x80000013u) { }
+  public asi_compt() : base(0x80000013u, 60, 50, models.Length) { }
 
   protected override (int x, int y, string label)[] pins() => models[D.model___];
 
-  protected override int subtype() => (int)D.model___;
+  protected override object subtype() => (int)D.model___;
 
   protected override object param() => D.preset___;
 
@@ -49,22 +46,6 @@ public class asi_compt : asi_logicpart<asi_compt.datas>
     text(rotation, D.count___.ToString(), 22, 15, 38, 35);
   }
 
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = NMODELS;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model >= NMODELS || model == D.model___)
-      return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
-  }
-
   public override void init___()
   {
     base.init___();
@@ -73,8 +54,6 @@ public class asi_compt : asi_logicpart<asi_compt.datas>
 
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 60;
-    D.hauteur___ = 50;
     D.preset___ = 10;
     return base.dllinit___(asi, ref datasize);
   }

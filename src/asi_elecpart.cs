@@ -23,7 +23,7 @@ public class asi_elecdatas : asi_stddatas
 public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, new()
 {
   private readonly uint command, largeur, hauteur;
-  private readonly int nmodel;
+  protected readonly int nmodel;
   private readonly bool fixedsize;
 
   protected asi_elecpart(uint command, uint largeur, uint hauteur, int nmodel, bool fixedsize)

@@ -4,13 +4,12 @@ using lorvenor;
 using static lorvenor.asi;
 
 /// <summary>
-/// Data of the logic gates: the model (the gate's function) and the number of inputs of the
-/// gates that take several.
+/// Data of the logic gates: the number of inputs of the gates that take several; the model is
+/// the gate's function.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 public class asi_logicgatedatas : asi_logicdatas
 {
-  public uint model___;
   public uint ninputs___;
 }
 
@@ -24,7 +23,7 @@ public class asi_logicgate : asi_logicpart<asi_logicgatedatas>
 {
   private readonly (int subtype, string symbol, bool inverted, bool single)[] functions;
 
-  protected asi_logicgate((int, string, bool, bool)[] functions) : base(0x8000001Bu)
+  protected asi_logicgate((int, string, bool, bool)[] functions) : base(0x8000001Bu, 60, 40, functions.Length)
   {
     this.functions = functions;
   }
@@ -43,7 +42,7 @@ public class asi_logicgate : asi_logicpart<asi_logicgatedatas>
     return l;
   }
 
-  protected override int subtype() => functions[D.model___].subtype;
+  protected override object subtype() => functions[D.model___].subtype;
 
   protected override object param() => (int)ninputs();
 
@@ -55,26 +54,8 @@ public class asi_logicgate : asi_logicpart<asi_logicgatedatas>
       Ellipse_(rotation, 50, h / 2 - 3, 56, h / 2 + 3);
   }
 
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = functions.Length;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model >= functions.Length || model == D.model___)
-      return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
-  }
-
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
-    D.largeur___ = 60;
-    D.hauteur___ = 40;
     D.ninputs___ = 2;
     return base.dllinit___(asi, ref datasize);
   }

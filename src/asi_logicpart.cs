@@ -4,37 +4,33 @@ using lorvenor;
 using static lorvenor.asi;
 
 /// <summary>
-/// The data that every logic and display part holds besides the standard fields: the states of
-/// its points as the engine last gave them, bit k for point k.
+/// The data that every logic and display part holds besides the electrical parts' fields: the
+/// states of its points as the engine last gave them, bit k for point k.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-public class asi_logicdatas : asi_stddatas
+public class asi_logicdatas : asi_elecdatas
 {
   public uint etats___;
 }
 
 /// <summary>
-/// Base of the logic and display parts: a box from x 10 to largeur - 10 with electrical points
-/// on its left (x 0) and right (x largeur) sides, each with a stub 10 long and a label inside the
-/// box. inityengine_e reads the part's engine command (0x55667788), its subtype (0x50000000) and
-/// one parameter (0x50000001); the values answer gives the part its value 0 (0x202) and the state
-/// of each point (0x60000000 + k), which visudraw___ shows on the stubs.
+/// Base of the logic and display parts, electrical parts of the _e channel: a box from x 10 to
+/// largeur - 10 with electrical points on its left (x 0) and right (x largeur) sides, each with a
+/// stub 10 long and a label inside the box. Besides the command and subtype that asi_elecpart
+/// gives, inityengine_e reads one parameter (0x50000001); the values answer gives the part its
+/// value 0 (0x202) and the state of each point (0x60000000 + k), which visudraw___ shows on the
+/// stubs.
 /// </summary>
-public abstract class asi_logicpart<T> : asi_stdobj<T> where T : asi_logicdatas, new()
+public abstract class asi_logicpart<T> : asi_elecpart<T> where T : asi_logicdatas, new()
 {
-  private readonly uint command;
-
-  protected asi_logicpart(uint command)
-  {
-    this.command = command;
-  }
+  protected asi_logicpart(uint command, uint largeur, uint hauteur, int nmodel) : base(command, largeur, hauteur, nmodel, false) { }
 
   /// <summary>
   /// The points in the engine's order: x (0 or the width), y and the label of each.
   /// </summary>
   protected abstract (int x, int y, string label)[] pins();
 
-  protected abstract int subtype();
+  protected override (int x, int y)[] points() => Array.ConvertAll(pins(), p => (p.x, p.y));
 
   protected abstract object param();
 
@@ -106,24 +102,10 @@ public abstract class asi_logicpart<T> : asi_stdobj<T> where T : asi_logicdatas,
     visuinside(truepen, falsepen, rotation);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    var l = pins();
-    for (int k = 0; k < l.Length; k++)
-    {
-      connexiontype[k] = ASI_TECHNOLOGY_ELEC;
-      connexionsx[k] = l[k].x;
-      connexionsy[k] = l[k].y;
-    }
-    nconnexion[0] = l.Length;
-  }
-
   public override int getproperties___(int propertie, ref object value)
   {
     switch (propertie)
     {
-      case ASIOBJ + NPARAM + READONLY: value = command; return 1;
-      case ASIOBJ + TYPE + READONLY: value = subtype(); return 1;
       case ASIOBJ + TYPE + READONLY + 1: value = param(); return 1;
       case HAUTEUR: value = height(); return 1;
     }
@@ -153,4 +135,9 @@ public abstract class asi_logicpart<T> : asi_stdobj<T> where T : asi_logicdatas,
     base.init___();
     D.etats___ = 0;
   }
+
+  /// <summary>
+  /// A model past the part's count is refused.
+  /// </summary>
+  public override int setconf___(uint model, object P) => model < nmodel ? base.setconf___(model, P) : 0;
 }

@@ -15,12 +15,12 @@ public class asi_rcod : asi_logicpart<asi_rcod.datas>
     public uint setting___;
   }
 
-  public asi_rcod() : base(0x80000011u) { }
+  public asi_rcod() : base(0x80000011u, 60, 50, 1) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[] { (60, 10, "1"), (60, 20, "2"), (60, 30, "4"), (60, 40, "8") };
 
-  protected override int subtype() => 0;
+  protected override object subtype() => 0;
 
   protected override object param() => (int)D.setting___;
 
@@ -57,22 +57,5 @@ public class asi_rcod : asi_logicpart<asi_rcod.datas>
     D.setting___ = (D.setting___ + (zone == 1 ? 1u : 9u)) % 10;
     D.pleaseredraw___ |= 3;
     yfastevent___(gasi, 0, D.setting___);
-  }
-
-  /// <summary>
-  /// One model; the panel opens on the part for its values.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = 0;
-    nmodel = 1;
-    return D;
-  }
-
-  public override System.IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = 60;
-    D.hauteur___ = 50;
-    return base.dllinit___(asi, ref datasize);
   }
 }
