@@ -23,7 +23,7 @@ public class asi_elecdatas : asi_stddatas
 public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, new()
 {
   private readonly uint command, largeur, hauteur;
-  protected readonly int nmodel;
+  private readonly int nmodel;
   private readonly bool fixedsize;
 
   protected asi_elecpart(uint command, uint largeur, uint hauteur, int nmodel, bool fixedsize)
@@ -118,7 +118,7 @@ public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, n
 
   public override int setconf___(uint model, object P)
   {
-    if (nmodel < 2 || model == uint.MaxValue || model == D.model___)
+    if (model >= nmodel || model == D.model___)
       return 0;
     D.model___ = model;
     D.pleaseredraw___ |= ONLYREDRAW | ONLYVISUALISATION;

@@ -135,9 +135,4 @@ public abstract class asi_logicpart<T> : asi_elecpart<T> where T : asi_logicdata
     base.init___();
     D.etats___ = 0;
   }
-
-  /// <summary>
-  /// A model past the part's count is refused.
-  /// </summary>
-  public override int setconf___(uint model, object P) => model < nmodel ? base.setconf___(model, P) : 0;
 }
