@@ -5,7 +5,7 @@ using lorvenor;
 using Xunit;
 
 // The supplies, light, diode and connection as the start drives them: parts placed, their values
-// typed in the properties panel, run mode's _e init frame, a values answer, save and reopen.
+// typed in the properties panel, run mode's _e init frame, a values answer.
 public class ElectricalSupplyTests
 {
     // Every part of the family at a grid position; the connections are 9 and 10.
@@ -114,24 +114,5 @@ public class ElectricalSupplyTests
             s.command("frames 1");
             Assert.Contains(lamp + "\"" + pen + "\"", s.svg());
         }
-    }
-
-    [Fact]
-    public void ASavedAndReopenedDiagramKeepsTheFamilysPartsAndValues()
-    {
-        string f = Path.GetTempFileName();
-        scene a = All();
-        a.command("pointer 700 500 L");
-        a.command("pointer 700 500");
-        a.command("save " + f);
-        scene b = new scene();
-        b.command("open " + f);
-        b.command("pointer 700 500");
-        Assert.Equal(a.report(), b.report());
-        var o = b.main.asi.asiobjs;
-        Assert.Equal(5.0, ((asi_alimv)o[6]).D.tension___);
-        Assert.Equal(("A", ""), (asi.asiobj.tostr(((asi_conn)o[9]).D.symbol___), asi.asiobj.tostr(((asi_conn)o[9]).D.refsymbol___)));
-        Assert.Equal(("", "A"), (asi.asiobj.tostr(((asi_conn)o[10]).D.symbol___), asi.asiobj.tostr(((asi_conn)o[10]).D.refsymbol___)));
-        File.Delete(f);
     }
 }

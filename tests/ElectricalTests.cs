@@ -139,9 +139,14 @@ public class ElectricalTests
     public void ASavedAndReopenedDiagramKeepsTheElectricalPartsAndTheirValues()
     {
         string f = Path.GetTempFileName();
-        scene a = Parts(("coil.aco", 0, "K1", 0, 0), ("contact.aco", 1, "K1", 10, 0), ("mot.aco", 1, "", 20, 0), ("input.aco", 0, "", 30, 0));
+        scene a = Parts(("coil.aco", 0, "K1", 0, 0), ("contact.aco", 1, "K1", 10, 0), ("mot.aco", 1, "", 20, 0), ("input.aco", 0, "", 30, 0),
+                        ("alim24v.aco", 0, "", 0, 10), ("alim0v.aco", 0, "", 10, 10), ("aliml1.aco", 0, "", 20, 10), ("aliml2.aco", 0, "", 30, 10),
+                        ("aliml3.aco", 0, "", 40, 10), ("alimn.aco", 0, "", 50, 10), ("alimv.aco", 0, "", 0, 20), ("light.aco", 0, "", 10, 20),
+                        ("diode.aco", 0, "", 20, 20), ("connexion.aco", 0, "A", 30, 20), ("connexion.aco", 0, "", 40, 20));
         var m = ((Motor)a.main.asi.asiobjs[2]).D;
         (m.voltage___, m.speed___) = (24, 3000);
+        ((asi_alimv)a.main.asi.asiobjs[10]).D.tension___ = 5;
+        a.main.asi.asiobjs[14].setproperties___(1177, asiproperties.stocs("A", 512));
         a.command("pointer 400 400");
         a.command("save " + f);
         scene b = new scene();
@@ -151,6 +156,8 @@ public class ElectricalTests
         var o = b.main.asi.asiobjs;
         Assert.Equal(("K1", "K1", 1u), (asiproperties.cstos(((asi_coil)o[0]).D.symbol___), asiproperties.cstos(((asi_contact)o[1]).D.symbol___), ((asi_contact)o[1]).D.model___));
         Assert.Equal((1u, 24.0, 3000.0), (((Motor)o[2]).D.model___, ((Motor)o[2]).D.voltage___, ((Motor)o[2]).D.speed___));
+        Assert.Equal(5.0, ((asi_alimv)o[10]).D.tension___);
+        Assert.Equal(("A", "", "A"), (asiproperties.cstos(((asi_conn)o[13]).D.symbol___), asiproperties.cstos(((asi_conn)o[13]).D.refsymbol___), asiproperties.cstos(((asi_conn)o[14]).D.refsymbol___)));
         File.Delete(f);
     }
 }
