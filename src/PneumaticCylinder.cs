@@ -41,7 +41,7 @@ public class PneumaticCylinder : asi_pneupart<PneumaticCylinder.datas>
   }
 
   // The rear port, then the front one, which the single-acting model has not.
-  protected override (int x, int y)[] ports() =>
+  protected override (int x, int y)[] points() =>
     D.model___ == 0 ? new[] { (10, 20), (50, 20) } : new[] { (10, 20) };
 
   protected override void symbol(int rotation)

@@ -9,15 +9,9 @@ using static lorvenor.asi;
 /// </summary>
 public class PneumaticDetector : asi_pneupart<asi_stddatas>
 {
-  private uint num;
   private int touched;
 
   public PneumaticDetector() : base(30, 40) { }
-
-  public override void setexternals___(uint num)
-  {
-    this.num = num;
-  }
 
   public override void init___()
   {
@@ -25,7 +19,7 @@ public class PneumaticDetector : asi_pneupart<asi_stddatas>
     touched = 0;
   }
 
-  protected override (int x, int y)[] ports() => new[] { (10, 0), (10, 40) };
+  protected override (int x, int y)[] points() => new[] { (10, 0), (10, 40) };
 
   protected override void symbol(int rotation)
   {
@@ -59,7 +53,7 @@ public class PneumaticDetector : asi_pneupart<asi_stddatas>
   {
     Rect roller = new Rect(22, 16, 30, 24);
     uint o = 0;
-    int t = ismecconnexiontrue___(ref roller, num, ref o) ? 1 : 0;
+    int t = ismecconnexiontrue___(ref roller, (uint)gasi.asiobjs.IndexOf(this), ref o) ? 1 : 0;
     if (t != touched)
     {
       touched = t;

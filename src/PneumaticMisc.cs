@@ -22,7 +22,7 @@ public class PneumaticMisc : asi_pneupart<PneumaticMisc.datas>
   protected override uint curmodel { get => D.model___; set => D.model___ = value; }
 
   // The left and right ports, then the outlet on top, which the check valve has not.
-  protected override (int x, int y)[] ports() =>
+  protected override (int x, int y)[] points() =>
     D.model___ == 2 ? new[] { (0, 10), (40, 10) } : new[] { (0, 10), (40, 10), (20, 0) };
 
   protected override void symbol(int rotation)

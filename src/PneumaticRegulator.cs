@@ -18,7 +18,7 @@ public class PneumaticRegulator : asi_pneupart<asi_pneudatas>
     return base.dllinit___(asi, ref datasize);
   }
 
-  protected override (int x, int y)[] ports() => new[] { (0, 10), (40, 10) };
+  protected override (int x, int y)[] points() => new[] { (0, 10), (40, 10) };
 
   protected override void symbol(int rotation)
   {

@@ -243,7 +243,7 @@ public class PneumaticValve : asi_pneupart<PneumaticValve.datas>
   /// <summary>
   /// The ports at the rest box, then the pilot ports of pilot drives, at mid-height of each end.
   /// </summary>
-  protected override (int x, int y)[] ports()
+  protected override (int x, int y)[] points()
   {
     var l = new List<(int x, int y)>();
     foreach (char c in table[0] + table[1])

@@ -30,7 +30,7 @@ public class SevenSegment : asi_logicpart<SevenSegment.datas>
   /// </summary>
   static readonly int[] lit = { 0x3F, 0x06, 0x5B, 0x4F, 0x66, 0x6D, 0x7D, 0x07, 0x7F, 0x6F, 0x77, 0x7C, 0x39, 0x5E, 0x79, 0x71 };
 
-  public SevenSegment() : base(0x80000011u, 60, 50, -1) { }
+  public SevenSegment() : base(0x80000011u, 60, 50, 0) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[] { (0, 10, "1"), (0, 20, "2"), (0, 30, "4"), (0, 40, "8") };

@@ -39,12 +39,12 @@ public class asi_alim<T> : asi_elecpart<T> where T : asi_elecdatas, new()
   }
 }
 
-public class asi_alim0v : asi_alim<asi_elecdatas> { public asi_alim0v() : base(0x80000000, "0V", -1) { } }
-public class asi_alim24v : asi_alim<asi_elecdatas> { public asi_alim24v() : base(0x80000001, "+24V", -1) { } }
-public class asi_alimn : asi_alim<asi_elecdatas> { public asi_alimn() : base(0x80000003, "N", -1) { } }
-public class asi_aliml1 : asi_alim<asi_elecdatas> { public asi_aliml1() : base(0x80000004, "L1", -1) { } }
-public class asi_aliml2 : asi_alim<asi_elecdatas> { public asi_aliml2() : base(0x80000005, "L2", -1) { } }
-public class asi_aliml3 : asi_alim<asi_elecdatas> { public asi_aliml3() : base(0x80000006, "L3", -1) { } }
+public class asi_alim0v : asi_alim<asi_elecdatas> { public asi_alim0v() : base(0x80000000, "0V", 0) { } }
+public class asi_alim24v : asi_alim<asi_elecdatas> { public asi_alim24v() : base(0x80000001, "+24V", 0) { } }
+public class asi_alimn : asi_alim<asi_elecdatas> { public asi_alimn() : base(0x80000003, "N", 0) { } }
+public class asi_aliml1 : asi_alim<asi_elecdatas> { public asi_aliml1() : base(0x80000004, "L1", 0) { } }
+public class asi_aliml2 : asi_alim<asi_elecdatas> { public asi_aliml2() : base(0x80000005, "L2", 0) { } }
+public class asi_aliml3 : asi_alim<asi_elecdatas> { public asi_aliml3() : base(0x80000006, "L3", 0) { } }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 public class asi_alimvdatas : asi_elecdatas

@@ -9,7 +9,7 @@ using static lorvenor.asi;
 /// </summary>
 public class asi_comp4 : asi_logicpart<asi_logicdatas>
 {
-  public asi_comp4() : base(0x80000017u, 70, 90, -1) { }
+  public asi_comp4() : base(0x80000017u, 70, 90, 0) { }
 
   protected override (int x, int y, string label)[] pins() =>
     new[]

@@ -8,7 +8,7 @@ using static lorvenor.asi;
 /// </summary>
 public class asi_diode : asi_elecpart<asi_elecdatas>
 {
-  public asi_diode() : base(0x8000000D, 40, 20, -1, true) { }
+  public asi_diode() : base(0x8000000D, 40, 20, 0, true) { }
 
   protected override (int x, int y)[] points() => new[] { (0, 10), (40, 10) };
 

@@ -17,28 +17,21 @@ public class asi_elecdatas : asi_stddatas
 /// Base of the electrical parts: each is an element of the engine on the _e channel, which
 /// inityengine_e writes by its command (0x55667788) and its subtype (0x50000000). It holds the
 /// part's size as it is created (and refuses other sizes when fixedsize), its electrical points
-/// and its count of models: -1 for none (the panel does not open on it), 1, or 2 that the panel's
+/// and its count of models: 0 for none (the panel does not open on it), 1, or 2 that the panel's
 /// model row switches between.
 /// </summary>
-public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, new()
+public abstract class asi_elecpart<T> : asi_part<T> where T : asi_elecdatas, new()
 {
-  private readonly uint command, largeur, hauteur;
-  private readonly int nmodel;
+  private readonly uint command;
   private readonly bool fixedsize;
 
-  protected asi_elecpart(uint command, uint largeur, uint hauteur, int nmodel, bool fixedsize)
+  protected asi_elecpart(uint command, uint largeur, uint hauteur, int nmodel, bool fixedsize) : base(ASI_TECHNOLOGY_ELEC, largeur, hauteur, nmodel)
   {
     this.command = command;
-    this.largeur = largeur;
-    this.hauteur = hauteur;
-    this.nmodel = nmodel;
     this.fixedsize = fixedsize;
   }
 
-  /// <summary>
-  /// The points (x, y) in the engine's order.
-  /// </summary>
-  protected abstract (int x, int y)[] points();
+  protected override uint curmodel { get => D.model___; set => D.model___ = value; }
 
   /// <summary>
   /// The subtype, or null for a part that the engine knows by its command alone.
@@ -58,25 +51,6 @@ public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, n
     state = v;
     D.pleaseredraw___ |= ONLYVISUALISATION;
     return true;
-  }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = largeur;
-    D.hauteur___ = hauteur;
-    return base.dllinit___(asi, ref datasize);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    var l = points();
-    for (int k = 0; k < l.Length; k++)
-    {
-      connexiontype[k] = ASI_TECHNOLOGY_ELEC;
-      connexionsx[k] = l[k].x;
-      connexionsy[k] = l[k].y;
-    }
-    nconnexion[0] = l.Length;
   }
 
   public override int getproperties___(int propertie, ref object value)
@@ -103,25 +77,5 @@ public abstract class asi_elecpart<T> : asi_stdobj<T> where T : asi_elecdatas, n
     if (fixedsize && (propertie == LARGEUR || propertie == HAUTEUR))
       return 0;
     return base.setproperties___(propertie, value);
-  }
-
-  /// <summary>
-  /// The object given makes the editor open the panel on the part's values; a part of no model
-  /// gives none.
-  /// </summary>
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    model = D.model___;
-    nmodel = this.nmodel;
-    return nmodel < 0 ? null : D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model >= nmodel || model == D.model___)
-      return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= ONLYREDRAW | ONLYVISUALISATION;
-    return 2;
   }
 }

@@ -21,18 +21,18 @@ public class asi_hydrdatas : asi_stddatas
 /// (0x60000000, 0x60000001), drawn on their lines; the parts with one port get none. A part with
 /// values or models (nmodels 1 or more) opens the panel on D.
 /// </summary>
-public abstract class asi_hydrpart<T> : asi_stdobj<T> where T : asi_hydrdatas, new()
+public abstract class asi_hydrpart<T> : asi_part<T> where T : asi_hydrdatas, new()
 {
-  private readonly int nmodels;
   private readonly (int x, int y, int tox, int toy)[] ports;
 
-  protected asi_hydrpart(uint largeur, uint hauteur, int nmodels, params (int x, int y, int tox, int toy)[] ports)
+  protected asi_hydrpart(uint largeur, uint hauteur, int nmodels, params (int x, int y, int tox, int toy)[] ports) : base(ASI_TECHNOLOGY_HYDR, largeur, hauteur, nmodels)
   {
-    D.largeur___ = largeur;
-    D.hauteur___ = hauteur;
-    this.nmodels = nmodels;
     this.ports = ports;
   }
+
+  protected override (int x, int y)[] points() => Array.ConvertAll(ports, p => (p.x, p.y));
+
+  protected override uint curmodel { get => D.model___; set => D.model___ = value; }
 
   protected abstract uint type();
 
@@ -96,17 +96,6 @@ public abstract class asi_hydrpart<T> : asi_stdobj<T> where T : asi_hydrdatas, n
     line(rotation, 1);
   }
 
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    for (int k = 0; k < ports.Length; k++)
-    {
-      connexiontype[k] = ASI_TECHNOLOGY_HYDR;
-      connexionsx[k] = ports[k].x;
-      connexionsy[k] = ports[k].y;
-    }
-    nconnexion[0] = ports.Length;
-  }
-
   public override int getproperties___(int propertie, ref object value)
   {
     if (propertie == (int)propertyname.type___)
@@ -132,24 +121,5 @@ public abstract class asi_hydrpart<T> : asi_stdobj<T> where T : asi_hydrdatas, n
     D.pleaseredraw___ |= 3;
     D.etat1___ = -1;
     D.etat2___ = -1;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    if (nmodels == 0) return base.getconf___(out model, out nmodel);
-    model = D.model___;
-    nmodel = nmodels;
-    return D;
-  }
-
-  /// <summary>
-  /// A new model is drawn again whole; 0xFFFFFFFF, the engine's question, changes nothing.
-  /// </summary>
-  public override int setconf___(uint model, object P)
-  {
-    if (model >= nmodels || model == D.model___) return 0;
-    D.model___ = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }

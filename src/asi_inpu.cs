@@ -20,7 +20,7 @@ public class asi_inpu : asi_elecpart<asi_inpu.datas>
   /// The engine command 0xC0000012 with the subtype 1 (0x50000000) makes inityengine_e write it as
   /// an input element (ElementInput) of one point.
   /// </summary>
-  public asi_inpu() : base(0xC0000012, 20, 30, -1, false) { }
+  public asi_inpu() : base(0xC0000012, 20, 30, 0, false) { }
 
   protected override (int x, int y)[] points() => new[] { (10, 30) };
 

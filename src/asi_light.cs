@@ -19,7 +19,7 @@ public class asi_lightdatas : asi_elecdatas
 /// </summary>
 public class asi_light : asi_elecpart<asi_lightdatas>
 {
-  public asi_light() : base(0x8000000C, 40, 20, -1, true) { }
+  public asi_light() : base(0x8000000C, 40, 20, 0, true) { }
 
   protected override (int x, int y)[] points() => new[] { (0, 10), (40, 10) };
 

@@ -7,14 +7,16 @@ using static lorvenor.asi;
 /// points. It sits at its left or upper end and one of its two sizes is 0, so its far end is at
 /// (largeur, hauteur) whichever way it runs.
 /// </summary>
-public class asi_link : asi_stdobj<asi_stddatas>
+public class asi_link : asi_part<asi_stddatas>
 {
   private readonly int technology;
 
-  protected asi_link(int technology)
+  protected asi_link(int technology) : base(technology, 0, 0, 0)
   {
     this.technology = technology;
   }
+
+  protected override (int x, int y)[] points() => new[] { (0, 0), ((int)D.largeur___, (int)D.hauteur___) };
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -32,17 +34,6 @@ public class asi_link : asi_stdobj<asi_stddatas>
   {
     matrixwrite[0] = 2;
     matrixout[0] = 1;
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    connexiontype[0] = technology;
-    connexionsx[0] = 0;
-    connexionsy[0] = 0;
-    connexiontype[1] = technology;
-    connexionsx[1] = D.largeur___;
-    connexionsy[1] = D.hauteur___;
-    nconnexion[0] = 2;
   }
 
   /// <summary>

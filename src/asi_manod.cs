@@ -19,7 +19,7 @@ public class asi_manod : asi_pneupart<asi_stddatas>
     shown = "";
   }
 
-  protected override (int x, int y)[] ports() => new[] { (10, 40), (30, 40) };
+  protected override (int x, int y)[] points() => new[] { (10, 40), (30, 40) };
 
   protected override void symbol(int rotation)
   {

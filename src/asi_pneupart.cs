@@ -14,43 +14,17 @@ public class asi_pneudatas : asi_stddatas
 }
 
 /// <summary>
-/// Base of the pneumatic library parts: their size when made, their ports, all pneumatic, the
-/// start of their drawing and their models. nmodels is the number of models the panel offers; 1
-/// for a part that has only panel rows, 0 for one the panel does not open on.
+/// Base of the pneumatic library parts: their ports, all pneumatic, and the start of their
+/// drawing.
 /// </summary>
-public abstract class asi_pneupart<T> : asi_stdobj<T> where T : asi_stddatas, new()
+public abstract class asi_pneupart<T> : asi_part<T> where T : asi_stddatas, new()
 {
-  private readonly uint largeur, hauteur;
-  private readonly int nmodels;
-
-  protected asi_pneupart(uint largeur, uint hauteur, int nmodels = 0)
-  {
-    this.largeur = largeur;
-    this.hauteur = hauteur;
-    this.nmodels = nmodels;
-  }
-
-  /// <summary>
-  /// The ports in the engine's order, (x, y) in the part.
-  /// </summary>
-  protected abstract (int x, int y)[] ports();
+  protected asi_pneupart(uint largeur, uint hauteur, int nmodels = 0) : base(ASI_TECHNOLOGY_PNEU, largeur, hauteur, nmodels) { }
 
   /// <summary>
   /// What the part draws with the static pen.
   /// </summary>
   protected abstract void symbol(int rotation);
-
-  /// <summary>
-  /// The model, kept in the data of a part that has several.
-  /// </summary>
-  protected virtual uint curmodel { get => 0; set { } }
-
-  public override IntPtr dllinit___(asi asi, ref uint datasize)
-  {
-    D.largeur___ = largeur;
-    D.hauteur___ = hauteur;
-    return base.dllinit___(asi, ref datasize);
-  }
 
   public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
   {
@@ -58,35 +32,6 @@ public abstract class asi_pneupart<T> : asi_stdobj<T> where T : asi_stddatas, ne
     resetminmax();
     SelectObject(staticpen);
     symbol(rotation);
-  }
-
-  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
-  {
-    var l = ports();
-    for (int k = 0; k < l.Length; k++)
-    {
-      connexiontype[k] = ASI_TECHNOLOGY_PNEU;
-      connexionsx[k] = l[k].x;
-      connexionsy[k] = l[k].y;
-    }
-    nconnexion[0] = l.Length;
-  }
-
-  public override object getconf___(out uint model, out int nmodel)
-  {
-    if (nmodels == 0)
-      return base.getconf___(out model, out nmodel);
-    model = curmodel;
-    nmodel = nmodels;
-    return D;
-  }
-
-  public override int setconf___(uint model, object P)
-  {
-    if (model == uint.MaxValue || model == curmodel || model >= nmodels) return 0;
-    curmodel = model;
-    D.pleaseredraw___ |= 15;
-    return 2;
   }
 }
 
@@ -106,7 +51,7 @@ public abstract class asi_pneuport<T> : asi_pneupart<T> where T : asi_stddatas, 
 
   protected virtual double value(double port) => 0;
 
-  protected override (int x, int y)[] ports() => new[] { (10, 0) };
+  protected override (int x, int y)[] points() => new[] { (10, 0) };
 
   public override void run___(int iEllapsed, ref double[] matrixin, ref double[] matrixout, ref int[] matrixwrite)
   {

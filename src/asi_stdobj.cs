@@ -103,3 +103,75 @@ public class asi_stdobj<T> : asiobj where T : asi_stddatas, new()
       Marshal.PtrToStructure(acodata, D);
   }
 }
+
+/// <summary>
+/// Base of the library parts whose points are all of one technology: their size when made, their
+/// points and their models. nmodels is the number of models the panel offers; 1 for a part that
+/// has only panel rows, 0 for one the panel does not open on.
+/// </summary>
+public abstract class asi_part<T> : asi_stdobj<T> where T : asi_stddatas, new()
+{
+  private readonly int technology, nmodels;
+  private readonly uint largeur, hauteur;
+
+  protected asi_part(int technology, uint largeur, uint hauteur, int nmodels)
+  {
+    this.technology = technology;
+    this.largeur = largeur;
+    this.hauteur = hauteur;
+    this.nmodels = nmodels;
+  }
+
+  /// <summary>
+  /// The points in the engine's order, (x, y) in the part.
+  /// </summary>
+  protected abstract (int x, int y)[] points();
+
+  /// <summary>
+  /// The model, kept in the data of a part that has several.
+  /// </summary>
+  protected virtual uint curmodel { get => 0; set { } }
+
+  public override IntPtr dllinit___(asi asi, ref uint datasize)
+  {
+    D.largeur___ = largeur;
+    D.hauteur___ = hauteur;
+    return base.dllinit___(asi, ref datasize);
+  }
+
+  public override void getconnexion___(ref int[] nconnexion, ref int[] connexiontype, ref decimal[] connexionsx, ref decimal[] connexionsy)
+  {
+    var l = points();
+    for (int k = 0; k < l.Length; k++)
+    {
+      connexiontype[k] = technology;
+      connexionsx[k] = l[k].x;
+      connexionsy[k] = l[k].y;
+    }
+    nconnexion[0] = l.Length;
+  }
+
+  /// <summary>
+  /// The object given makes the editor open the panel on the part's values.
+  /// </summary>
+  public override object getconf___(out uint model, out int nmodel)
+  {
+    if (nmodels == 0)
+      return base.getconf___(out model, out nmodel);
+    model = curmodel;
+    nmodel = nmodels;
+    return D;
+  }
+
+  /// <summary>
+  /// A new model is drawn again whole; 0xFFFFFFFF, the engine's question, changes nothing.
+  /// </summary>
+  public override int setconf___(uint model, object P)
+  {
+    if (model >= nmodels || model == curmodel)
+      return 0;
+    curmodel = model;
+    D.pleaseredraw___ |= 15;
+    return 2;
+  }
+}
