@@ -32,11 +32,8 @@ public class Motor : asi_elecpart<Motor.datas>
 
   bool turning() => Math.Abs(D.value___) > 0.01;
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= ~ONLYREDRAW;
-    resetminmax();
-    SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
     Ellipse_(rotation, 0, 10, 40, 50);
     MoveToEx_(rotation, 10, 0, null);

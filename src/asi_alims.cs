@@ -22,11 +22,8 @@ public class asi_alim<T> : asi_elecpart<T> where T : asi_elecdatas, new()
 
   protected override (int x, int y)[] points() => new[] { (10, 20) };
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 254;
-    resetminmax();
-    SelectObject(staticpen);
     Rect rect = new Rect();
     SetRect(ref rect, -10, 0, 30, 8);
     SetBkMode(0);

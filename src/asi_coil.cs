@@ -30,11 +30,8 @@ public class asi_coil : asi_elecpart<asi_coil.datas>
 
   protected override object subtype() => 0;
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= ~ONLYREDRAW;
-    resetminmax();
-    SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
     MoveToEx_(rotation, 10, 0, null);
     LineTo_(rotation, 10, 10);

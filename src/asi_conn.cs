@@ -29,11 +29,8 @@ public class asi_conn : asi_elecpart<asi_conndatas>
 
   protected override object subtype() => 5;
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 254;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 10, null);
     LineTo_(rotation, 6, 10);
     LineTo_(rotation, 6, 4);

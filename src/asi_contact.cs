@@ -44,11 +44,8 @@ public class asi_contact : asi_elecpart<asi_contact.datas>
       LineTo_(rotation, 0, 12);
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= ~ONLYREDRAW;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 10, 0, null);
     LineTo_(rotation, 10, 10);
     if (D.model___ == 1)

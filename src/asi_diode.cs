@@ -14,11 +14,8 @@ public class asi_diode : asi_elecpart<asi_elecdatas>
 
   protected override object subtype() => 0;
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 254;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 10, null);
     LineTo_(rotation, 15, 10);
     MoveToEx_(rotation, 25, 10, null);

@@ -26,11 +26,8 @@ public class asi_inpu : asi_elecpart<asi_inpu.datas>
 
   protected override object subtype() => 1;
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= ~ONLYREDRAW;
-    resetminmax();
-    SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
     Rectangle_(rotation, 0, 0, 20, 20);
     MoveToEx_(rotation, 10, 20, null);

@@ -48,11 +48,8 @@ public class asi_light : asi_elecpart<asi_lightdatas>
     LineTo_(rotation, 13, 17);
   }
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 254;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 10, null);
     LineTo_(rotation, 10, 10);
     MoveToEx_(rotation, 30, 10, null);

@@ -18,11 +18,8 @@ public class asi_link : asi_part<asi_stddatas>
 
   protected override (int x, int y)[] points() => new[] { (0, 0), ((int)D.largeur___, (int)D.hauteur___) };
 
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  protected override void symbol(int rotation)
   {
-    D.pleaseredraw___ &= 254;
-    resetminmax();
-    SelectObject(staticpen);
     MoveToEx_(rotation, 0, 0, null);
     LineTo_(rotation, D.largeur___, D.hauteur___);
   }

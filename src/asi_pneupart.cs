@@ -14,25 +14,11 @@ public class asi_pneudatas : asi_stddatas
 }
 
 /// <summary>
-/// Base of the pneumatic library parts: their ports, all pneumatic, and the start of their
-/// drawing.
+/// Base of the pneumatic library parts: their ports, all pneumatic.
 /// </summary>
 public abstract class asi_pneupart<T> : asi_part<T> where T : asi_stddatas, new()
 {
   protected asi_pneupart(uint largeur, uint hauteur, int nmodels = 0) : base(ASI_TECHNOLOGY_PNEU, largeur, hauteur, nmodels) { }
-
-  /// <summary>
-  /// What the part draws with the static pen.
-  /// </summary>
-  protected abstract void symbol(int rotation);
-
-  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
-  {
-    D.pleaseredraw___ &= 0xFE;
-    resetminmax();
-    SelectObject(staticpen);
-    symbol(rotation);
-  }
 }
 
 /// <summary>

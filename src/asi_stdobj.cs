@@ -132,6 +132,21 @@ public abstract class asi_part<T> : asi_stdobj<T> where T : asi_stddatas, new()
   /// </summary>
   protected virtual uint curmodel { get => 0; set { } }
 
+  /// <summary>
+  /// What the part draws with the static pen.
+  /// </summary>
+  protected virtual void symbol(int rotation)
+  {
+  }
+
+  public override void draw___(gdiobj staticpen, gdiobj mobilpen, gdiobj connexionpen, int rotation)
+  {
+    D.pleaseredraw___ &= ~ONLYREDRAW;
+    resetminmax();
+    SelectObject(staticpen);
+    symbol(rotation);
+  }
+
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
     D.largeur___ = largeur;
