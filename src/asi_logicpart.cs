@@ -56,11 +56,7 @@ public abstract class asi_logicpart<T> : asi_elecpart<T> where T : asi_logicdata
 
   protected void text(int rotation, string s, int left, int top, int right, int bottom)
   {
-    Rect r = new Rect();
-    r.left = left;
-    r.top = top;
-    r.right = right;
-    r.bottom = bottom;
+    Rect r = new Rect(left, top, right, bottom);
     DrawText_(rotation, s, s.Length, ref r, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
   }
 
