@@ -60,5 +60,19 @@ public class DiagramTests
         Assert.Equal(10, a.undo.Count);
     }
 
+    [Fact]
+    public void ObjectTextKeepsEachLineOnceAndDeleteRenumbersEachReference()
+    {
+        asi a = new asi();
+        Helpers.Add(a, "static.aco");
+        byte[] b = System.Text.Encoding.Latin1.GetBytes("//ASIITEM:BEGINOBJECT___$\r\n//ASIITEM___$:ACO=static.aco\r\n// note\r\n//ASIITEM___$:SELF=___$\r\n//ASIITEM:ENDOBJECT___$");
+        List<uint> added = new();
+        uint n = 0;
+        Assert.True(a.AddObject(null, ref b, ref added, ref n, false, false));
+        Assert.Equal(new[] { "//ASIITEM:BEGINOBJECT___1", "//ASIITEM___1:ACO=static.aco", "// note", "//ASIITEM___1:SELF=___1", "//ASIITEM:ENDOBJECT___1" }, a.txt.GetRange(3, a.txt.Count - 3));
+        Assert.True(a.deleteobject(0));
+        Assert.Equal(new[] { "//ASIITEM:BEGINOBJECT___0", "//ASIITEM___0:ACO=static.aco", "// note", "//ASIITEM___0:SELF=___0", "//ASIITEM:ENDOBJECT___0" }, a.txt);
+    }
+
     static (int, int) Pos(asi a, int o) { int x = 0, y = 0, r = 0; a.GetObjectPos(o, ref x, ref y, ref r); return (x, y); }
 }

@@ -241,8 +241,8 @@ namespace lorvenor
 				        }
 				        text4 = text6 + text7 + text8;
 				        num17 = text4.IndexOf("___$");
-				        txt.Add(text4);
 			        }
+			        txt.Add(text4);
 			        num13 += 1u;
 		        }
 
@@ -590,6 +590,7 @@ namespace lorvenor
                             text3 = text3.Substring(0, num5 + 3);
                             text4 = text3 + (num7 - 1).ToString() + text5;
                             txt[i] = text4;
+                            text3 = text4;
                             num5 = text3.IndexOf("___", num5 + 3);
                         }
                         else
