@@ -74,5 +74,57 @@ public class DiagramTests
         Assert.Equal(new[] { "//ASIITEM:BEGINOBJECT___0", "//ASIITEM___0:ACO=static.aco", "// note", "//ASIITEM___0:SELF=___0", "//ASIITEM:ENDOBJECT___0" }, a.txt);
     }
 
+    [Fact]
+    public void ConnectionPointsOfAQuarterTurnedPartAreHitWhereTheyAre()
+    {
+        asi a = new asi();
+        Helpers.Add(a, "seq.aco");
+        a.asiobjs[0].setconf___(3, null);
+        a.asiobjs[0].init___();
+        a.SetObjectPos(0, 0, 0, 1);
+        uint w = 0, h = 0;
+        a.GetObjectSize(0, ref w, ref h);
+        Assert.NotEqual(w, h);
+        int[] nb = { 0 }, type = new int[64];
+        decimal[] cx = new decimal[64], cy = new decimal[64];
+        a.asiobjs[0].getconnexion___(ref nb, ref type, ref cx, ref cy);
+        Assert.NotEqual(0, nb[0]);
+        for (int j = 0; j < nb[0]; j++)
+        {
+            // A quarter turn takes (x, y) to (height - y, x).
+            int x = (int)(h - cy[j]), y = (int)cx[j], xc = 0, yc = 0, tech = 0;
+            uint o = 9, c = 99;
+            Assert.True(a.GetPtConnexion(x, y, ref o, ref c, 1, ref xc, ref yc, ref tech));
+            Assert.Equal((0u, (uint)j, x, y), (o, c, xc, yc));
+        }
+    }
+
+    [Fact]
+    public void APartsOwnMechanicalConnexionIsNotItsPartner()
+    {
+        asi a = new asi();
+        Helpers.Add(a, "cylinder.aco");
+        uint o = 9;
+        asi.Rect rod = new asi.Rect(68, 6, 72, 14);
+        Assert.False(a.asiobjs[0].ismecconnexiontrue___(ref rod, 0, ref o));
+        Helpers.Add(a, "cylinder.aco");
+        rod = new asi.Rect(68, 6, 72, 14);
+        Assert.True(a.asiobjs[0].ismecconnexiontrue___(ref rod, 0, ref o));
+        Assert.Equal(1u, o);
+    }
+
+    [Fact]
+    public void ScaleShrinksAndMirroringOnOneAxisTurnsArcsTheOtherWay()
+    {
+        asi a = new asi();
+        Assert.Equal(5, a.scale(10, 1));
+        Assert.Equal(-5, a.scale(10, 0x81));
+        Helpers.Add(a, "static.aco");
+        a.asiobjs[0].SetArcDirection_(0xC0 << asi.ASI_SCALEX_POS, 1);
+        Assert.Equal(0u, asi.arcdirection);
+        a.asiobjs[0].SetArcDirection_(0, 1);
+        Assert.Equal(1u, asi.arcdirection);
+    }
+
     static (int, int) Pos(asi a, int o) { int x = 0, y = 0, r = 0; a.GetObjectPos(o, ref x, ref y, ref r); return (x, y); }
 }

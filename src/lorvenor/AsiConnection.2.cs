@@ -979,7 +979,7 @@ namespace lorvenor
                 }
                 else
                 {
-                    num /= num2 + 1;
+                    val /= num2 + 1;
                 }
             }
             else if (num2 <= -64)
@@ -988,7 +988,7 @@ namespace lorvenor
             }
             else
             {
-                num /= num2 - 1;
+                val /= num2 - 1;
             }
 
             val *= num;
@@ -1017,7 +1017,7 @@ namespace lorvenor
                 }
                 else
                 {
-                    num /= num2 + 1;
+                    val /= num2 + 1;
                 }
             }
             else if (num2 <= -64)
@@ -1026,7 +1026,7 @@ namespace lorvenor
             }
             else
             {
-                num /= num2 - 1;
+                val /= num2 - 1;
             }
 
             val *= num;

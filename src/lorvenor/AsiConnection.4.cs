@@ -541,7 +541,7 @@ namespace lorvenor
             int scaley = getscaley(modifier);
 
             if (scalex < 0 && scaley >= 0 || scalex >= 0 && scaley < 0)
-                if (arcdirection == 1) arcdirection = 0; else arcdirection = 1;
+                if (b == 1) b = 0; else b = 1;
             setarcdirection(b);
         }
         void setarcdirection(int b)
@@ -851,7 +851,7 @@ namespace lorvenor
                             yc = ypos + yc;
                             break;
                         case 1:
-                            x1 = (int)(x + xsize - yconnexion);
+                            x1 = (int)(x + ysize - yconnexion);
                             y1 = (int)(y + xconnexion);
                             int ixc = xc;
                             // Example for quarter turn 1 with a height of 20 and a point at (10,

@@ -534,9 +534,10 @@ namespace lorvenor
                     testrect.top = testrect.bottom;
                     testrect.bottom = swap;
                 }
-                // Every object is tested, including num itself.
+                // Every object is tested but num itself, whose own connexions always overlap.
                 for (uint i = 0U; i < objectNumber; i += 1U)
                 {
+                    if (i == num) continue;
                     // Holds up to 128 entries, each a Rect that an override of getmecconnexion___
                     // fills in.
                     Rect[] rects = Array.ConvertAll(new Rect[128], r => new Rect());
