@@ -615,13 +615,16 @@ namespace lorvenor
         // don't touch this
         private unsafe void freeallaco()
         {
-            int count = MAXASIOBJECT;
+            int count = asiobjs.Count;
             for (int i = 0; i < count; i++)
             {
                 IntPtr asoobjptr = acodata[i];
                 asiobjs[i].dlluninit___(asoobjptr);
                 acodata[i] = new IntPtr(0u);
             }
+            asiobjs.Clear();
+            acodata.Clear();
+            acodatasize.Clear();
         }
 
         /// <summary>
@@ -629,7 +632,8 @@ namespace lorvenor
         /// </summary>
         private int loadallaco()
         {
-            int objectNumber = GetObjectNumber();
+            int objectNumber = 0;
+            getintvalue("//ASIHEADER:NOBJECTS=", ref objectNumber);
             freeallaco();
 
             for (int i = 0; i < objectNumber; i++)
@@ -675,7 +679,7 @@ namespace lorvenor
             }
 
             string text2 = name;
-            int num2 = text2.IndexOf('.');
+            int num2 = text2.Length - Path.GetExtension(text2).Length;
             if (num2 >= 0)
             {
                 text2 = text2.Substring(0, num2);
