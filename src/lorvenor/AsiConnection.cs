@@ -614,9 +614,9 @@ namespace lorvenor
         {
             if (!setintvalue("//ASIHEADER:NOBJECTS=", (int)n))
             {
-                return true;
+                return false;
             }
-            return false;
+            return true;
         }
 
         /// <summary>
