@@ -171,4 +171,18 @@ public class EngineTests
         foreach (var (first, later) in new[] { (init, again[0x1111AACC]), (init_e, again[0x1212AACC]) })
             Assert.Equal(Records(first).ConvertAll(x => (x.type, x.obj, x.id)), Records(later).ConvertAll(x => (x.type, x.obj, x.id)));
     }
+
+    [Fact]
+    public void AMiscPartWithNoActionCountIsSentAsWithOne()
+    {
+        s.command("frames 2");
+        // The part draws an action count of 0 as one.
+        ((asi_miscelec)a.asiobjs[0]).D.ncontact___ = 0;
+        a.setmodified();
+        var (_, sent_e) = Run();
+        var f = Frames(sent_e).Single(x => x.tag == 0x1212AACC);
+        var later = Records(sent_e[f.at..(f.at + (int)BitConverter.ToUInt32(sent_e, f.at + 4))]);
+        Assert.Equal(Records(init_e).ConvertAll(x => (x.type, x.pts.Length, string.Join(" ", x.values))), later.ConvertAll(x => (x.type, x.pts.Length, string.Join(" ", x.values))));
+        Assert.Equal("", err.ToString());
+    }
 }

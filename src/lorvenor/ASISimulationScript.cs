@@ -545,6 +545,7 @@ namespace lorvenor
 	     case 2147483663:
 	      int mec_vptype=getintproperty(o,1342177280);  // ASiSubtype
 	      int mec_vpnbk=getintproperty(o,1342177281);
+	      if(mec_vpnbk<1) mec_vpnbk=1;
 	      if(mec_vpnbk>128) mec_vpnbk=128;
 	      uint planenet;
 	      if(reason==0)  // new value created from mixint
@@ -757,6 +758,7 @@ namespace lorvenor
 	   cmdpostype=getintproperty(o,1342177280);  // ASiSubtype
 	   int nvalues=1;
 	   nvalues=getintproperty(o,1342177281);  // ASiCmdNact
+	   if(nvalues<1) nvalues=1;
 	   if(nvalues>128) nvalues=128;
 
 	   string contactname=getstrproperty(o,1280);
