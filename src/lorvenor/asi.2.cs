@@ -173,8 +173,13 @@ namespace lorvenor
                             int slv = getintproperty(i, PROP_SUBTYPE);
                             double ddrive_tick = getdoubleproperty(i, PROP_UB1000);
 
-                            size += (uint)1;
-                            nd_count += 48;
+                            // Only subtype 0 is written as a record; every valve still has its
+                            // entry, which the fill pass checks.
+                            if (slv == 0)
+                            {
+                                size += (uint)1;
+                                nd_count += 48;
+                            }
                             nd.Add(nd_count);
                             break;
                         }
@@ -265,8 +270,8 @@ namespace lorvenor
                             asiobjs[i].getconnexion___(ref nconnexions, ref connexiontype, ref connexionx, ref connexiony);
                             if (me != 0)
                             {
-                                // The object is stepped through each symbol state, and every point
-                                // flagged 2 in matrixwrite becomes one 56-byte resistor record.
+                                // The object is stepped through each symbol state, and every input
+                                // point flagged 2 in matrixwrite becomes one 56-byte resistor record.
                                 // The fill pass must probe the same states in the same order so
                                 // that the record counts match.
                                 setintproperty(i, PROP_STD60_SYMB_SEQ, 2);
@@ -275,7 +280,7 @@ namespace lorvenor
 
                                 for (int k = 0; k < nconnexions[0]; k++)
                                 {
-                                    if (matrixwrite[k] == 2)
+                                    if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
                                     {
                                         nd_count += 56;
                                         size += 1;
@@ -287,7 +292,7 @@ namespace lorvenor
                                 asiobjs[i].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
                                 for (int k = 0; k < nconnexions[0]; k++)
                                 {
-                                    if (matrixwrite[k] == 2)
+                                    if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
                                     {
                                         nd_count += 56;
                                         size += 1;
@@ -303,7 +308,7 @@ namespace lorvenor
                                     asiobjs[i].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
                                     for (int k = 0; k < nconnexions[0]; k++)
                                     {
-                                        if (matrixwrite[k] == 2)
+                                        if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
                                         {
                                             nd_count += 56;
                                             size += 1;
@@ -1069,9 +1074,7 @@ namespace lorvenor
                                                         connexionx[k], connexiony[k], connexionx[(int)out4[k]],
                                                         connexiony[(int)out4[k]], 2, true);
                                                     count++;
-                                                    // The state-2 record reuses the second resistance
-                                                    // value while carrying state tag 2.
-                                                    Array.Copy(BitConverter.GetBytes(resmax_valve5), 0, ByteBuffer, index, 8);
+                                                    Array.Copy(BitConverter.GetBytes(resmax_valve6), 0, ByteBuffer, index, 8);
                                                     index += 8;
                                                     Array.Copy(BitConverter.GetBytes(2.0), 0, ByteBuffer, index, 8);
                                                     index += 8;
