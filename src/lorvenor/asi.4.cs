@@ -410,11 +410,11 @@ public partial class asi
                         // This removes the middle of any three consecutive preview points that
                         // share an X or a Y, and restarts after each removal until none are left.
                         // For example, (0,0),(0,5),(0,9) becomes (0,0),(0,9). The scan runs from
-                        // Count-3 down to 1, so index 0 never starts a triple.
+                        // Count-3 down to 0.
                         for (; ; )
                         {
                             int j, cpcvpl = displayhelper2.createlinkpreview.Count;
-                            for (j = cpcvpl - 3; j > 0; j--)
+                            for (j = cpcvpl - 3; j >= 0; j--)
                             {
                                 if (displayhelper2.createlinkpreview[j].x == displayhelper2.createlinkpreview[j + 1].x &&
                                  displayhelper2.createlinkpreview[j].x == displayhelper2.createlinkpreview[j + 2].x)
@@ -429,7 +429,7 @@ public partial class asi
                                     break;
                                 }
                             }
-                            if (j <= 0)
+                            if (j < 0)
                                 break;
                         }
                         // Each remaining segment becomes its own link object. Equal X makes a
@@ -962,7 +962,7 @@ public partial class asi
                         break;
                     }
             }
-            Chord(x1, y1, x2, y2, x2, y2, x3, y3, modifier);
+            Chord(x1, y1, x2, y2, x3, y3, x4, y4, modifier);
         }
 
         public void Chord(int x1, int y1, int x2, int y2, int x3, int y3, int x4, int y4, int rotation = 0)
