@@ -243,7 +243,7 @@ namespace lorvenor
             return 0.0;
         }
 
-        private double getmatrixcurvalue(int x, int y, ref int lastwrite, ulong pos, ref int technologie, ref double value2)
+        private double getmatrixcurvalue(int x, int y, ref int lastwrite, ref ulong pos, ref int technologie, ref double value2)
         {
             ulong num = (uint)y;
             num <<= MAXCONTACT;

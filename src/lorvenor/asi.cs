@@ -383,10 +383,7 @@ namespace lorvenor
 						{
 							if (ydynmodifrequired_e != 0)
 							{
-								// This checks ydynmodifrequired, the flag of the other channel,
-								// when picking the init mode, while ydynmodifrequired_e decides
-								// whether to init at all.
-								if (inityengine_e(ydynmodifrequired == 1 ? 2 : 0) == 0)
+								if (inityengine_e(ydynmodifrequired_e == 1 ? 2 : 0) == 0)
 								{
 									ydynmodifrequired_e = 0;
 								}
@@ -557,10 +554,10 @@ namespace lorvenor
 										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										FFFF += 4;
 										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
-										// A component index past the object count is taken to mean
+										// A component index past the last object is taken to mean
 										// the engine is out of step, so the phase goes to 4, where
 										// it re-inits or asks again.
-										if (userparam > GetObjectNumber())
+										if (userparam >= GetObjectNumber())
 										{
 											yphase = 4;
 											return;
