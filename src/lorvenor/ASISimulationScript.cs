@@ -831,6 +831,28 @@ namespace lorvenor
 
 	   switch(property)
 	    {
+	     case 3221225486:
+	      uint lk_yc=0;
+	      getmatrixconnexions((uint)o,ref lk_yc,ref connexionx,ref connexiony,ref technology);
+	      asiobjs[o].run___(0,ref matrixin,ref matrixout,ref matrixwrite);
+	      // each point joined to a linked object of one point of the same kind is a wire to it
+	      for(int k=0;k<lk_yc;k++)
+	       {
+	        if(technology[k]==2 && matrixwrite[k]==9)
+		 {
+		  for(int k2=0;k2<MAXVLINKEDOBJECTS;k2++)
+		   {
+		    int index=getintproperty(o,(uint)(0x601+k2));  // ASiNumLinkedObject
+		    if(index<0 || index>=GetObjectNumber()) continue;
+		    uint lk2_yc=0;
+		    getmatrixconnexions((uint)index,ref lk2_yc,ref connexionx2,ref connexiony2,ref technology2);
+		    if(lk2_yc==1 && technology2[0]==technology[0])
+		     addyo_e(reason,o,ref gbbe,ref ooky,Y_EWIRE,o,connexionx[k],connexiony[k],connexionx2[0],connexiony2[0],0u,false);
+		   }
+		 }
+	       }
+	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #14"); return -1; }
+	      continue;
 	     case 3221225489:
 	      int swstype=getintproperty(o,1342177318);  // ASiType
 	      int swsupstyle=getintproperty(o,1342177317);  // ASiTypeSup
