@@ -95,7 +95,7 @@ namespace lorvenor
                 for (int xxx = 0; xxx < lll; ++xxx)
                 {
                     uint userparam = BitConverter.ToUInt32(gbbe, FFFF + 4);
-                    if (userparam > GetObjectNumber())
+                    if (userparam >= GetObjectNumber())
                     {
                         yphase_e = 4;
                         return;
