@@ -471,10 +471,10 @@ SetTextColor(asi.RGB(0,0,0));
         case ASIOBJ+ROTATION:D.rotation___=(int)value;return(1);
         case ASIOBJ+POSX:D.posx___=(int)value;return(1);
         case ASIOBJ+POSY:D.posy___=(int)value;return(1);
-        case ASIOBJ+REF: D.ref___=(char[])value;return(1);
-        case ASIOBJ+DESI:D.desi___=(char[])value;return(1);
-        case ASIOBJ+FOURNI:D.fourni___=(char[])value;return(1);
-        case ASIOBJ+SYMBOL: D.symbol___=(char[])value;break;
+        case ASIOBJ+REF: D.ref___=asiproperties.stocs(new string((char[])value),512);return(1);
+        case ASIOBJ+DESI:D.desi___=asiproperties.stocs(new string((char[])value),512);return(1);
+        case ASIOBJ+FOURNI:D.fourni___=asiproperties.stocs(new string((char[])value),512);return(1);
+        case ASIOBJ+SYMBOL: D.symbol___=asiproperties.stocs(new string((char[])value),512);return(1);
     	    
        }
        return(0);

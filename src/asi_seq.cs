@@ -869,11 +869,10 @@ public class asi_seq : asiobj
             case 5: D.posx___ = (int)value; return 1;
             case 6: D.posy___ = (int)value; return 1;
 
-            // The array replaces the field as it is. The structure marshals 512 chars, so a
-            // different length fails on the next StructureToPtr call.
-            case 7: D.ref___ = (char[])value; return 1;
-            case 8: D.desi___ = (char[])value; return 1;
-            case 9: D.fourni___ = (char[])value; return 1;
+            // The chars are copied into a new array of the 512 chars the structure marshals.
+            case 7: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+            case 8: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+            case 9: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
 
             case 0x4FFFFFFF: D.pleaseredraw___ = (int)value; return 1;
         }

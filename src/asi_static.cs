@@ -293,15 +293,15 @@ using static lorvenor.asi;
         D.posy___ = (Int32)value ;
         return 1 ;
       case 7 : //ASIPROPOSITION_REF :
-        // The caller's array is stored as is, so it replaces the 512-char buffer. Its length then
-        // decides what fits when the structure is marshalled.
-        D.ref___ = (char[])value ;
+        // The caller's chars are copied into a new 512-char buffer, the size the structure
+        // marshals, whatever the length of the caller's array.
+        D.ref___ = asiproperties.stocs( new string( (char[])value), 512) ;
         return 1 ;
       case 8 : //ASIPROPOSITION_DESI :
-        D.desi___ = (char[])value ;
+        D.desi___ = asiproperties.stocs( new string( (char[])value), 512) ;
         return 1 ;
       case 9 : //ASIPROPOSITION_FOURNISSEUR :
-        D.fourni___ = (char[])value ;
+        D.fourni___ = asiproperties.stocs( new string( (char[])value), 512) ;
         return 1 ;
       case 1342177279 :
 		    D.pleaseredraw___ = (Int32)value ;
