@@ -279,6 +279,7 @@ public class asi_flipflop : asiobj
     {
       case 0:
       case 1:
+      case 2:
       case 3:
       case 4:
         // Q is the top output at y 10 and /Q the bottom at y 30, so state 0 paints the bottom one
@@ -345,7 +346,7 @@ public class asi_flipflop : asiobj
           MoveToEx_(rotation, new Decimal(0), new Decimal(30L), null);
           LineTo_(rotation, new Decimal(10L), new Decimal(30L));
         }
-        // Models 0 and 3 have no middle pin, so etat3 is not drawn for them.
+        // Models 0, 2 and 3 have no middle pin, so etat3 is not drawn for them.
         if (this.D.model___ != 1U && this.D.model___ != 4U)
           break;
         if (this.D.etat3___ == -1)
@@ -444,6 +445,7 @@ public class asi_flipflop : asiobj
     {
       case 0:
       case 1:
+      case 2:
       case 3:
       case 4:
         connexiontype[(int) index] = 2;
