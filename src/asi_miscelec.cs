@@ -502,7 +502,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
        else if (model == 4u || model == 5u)
        {
            // Shows the drive's current output percentage, as computed by run___.
-           string s = (this.D.prc___).ToString("0.0%");
+           string s = (this.D.prc___ / 100.0).ToString("0.0%");
            lorvenor.asi.Rect rect = new lorvenor.asi.Rect();
            rect.left = 80;
            rect.right = 120;
@@ -1402,7 +1402,7 @@ public override void animate___()
                case 1342177281:
                    {
                        float num3 = Convert.ToSingle(value);
-                       this.D.prc___ = (double)num3;
+                       this.D.ncontact___ = (int)num3;
                        return 1;
                    }
            }

@@ -160,4 +160,20 @@ public class ElectricalTests
         Assert.Equal(("A", "", "A"), (asiproperties.cstos(((asi_conn)o[13]).D.symbol___), asiproperties.cstos(((asi_conn)o[13]).D.refsymbol___), asiproperties.cstos(((asi_conn)o[14]).D.refsymbol___)));
         File.Delete(f);
     }
+
+    [Fact]
+    public void TheDriveShowsItsRatioAndTakesItsContactCount()
+    {
+        scene s = Parts(("miscelec.aco", 4, "", 0, 0));
+        // The control terminals (points 3 and 4) carry 0 and 5 A, half the default range: 50 %.
+        double[] matrixin = new double[128], matrixout = new double[128];
+        int[] matrixwrite = new int[128];
+        matrixin[4] = 5;
+        s.main.asi.asiobjs[0].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
+        Run(s);
+        Assert.Equal("50.0%", s.main.asi.asiobjs[0].d2dvisudrawstatic.shown[0].text);
+        // The contact count the engine's record reads back.
+        Assert.Equal(0, s.main.asi.setintproperty(0, 1342177281, 3));
+        Assert.Equal(3, s.main.asi.getintproperty(0, 1342177281));
+    }
 }
