@@ -316,11 +316,11 @@ public partial class asiproperties : MonoBehaviour
                     #region testformatfloat
                     if (thefields[cf].txtformat != null)
                     {
-                        _if[0].text = ((double)val).ToString(thefields[cf].txtformat);
+                        _if[0].text = Convert.ToDouble(val).ToString(thefields[cf].txtformat);
                     }
                     else
                     {
-                        _if[0].text = ((double)val).ToString("0.00");
+                        _if[0].text = Convert.ToDouble(val).ToString("0.00");
                     }
                     #endregion
                 }
