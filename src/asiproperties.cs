@@ -682,33 +682,25 @@ public partial class asiproperties : MonoBehaviour
                     // limit is not null, so the 0 is never used as a bound.
                     double emx = (fields[posfield].GetComponent<fieldoptions>().max != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().max) : 0;
                     double emn = (fields[posfield].GetComponent<fieldoptions>().min != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().min) : 0;
-                    // The typed number is in the unit shown, so it and both limits are converted
-                    // back to the stored scale before comparing and clamping. For _doublepressure
-                    // in bar, 2.5 is stored as 250; for the regulator types in bar, 2.5 is stored
-                    // as 25000.
+                    // The typed number is in the unit shown, so it is converted back to the stored
+                    // scale before comparing and clamping; the limits are already in that scale, as
+                    // the slider uses them. For _doublepressure in bar, 2.5 is stored as 250; for
+                    // the regulator types in bar, 2.5 is stored as 25000.
                     if (fields[posfield].gameObject.GetComponent<fieldoptions>().type == Fieldtype._doublepressure)
                     {
                         switch (getpressureunit(thefields[cf].techno))
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 100.0f);
-                                emx = (psitobar(emx) * 100.0f);
-                                emn = (psitobar(emn) * 100.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 100.0f);
-                                emx = (emx * 100.0f);
-                                emn = (emn * 100.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 * 0.1f);
-                                emx = (emx * 0.1f);
-                                emn = (emn * 0.1f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 1000.0f);
-                                emx = (emx * 1000.0f);
-                                emn = (emn * 1000.0f);
                                 break;
                             default:
                                 break;
@@ -720,23 +712,15 @@ public partial class asiproperties : MonoBehaviour
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 10000.0f);
-                                emx = (psitobar(emx) * 10000.0f);
-                                emn = (psitobar(emn) * 10000.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 10000.0f);
-                                emx = (emx * 10000.0f);
-                                emn = (emn * 10000.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 * 10.0f);
-                                emx = (emx * 10.0f);
-                                emn = (emn * 10.0f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 100000.0f);
-                                emx = (emx * 100000.0f);
-                                emn = (emn * 100000.0f);
                                 break;
                             default:
                                 break;
@@ -748,23 +732,15 @@ public partial class asiproperties : MonoBehaviour
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 100.0f);
-                                emx = (psitobar(emx) * 100.0f);
-                                emn = (psitobar(emn) * 100.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 100.0f);
-                                emx = (emx * 100.0f);
-                                emn = (emn * 100.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 / 10.0f);
-                                emx = (emx / 10.0f);
-                                emn = (emn / 10.0f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 1000.0f);
-                                emx = (emx * 1000.0f);
-                                emn = (emn * 1000.0f);
                                 break;
                             default:
                                 break;
@@ -775,12 +751,13 @@ public partial class asiproperties : MonoBehaviour
                     // modified.
                     if (val0 != Convert.ToDouble(curval))
                     {
+                        bool clamped = false;
                         if (fields[posfield].GetComponent<fieldoptions>().min != null)
                         {
                             if (val0 < emn)
                             {
                                 val0 = emn;
-                                _if[0].text = val0.ToString();
+                                clamped = true;
                             }
                         }
                         if (fields[posfield].GetComponent<fieldoptions>().max != null)
@@ -788,7 +765,7 @@ public partial class asiproperties : MonoBehaviour
                             if (val0 > emx)
                             {
                                 val0 = emx;
-                                _if[0].text = val0.ToString();
+                                clamped = true;
                             }
                         }
                         setmodified();
@@ -803,6 +780,8 @@ public partial class asiproperties : MonoBehaviour
                         {
                             FI.SetValue(destobj, val0);
                         }
+                        // The box shows the clamped value in the unit shown, as a refresh does.
+                        if (clamped) setfieldvalue(cf, destobj, FI, type, posfield);
                         if ((_s.Length > 0))
                         {
                             if (_s[0] != null)
