@@ -847,8 +847,8 @@ public partial class asiproperties : MonoBehaviour
                             posfield++;
                             // For this field the value may not exceed the one in the row just
                             // above it (posfield - 2 after the increment); when it does, the text
-                            // is copied from that row, which raises onvaluechanged again and is
-                            // absorbed by the guard.
+                            // is copied from that row and the row is read again, since the larger
+                            // value was already stored and the guard absorbs the text's own event.
                             if (thefields[ft].varname == "tidia___")
                             {
                                 InputField[] _if = fields[posfield - 1].GetComponentsInChildren<InputField>();
@@ -859,7 +859,11 @@ public partial class asiproperties : MonoBehaviour
                                     double.TryParse(_if[0].text, out val0);
                                     double val1;
                                     double.TryParse(_ifm1[0].text, out val1);
-                                    if (val0 > val1) _if[0].text = _ifm1[0].text;
+                                    if (val0 > val1)
+                                    {
+                                        _if[0].text = _ifm1[0].text;
+                                        getfieldvalue(ft, myasi.asiobjs[objnum].getD(), FI, FI.GetValue(myasi.asiobjs[objnum].getD()), thefields[ft].type, posfield - 1, FIPLEASEREDRAW);
+                                    }
                                 }
                             }
                         }
