@@ -500,12 +500,15 @@ public partial class asiproperties : MonoBehaviour
             InputField[] _if2 = fields[posfield].GetComponentsInChildren<InputField>();
             if (_if2.Length > 0)
             {
-                setmodified();
                 char[] _chn = (char[])FI.GetValue(destobj);
-                // The new text is packed into an array of the old length, so the stored string
-                // size never changes when edited.
-                FI.SetValue(destobj, stocs(_if2[0].text, _chn.Length));
-                FIPLEASEREDRAW.SetValue(destobj, 15);
+                if (cstos(_chn) != _if2[0].text)
+                {
+                    setmodified();
+                    // The new text is packed into an array of the old length, so the stored string
+                    // size never changes when edited.
+                    FI.SetValue(destobj, stocs(_if2[0].text, _chn.Length));
+                    FIPLEASEREDRAW.SetValue(destobj, 15);
+                }
             }
             return;
         }
@@ -521,9 +524,8 @@ public partial class asiproperties : MonoBehaviour
                 double _scv;
                 if (type == Fieldtype._int)
                 {
-                    // For _int the slider value is truncated through uint, so a negative slider
-                    // position does not give a negative integer here.
-                    _scv = (uint)(_s[0].value);
+                    // For _int the slider value is truncated to a whole number, keeping its sign.
+                    _scv = (int)(_s[0].value);
                 }
                 else
                 {
@@ -579,9 +581,12 @@ public partial class asiproperties : MonoBehaviour
             Color32 col = new Color32((byte)((value & 0xff)), (byte)((value >> 8) & 0xff), (byte)((value >> 16) & 0xff), (byte)(0xff));
             color.color = col;
             uint res = (uint)((col.r << 0) | col.g << 8 | col.b << 16);
-            setmodified();
-            FIPLEASEREDRAW.SetValue(destobj, 15);
-            FI.SetValue(destobj, res);
+            if (res != value)
+            {
+                setmodified();
+                FIPLEASEREDRAW.SetValue(destobj, 15);
+                FI.SetValue(destobj, res);
+            }
         }
         else if (_if.Length > 0)
         {
