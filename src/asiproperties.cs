@@ -876,11 +876,12 @@ public partial class asiproperties : MonoBehaviour
                 }
             }
             // Cleared again on both the normal path and the exception path, so one failed row does
-            // not leave the panel deaf to all later edits.
+            // not leave the panel deaf to all later edits; the failure itself is passed on.
             inonvaluechanged = false;
         }
         catch (Exception ) {
             inonvaluechanged = false;
+            throw;
         }
     }
 }
