@@ -316,11 +316,11 @@ public partial class asiproperties : MonoBehaviour
                     #region testformatfloat
                     if (thefields[cf].txtformat != null)
                     {
-                        _if[0].text = ((double)val).ToString(thefields[cf].txtformat);
+                        _if[0].text = Convert.ToDouble(val).ToString(thefields[cf].txtformat);
                     }
                     else
                     {
-                        _if[0].text = ((double)val).ToString("0.00");
+                        _if[0].text = Convert.ToDouble(val).ToString("0.00");
                     }
                     #endregion
                 }
@@ -500,12 +500,15 @@ public partial class asiproperties : MonoBehaviour
             InputField[] _if2 = fields[posfield].GetComponentsInChildren<InputField>();
             if (_if2.Length > 0)
             {
-                setmodified();
                 char[] _chn = (char[])FI.GetValue(destobj);
-                // The new text is packed into an array of the old length, so the stored string
-                // size never changes when edited.
-                FI.SetValue(destobj, stocs(_if2[0].text, _chn.Length));
-                FIPLEASEREDRAW.SetValue(destobj, 15);
+                if (cstos(_chn) != _if2[0].text)
+                {
+                    setmodified();
+                    // The new text is packed into an array of the old length, so the stored string
+                    // size never changes when edited.
+                    FI.SetValue(destobj, stocs(_if2[0].text, _chn.Length));
+                    FIPLEASEREDRAW.SetValue(destobj, 15);
+                }
             }
             return;
         }
@@ -521,9 +524,8 @@ public partial class asiproperties : MonoBehaviour
                 double _scv;
                 if (type == Fieldtype._int)
                 {
-                    // For _int the slider value is truncated through uint, so a negative slider
-                    // position does not give a negative integer here.
-                    _scv = (uint)(_s[0].value);
+                    // For _int the slider value is truncated to a whole number, keeping its sign.
+                    _scv = (int)(_s[0].value);
                 }
                 else
                 {
@@ -579,9 +581,12 @@ public partial class asiproperties : MonoBehaviour
             Color32 col = new Color32((byte)((value & 0xff)), (byte)((value >> 8) & 0xff), (byte)((value >> 16) & 0xff), (byte)(0xff));
             color.color = col;
             uint res = (uint)((col.r << 0) | col.g << 8 | col.b << 16);
-            setmodified();
-            FIPLEASEREDRAW.SetValue(destobj, 15);
-            FI.SetValue(destobj, res);
+            if (res != value)
+            {
+                setmodified();
+                FIPLEASEREDRAW.SetValue(destobj, 15);
+                FI.SetValue(destobj, res);
+            }
         }
         else if (_if.Length > 0)
         {
@@ -682,33 +687,25 @@ public partial class asiproperties : MonoBehaviour
                     // limit is not null, so the 0 is never used as a bound.
                     double emx = (fields[posfield].GetComponent<fieldoptions>().max != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().max) : 0;
                     double emn = (fields[posfield].GetComponent<fieldoptions>().min != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().min) : 0;
-                    // The typed number is in the unit shown, so it and both limits are converted
-                    // back to the stored scale before comparing and clamping. For _doublepressure
-                    // in bar, 2.5 is stored as 250; for the regulator types in bar, 2.5 is stored
-                    // as 25000.
+                    // The typed number is in the unit shown, so it is converted back to the stored
+                    // scale before comparing and clamping; the limits are already in that scale, as
+                    // the slider uses them. For _doublepressure in bar, 2.5 is stored as 250; for
+                    // the regulator types in bar, 2.5 is stored as 25000.
                     if (fields[posfield].gameObject.GetComponent<fieldoptions>().type == Fieldtype._doublepressure)
                     {
                         switch (getpressureunit(thefields[cf].techno))
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 100.0f);
-                                emx = (psitobar(emx) * 100.0f);
-                                emn = (psitobar(emn) * 100.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 100.0f);
-                                emx = (emx * 100.0f);
-                                emn = (emn * 100.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 * 0.1f);
-                                emx = (emx * 0.1f);
-                                emn = (emn * 0.1f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 1000.0f);
-                                emx = (emx * 1000.0f);
-                                emn = (emn * 1000.0f);
                                 break;
                             default:
                                 break;
@@ -720,23 +717,15 @@ public partial class asiproperties : MonoBehaviour
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 10000.0f);
-                                emx = (psitobar(emx) * 10000.0f);
-                                emn = (psitobar(emn) * 10000.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 10000.0f);
-                                emx = (emx * 10000.0f);
-                                emn = (emn * 10000.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 * 10.0f);
-                                emx = (emx * 10.0f);
-                                emn = (emn * 10.0f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 100000.0f);
-                                emx = (emx * 100000.0f);
-                                emn = (emn * 100000.0f);
                                 break;
                             default:
                                 break;
@@ -748,23 +737,15 @@ public partial class asiproperties : MonoBehaviour
                         {
                             case "psi":
                                 val0 = (psitobar(val0) * 100.0f);
-                                emx = (psitobar(emx) * 100.0f);
-                                emn = (psitobar(emn) * 100.0f);
                                 break;
                             case "bar":
                                 val0 = (val0 * 100.0f);
-                                emx = (emx * 100.0f);
-                                emn = (emn * 100.0f);
                                 break;
                             case "hPa":
                                 val0 = (val0 / 10.0f);
-                                emx = (emx / 10.0f);
-                                emn = (emn / 10.0f);
                                 break;
                             case "mPa":
                                 val0 = (val0 * 1000.0f);
-                                emx = (emx * 1000.0f);
-                                emn = (emn * 1000.0f);
                                 break;
                             default:
                                 break;
@@ -775,12 +756,13 @@ public partial class asiproperties : MonoBehaviour
                     // modified.
                     if (val0 != Convert.ToDouble(curval))
                     {
+                        bool clamped = false;
                         if (fields[posfield].GetComponent<fieldoptions>().min != null)
                         {
                             if (val0 < emn)
                             {
                                 val0 = emn;
-                                _if[0].text = val0.ToString();
+                                clamped = true;
                             }
                         }
                         if (fields[posfield].GetComponent<fieldoptions>().max != null)
@@ -788,7 +770,7 @@ public partial class asiproperties : MonoBehaviour
                             if (val0 > emx)
                             {
                                 val0 = emx;
-                                _if[0].text = val0.ToString();
+                                clamped = true;
                             }
                         }
                         setmodified();
@@ -803,6 +785,8 @@ public partial class asiproperties : MonoBehaviour
                         {
                             FI.SetValue(destobj, val0);
                         }
+                        // The box shows the clamped value in the unit shown, as a refresh does.
+                        if (clamped) setfieldvalue(cf, destobj, FI, type, posfield);
                         if ((_s.Length > 0))
                         {
                             if (_s[0] != null)
@@ -868,8 +852,8 @@ public partial class asiproperties : MonoBehaviour
                             posfield++;
                             // For this field the value may not exceed the one in the row just
                             // above it (posfield - 2 after the increment); when it does, the text
-                            // is copied from that row, which raises onvaluechanged again and is
-                            // absorbed by the guard.
+                            // is copied from that row and the row is read again, since the larger
+                            // value was already stored and the guard absorbs the text's own event.
                             if (thefields[ft].varname == "tidia___")
                             {
                                 InputField[] _if = fields[posfield - 1].GetComponentsInChildren<InputField>();
@@ -880,7 +864,11 @@ public partial class asiproperties : MonoBehaviour
                                     double.TryParse(_if[0].text, out val0);
                                     double val1;
                                     double.TryParse(_ifm1[0].text, out val1);
-                                    if (val0 > val1) _if[0].text = _ifm1[0].text;
+                                    if (val0 > val1)
+                                    {
+                                        _if[0].text = _ifm1[0].text;
+                                        getfieldvalue(ft, myasi.asiobjs[objnum].getD(), FI, FI.GetValue(myasi.asiobjs[objnum].getD()), thefields[ft].type, posfield - 1, FIPLEASEREDRAW);
+                                    }
                                 }
                             }
                         }
@@ -888,11 +876,12 @@ public partial class asiproperties : MonoBehaviour
                 }
             }
             // Cleared again on both the normal path and the exception path, so one failed row does
-            // not leave the panel deaf to all later edits.
+            // not leave the panel deaf to all later edits; the failure itself is passed on.
             inonvaluechanged = false;
         }
         catch (Exception ) {
             inonvaluechanged = false;
+            throw;
         }
     }
 }
