@@ -273,9 +273,8 @@ public class asi_vannehydr : asiobj
 	    rect[3] = 10;
 	    nlocalzones = 1;
 	    rotaterect_(rotation, ref rect[0], ref rect[1], ref rect[2], ref rect[3]);
-	    // The zone id is written at index 1, after nlocalzones is already 1, so id[0] is never set
-	    // here.
-	    id[nlocalzones] = 1;
+	    // Zone 0 has id 1.
+	    id[0] = 1;
 	}
 	// The zone count goes out even for an unknown model, which gives 0 zones.
 	nactionzones[0] = (decimal)nlocalzones;

@@ -185,8 +185,8 @@ public class asi_vannepneu : asiobj
             D.pleaseredraw___ |= 2;
         }
         
-        // Port 2 pressure is read from input index 2, not 1.
-        int v2 = ((matrixin[2] > D.seuilpression___) ? 1 : 0);
+        // Port 2 pressure is read from input index 1, the second connection.
+        int v2 = ((matrixin[1] > D.seuilpression___) ? 1 : 0);
         if (v2 != D.etat2___) {
             D.etat2___ = v2;
             D.pleaseredraw___ |= 2;
@@ -275,8 +275,8 @@ public class asi_vannepneu : asiobj
 	    rect[3] = 10;
 	    nlocalzones = 1;
 	    rotaterect_(rotation, ref rect[0], ref rect[1], ref rect[2], ref rect[3]);
-	    // The id goes to index 1, after the count is already 1.
-	    id[nlocalzones] = 1;
+	    // Zone 0 has id 1.
+	    id[0] = 1;
 	}
 	nactionzones[0] = (decimal)nlocalzones;
     }

@@ -240,4 +240,20 @@ public class PneumaticTests
         Assert.Equal(25000, ((PneumaticRegulator)o[5]).D.pression___);
         Assert.Equal(320, ((asi_acup)o[8]).D.pression___);
     }
+
+    [Fact]
+    public void TheShutOffValveReadsItsSecondPortAndItsHandleIsZoneOne()
+    {
+        // A supply on the valve's right port, (40,10); nothing on its left one.
+        var v = Part<asi_vannepneu>("vanne.aco", 0, 0);
+        Part<asi_alimpneu>("alimpneu.aco", 3, 1);
+        s.command("click run");
+        s.command("frames 4");
+        Assert.Equal((0, 1), (v.D.etat1___, v.D.etat2___));
+        // A press on the handle reaches the valve with the handle's id.
+        s.command("pointer 20 5 L");
+        s.command("pointer 20 5");
+        Assert.Equal(0, v.D.etatvanne);
+        Assert.Equal(1, typeof(asi).GetField("clickedzone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(A));
+    }
 }
