@@ -93,8 +93,8 @@ public class asi_hydrfan : asiobj
   {
     this.D.pleaseredraw___ &= 253;
     SelectObject(GetStockObject(NULL_BRUSH));
-    // The symbol outline is redrawn in a black pen, so the live layer shows no pin state colour.
-    SelectObject(GetStockObject(BLACK_PEN));
+    // The symbol is redrawn in the pen of the part's state: unknown, true or false.
+    SelectObject(this.D.etat1___ == -1 ? unknowpen : (this.D.etat1___ != 0 ? truepen : falsepen));
     Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
     Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal(40L));
     Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal());
@@ -278,8 +278,8 @@ public class asi_hydrfan : asiobj
   }
 
   /// <summary>
-  /// Fields are copied to unmanaged memory before colour and the char arrays are set, so the block
-  /// holds the earlier values until validatedata writes it.
+  /// Fields are copied to unmanaged memory once the states, colour and char arrays are set, so the
+  /// block holds the initialised values.
   /// </summary>
   public override IntPtr dllinit___(asi asi, ref uint datasize)
   {
@@ -288,13 +288,13 @@ public class asi_hydrfan : asiobj
     this.D.largeur___ = 70U;
     datasize = (uint) Marshal.SizeOf<asi_hydrfan.datas>(this.D);
     IntPtr pData = Marshal.AllocHGlobal((int) datasize);
-    Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, pData, false);
     this.D.etat1___ = -1;
     this.D.etat2___ = -1;
     this.D.color___ = lorvenor.asi.RGB(255U, 0U, 0U);
     this.D.desi___ = new char[512];
     this.D.ref___ = new char[512];
     this.D.fourni___ = new char[512];
+    Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, pData, false);
     this.acodata = pData;
     return pData;
   }

@@ -173,4 +173,27 @@ public class HydraulicTests
         Assert.Equal(1u, D<asi_valvehydr.datas>(b, 3).model___);
         File.Delete(f);
     }
+
+    [Fact]
+    public void TheFanShowsItsStateAndItsBlockHoldsItsFirstValues()
+    {
+        // The block that the part gives the diagram when it is made.
+        asi a = Parts().main.asi;
+        var b = System.Runtime.InteropServices.Marshal.PtrToStructure<asi_hydrfan.datas>(a.acodata[Helpers.Add(a, "ventilateur.aco")]);
+        Assert.Equal((asi.RGB(255, 0, 0), -1), (b.color___, b.etat1___));
+        // The running state's layer (drawn from the 19th frame of run mode on), unknown at first,
+        // then true once the engine gives the fan a pressure.
+        scene s = Parts(("ventilateur.aco", 0, 0, 0));
+        a = s.main.asi;
+        s.framems = 0;
+        s.command("click run");
+        s.command("frames 20");
+        var pens = () => string.Join(" ", a.asiobjs[0].d2dvisudrawstatic.shown.Select(i => $"{i.pen.r},{i.pen.g},{i.pen.b}").Distinct());
+        Assert.Equal("128,128,128", pens());
+        s.framems = 60;
+        s.command("frames 2");
+        Answer(EngineTests.ValuesAnswer((0, new[] { 0, 2.0, 0 })));
+        s.command("frames 2");
+        Assert.Equal("255,0,0", pens());
+    }
 }
