@@ -1011,6 +1011,7 @@ public class asi_receptpneu:asiobj
 	        if(D.position___+iEllapsed<D.course___)
 	        {
 		 D.position___+=(UInt32)iEllapsed;
+		 D.pleaseredraw___|=1|2;
 	         matrixout[0]=matrixin[0]-100;
 	         matrixwrite[0]=1;
 	        }
@@ -1028,12 +1029,17 @@ public class asi_receptpneu:asiobj
   	        if(D.position___>iEllapsed)
   	        {
 		  D.position___-=(UInt32)iEllapsed;
+		  D.pleaseredraw___|=1|2;
 
 	          matrixout[0]=matrixin[0]+100;
 	          matrixwrite[0]=1;
 	  	}
   	        else
-		D.position___=0;
+		if(D.position___!=0)
+		{
+		 D.position___=0;
+		 D.pleaseredraw___|=1|2;
+		}
    	       }
 
   	       Int32 newetat=matrixin[0]>D.seuilpression___?1:0;

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using lorvenor;
 using Xunit;
 
@@ -255,5 +256,23 @@ public class PneumaticTests
         s.command("pointer 20 5");
         Assert.Equal(0, v.D.etatvanne);
         Assert.Equal(1, typeof(asi).GetField("clickedzone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(A));
+    }
+
+    [Fact]
+    public void TheBellowsAreDrawnWhereTheyAreWhileTheyFillAndEmpty()
+    {
+        // Bellows (the receiver's model 4) with a supply on their port, (30,10), emptied later.
+        var r = Part<asi_receptpneu>("recepteur.aco", 0, 2, 4);
+        var p = Part<asi_alimpneu>("alimpneu.aco", 2, 1);
+        s.command("click run");
+        // Each frame draws the upper plate at 20 + the position the steps of the frame before left.
+        for (int k = 0; k < 12; k++)
+        {
+            if (k == 6) p.D.pression___ = 0;
+            uint at = r.D.position___;
+            s.command("frames 1");
+            Assert.Equal(20 + at, r.d2ddrawstatic.shown.Where(i => i.kind == "line" && i.p[2] == 60).ElementAt(1).p[1]);
+        }
+        Assert.Equal(0u, r.D.position___);
     }
 }
