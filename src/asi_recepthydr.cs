@@ -452,9 +452,8 @@ public class asi_recepthydr : asiobj
 		switch (D.model___){
          case 0 : //recep
             D.angle___ += 4;
-            // Only an exact 360 resets the angle; the steps of 4 from 90 reach it, but a start
-            // value that is not a multiple of 4 apart would grow without end.
-            if (D.angle___ == 360) {
+            // The steps of 4 from 90 pass 360 without meeting it, so the angle wraps from 360 on.
+            if (D.angle___ >= 360) {
                D.angle___ = 0;
             }
             break;

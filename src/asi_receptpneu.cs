@@ -645,9 +645,9 @@ public class asi_receptpneu:asiobj
 	    {
 	     case 0:
 		    D.angle___+=4;
-		    // Equality test: angle___ must start at a multiple of 4 or it will never wrap. The 90
-		    // set in init___ meets this.
-		    if(D.angle___==360)
+		    // The steps of 4 from the 90 set in init___ pass 360 without meeting it, so the angle
+		    // wraps from 360 on.
+		    if(D.angle___>=360)
 		    D.angle___=0;
 		    break;
 	     case 1:
