@@ -120,7 +120,7 @@ using static lorvenor.asi;
         LineTo_( rotation, 20, 20);
         MoveToEx_( rotation, 60, 20, null);
         LineTo_( rotation, 80, 20);
-        MoveToEx_( rotation, 43 + D.position___ - 4, 16, null);
+        MoveToEx_( rotation, 43 + D.position___ - 3, 16, null);
         LineTo_( rotation, 43 + D.position___ - 3, 24);
         LineTo_( rotation, 43 + D.position___ - 3 + 3, 20);
         LineTo_( rotation, 43 + D.position___ - 3, 16);
@@ -304,7 +304,7 @@ using static lorvenor.asi;
 
   public override void uninitvd___()
   {
-    D.running___ = 1 ;
+    D.running___ = 0 ;
   }
 #endregion
 
@@ -425,6 +425,7 @@ using static lorvenor.asi;
 
       case 5 :
       {
+          D.run___ = 0 ;
           // Models 5 and 6 work in one direction only, from port 0 to port 1, whenever value___ is
           // non-zero.
           if( (D.value___ != 0 ) && (matrixin[0] >= -100))
@@ -436,12 +437,12 @@ using static lorvenor.asi;
             matrixout[1] = D.pressure___ / v ;
             matrixwrite[1] = 1 ;
           } 
-          D.run___ = 0 ;
       }
       break ;
       
       case 6 :
       {
+          D.run___ = 0 ;
           if( (D.value___ != 0 ) && (matrixin[0] >= -100))
           {
             double v = 10.0;
@@ -451,7 +452,6 @@ using static lorvenor.asi;
             matrixout[1] = D.pressure___ / (v ) ;
             matrixwrite[1] = 1 ;
           } 
-          D.run___ = 0 ;
       }
       break ;
       
