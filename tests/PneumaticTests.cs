@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using lorvenor;
 using Xunit;
 
@@ -239,5 +240,39 @@ public class PneumaticTests
         Assert.Equal((asi.ASI_DDRIVE_PNEU, asi.ASI_DDRIVE_ELEC, "Y2"), (d.drive1___, d.drive2___, asiproperties.cstos(d.symbol2___)));
         Assert.Equal(25000, ((PneumaticRegulator)o[5]).D.pression___);
         Assert.Equal(320, ((asi_acup)o[8]).D.pression___);
+    }
+
+    [Fact]
+    public void TheShutOffValveReadsItsSecondPortAndItsHandleIsZoneOne()
+    {
+        // A supply on the valve's right port, (40,10); nothing on its left one.
+        var v = Part<asi_vannepneu>("vanne.aco", 0, 0);
+        Part<asi_alimpneu>("alimpneu.aco", 3, 1);
+        s.command("click run");
+        s.command("frames 4");
+        Assert.Equal((0, 1), (v.D.etat1___, v.D.etat2___));
+        // A press on the handle reaches the valve with the handle's id.
+        s.command("pointer 20 5 L");
+        s.command("pointer 20 5");
+        Assert.Equal(0, v.D.etatvanne);
+        Assert.Equal(1, typeof(asi).GetField("clickedzone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(A));
+    }
+
+    [Fact]
+    public void TheBellowsAreDrawnWhereTheyAreWhileTheyFillAndEmpty()
+    {
+        // Bellows (the receiver's model 4) with a supply on their port, (30,10), emptied later.
+        var r = Part<asi_receptpneu>("recepteur.aco", 0, 2, 4);
+        var p = Part<asi_alimpneu>("alimpneu.aco", 2, 1);
+        s.command("click run");
+        // Each frame draws the upper plate at 20 + the position the steps of the frame before left.
+        for (int k = 0; k < 12; k++)
+        {
+            if (k == 6) p.D.pression___ = 0;
+            uint at = r.D.position___;
+            s.command("frames 1");
+            Assert.Equal(20 + at, r.d2ddrawstatic.shown.Where(i => i.kind == "line" && i.p[2] == 60).ElementAt(1).p[1]);
+        }
+        Assert.Equal(0u, r.D.position___);
     }
 }
