@@ -73,7 +73,7 @@ public class asi_coil : asi_elecpart<asi_coil.datas>
   {
     switch (propertie)
     {
-      case ASIOBJ + SYMBOL: D.symbol___ = (char[])value; return 1;
+      case ASIOBJ + SYMBOL: D.symbol___ = asiproperties.stocs(new string((char[])value), 512); return 1;
       case (int)propertyfield.DATA_SIGNEDFLOAT:
         if (onoff(ref D.value___, value))
           quickvarwrite(D.symbol___, D.value___);

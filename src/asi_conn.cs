@@ -62,8 +62,8 @@ public class asi_conn : asi_elecpart<asi_conndatas>
   {
     switch (propertie)
     {
-      case SYMBOL: D.symbol___ = (char[])value; return 1;
-      case 1177: D.refsymbol___ = (char[])value; return 1;
+      case SYMBOL: D.symbol___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+      case 1177: D.refsymbol___ = asiproperties.stocs(new string((char[])value), 512); return 1;
     }
     return base.setproperties___(propertie, value);
   }

@@ -101,7 +101,7 @@ public class asi_contact : asi_elecpart<asi_contact.datas>
   {
     if (propertie == ASIOBJ + SYMBOL)
     {
-      D.symbol___ = (char[])value;
+      D.symbol___ = asiproperties.stocs(new string((char[])value), 512);
       return 1;
     }
     return base.setproperties___(propertie, value);

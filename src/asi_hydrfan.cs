@@ -222,13 +222,13 @@ public class asi_hydrfan : asiobj
         this.D.posy___ = (int) value;
         return 1;
       case 7:
-        this.D.ref___ = (char[]) value;
+        this.D.ref___ = asiproperties.stocs(new string((char[])value), 512);
         return 1;
       case 8:
-        this.D.desi___ = (char[]) value;
+        this.D.desi___ = asiproperties.stocs(new string((char[])value), 512);
         return 1;
       case 9:
-        this.D.fourni___ = (char[]) value;
+        this.D.fourni___ = asiproperties.stocs(new string((char[])value), 512);
         return 1;
       case 513:
         this.D.unit___ = (int) value;

@@ -804,16 +804,16 @@ public class asi_recepthydr : asiobj
             return 1;
 
 		   case (int)propertiesname.@ref :
-            // The caller's array is stored as it is; native marshalling expects 512 chars.
-            D.ref___ = (char[])value;
+            // The caller's chars are copied into the 512 chars that native marshalling expects.
+            D.ref___ = asiproperties.stocs(new string((char[])value), 512);
             return 1;
 
 		   case (int)propertiesname.desi :
-            D.desi___ = (char[])value;
+            D.desi___ = asiproperties.stocs(new string((char[])value), 512);
             return 1;
 
          case (int)propertiesname.fourni :
-            D.fourni___ = (char[])value;
+            D.fourni___ = asiproperties.stocs(new string((char[])value), 512);
             return 1;
 
 

@@ -1473,13 +1473,13 @@ public class asi_receptpneu:asiobj
 		  D.posy___=(Int32)value;
 		  return(1);
 		 case ASI_REF:
-		  D.ref___=(char[])value;
+		  D.ref___=asiproperties.stocs(new string((char[])value), 512);
 		  return(1);
 		 case ASI_DESI:
-		  D.desi___=(char[])value;
+		  D.desi___=asiproperties.stocs(new string((char[])value), 512);
 		  return(1);
 		 case ASI_FOURNISSEUR:
-		  D.fourni___=(char[])value;
+		  D.fourni___=asiproperties.stocs(new string((char[])value), 512);
 		  return(1);
 		 case 0x60000002:
 		  // Needs a boxed double; a float or int would throw when unboxed.

@@ -484,9 +484,9 @@ public class asi_refreh : lorvenor.asi.asiobj
             case 4: D.rotation___ = (uint)(int)value; return 1;
             case 5: D.posx___ = (int)value; return 1;
             case 6: D.posy___ = (int)value; return 1;
-            case 7: D.ref___ = (char[])value; return 1;
-            case 8: D.desi___ = (char[])value; return 1;
-            case 9: D.fourni___ = (char[])value; return 1;
+            case 7: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+            case 8: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+            case 9: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
             // Unit can be written but has no matching read in getproperties___.
             case 513: D.unit___ = (int)value; return 1;
         }

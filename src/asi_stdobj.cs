@@ -66,9 +66,9 @@ public class asi_stdobj<T> : asiobj where T : asi_stddatas, new()
       case ROTATION: D.rotation___ = (uint)(int)value; return 1;
       case POSX: D.posx___ = (int)value; return 1;
       case POSY: D.posy___ = (int)value; return 1;
-      case REF: D.ref___ = (char[])value; return 1;
-      case DESI: D.desi___ = (char[])value; return 1;
-      case FOURNI: D.fourni___ = (char[])value; return 1;
+      case REF: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+      case DESI: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+      case FOURNI: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
       case AUTROIDU + POINTEURDE + ONLYREDRAW: D.pleaseredraw___ = (int)value; return 1;
     }
     return 0;

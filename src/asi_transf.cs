@@ -649,13 +649,13 @@ using static lorvenor.asi;
         D.posy___ = (Int32)value ;
         return 1 ;
       case 7 : //ASIPROPOSITION_REF :
-        D.ref___ = (char[])value ;
+        D.ref___ = asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
       case 8 : //ASIPROPOSITION_DESI :
-        D.desi___= (char[])value ;
+        D.desi___= asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
       case 9 : //ASIPROPOSITION_FOURNISSEUR :
-        D.fourni___ = (char[])value ;
+        D.fourni___ = asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
       case 0x00000200 :
         D.unit___ = (Int32)value;

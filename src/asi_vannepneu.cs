@@ -254,9 +254,9 @@ public class asi_vannepneu : asiobj
 		    case (propertyname)propertyname.rotation___: D.rotation___ = (uint)((int)value); return 1;
 		    case (propertyname)propertyname.posx___: D.posx___ = (int)value; return 1;
 		    case (propertyname)propertyname.posy___: D.posy___ = (int)value; return 1;
-		    case (propertyname)propertyname.ref___: D.ref___ = (char[]) value; return 1;
-		    case (propertyname)propertyname.desi___: D.desi___ = (char[]) value; return 1;
-		    case (propertyname)propertyname.fourni___: D.fourni___ = (char[]) value; return 1;
+		    case (propertyname)propertyname.ref___: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+		    case (propertyname)propertyname.desi___: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+		    case (propertyname)propertyname.fourni___: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
 	    }
         return 0;
     }

@@ -3,14 +3,18 @@ using lorvenor;
 using Xunit;
 
 // The library parts that are neither logic nor electrical (text and shape, sequencer, sensor),
-// with the flip-flop and the drive, as the start adds and saves them.
+// with the flip-flop, the drive and the other parts that store a caller's chars, as the start adds
+// and saves them.
 public class LibraryPartTests
 {
     [Fact]
     public void AReferenceShorterThanItsFieldIsSavedAndReopened()
     {
         string f = Path.GetTempFileName();
-        string[] parts = { "static.aco", "seq.aco", "sensor.aco", "ff.aco", "miscelec.aco" };
+        string[] parts = { "static.aco", "seq.aco", "sensor.aco", "ff.aco", "miscelec.aco", "transfo.aco", "recepteur.aco",
+            "recepteurhydr.aco", "refroidisseurs.aco", "vanne.aco", "vannehydr.aco", "ventilateur.aco", "hlink.aco",
+            "coil.aco", "contact.aco", "connexion.aco" };
+        int[] symbols = { 2, 4, 13, 14, 15 };
         scene a = new scene();
         for (int i = 0; i < parts.Length; i++)
         {
@@ -18,8 +22,8 @@ public class LibraryPartTests
             for (int p = asi.asiobj.REF; p <= asi.asiobj.FOURNI; p++)
                 a.main.asi.asiobjs[i].setproperties___(p, ("P" + p).ToCharArray());
         }
-        a.main.asi.asiobjs[2].setproperties___(asi.asiobj.SYMBOL, "S1".ToCharArray());
-        a.main.asi.asiobjs[4].setproperties___(asi.asiobj.SYMBOL, "S2".ToCharArray());
+        foreach (int i in symbols)
+            a.main.asi.asiobjs[i].setproperties___(asi.asiobj.SYMBOL, ("S" + i).ToCharArray());
         a.command("save " + f);
         scene b = new scene();
         b.command("open " + f);
@@ -30,7 +34,12 @@ public class LibraryPartTests
                 b.main.asi.asiobjs[i].getproperties___(p, ref v);
                 Assert.Equal("P" + p, asiproperties.cstos((char[])v));
             }
-        Assert.Equal(("S1", "S2"), (asiproperties.cstos(((asi_sensor)b.main.asi.asiobjs[2]).D.symbol___), asiproperties.cstos(((asi_miscelec)b.main.asi.asiobjs[4]).D.symbol___)));
+        foreach (int i in symbols)
+        {
+            object v = null;
+            b.main.asi.asiobjs[i].getproperties___(asi.asiobj.SYMBOL, ref v);
+            Assert.Equal("S" + i, asiproperties.cstos((char[])v));
+        }
         File.Delete(f);
     }
 }
