@@ -61,7 +61,7 @@ public class displayhelper : MonoBehaviour
 }
 
 /// <summary>
-/// The points of the link being drawn, in grid units (pointer units / ASI_DDRIVE_BUTTON). loop
+/// The points of the link being drawn, in grid units (pointer units / the grid step). loop
 /// turns each segment between two of them into one link part, so each segment is kept horizontal
 /// or vertical.
 /// </summary>
@@ -80,7 +80,7 @@ public class displayhelper2 : MonoBehaviour
     {
         createlinkpreview.RemoveRange(createlinkpreview.Count - npreview, npreview);
         npreview = 0;
-        Vector2 p = new Vector2(MathF.Round(x / (float)asi.ASI_DDRIVE_BUTTON), MathF.Round(y / (float)asi.ASI_DDRIVE_BUTTON));
+        Vector2 p = new Vector2(MathF.Round(x / (float)asi.ASIGRIDX), MathF.Round(y / (float)asi.ASIGRIDY));
         int n = createlinkpreview.Count;
         if (n > 0 && createlinkpreview[n - 1].x != p.x && createlinkpreview[n - 1].y != p.y)
         {

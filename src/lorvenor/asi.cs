@@ -101,10 +101,10 @@ namespace lorvenor
 					int xxxxx = 0, yyyyy = 0, rrrrrr = 0; uint xxx = 0, yyy = 0;
 					GetObjectPos(objindex, ref xxxxx, ref yyyyy, ref rrrrrr);
 					GetObjectSize(objindex, ref xxx, ref yyy);
-					// The size is divided by ten, presumably to bring it to the same units as the
-					// pin positions after their division by ASI_DDRIVE_BUTTON, before it is passed
-					// to rotatepoint_.
-					xxx /= 10; yyy /= 10;
+					// The size is divided by the grid step, to bring it to the same units as the
+					// pin positions after their division by ASIGRIDX and ASIGRIDY, before it is
+					// passed to rotatepoint_.
+					xxx /= ASIGRIDX; yyy /= ASIGRIDY;
 
 					/* set matrix in */
 					for (i = 0; i < nconnexions[0]; ++i)
@@ -112,8 +112,8 @@ namespace lorvenor
 						// Pin coordinates are scaled to grid cells, rotated by the component's
 						// rotation, then offset by its position. The same mapping is repeated
 						// below for writing, so the two must stay the same.
-						int X = (int)connexionx[i] / ASI_DDRIVE_BUTTON;
-						int Y = (int)connexiony[i] / ASI_DDRIVE_BUTTON;
+						int X = (int)connexionx[i] / ASIGRIDX;
+						int Y = (int)connexiony[i] / ASIGRIDY;
 						rotatepoint_((uint)rrrrrr, ref X, ref Y, xxx, yyy);
 						X += xxxxx;
 						Y += yyyyy;
@@ -143,8 +143,8 @@ namespace lorvenor
 					for (i = 0; i < nconnexions[0]; ++i)
 					{
 						long t4 = SharpCircuit.Program_e.GetTick();
-						int X = (int)connexionx[i] / ASI_DDRIVE_BUTTON;
-						int Y = (int)connexiony[i] / ASI_DDRIVE_BUTTON;
+						int X = (int)connexionx[i] / ASIGRIDX;
+						int Y = (int)connexiony[i] / ASIGRIDY;
 						rotatepoint_((uint)rrrrrr, ref X, ref Y, xxx, yyy);
 						X += xxxxx;
 						Y += yyyyy;
@@ -183,8 +183,8 @@ namespace lorvenor
 									// For mode 2, matrixout[i] holds the index of the other pin of
 									// the same component, and the new wire runs from this pin to
 									// that one.
-									var X2 = (int)connexionx[(uint)matrixout[i]] / ASI_DDRIVE_BUTTON;
-									var Y2 = (int)connexiony[(uint)matrixout[i]] / ASI_DDRIVE_BUTTON;
+									var X2 = (int)connexionx[(uint)matrixout[i]] / ASIGRIDX;
+									var Y2 = (int)connexiony[(uint)matrixout[i]] / ASIGRIDY;
 									rotatepoint_((uint)rrrrrr, ref X2, ref Y2, xxx, yyy);
 									X2 += xxxxx;
 									Y2 += yyyyy;

@@ -798,11 +798,11 @@ namespace lorvenor
                 scaley = getscaley(modifier);
 
 
-                // Stored positions are multiplied by ASI_DDRIVE_BUTTON in all three hit tests. The
+                // Stored positions are multiplied by the grid step in all three hit tests. The
                 // factor must match in each, or clicks and drag selection stop agreeing with each
                 // other.
-                x = x * ASI_DDRIVE_BUTTON;
-                y = y * ASI_DDRIVE_BUTTON;
+                x = x * ASIGRIDX;
+                y = y * ASIGRIDY;
                 // xpos and ypos keep the unzoomed origin for the xc, yc output; x and y are zoomed
                 // for the hit test.
                 xpos = x; ypos = y;
@@ -916,7 +916,7 @@ namespace lorvenor
                 GetObjectSize(index, ref cx, ref cy);
                 GetObjectPos(index, ref x, ref y, ref modifier);
                 // An object of zero size still gets a 20 by 20 box. Its anchor moves back before
-                // the ASI_DDRIVE_BUTTON multiplication, so the shift is one stored step, not one
+                // the grid step multiplication, so the shift is one stored step, not one
                 // unit.
                 if (cx == 0)
                 {
@@ -930,8 +930,8 @@ namespace lorvenor
                 }
                 scalex = getscalex(modifier);
                 scaley = getscaley(modifier);
-                x *= ASI_DDRIVE_BUTTON;
-                y *= ASI_DDRIVE_BUTTON;
+                x *= ASIGRIDX;
+                y *= ASIGRIDY;
                 // A mirrored symbol extends backwards from its anchor. The anchor is therefore
                 // moved by the size along whichever screen axis the symbol's x axis maps to under
                 // the rotation: +x for 0, +y for 1, -x for 2, -y for 3.
@@ -1151,8 +1151,8 @@ namespace lorvenor
                 GetObjectPos(i, ref x, ref y, ref modifier);
                 int scalex = getscalex(modifier);
                 int scaley = getscaley(modifier);
-                x = x * ASI_DDRIVE_BUTTON;
-                y = y * ASI_DDRIVE_BUTTON;
+                x = x * ASIGRIDX;
+                y = y * ASIGRIDY;
                 // Same box as GetPtObject, except that zero-size objects get no default size.
                 if (scalex < 0)
                     switch (modifier & 3)

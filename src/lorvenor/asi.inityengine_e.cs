@@ -282,8 +282,8 @@ namespace lorvenor
 
 	      for(uint k=0;k<ld_sm_yc0_[0];k++)
 	       {
-		int var_x = (int)connexionx[(int)k]/ASI_DDRIVE_BUTTON;
-		int var_y = (int)connexiony[(int)k]/ASI_DDRIVE_BUTTON;
+		int var_x = (int)connexionx[(int)k]/ASIGRIDX;
+		int var_y = (int)connexiony[(int)k]/ASIGRIDY;
 
 		rotatepoint_(
 	                (uint)rot,

@@ -134,10 +134,10 @@ public partial class asi
                     {
                         if (startclickoverobject && !moving)
                         {
-                            // The pointer must travel at least ASI_DDRIVE_BUTTON pixels on one
+                            // The pointer must travel at least one grid step of pixels on one
                             // axis before a press on an object turns into a move. This keeps a
                             // plain click from moving it.
-                            if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASI_DDRIVE_BUTTON || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASI_DDRIVE_BUTTON)
+                            if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASIGRIDX || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASIGRIDY)
                             {
                                 Properties.hideconf();
                                 inspectedobjnum = -1;
@@ -196,7 +196,7 @@ public partial class asi
                             {
                                 // A drag that started on empty space becomes a rubber-band
                                 // selection once it passes the same threshold as a move.
-                                if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASI_DDRIVE_BUTTON || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASI_DDRIVE_BUTTON)
+                                if (Math.Abs(MOUSEX - MOUSEXLDOWN) >= ASIGRIDX || Math.Abs(MOUSEY - MOUSEYLDOWN) >= ASIGRIDY)
                                 {
                                     Properties.hideconf();
                                     inspectedobjnum = -1;
@@ -483,8 +483,8 @@ public partial class asi
                                 {
                                     SetObjectPos((uint)wasobjectno, x, y, 0);
                                     // One of hd or vd is always 0 here. Sizes are in grid units
-                                    // times ASI_DDRIVE_BUTTON.
-                                    SetObjectSize((uint)wasobjectno, hd * ASI_DDRIVE_BUTTON, vd * ASI_DDRIVE_BUTTON);
+                                    // times the grid step.
+                                    SetObjectSize((uint)wasobjectno, hd * ASIGRIDX, vd * ASIGRIDY);
                                     // Initialising after placing lets the link pick up the
                                     // connections at its final position.
                                     asiinit(wasobjectno); // prend en compte les nouveaux liens...
@@ -525,7 +525,7 @@ public partial class asi
                                 if (GetObjectNumber() - wasobjectno == 1)
                                 {
                                     SetObjectPos((uint)wasobjectno, x, y, 0);
-                                    SetObjectSize((uint)wasobjectno, hd * ASI_DDRIVE_BUTTON, vd * ASI_DDRIVE_BUTTON);
+                                    SetObjectSize((uint)wasobjectno, hd * ASIGRIDX, vd * ASIGRIDY);
                                     asiinit(wasobjectno); // prend en compte les nouveaux liens...
                                 }
                                 else
@@ -668,8 +668,8 @@ public partial class asi
 			// Positions are stored in grid units. Rotation moves the drawing origin by the
 			// object's size so the rotated shape stays in the same box. For example, rotation 1
 			// shifts X by the height.
-			nposx *= ASI_DDRIVE_BUTTON;
-            nposy *= ASI_DDRIVE_BUTTON;
+			nposx *= ASIGRIDX;
+            nposy *= ASIGRIDY;
 
             switch ((int)((uint)rotation & 0x3))
 			{

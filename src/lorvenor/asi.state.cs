@@ -79,8 +79,8 @@ namespace lorvenor
 
         public const int MAXCONNEXIONAGREGA = 8192;
         public const int MAXMATRIXAGREGA = 8192;
-        public const UInt32 ASIGRIDX = (10);
-        public const UInt32 ASIGRIDY = (10);
+        public const int ASIGRIDX = (10);
+        public const int ASIGRIDY = (10);
         public const int MAXREMLEN = 512;
         public const int MAXVARLEN = 512;
         public const int MAXCONTACT = 32;

@@ -59,8 +59,8 @@ namespace lorvenor
                 int orient = 0;
                 GetObjectPos(i, ref posX, ref posY, ref orient);
                 // Positions are stored in grid units, while sizes are already in drawing units.
-                posX *= ASI_DDRIVE_BUTTON;
-                posY *= ASI_DDRIVE_BUTTON;
+                posX *= ASIGRIDX;
+                posY *= ASIGRIDY;
                 uint sizeX = 0U;
                 uint sizeY = 0U;
                 GetObjectSize(i, ref sizeX, ref sizeY);
@@ -139,8 +139,8 @@ namespace lorvenor
                 int posY = 0;
                 int orient = 0;
                 GetObjectPos(i, ref posX, ref posY, ref orient);
-                posX *= ASI_DDRIVE_BUTTON;
-                posY *= ASI_DDRIVE_BUTTON;
+                posX *= ASIGRIDX;
+                posY *= ASIGRIDY;
                 uint sizeX = 0U;
                 uint sizeY = 0U;
                 GetObjectSize(i, ref sizeX, ref sizeY);
@@ -514,8 +514,8 @@ namespace lorvenor
                     default:
                         break;
                 }
-                startx *= ASI_DDRIVE_BUTTON;
-                starty *= ASI_DDRIVE_BUTTON;
+                startx *= ASIGRIDX;
+                starty *= ASIGRIDY;
                 testrect.left += startx;
                 testrect.right += startx;
                 testrect.bottom += starty;
@@ -546,8 +546,8 @@ namespace lorvenor
                     // The position, orientation and size variables are overwritten with the values
                     // of the object being tested.
                     gasi.GetObjectPos((int)i, ref startx, ref starty, ref orient);
-                    startx *= ASI_DDRIVE_BUTTON;
-                    starty *= ASI_DDRIVE_BUTTON;
+                    startx *= ASIGRIDX;
+                    starty *= ASIGRIDY;
                     gasi.GetObjectSize((int)i, ref size_x, ref size_y);
                     for (uint j = 0U; j < nconnexion; j += 1U)
                     {
