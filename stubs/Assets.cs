@@ -1,4 +1,4 @@
-// Plain stand-in of the asset library APIs named below (TextMesh Pro, SharpCircuit, AwesomeCharts, Battlehub UIControls) for building and testing without the engine.
+// Plain stand-in of the asset library APIs named below (TextMesh Pro, AwesomeCharts, Battlehub UIControls) for building and testing without the engine.
 
 // TextMesh Pro
 namespace TMPro
@@ -6,16 +6,6 @@ namespace TMPro
     public class TMP_Text : UnityEngine.MonoBehaviour
     {
         public string text;
-    }
-}
-
-// SharpCircuit
-namespace SharpCircuit
-{
-    public static class Program_e
-    {
-        // Monotonic tick count in milliseconds (the same unit as asi.GetTickCount).
-        public static long GetTick() => System.Environment.TickCount64;
     }
 }
 

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using SharpCircuit;
 using System.Net.Sockets;
 
 
@@ -22,11 +21,8 @@ namespace lorvenor
 		/// </summary>
 		public bool run()
 		{
-			int fff1 = Environment.TickCount;
-			int fff2;
 
 			int i1, i2;
-			long sum1, sum2, sum3, sum4;
 
 			// Unsigned subtraction, so the elapsed count stays correct when the tick counter wraps
 			// around.
@@ -64,7 +60,6 @@ namespace lorvenor
 
 
 			uint ggg1;
-			fff1 = Environment.TickCount;
 			// Ten passes per call, each a full sweep of before-run, run, after-run, matrix update
 			// and both solver channels.
 			for (ggg1 = 0; ggg1 < 10; ggg1++)
@@ -75,13 +70,8 @@ namespace lorvenor
 				for (objindex = 0; objindex < tobjs; objindex++)
 					asiobjs[objindex].beforerun___();
 
-				sum1 = 0;
-				sum2 = 0;
-				sum3 = 0;
-				sum4 = 0;
 				for (objindex = 0; objindex < tobjs; objindex++)
 				{
-					long t1 = Program_e.GetTick();
 
 					// Output and write-mode buffers are cleared for each component, so a pin the
 					// component leaves alone has mode 0, which matches no case below and writes
@@ -119,10 +109,8 @@ namespace lorvenor
 						Y += yyyyy;
 						matrixin[i] = getmatrixcurvalue(X, Y);
 					}
-					long t2 = SharpCircuit.Program_e.GetTick();
 
 					int lll = getintproperty(objindex, 0x66778899);
-					sum2 += SharpCircuit.Program_e.GetTick() - t2;
 
 					// The component runs only if both properties are 0 or have bit 0x40000000 set.
 					if (lll == 0 || ((uint)lll & 0x40000000) != 0)
@@ -138,11 +126,9 @@ namespace lorvenor
 						}
 					}
 
-					sum3 += SharpCircuit.Program_e.GetTick() - t2;
 
 					for (i = 0; i < nconnexions[0]; ++i)
 					{
-						long t4 = SharpCircuit.Program_e.GetTick();
 						int X = (int)connexionx[i] / ASIGRIDX;
 						int Y = (int)connexiony[i] / ASIGRIDY;
 						rotatepoint_((uint)rrrrrr, ref X, ref Y, xxx, yyy);
@@ -166,7 +152,6 @@ namespace lorvenor
 							case 1: /* voltage */
 								{
 									setmatrixfuturevalue(X, Y, matrixout[i], connexiontype[i]);
-									sum4 += SharpCircuit.Program_e.GetTick() - t4;
 								}
 								break;
 							case 4: /* voltage setur ~ */
@@ -334,7 +319,6 @@ namespace lorvenor
 							}
 							break;
 						}
-						sum1 += SharpCircuit.Program_e.GetTick() - t1;
 					}
 				}
 
@@ -435,7 +419,6 @@ namespace lorvenor
 						break;
 				}
 			}
-			fff2 = Environment.TickCount;
 			return true;
 		}
 
