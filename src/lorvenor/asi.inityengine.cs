@@ -58,7 +58,6 @@ namespace lorvenor
             const int TYPE_STDDIGITAL = unchecked((int)0xC0000007);
 
             const int CB_ASYMMETRIC = 2;
-            const int CONNEXION_INPUT = 3;
 
             graph.pleaserefreshrefs = true;
             int num = GetObjectNumber();
@@ -270,7 +269,7 @@ namespace lorvenor
                             asiobjs[i].getconnexion___(ref nconnexions, ref connexiontype, ref connexionx, ref connexiony);
                             if (me != 0)
                             {
-                                // The object is stepped through each symbol state, and every input
+                                // The object is stepped through each symbol state, and every hydraulic
                                 // point flagged 2 in matrixwrite becomes one 56-byte resistor record.
                                 // The fill pass must probe the same states in the same order so
                                 // that the record counts match.
@@ -280,7 +279,7 @@ namespace lorvenor
 
                                 for (int k = 0; k < nconnexions[0]; k++)
                                 {
-                                    if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
+                                    if (connexiontype[k] == ASI_TECHNOLOGY_HYDR && matrixwrite[k] == 2)
                                     {
                                         nd_count += 56;
                                         size += 1;
@@ -292,7 +291,7 @@ namespace lorvenor
                                 asiobjs[i].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
                                 for (int k = 0; k < nconnexions[0]; k++)
                                 {
-                                    if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
+                                    if (connexiontype[k] == ASI_TECHNOLOGY_HYDR && matrixwrite[k] == 2)
                                     {
                                         nd_count += 56;
                                         size += 1;
@@ -308,7 +307,7 @@ namespace lorvenor
                                     asiobjs[i].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
                                     for (int k = 0; k < nconnexions[0]; k++)
                                     {
-                                        if (connexiontype[k] == CONNEXION_INPUT && matrixwrite[k] == 2)
+                                        if (connexiontype[k] == ASI_TECHNOLOGY_HYDR && matrixwrite[k] == 2)
                                         {
                                             nd_count += 56;
                                             size += 1;
@@ -326,9 +325,9 @@ namespace lorvenor
                                 asiobjs[i].run___(0, ref matrixin, ref matrixout, ref matrixwrite);
                                 for (int k = 0; k < nconnexions[0]; k++)
                                 {
-                                    // In the plain path, only input points flagged 2 create a
+                                    // In the plain path, only hydraulic points flagged 2 create a
                                     // record, each a 40-byte wire link.
-                                    if (((connexiontype[k] == CONNEXION_INPUT)) && matrixwrite[k] == 2)
+                                    if (((connexiontype[k] == ASI_TECHNOLOGY_HYDR)) && matrixwrite[k] == 2)
                                     {
                                         size += 1;
                                         nd_count += 40;
@@ -899,8 +898,8 @@ namespace lorvenor
                             GetObjectSize(i, ref szx, ref szy);
                             // Positions and sizes are divided by ten into grid units before
                             // rotation, so an offset of 35 maps to 3.
-                            szx = szx / 10;
-                            szy = szy / 10;
+                            szx = szx / ASIGRIDX;
+                            szy = szy / ASIGRIDY;
 
                             int[] que = new int[1];
                             // The connection points here come from the object itself rather than
@@ -910,8 +909,8 @@ namespace lorvenor
 
                             for (int k = 0; k < que[0]; k++)
                             {
-                                int rx = (int)(connexionx[k] / 10);
-                                int ry = (int)(connexiony[k] / 10);
+                                int rx = (int)(connexionx[k] / ASIGRIDX);
+                                int ry = (int)(connexiony[k] / ASIGRIDY);
 
                                 // The point is rotated inside the object's box and then shifted by
                                 // the object's position, so the records use absolute grid points.
@@ -966,10 +965,10 @@ namespace lorvenor
 
                                         for (int k = 0; k < que[0]; k++)
                                         {
-                                            // For each input point, one record is written per
+                                            // For each hydraulic point, one record is written per
                                             // state whose write flag is 2. The trailing double
                                             // tags the state as 0, 1 or 2.
-                                            if (connexiontype[k] == CONNEXION_INPUT)
+                                            if (connexiontype[k] == ASI_TECHNOLOGY_HYDR)
                                             {
                                                 if (w1[k] == 2)
                                                 {
@@ -1032,7 +1031,7 @@ namespace lorvenor
 
                                         for (int k = 0; k < que[0]; k++)
                                         {
-                                            if (connexiontype[k] == CONNEXION_INPUT)
+                                            if (connexiontype[k] == ASI_TECHNOLOGY_HYDR)
                                             {
                                                 if (w1[k] == 2)
                                                 {
@@ -1098,9 +1097,9 @@ namespace lorvenor
                                 int d = getintproperty(i, PROP_STD60_FONC_SYM);
                                 for (int k = 0; k < que[0]; k++)
                                 {
-                                    // The plain path writes one wire link per flagged input point,
+                                    // The plain path writes one wire link per flagged hydraulic point,
                                     // mirroring the 40-byte entries from the sizing pass.
-                                    if (connexiontype[k] == CONNEXION_INPUT && w1[k] == 2)
+                                    if (connexiontype[k] == ASI_TECHNOLOGY_HYDR && w1[k] == 2)
                                     {
                                         addyo(reason,
                                             i,

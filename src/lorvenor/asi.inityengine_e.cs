@@ -58,7 +58,7 @@ namespace lorvenor
 	      int st=getintproperty(o, 1342177280);  // ASiSubtype
 
 	      ooindex++;
-	      if(st==2 || st==9 || st==ASI_DDRIVE_BUTTON)
+	      if(st==2 || st==9 || st==10)
 	       bytescount+=80;
 	      else
 	       bytescount+=64;
@@ -98,7 +98,7 @@ namespace lorvenor
 	       case 7:
 	       case 8:
 	       case 9:
-	        bytescount+=(uint)(56+nvalues*ASI_DDRIVE_MSENSOR4);
+	        bytescount+=(uint)(56+nvalues*16);
 		    break;
 	       case 2:
 	       case 3:
@@ -220,7 +220,7 @@ namespace lorvenor
 		   bytescount+=(uint)(48+nact1*8);
 		   break;
 	       default:
-	        bytescount+=(uint)(MAXFUTUREVALUES+ASI_DDRIVE_MSENSOR4*nact1-24);
+	        bytescount+=(uint)(64+16*nact1-24);
 		   break;
 		  } // end case
 	      break;
@@ -250,12 +250,12 @@ namespace lorvenor
 	   if(nvalues>128) nvalues=128;
 
 	   ooindex++;
-	   bool threepoints=(cmdpostype<=25 && ((uint)(cmdpostype-ASI_DDRIVE_ELECDIRECTPLUG)<=1 || cmdpostype==24 || cmdpostype==25))
+	   bool threepoints=(cmdpostype<=25 && ((uint)(cmdpostype-12)<=1 || cmdpostype==24 || cmdpostype==25))
 	                    || (cmdpostype>=28 && cmdpostype<=32) || cmdpostype==43;
 	   if(threepoints)
 	    bytescount+=88;
 	   else
-	    bytescount+=(uint)(MAXFUTUREVALUES+nvalues*ASI_DDRIVE_MSENSOR4);
+	    bytescount+=(uint)(64+nvalues*16);
 
 	   oocounts.Add(ooindex);bytescounts.Add(bytescount);
 	  } // end loop
@@ -275,7 +275,7 @@ namespace lorvenor
 	      uint sizex=0,sizey=0;
 	      GetObjectPos(o,ref posx,ref posy,ref rot);
 	      GetObjectSize(o,ref sizex,ref sizey);
-	      sizex/=10; sizey/=10;
+	      sizex/=ASIGRIDX; sizey/=ASIGRIDY;
 
 	      int[] ld_sm_yc0_=new int[1];
 	      asiobjs[o].getconnexion___(ref ld_sm_yc0_,ref connexiontype,ref connexionx,ref connexiony);
@@ -302,7 +302,7 @@ namespace lorvenor
 
 	      for(int k=0;k<ld_sm_yc0_[0];k++)
 	       {
-	        if(connexiontype[k]==2 && matrixwrite[k]==9)
+	        if(connexiontype[k]==ASI_TECHNOLOGY_ELEC && matrixwrite[k]==9)
 		 {
 		  for(int k2=0;k2<MAXVLINKEDOBJECTS;k2++)
 		   {
@@ -469,7 +469,7 @@ namespace lorvenor
 	      int coilst=getintproperty(o,1342177280);  // ASiSubtype
 	      Array.Copy(BitConverter.GetBytes((double)coilst),0,gbbe,ooky,8); ooky+=8;
 	      double coilvalue;
-	      if(coilst==ASI_DDRIVE_BUTTON)
+	      if(coilst==10)
 	       coilvalue=(double)getintproperty(o,1342177281);
 	      else
 	       coilvalue=getdoubleproperty(o,1342177281);
@@ -790,7 +790,7 @@ namespace lorvenor
 	   uint contact_yc=0;
 	   getmatrixconnexions((uint)o,ref contact_yc,ref connexionx,ref connexiony,ref technology);
 
-	   bool threepoints=(cmdpostype<=25 && ((uint)(cmdpostype-ASI_DDRIVE_ELECDIRECTPLUG)<=1 || cmdpostype==24 || cmdpostype==25))
+	   bool threepoints=(cmdpostype<=25 && ((uint)(cmdpostype-12)<=1 || cmdpostype==24 || cmdpostype==25))
 	                    || (cmdpostype>=28 && cmdpostype<=32) || cmdpostype==43;
 	   int npoints;
 	   if(threepoints)
@@ -838,7 +838,7 @@ namespace lorvenor
 	      // each point joined to a linked object of one point of the same kind is a wire to it
 	      for(int k=0;k<lk_yc;k++)
 	       {
-	        if(technology[k]==2 && matrixwrite[k]==9)
+	        if(technology[k]==ASI_TECHNOLOGY_ELEC && matrixwrite[k]==9)
 		 {
 		  for(int k2=0;k2<MAXVLINKEDOBJECTS;k2++)
 		   {
