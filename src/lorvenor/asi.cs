@@ -84,9 +84,6 @@ namespace lorvenor
 					// coordinates.
 					asiobjs[objindex].getconnexion___(ref nconnexions, ref connexiontype, ref connexionx, ref connexiony);
 
-					int matrixitemnumber;
-					matrixitemnumber = asimatrix.Count;
-
 					uint i;
 					int xxxxx = 0, yyyyy = 0, rrrrrr = 0; uint xxx = 0, yyy = 0;
 					GetObjectPos(objindex, ref xxxxx, ref yyyyy, ref rrrrrr);

@@ -130,8 +130,8 @@ namespace lorvenor
                     case TYPE_REGULATOR:
                         {
                             int subt = getintproperty(i, PROP_SUBTYPE);
-                            double cpu_tick = getdoubleproperty(i, PROP_UB1000);
-                            size += (uint)1;
+                            getdoubleproperty(i, PROP_UB1000);
+                            size += 1;
                             // These byte counts must stay equal to what the regulator branch in
                             // the fill pass writes for the same subtype. That branch writes a
                             // record followed by two doubles.
@@ -170,13 +170,13 @@ namespace lorvenor
                     case TYPE_VANNE:
                         {
                             int slv = getintproperty(i, PROP_SUBTYPE);
-                            double ddrive_tick = getdoubleproperty(i, PROP_UB1000);
+                            getdoubleproperty(i, PROP_UB1000);
 
                             // Only subtype 0 is written as a record; every valve still has its
                             // entry, which the fill pass checks.
                             if (slv == 0)
                             {
-                                size += (uint)1;
+                                size += 1;
                                 nd_count += 48;
                             }
                             nd.Add(nd_count);
@@ -465,7 +465,7 @@ namespace lorvenor
                         case TYPE_ECONDUCTOR:
                             {
                                 uint connexions = 0;
-                                int cu = getintproperty(i, PROP_CB_TYPE);
+                                getintproperty(i, PROP_CB_TYPE);
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
                                 addyo(reason,
                                     i,
@@ -583,7 +583,7 @@ namespace lorvenor
                             {
                                 uint connexions = 0;
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                int cpu_type = getintproperty(i, PROP_SUBTYPE);
+                                getintproperty(i, PROP_SUBTYPE);
                                 addyo(reason,
                                     i,
                                     ref ByteBuffer,
@@ -653,7 +653,7 @@ namespace lorvenor
                             {
                                 uint connexions = 0;
                                 getmatrixconnexions((uint)i, ref connexions, ref connexionx, ref connexiony, ref technology);
-                                int ck = getintproperty(i, PROP_CB_TYPE);
+                                getintproperty(i, PROP_CB_TYPE);
                                 addyo(reason,
                                     i,
                                     ref ByteBuffer,
@@ -1094,7 +1094,7 @@ namespace lorvenor
                             else
                             {
                                 asiobjs[i].run___(0, ref in1, ref out1, ref w1);
-                                int d = getintproperty(i, PROP_STD60_FONC_SYM);
+                                getintproperty(i, PROP_STD60_FONC_SYM);
                                 for (int k = 0; k < que[0]; k++)
                                 {
                                     // The plain path writes one wire link per flagged hydraulic point,

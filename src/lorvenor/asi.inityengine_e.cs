@@ -310,11 +310,10 @@ namespace lorvenor
 		    index=-1;
 		    index=getintproperty(o,(uint)(0x601+k2));  // ASiNumLinkedObject
 		    if(index<0 || index>=GetObjectNumber()) continue;
-		    uint sl=(uint)index;
 		    int[] ld_sm_yc2=new int[1];
 		    int[] ld_sm_connexiontype=new int[128];
 		    decimal[] ld_sm_connexionx=new decimal[128],ld_sm_connexiony=new decimal[128];
-		    asiobjs[(int)sl].getconnexion___(ref ld_sm_yc2,ref ld_sm_connexiontype,ref ld_sm_connexionx,ref ld_sm_connexiony);
+		    asiobjs[index].getconnexion___(ref ld_sm_yc2,ref ld_sm_connexiontype,ref ld_sm_connexionx,ref ld_sm_connexiony);
 		    if(ld_sm_yc2[0]==1 && ld_sm_connexiontype[0]==connexiontype[0])
 		     {
 		      ooindex++; bytescount+=40;
@@ -470,7 +469,7 @@ namespace lorvenor
 	      Array.Copy(BitConverter.GetBytes((double)coilst),0,gbbe,ooky,8); ooky+=8;
 	      double coilvalue;
 	      if(coilst==10)
-	       coilvalue=(double)getintproperty(o,1342177281);
+	       coilvalue=getintproperty(o,1342177281);
 	      else
 	       coilvalue=getdoubleproperty(o,1342177281);
 	      Array.Copy(BitConverter.GetBytes(coilvalue),0,gbbe,ooky,8); ooky+=8;
@@ -572,7 +571,7 @@ namespace lorvenor
 		case 8:
 		case 9:
 		 mec_npoints=mec_vpnbk*2;
-		 mec_first=(double)mec_vpnbk;
+		 mec_first=mec_vpnbk;
 		 mec_values=new double[] { 0.0, 0.0 };
 		 break;
 		case 2:
