@@ -26,7 +26,7 @@ namespace lorvenor
 
 			// Unsigned subtraction, so the elapsed count stays correct when the tick counter wraps
 			// around.
-			uint TT= GetTickCount() - dwLastRun;
+			uint elapsed= GetTickCount() - dwLastRun;
 
 			/**********/
 			if (speed != -1 && speed != 0)
@@ -35,9 +35,9 @@ namespace lorvenor
 				// the elapsed time, and -1 and 0 leave it unscaled. For example, 300 ticks at
 				// speed 2 count as 150, which gives 3 steps.
 				if (speed == -10)
-					TT *= 10;
+					elapsed *= 10;
 				else
-					TT /= (uint)speed;
+					elapsed /= (uint)speed;
 			}
 
 			// The stop flag is checked only after the scaling, so a stopped run leaves dwLastRun
@@ -46,23 +46,23 @@ namespace lorvenor
 				return false;
 			/***************************************/
 
-			int iT4 = (int)TT / 50;
+			int nsteps = (int)elapsed / 50;
 			// Under one full step, dwLastRun is left alone so the remainder builds up until the
 			// next call.
-			if (iT4 == 0)
+			if (nsteps == 0)
 				return false;
 			// Only whole steps are consumed. 170 scaled ticks give 3 steps, dwLastRun moves on by
 			// 150 and the other 20 carry over to the next call.
-			dwLastRun += (uint)iT4 * 50;
+			dwLastRun += (uint)nsteps * 50;
 
 			/**********************************/
 			int tobjs = asiobjs.Count;
 
 
-			uint ggg1;
+			uint pass;
 			// Ten passes per call, each a full sweep of before-run, run, after-run, matrix update
 			// and both solver channels.
-			for (ggg1 = 0; ggg1 < 10; ggg1++)
+			for (pass = 0; pass < 10; pass++)
 			{
 
 				int objindex;
@@ -85,13 +85,13 @@ namespace lorvenor
 					asiobjs[objindex].getconnexion___(ref nconnexions, ref connexiontype, ref connexionx, ref connexiony);
 
 					uint i;
-					int xxxxx = 0, yyyyy = 0, rrrrrr = 0; uint xxx = 0, yyy = 0;
-					GetObjectPos(objindex, ref xxxxx, ref yyyyy, ref rrrrrr);
-					GetObjectSize(objindex, ref xxx, ref yyy);
+					int posx = 0, posy = 0, rot = 0; uint sizex = 0, sizey = 0;
+					GetObjectPos(objindex, ref posx, ref posy, ref rot);
+					GetObjectSize(objindex, ref sizex, ref sizey);
 					// The size is divided by the grid step, to bring it to the same units as the
 					// pin positions after their division by ASIGRIDX and ASIGRIDY, before it is
 					// passed to rotatepoint_.
-					xxx /= ASIGRIDX; yyy /= ASIGRIDY;
+					sizex /= ASIGRIDX; sizey /= ASIGRIDY;
 
 					/* set matrix in */
 					for (i = 0; i < nconnexions[0]; ++i)
@@ -101,25 +101,25 @@ namespace lorvenor
 						// below for writing, so the two must stay the same.
 						int X = (int)connexionx[i] / ASIGRIDX;
 						int Y = (int)connexiony[i] / ASIGRIDY;
-						rotatepoint_((uint)rrrrrr, ref X, ref Y, xxx, yyy);
-						X += xxxxx;
-						Y += yyyyy;
+						rotatepoint_((uint)rot, ref X, ref Y, sizex, sizey);
+						X += posx;
+						Y += posy;
 						matrixin[i] = getmatrixcurvalue(X, Y);
 					}
 
-					int lll = getintproperty(objindex, 0x66778899);
+					int objtype = getintproperty(objindex, 0x66778899);
 
 					// The component runs only if both properties are 0 or have bit 0x40000000 set.
-					if (lll == 0 || ((uint)lll & 0x40000000) != 0)
+					if (objtype == 0 || ((uint)objtype & 0x40000000) != 0)
 					{
-						int jjjggg = getintproperty(objindex, 0x55667788);
-						if (jjjggg == 0 || ((uint)jjjggg & 0x40000000) != 0)
+						int objcmd = getintproperty(objindex, asiobj.NPARAM);
+						if (objcmd == 0 || ((uint)objcmd & 0x40000000) != 0)
 						{
 
 							// eventobject holds the index of the component now running, so code
 							// called from run___ can find it.
 							eventobject = objindex;
-							asiobjs[objindex].run___(iT4, ref matrixin, ref matrixout, ref matrixwrite);
+							asiobjs[objindex].run___(nsteps, ref matrixin, ref matrixout, ref matrixwrite);
 						}
 					}
 
@@ -128,9 +128,9 @@ namespace lorvenor
 					{
 						int X = (int)connexionx[i] / ASIGRIDX;
 						int Y = (int)connexiony[i] / ASIGRIDY;
-						rotatepoint_((uint)rrrrrr, ref X, ref Y, xxx, yyy);
-						X += xxxxx;
-						Y += yyyyy;
+						rotatepoint_((uint)rot, ref X, ref Y, sizex, sizey);
+						X += posx;
+						Y += posy;
 
 						// The write mode for each pin picks how matrixout[i] is applied: 1 writes
 						// a voltage, 4 writes it ten times, 5 looks it up in a table, 6 scales it
@@ -167,9 +167,9 @@ namespace lorvenor
 									// that one.
 									var X2 = (int)connexionx[(uint)matrixout[i]] / ASIGRIDX;
 									var Y2 = (int)connexiony[(uint)matrixout[i]] / ASIGRIDY;
-									rotatepoint_((uint)rrrrrr, ref X2, ref Y2, xxx, yyy);
-									X2 += xxxxx;
-									Y2 += yyyyy;
+									rotatepoint_((uint)rot, ref X2, ref Y2, sizex, sizey);
+									X2 += posx;
+									Y2 += posy;
 									ne.x2 = X2;
 									ne.y2 = Y2;
 									ne.technologie = connexiontype[i];
@@ -208,8 +208,8 @@ namespace lorvenor
 										int Y1t = Y;
 										var currentconnexion = asimatrixconnexions[(int)j];
 										bool visited = false;
-										uint kkkk = (uint)koord.Count;
-										for (uint p = 0; p < kkkk; p++)
+										uint nvisited = (uint)koord.Count;
+										for (uint p = 0; p < nvisited; p++)
 										{
 											int aa = koord[(int)p];
 											int bb = koord2[(int)p];
@@ -230,8 +230,8 @@ namespace lorvenor
 											koord2.Add(Y1t);
 											X = currentconnexion.x2;
 											Y = currentconnexion.y2;
-											int xxx2 = 0;
-											double dd = getmatrixcurvalue(X, Y, ref xxx2);
+											int technologie = 0;
+											double dd = getmatrixcurvalue(X, Y, ref technologie);
 											v0 += dd;
 											amount++;
 											moved = true;
@@ -243,8 +243,8 @@ namespace lorvenor
 											koord2.Add(Y1t);
 											X = currentconnexion.x1;
 											Y = currentconnexion.y1;
-											int xxx2 = 0;
-											double dd = getmatrixcurvalue(X, Y, ref xxx2);
+											int technologie = 0;
+											double dd = getmatrixcurvalue(X, Y, ref technologie);
 											v0 += dd;
 											amount++;
 											moved = true;
@@ -272,8 +272,8 @@ namespace lorvenor
 										int Y1t = Y;
 										var currentconnexion = asimatrixconnexions[j];
 										bool visited = false;
-										uint kkkk = (uint)koord3.Count;
-										for (uint p = 0; p < kkkk; p++)
+										uint nvisited = (uint)koord3.Count;
+										for (uint p = 0; p < nvisited; p++)
 										{
 											int aa = koord3[(int)p];
 											int bb = koord4[(int)p];
@@ -291,11 +291,11 @@ namespace lorvenor
 											koord4.Add(Y1t);
 											X = currentconnexion.x2;
 											Y = currentconnexion.y2;
-											int kkk = 0;
+											int technologie = 0;
 											// Only the technology of the node is needed, so the
 											// average is written back with the node's own type.
-											_ = getmatrixcurvalue(X, Y, ref kkk);
-											setmatrixfuturevalue(X, Y, v0, kkk);
+											_ = getmatrixcurvalue(X, Y, ref technologie);
+											setmatrixfuturevalue(X, Y, v0, technologie);
 											moved = true;
 											break;
 										}
@@ -305,9 +305,9 @@ namespace lorvenor
 											koord4.Add(Y1t);
 											X = currentconnexion.x1;
 											Y = currentconnexion.y1;
-											int kkk = 0;
-											_ = getmatrixcurvalue(X, Y, ref kkk);
-											setmatrixfuturevalue(X, Y, v0, kkk);
+											int technologie = 0;
+											_ = getmatrixcurvalue(X, Y, ref technologie);
+											setmatrixfuturevalue(X, Y, v0, technologie);
 											moved = true;
 											break;
 										}
