@@ -37,7 +37,7 @@ namespace lorvenor
 
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);     // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);     // ASiCmd
 	   if(tmpint==0)
 	    continue;
 	   uint property=(uint)tmpint;
@@ -70,11 +70,11 @@ namespace lorvenor
 	      ooindex++;bytescount+=56;
 	      break;
 	     case 2147483661:
-	      int oy=getintproperty(o, 1342177280);  // ASiSubtype
+	      int diodetype=getintproperty(o, 1342177280);  // ASiSubtype
 
 	      ooindex++;
 
-	      if(oy==1)
+	      if(diodetype==1)
 		   bytescount+=64;
 	      else
 		   bytescount+=48;
@@ -116,13 +116,13 @@ namespace lorvenor
 		  }
 	      break;
 	     case 2147483664:
-	      int suubtype;
-	      suubtype=0;
-	      suubtype=getintproperty(o,1342177280);  // ASiSubtype
+	      int motortype;
+	      motortype=0;
+	      motortype=getintproperty(o,1342177280);  // ASiSubtype
 
 	      ooindex++;
 
-	      switch(suubtype)
+	      switch(motortype)
 		  {
 	       case 0:
 	       case 6:
@@ -140,13 +140,13 @@ namespace lorvenor
 		  }
 	      break;
 	     case 2147483665:
-	      int uubtype;
-	      uubtype=0;
-	      uubtype=getintproperty(o,1342177280);  // ASiSubtype
+	      int codeusetype;
+	      codeusetype=0;
+	      codeusetype=getintproperty(o,1342177280);  // ASiSubtype
 
 	      ooindex++;
 
-	      if(uubtype==0 || uubtype==1)
+	      if(codeusetype==0 || codeusetype==1)
 	       bytescount+=72;
 	      break;
 	     case 2147483667:
@@ -170,19 +170,19 @@ namespace lorvenor
 		  }
 	      break;
 	     case 2147483671:
-	      int vvalue=getintproperty(o, 1342177280);  // ASiSubtype
+	      int comptype=getintproperty(o, 1342177280);  // ASiSubtype
 
 	      ooindex++;
 
-	      if(vvalue==0)
+	      if(comptype==0)
 		   bytescount+=128;
 	      break;
 	     case 2147483672:
-	      int yprecval=0;
-	      yprecval=getintproperty(o, 1342177280);  // ASiSubtype
+	      int flipfloptype=0;
+	      flipfloptype=getintproperty(o, 1342177280);  // ASiSubtype
 
 	      ooindex++;
-	      switch(yprecval)
+	      switch(flipfloptype)
 		  {
 		   case 1:
 		   case 4:
@@ -236,7 +236,7 @@ namespace lorvenor
 
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);    // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);    // ASiCmd
 	   if(tmpint!=-2147483637)
 	    continue;
 
@@ -263,7 +263,7 @@ namespace lorvenor
 	 // size of the element blocks
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);     // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);     // ASiCmd
 	   if(tmpint==0)
 	    continue;
 
@@ -277,30 +277,30 @@ namespace lorvenor
 	      GetObjectSize(o,ref sizex,ref sizey);
 	      sizex/=ASIGRIDX; sizey/=ASIGRIDY;
 
-	      int[] ld_sm_yc0_=new int[1];
-	      asiobjs[o].getconnexion___(ref ld_sm_yc0_,ref connexiontype,ref connexionx,ref connexiony);
+	      int[] npoints=new int[1];
+	      asiobjs[o].getconnexion___(ref npoints,ref connexiontype,ref connexionx,ref connexiony);
 
-	      for(uint k=0;k<ld_sm_yc0_[0];k++)
+	      for(uint k=0;k<npoints[0];k++)
 	       {
-		int var_x = (int)connexionx[(int)k]/ASIGRIDX;
-		int var_y = (int)connexiony[(int)k]/ASIGRIDY;
+		int px = (int)connexionx[(int)k]/ASIGRIDX;
+		int py = (int)connexiony[(int)k]/ASIGRIDY;
 
 		rotatepoint_(
 	                (uint)rot,
-		        ref var_x,
-		        ref var_y,
+		        ref px,
+		        ref py,
 		        sizex,
 		        sizey
 		       );
 
-		var_x = var_x + posx;
-		var_y = var_y + posy;
-		connexionx[(int)k]=var_x;
-		connexiony[(int)k]=var_y;
+		px = px + posx;
+		py = py + posy;
+		connexionx[(int)k]=px;
+		connexiony[(int)k]=py;
 	       }
 	      asiobjs[o].run___(0,ref matrixin,ref matrixout,ref matrixwrite);
 
-	      for(int k=0;k<ld_sm_yc0_[0];k++)
+	      for(int k=0;k<npoints[0];k++)
 	       {
 	        if(connexiontype[k]==ASI_TECHNOLOGY_ELEC && matrixwrite[k]==9)
 		 {
@@ -310,11 +310,11 @@ namespace lorvenor
 		    index=-1;
 		    index=getintproperty(o,(uint)(0x601+k2));  // ASiNumLinkedObject
 		    if(index<0 || index>=GetObjectNumber()) continue;
-		    int[] ld_sm_yc2=new int[1];
-		    int[] ld_sm_connexiontype=new int[128];
-		    decimal[] ld_sm_connexionx=new decimal[128],ld_sm_connexiony=new decimal[128];
-		    asiobjs[index].getconnexion___(ref ld_sm_yc2,ref ld_sm_connexiontype,ref ld_sm_connexionx,ref ld_sm_connexiony);
-		    if(ld_sm_yc2[0]==1 && ld_sm_connexiontype[0]==connexiontype[0])
+		    int[] linkednpoints=new int[1];
+		    int[] linkedtypes=new int[128];
+		    decimal[] linkedx=new decimal[128],linkedy=new decimal[128];
+		    asiobjs[index].getconnexion___(ref linkednpoints,ref linkedtypes,ref linkedx,ref linkedy);
+		    if(linkednpoints[0]==1 && linkedtypes[0]==connexiontype[0])
 		     {
 		      ooindex++; bytescount+=40;
 		     }
@@ -366,7 +366,7 @@ namespace lorvenor
 		  {
 		   for(int k=0;k<maxo;k++)
 		    {
-		     if(getintproperty(k,1432778632)/*ASiCmd*/==-1073741806)
+		     if(getintproperty(k,asiobj.NPARAM)/*ASiCmd*/==-1073741806)
 		      {
 		       string si="";
 		       si=getstrproperty(k, 1280 /*FNAME*/);
@@ -394,9 +394,9 @@ namespace lorvenor
 	      bytescount+=64;
 	      break;
 	     case 3221225500:
-	      int zf_ld_2sp=getintproperty(o, 1342177280);  // ASiSubtype
+	      int sensortype=getintproperty(o, 1342177280);  // ASiSubtype
 	      ooindex++;
-	      if(zf_ld_2sp==2)
+	      if(sensortype==2)
 	       bytescount+=56;
 	      break;
 	     default:
@@ -424,7 +424,7 @@ namespace lorvenor
 
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);    // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);    // ASiCmd
 	   if(tmpint==0) continue;
 
 	   if((tmpint&0x40000000)!=0)
@@ -479,7 +479,7 @@ namespace lorvenor
 	       {
 		for(int k=0;k<maxo;k++)
 		 {
-		  if(getintproperty(k,1432778632)==-2147483640)
+		  if(getintproperty(k,asiobj.NPARAM)==-2147483640)
 		   {
 		    string kname=getstrproperty(k,1280);
 		    if(kname!=null && kname!="" && coilref==kname)
@@ -749,7 +749,7 @@ namespace lorvenor
 
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);    // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);    // ASiCmd
 	   if(tmpint!=-2147483637)
 	    continue;
 
@@ -766,7 +766,7 @@ namespace lorvenor
 	    {
 	     for(int k=0;k<maxo;k++)
 	      {
-	       if(getintproperty(k,1432778632)==-2147483640)
+	       if(getintproperty(k,asiobj.NPARAM)==-2147483640)
 		{
 		 string kname=getstrproperty(k,1280);
 		 if(kname!=null && kname==contactname)
@@ -822,7 +822,7 @@ namespace lorvenor
 
 	 for(o=0;o<maxo;o++)
 	  {
-	   int tmpint=getintproperty(o,1432778632);    // ASiCmd
+	   int tmpint=getintproperty(o,asiobj.NPARAM);    // ASiCmd
 	   if((tmpint&0x40000000)==0)
 	    continue;
 
@@ -917,7 +917,7 @@ namespace lorvenor
 		 // search the file object with this name
 		 for(int k=0;k<maxo;k++)
 		  {
-		   if(planevalref!=null && planevalref!="" && getintproperty(k,1432778632)==-1073741806 && getstrproperty(k,1280)==planevalref)
+		   if(planevalref!=null && planevalref!="" && getintproperty(k,asiobj.NPARAM)==-1073741806 && getstrproperty(k,1280)==planevalref)
 		    vss=k;
 		  }
 		 addyo_e(reason,o,ref gbbe,ref ooky,Y_ECON,o,1u,connexionx,connexiony,2u,false);
