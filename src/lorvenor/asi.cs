@@ -513,23 +513,23 @@ namespace lorvenor
 									int FFFF = 0;
 									uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 									FFFF += 4;
-									uint ppd = BitConverter.ToUInt32(ByteBuffer, FFFF);
+									uint sync = BitConverter.ToUInt32(ByteBuffer, FFFF);
 									// Sync flag 1 asks for re-init in phase 4, 0 is normal, and
 									// any other value drops the message without changing the
 									// phase.
-									if (ppd == 1)
+									if (sync == 1)
 										ydynmodifrequired = 1;
 									FFFF += 4;
-									if (ppd != 0 && ppd != 1)
+									if (sync != 0 && sync != 1)
 										return; /* can not corect syncronzie */
 									gesyengine = BitConverter.ToDouble(ByteBuffer, FFFF);
 									FFFF += 8;
 									gmatsizeyengine = BitConverter.ToInt32(ByteBuffer, FFFF);
 									FFFF += 4;
-									int lll = BitConverter.ToInt32(ByteBuffer, FFFF);
+									int nobjects = BitConverter.ToInt32(ByteBuffer, FFFF);
 									FFFF += 4;
-									int xxx;
-									for (xxx = 0; xxx < lll; ++xxx)
+									int k;
+									for (k = 0; k < nobjects; ++k)
 									{
 										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										FFFF += 4;
@@ -800,10 +800,10 @@ namespace lorvenor
 										int FFFF = 0;
 										uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
 										FFFF += 4;
-										uint ppd = BitConverter.ToUInt32(ByteBuffer, FFFF);
-										if (ppd != 0)
+										uint status = BitConverter.ToUInt32(ByteBuffer, FFFF);
+										if (status != 0)
 										{
-											UnityEngine.Debug.LogError("ygetanswer error#4:" + (int)ppd);
+											UnityEngine.Debug.LogError("ygetanswer error#4:" + (int)status);
 											return;
 										}
 									}

@@ -369,7 +369,7 @@ namespace lorvenor
 		     if(getintproperty(k,asiobj.NPARAM)/*ASiCmd*/==-1073741806)
 		      {
 		       string si="";
-		       si=getstrproperty(k, 1280 /*FNAME*/);
+		       si=getstrproperty(k, asiobj.SYMBOL);
 		       if(si!=null && si!="" && si==planevalref)
 			{
 			 vss=k;
@@ -481,7 +481,7 @@ namespace lorvenor
 		 {
 		  if(getintproperty(k,asiobj.NPARAM)==-2147483640)
 		   {
-		    string kname=getstrproperty(k,1280);
+		    string kname=getstrproperty(k,asiobj.SYMBOL);
 		    if(kname!=null && kname!="" && coilref==kname)
 		     {
 		      coilfile=k;
@@ -760,7 +760,7 @@ namespace lorvenor
 	   if(nvalues<1) nvalues=1;
 	   if(nvalues>128) nvalues=128;
 
-	   string contactname=getstrproperty(o,1280);
+	   string contactname=getstrproperty(o,asiobj.SYMBOL);
 	   int linkednet=-1;
 	   if(contactname!=null && contactname!="")
 	    {
@@ -768,7 +768,7 @@ namespace lorvenor
 	      {
 	       if(getintproperty(k,asiobj.NPARAM)==-2147483640)
 		{
-		 string kname=getstrproperty(k,1280);
+		 string kname=getstrproperty(k,asiobj.SYMBOL);
 		 if(kname!=null && kname==contactname)
 		  linkednet=(int)unics_e[k];
 		}
@@ -917,7 +917,7 @@ namespace lorvenor
 		 // search the file object with this name
 		 for(int k=0;k<maxo;k++)
 		  {
-		   if(planevalref!=null && planevalref!="" && getintproperty(k,asiobj.NPARAM)==-1073741806 && getstrproperty(k,1280)==planevalref)
+		   if(planevalref!=null && planevalref!="" && getintproperty(k,asiobj.NPARAM)==-1073741806 && getstrproperty(k,asiobj.SYMBOL)==planevalref)
 		    vss=k;
 		  }
 		 addyo_e(reason,o,ref gbbe,ref ooky,Y_ECON,o,1u,connexionx,connexiony,2u,false);

@@ -83,32 +83,32 @@ namespace lorvenor
                     UnityEngine.Debug.LogError("ygetanswer_e error#1");
                     return;
                 }
-                uint ppd = BitConverter.ToUInt32(gbbe, 4);
-                if (ppd == 1)
+                uint sync = BitConverter.ToUInt32(gbbe, 4);
+                if (sync == 1)
                     ydynmodifrequired_e = 1;
-                if (ppd != 0 && ppd != 1)
+                if (sync != 0 && sync != 1)
                     return; /* can not corect syncronzie */
                 gesyengine_e = BitConverter.ToDouble(gbbe, 8);
                 gmatsizeyengine_e = BitConverter.ToInt32(gbbe, 16);
-                int lll = BitConverter.ToInt32(gbbe, 20);
-                int FFFF = 24;
-                for (int xxx = 0; xxx < lll; ++xxx)
+                int nobjects = BitConverter.ToInt32(gbbe, 20);
+                int offset = 24;
+                for (int k = 0; k < nobjects; ++k)
                 {
-                    uint userparam = BitConverter.ToUInt32(gbbe, FFFF + 4);
+                    uint userparam = BitConverter.ToUInt32(gbbe, offset + 4);
                     if (userparam >= GetObjectNumber())
                     {
                         yphase_e = 4;
                         return;
                     }
-                    int numbervalue = BitConverter.ToInt32(gbbe, FFFF + 8);
-                    FFFF += 12;
+                    int numbervalue = BitConverter.ToInt32(gbbe, offset + 8);
+                    offset += 12;
                     uint order = 0;
-                    bool known = yekind((uint)getintproperty((int)userparam, 0x55667788));
+                    bool known = yekind((uint)getintproperty((int)userparam, asiobj.NPARAM));
                     if (known)
                         getmatrixconnexions(userparam, ref order, ref connexionx, ref connexiony, ref technology);
-                    for (int ly = 0; ly < numbervalue; ly++, FFFF += 8)
+                    for (int ly = 0; ly < numbervalue; ly++, offset += 8)
                     {
-                        double valued = BitConverter.ToDouble(gbbe, FFFF);
+                        double valued = BitConverter.ToDouble(gbbe, offset);
                         if (ly == 0 && known)
                             setdoubleproperty(userparam, 0x000202, valued);
                         else if (ly > 0 && ly <= order)
