@@ -185,7 +185,7 @@ namespace lorvenor
 		        }
 
                 uint num13 = 0;
-                while ((ulong)num13 < (ulong)atxt.Count)
+                while (num13 < atxt.Count)
                 {
 			        string text2 = atxt[(int)num13];
 			        if (text2.Length >= 21 && text2.Substring(0, 21) == "//ASIHEADER:NOBJECTS=")
@@ -226,7 +226,7 @@ namespace lorvenor
 		        }
 
                 num13 = 0u;
-                while ((ulong)num13 < (ulong)atxt.Count)
+                while (num13 < atxt.Count)
                 {
 			        string text4 = atxt[(int)num13];
 			        int num17 = text4.IndexOf("___");
@@ -409,7 +409,7 @@ namespace lorvenor
 			        uint num40 = 0;
 			        uint num41 = (uint)GetObjectNumber();
 			        uint num42 = 0u;
-			        while ((ulong)num42 < (ulong)num41)
+			        while (num42 < num41)
                     {
 				        if (IsSelectedObject(num42))
                         {
@@ -418,18 +418,18 @@ namespace lorvenor
 				        }
 				        num42++;
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)i; num42++)
+			        for (num42 = 0u; num42 < i; num42++)
                     {
 				        if (asiobjs[(int)addedobjects[(int)num42]].GetType() == typeof(asi_static))
                         {
 					        SelectThisObject(addedobjects[(int)num42], 1, false);
 				        }
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)i; num42++)
+			        for (num42 = 0u; num42 < i; num42++)
                     {
 				        SelectThisObject(addedobjects[(int)num42], 0, false);
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)num40; num42++)
+			        for (num42 = 0u; num42 < num40; num42++)
                     {
 				        SelectThisObject(selectedobject[(int)num42], 1, false);
 			        }
@@ -697,10 +697,7 @@ namespace lorvenor
                 for (num4 = 0; num4 < automsimfilesign.Length; num4++)
                 {
                     char c = automsimfilesign[num4];
-                    byte[] array3 = array2;
-                    int num5 = num2;
-                    num2 = num5 + 1;
-                    if (c != array3[num5])
+                    if (c != array2[num2++])
                     {
                         break;
                     }
@@ -892,18 +889,15 @@ namespace lorvenor
         }
         x = (int)ob;
         asiobjs[o].getproperties___(6, ref ob);
-        int num;
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
         y = (int)ob;
         asiobjs[o].getproperties___(4, ref ob);
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
         rotation = Convert.ToInt32(ob);
         return true;
@@ -921,11 +915,9 @@ namespace lorvenor
 
         dx = (uint)ob;
         asiobjs[o].getproperties___(1, ref ob);
-        int num;
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
 
         dy = (uint)ob;

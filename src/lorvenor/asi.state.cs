@@ -557,7 +557,7 @@ namespace lorvenor
                 asisymbol sp = asisymbols[(int)i];
                 if (sp.symbol == s)
                 {
-                    sp.val = (int)val;
+                    sp.val = val;
                     // asisymbol is a struct, so sp is a copy and must be stored back for the
                     // change to stick.
                     asisymbols[(int)i] = sp;
@@ -579,8 +579,7 @@ namespace lorvenor
             {
                 if (key.Length <= txt[i].Length && txt[i].Substring(0, key.Length) == key)
                 {
-                    string s = key + szVal;
-                    txt[i] = s;
+                    txt[i] = key + szVal;
                     return true;
                 }
             }
@@ -615,8 +614,7 @@ namespace lorvenor
             uint nn = (UInt32)grouplist.Count;
             for (uint n = 0; n < nn; n++)
             {
-                List<uint> gro = new List<uint>();
-                gro = grouplist[(int)n];
+                List<uint> gro = grouplist[(int)n];
                 uint mm = (UInt32)gro.Count;
                 for (uint m = 0; m < mm; m++)
                 {
@@ -689,7 +687,7 @@ namespace lorvenor
                     n = (uint)thegroup.Count;
                     for (i = 0; i < n; i++)
                     {
-                        uint lastnum = (uint)thegroup[(int)i];
+                        uint lastnum = thegroup[(int)i];
                         if (num != lastnum)
                         {
                             // Passing false stops the group members from spreading the selection
@@ -900,8 +898,8 @@ namespace lorvenor
             int i;
             uint pos=0;
             i = getobjectgroup((uint)n, ref pos);
-            AppendValue(ref b, (int)i);
-            AppendValue(ref b, (UInt32)acodatasize[n]);
+            AppendValue(ref b, i);
+            AppendValue(ref b, acodatasize[n]);
             // Grows the buffer first so the unmanaged copy below has exactly acodatasize[n] bytes
             // to fill at the end.
             Array.Resize(ref b, b.Length + (int)acodatasize[n]);
@@ -936,7 +934,7 @@ namespace lorvenor
             // ndeb is the offset of the 4-byte length slot. It gets a placeholder first because
             // the text length is known only after the lines are appended.
             int ndeb = b.Length;
-            AppendValue(ref b, (int)ndeb);
+            AppendValue(ref b, ndeb);
             int k;
             // The range includes both marker lines, and each line is followed by "\n".
             for (k = xls1; k < xls2 + 1; k++)
