@@ -27,7 +27,7 @@ namespace lorvenor
             int bsz;
             uint num3 = (uint)GetObjectNumber();
             uint num4 = num3;
-            if (num3 == 10000) return false;
+            if (num3 == MAXASIOBJECT) return false;
 
             string text = "";
             byte[] array;
@@ -54,7 +54,7 @@ namespace lorvenor
             uint num5 = 0;
             uint sz = 0;
             int num6 = -1;
-            List<uint>[] array5 = new List<uint>[10000];
+            List<uint>[] array5 = new List<uint>[MAXASIOBJECT];
             int k = 0;
             bool b = false;
             Array.Copy(array, k, array2, 0, AUTOMSIMFILESIGN.Length);
@@ -342,8 +342,8 @@ namespace lorvenor
 					        int num31 = num29;
 					        int num34 = num30;
 					        GetObjectSize((int)addedobjects[0], ref num32, ref num33);
-					        int num35 = num31 + (int)num32 / 10;
-					        int num36 = num34 + (int)num33 / 10;
+					        int num35 = num31 + (int)num32 / ASIGRIDX;
+					        int num36 = num34 + (int)num33 / ASIGRIDY;
 				            for (num26 = 1u; num26 < i; num26++)
                             {
 						        GetObjectPos((int)addedobjects[(int)num26], ref num29, ref num30, ref rot);
@@ -356,8 +356,8 @@ namespace lorvenor
 							        num34 = num30;
 						        }
 						        GetObjectSize((int)addedobjects[(int)num26], ref num32, ref num33);
-						        num32 /= 10;
-						        num33 /= 10;
+						        num32 /= ASIGRIDX;
+						        num33 /= ASIGRIDY;
 						        if (num29 + (long)num32 > num35)
                                 {
 							        num35 = num29 + (int)num32;
@@ -381,8 +381,8 @@ namespace lorvenor
 							        uint width = 0;
 							        uint height = 0;
 							        GetObjectSize(num38, ref width, ref height);
-							        width /= 10;
-							        height /= 10;
+							        width /= ASIGRIDX;
+							        height /= ASIGRIDY;
 							        Rect r2 = new Rect(num39, y, (int)width, (int)height);
 							        // The place is taken when the two areas (left, top, width, height) overlap.
 							        if (r1.left < r2.left + r2.right && r2.left < r1.left + r1.right && r1.top < r2.top + r2.bottom && r2.top < r1.top + r1.bottom) break;
@@ -441,7 +441,7 @@ namespace lorvenor
 		        }
 
 		        num3 = (uint)GetObjectNumber();
-		        if (num3 == 10000)
+		        if (num3 == MAXASIOBJECT)
                 {
 			        break;
 		        }
@@ -660,7 +660,7 @@ namespace lorvenor
         private unsafe bool loadasifile(string name)
         {
             int num = 0;
-            List<uint>[] array = new List<uint>[10000];
+            List<uint>[] array = new List<uint>[MAXASIOBJECT];
 
             string[] text;
             try
@@ -718,7 +718,7 @@ namespace lorvenor
                 int objectNumber = GetObjectNumber();
                 for (int i = 0; i < objectNumber; i++)
                 {
-                    if (num3 >= 28674)
+                    if (num3 >= AUTOMSIMFILEVERSION)
                     {
                         num = BitConverter.ToInt32(array2, num2);
                         num2 += 4;
@@ -1136,12 +1136,12 @@ namespace lorvenor
                 int[] boxes = new int[1];
                 boxes[0] = 0;
                 asiobjs[(int)num3].getconnexion___(ref boxes, ref connexiontype, ref connexionx, ref connexiony);
-                uint num5 = width / 10;
-                uint num6 = height / 10;
+                uint num5 = width / ASIGRIDX;
+                uint num6 = height / ASIGRIDY;
                 for (int i = 0; i < boxes[0]; i++)
                 {
-                    int num7 = (int)(connexionx[i] / new decimal(10));
-                    int num8 = (int)(connexiony[i] / new decimal(10));
+                    int num7 = (int)(connexionx[i] / ASIGRIDX);
+                    int num8 = (int)(connexiony[i] / ASIGRIDY);
                     int num9 = 0;
                     int num10 = 0;
                     if (scalex < 0)

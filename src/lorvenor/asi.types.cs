@@ -301,7 +301,7 @@ namespace lorvenor
             /// <summary>
             /// Holds at most 64 queued future values.
             /// </summary>
-            public double[] futurevalues = new double[64];
+            public double[] futurevalues = new double[MAXFUTUREVALUES];
         }
 
         public static List<asisymbol> asisymbols = new List<asisymbol>();
