@@ -25,9 +25,9 @@ namespace lorvenor
             nadded = 0;
             int n2 = 0;
             int bsz;
-            uint num3 = (uint)GetObjectNumber();
-            uint num4 = num3;
-            if (num3 == MAXASIOBJECT) return false;
+            uint objnum = (uint)GetObjectNumber();
+            uint num4 = objnum;
+            if (objnum == MAXASIOBJECT) return false;
 
             string text = "";
             byte[] array;
@@ -53,8 +53,8 @@ namespace lorvenor
             byte[] array4 = null;
             uint num5 = 0;
             uint sz = 0;
-            int num6 = -1;
-            List<uint>[] array5 = new List<uint>[MAXASIOBJECT];
+            int group = -1;
+            List<uint>[] groups = new List<uint>[MAXASIOBJECT];
             int k = 0;
             bool b = false;
             Array.Copy(array, k, array2, 0, AUTOMSIMFILESIGN.Length);
@@ -68,27 +68,27 @@ namespace lorvenor
                 }
             }
 
-            uint num8 = 0;
+            uint version = 0;
             while (true)
             {
 		        if (b || num7 == AUTOMSIMFILESIGN.Length)
                 {
 			        if (!b)
                     {
-				        num8 = BitConverter.ToUInt32(array, k);
+				        version = BitConverter.ToUInt32(array, k);
 				        k += 4;
 				        AsnList = new List<int>();
 				        AsrList = new List<int>();
 			        }
-			        num6 = -1;
+			        group = -1;
 			        if (k == array.Length)
                     {
 				        nadded = 0u;
 				        return true;
 			        }
-			        if (num8 >= AUTOMSIMFILEVERSION)
+			        if (version >= AUTOMSIMFILEVERSION)
                     {
-				        num6 = BitConverter.ToInt32(array, k);
+				        group = BitConverter.ToInt32(array, k);
 				        k += 4;
 			        }
 
@@ -116,7 +116,7 @@ namespace lorvenor
 
 			        text = Path.GetTempPath() + "AGN7ASO.ASO";
 			        byte[] array6 = new byte[0];
-			        if (num8 >= 28673u)
+			        if (version >= 28673u)
                     {
 				        uint num11 = BitConverter.ToUInt32(array, k);
 				        k += 4;
@@ -233,7 +233,7 @@ namespace lorvenor
 			        while (num17 != -1)
                     {
 				        string text6 = text4.Substring(0, num17 + 3);
-				        string text7 = num3.ToString();
+				        string text7 = objnum.ToString();
 				        string text8 = text4.Substring(num17 + 4);
 				        while (text8.Length > 0 && text8[0] >= '0' && text8[0] <= '9')
                         {
@@ -246,11 +246,11 @@ namespace lorvenor
 			        num13 += 1u;
 		        }
 
-		        SetObjectNumber(num3 + 1u);
-		        num.Add(num3);
+		        SetObjectNumber(objnum + 1u);
+		        num.Add(objnum);
 		        nadded += 1u;
-		        addedobjects[(int)(i++)] = num3;
-		        string text9 = "//ASIITEM___" + num3.ToString() + ":ACO=";
+		        addedobjects[(int)(i++)] = objnum;
+		        string text9 = "//ASIITEM___" + objnum.ToString() + ":ACO=";
 		        string value = getvalue(text9);
 		        if (value == null || value.Length == 0)
                 {
@@ -259,36 +259,36 @@ namespace lorvenor
 		        }
 		        else
                 {
-			        uint num18 = (uint)asiobjs.Count;
+			        uint newobj = (uint)asiobjs.Count;
 			        int num19 = addobject(value);
 			        if (num19 < 0)
                     {
 				        txt = list;
 				        return false;
 			        }
-			        IntPtr num20 = acodata[(int)num18];
+			        IntPtr num20 = acodata[(int)newobj];
 			        if (num20.ToPointer() != null)
                     {
 				        if (sz != 0u)
                         {
-					        uint num21 = Math.Min(sz, acodatasize[(int)num18]);
+					        uint num21 = Math.Min(sz, acodatasize[(int)newobj]);
 					        if (num21 > 0u)
                             {
-						        Marshal.Copy(array3, 0, acodata[(int)num18], (int)num21);
-                                asiobjs[(int)num18].validatedata___(false);
-						        SelectThisObject(num18, 0, false);
+						        Marshal.Copy(array3, 0, acodata[(int)newobj], (int)num21);
+                                asiobjs[(int)newobj].validatedata___(false);
+						        SelectThisObject(newobj, 0, false);
 					        }
 				        }
-                        asiobjs[(int)num3].setexternals___(num3);
-				        asiobjs[(int)num18].afterloadinit___();
-				        if (num6 != -1)
+                        asiobjs[(int)objnum].setexternals___(objnum);
+				        asiobjs[(int)newobj].afterloadinit___();
+				        if (group != -1)
                         {
-					        if (array5[num6] == null)
+					        if (groups[group] == null)
                             {
-						        array5[num6] = new List<uint>();
-						        grouplist.Add(array5[num6]);
+						        groups[group] = new List<uint>();
+						        grouplist.Add(groups[group]);
 					        }
-					        array5[num6].Add(num18);
+					        groups[group].Add(newobj);
 				        }
                     }
 		        }
@@ -303,33 +303,33 @@ namespace lorvenor
                     {
 				        int dx = 0, dy = 0;
 				        int rot = 0;
-				        int num22 = 0;
-				        int num23 = 0;
-				        GetObjectPos((int)addedobjects[0], ref num23, ref num22, ref rot);
+				        int minposy = 0;
+				        int minposx = 0;
+				        GetObjectPos((int)addedobjects[0], ref minposx, ref minposy, ref rot);
 				        uint num26;
 				        for (num26 = 1u; num26 < i; num26++)
                         {
 					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-					        if (dx < num23)
+					        if (dx < minposx)
                             {
-						        num23 = dx;
+						        minposx = dx;
 					        }
-					        if (dy < num22)
+					        if (dy < minposy)
                             {
-						        num22 = dy;
+						        minposy = dy;
 					        }
 				        }
                         num26 = 0u;
 				        while (num26 < i)
                         {
 					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-					        dx -= num23;
-					        dy -= num22;
+					        dx -= minposx;
+					        dy -= minposy;
 					        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
 					        num26++;
 				        }
-				        int num27 = 0;
-				        int num28 = 0;
+				        int shiftx = 0;
+				        int shifty = 0;
 				        if (putinafreeplace)
                         {
 					        // A part's size comes from init___, so the added parts get it before a place is sought.
@@ -370,7 +370,7 @@ namespace lorvenor
 
 					        while (true)
                             {
-						        Rect r1 = new Rect(num31 + num27, num34 + num28, num35 - num31, num36 - num34);
+						        Rect r1 = new Rect(num31 + shiftx, num34 + shifty, num35 - num31, num36 - num34);
 						        int num37 = (int)num4;
 						        int num38 = 0;
 						        while (num38 < num37)
@@ -392,15 +392,15 @@ namespace lorvenor
                                 {
 							        break;
 						        }
-						        num27++;
-						        num28++;
+						        shiftx++;
+						        shifty++;
 					        }
 				            num26 = 0u;
 					        while (num26 < i)
                             {
 						        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-						        dx += num27;
-						        dy += num28;
+						        dx += shiftx;
+						        dy += shifty;
 						        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
 						        num26++;
 					        }
@@ -440,8 +440,8 @@ namespace lorvenor
 			        return true;
 		        }
 
-		        num3 = (uint)GetObjectNumber();
-		        if (num3 == MAXASIOBJECT)
+		        objnum = (uint)GetObjectNumber();
+		        if (objnum == MAXASIOBJECT)
                 {
 			        break;
 		        }
@@ -659,8 +659,8 @@ namespace lorvenor
         /// </summary>
         private unsafe bool loadasifile(string name)
         {
-            int num = 0;
-            List<uint>[] array = new List<uint>[MAXASIOBJECT];
+            int group = 0;
+            List<uint>[] groups = new List<uint>[MAXASIOBJECT];
 
             string[] text;
             try
@@ -690,7 +690,7 @@ namespace lorvenor
             try
             {
                 byte[] array2 = File.ReadAllBytes(text2);
-                uint num3 = 28673;
+                uint version = 28673;
                 string automsimfilesign = AUTOMSIMFILESIGN;
                 num2 = 0;
                 int num4;
@@ -710,17 +710,17 @@ namespace lorvenor
                 else
                 {
                     num2++;
-                    num3 = BitConverter.ToUInt32(array2, num2);
+                    version = BitConverter.ToUInt32(array2, num2);
                     num2 += 4;
                 }
 
-                num = -1;
+                group = -1;
                 int objectNumber = GetObjectNumber();
                 for (int i = 0; i < objectNumber; i++)
                 {
-                    if (num3 >= AUTOMSIMFILEVERSION)
+                    if (version >= AUTOMSIMFILEVERSION)
                     {
-                        num = BitConverter.ToInt32(array2, num2);
+                        group = BitConverter.ToInt32(array2, num2);
                         num2 += 4;
                     }
 
@@ -756,15 +756,15 @@ namespace lorvenor
                         }
 
                         asiobjs[i].afterloadinit___();
-                        if (num != -1)
+                        if (group != -1)
                         {
-                            if (array[num] == null)
+                            if (groups[group] == null)
                             {
-                                array[num] = new List<uint>();
-                                grouplist.Add(array[num]);
+                                groups[group] = new List<uint>();
+                                grouplist.Add(groups[group]);
                             }
 
-                            array[num].Add((uint)i);
+                            groups[group].Add((uint)i);
                         }
                     }
                 }
