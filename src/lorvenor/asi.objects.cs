@@ -778,7 +778,7 @@ namespace lorvenor
             return true;
         }
 
-        public void reserdlgbuffers()
+        public void resetdlgbuffers()
         {
             yphase_e = 0;
             yphase = 0;
@@ -804,7 +804,7 @@ namespace lorvenor
         public bool gotorunmode()
         {
             setmodified(true, true);
-            reserdlgbuffers();
+            resetdlgbuffers();
             asiinit(-1);
             runing = true;
             if (inityengine_e(0) < 0)
@@ -833,7 +833,7 @@ namespace lorvenor
         /// </summary>
         public bool gotostopmode()
         {
-            reserdlgbuffers();
+            resetdlgbuffers();
             setmodified(true, false);
             int count = asiobjs.Count;
             for (int i = 0; i < count; i++)

@@ -912,7 +912,7 @@ namespace lorvenor
             {
             }
 
-            public virtual void getmonitoringvariables___(ref List<monotoringvariable> mvs)
+            public virtual void getmonitoringvariables___(ref List<monitoringvariable> mvs)
             {
             }
 
@@ -963,7 +963,7 @@ namespace lorvenor
             public const int AD_CLOCKWISE = 0;
             public asi gasi;
 
-            public struct monotoringvariable
+            public struct monitoringvariable
             {
                 public string name;
                 public string unitname;
