@@ -532,26 +532,26 @@ namespace lorvenor
         public unsafe bool deleteobject(uint num)
         {
             {
-                uint num2 = (uint)num;
+                uint num2 = num;
                 SelectThisObject(num2, 0, true);
                 int i;
-                int num3 = -1;
-                int num4 = -1;
+                int beginline = -1;
+                int endline = -1;
                 string text = "//ASIITEM:BEGINOBJECT___" + num.ToString();
                 string text2 = "//ASIITEM:ENDOBJECT___" + num.ToString();
-                for (i = 0; i < txt.Count && (num3 == -1 || num4 == -1); i++)
+                for (i = 0; i < txt.Count && (beginline == -1 || endline == -1); i++)
                 {
                     if (txt[i] == text)
                     {
-                        num3 = i;
+                        beginline = i;
                     }
                     if (txt[i] == text2)
                     {
-                        num4 = i;
+                        endline = i;
                     }
                 }
 
-                if (num4 == -1 || num3 == -1)
+                if (endline == -1 || beginline == -1)
                 {
                     return false;
                 }
@@ -561,8 +561,8 @@ namespace lorvenor
                     UnityEngine.Object.Destroy(asiobjs[(int)num].linkedo);
                 }
 
-                i = num4;
-                while (i >= num3)
+                i = endline;
+                while (i >= beginline)
                 {
                     txt.RemoveAt(i);
                     i--;

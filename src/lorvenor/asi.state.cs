@@ -910,24 +910,24 @@ namespace lorvenor
             // stay index-aligned with asiobjs.
             System.Runtime.InteropServices.Marshal.Copy(acodata[n], b, b.Length - (int)acodatasize[n], (int)acodatasize[n]);
             string s1, s2;
-            int xls1 = -1, xls2 = -1;
+            int beginline = -1, endline = -1;
             s1 = "//ASIITEM:BEGINOBJECT___" + n;
             s2 = "//ASIITEM:ENDOBJECT___" + n;
             int j;
             // Stops as soon as both marker lines are found, so only the first occurrence of each
             // is used.
-            for (j = 0; j < txt.Count && (xls1 == -1 || xls2 == -1); j++)
+            for (j = 0; j < txt.Count && (beginline == -1 || endline == -1); j++)
             {
                 if (txt[j] == s1)
                 {
-                    xls1 = j;
+                    beginline = j;
                 }
                 if (txt[j] == s2)
                 {
-                    xls2 = j;
+                    endline = j;
                 }
             }
-            if (xls2 == -1 || xls1 == -1)
+            if (endline == -1 || beginline == -1)
             {
                 return false;
             }
@@ -937,7 +937,7 @@ namespace lorvenor
             AppendValue(ref b, ndeb);
             int k;
             // The range includes both marker lines, and each line is followed by "\n".
-            for (k = xls1; k < xls2 + 1; k++)
+            for (k = beginline; k < endline + 1; k++)
             {
                 AppendValue(ref b, txt[k]);
                 AppendValue(ref b, "\n");
