@@ -25,9 +25,9 @@ namespace lorvenor
             nadded = 0;
             int n2 = 0;
             int bsz;
-            uint num3 = (uint)GetObjectNumber();
-            uint num4 = num3;
-            if (num3 == 10000) return false;
+            uint objnum = (uint)GetObjectNumber();
+            uint num4 = objnum;
+            if (objnum == MAXASIOBJECT) return false;
 
             string text = "";
             byte[] array;
@@ -53,8 +53,8 @@ namespace lorvenor
             byte[] array4 = null;
             uint num5 = 0;
             uint sz = 0;
-            int num6 = -1;
-            List<uint>[] array5 = new List<uint>[10000];
+            int group = -1;
+            List<uint>[] groups = new List<uint>[MAXASIOBJECT];
             int k = 0;
             bool b = false;
             Array.Copy(array, k, array2, 0, AUTOMSIMFILESIGN.Length);
@@ -68,27 +68,27 @@ namespace lorvenor
                 }
             }
 
-            uint num8 = 0;
+            uint version = 0;
             while (true)
             {
 		        if (b || num7 == AUTOMSIMFILESIGN.Length)
                 {
 			        if (!b)
                     {
-				        num8 = BitConverter.ToUInt32(array, k);
+				        version = BitConverter.ToUInt32(array, k);
 				        k += 4;
 				        AsnList = new List<int>();
 				        AsrList = new List<int>();
 			        }
-			        num6 = -1;
+			        group = -1;
 			        if (k == array.Length)
                     {
 				        nadded = 0u;
 				        return true;
 			        }
-			        if (num8 >= AUTOMSIMFILEVERSION)
+			        if (version >= AUTOMSIMFILEVERSION)
                     {
-				        num6 = BitConverter.ToInt32(array, k);
+				        group = BitConverter.ToInt32(array, k);
 				        k += 4;
 			        }
 
@@ -116,7 +116,7 @@ namespace lorvenor
 
 			        text = Path.GetTempPath() + "AGN7ASO.ASO";
 			        byte[] array6 = new byte[0];
-			        if (num8 >= 28673u)
+			        if (version >= 28673u)
                     {
 				        uint num11 = BitConverter.ToUInt32(array, k);
 				        k += 4;
@@ -185,7 +185,7 @@ namespace lorvenor
 		        }
 
                 uint num13 = 0;
-                while ((ulong)num13 < (ulong)atxt.Count)
+                while (num13 < atxt.Count)
                 {
 			        string text2 = atxt[(int)num13];
 			        if (text2.Length >= 21 && text2.Substring(0, 21) == "//ASIHEADER:NOBJECTS=")
@@ -226,14 +226,14 @@ namespace lorvenor
 		        }
 
                 num13 = 0u;
-                while ((ulong)num13 < (ulong)atxt.Count)
+                while (num13 < atxt.Count)
                 {
 			        string text4 = atxt[(int)num13];
 			        int num17 = text4.IndexOf("___");
 			        while (num17 != -1)
                     {
 				        string text6 = text4.Substring(0, num17 + 3);
-				        string text7 = num3.ToString();
+				        string text7 = objnum.ToString();
 				        string text8 = text4.Substring(num17 + 4);
 				        while (text8.Length > 0 && text8[0] >= '0' && text8[0] <= '9')
                         {
@@ -246,11 +246,11 @@ namespace lorvenor
 			        num13 += 1u;
 		        }
 
-		        SetObjectNumber(num3 + 1u);
-		        num.Add(num3);
+		        SetObjectNumber(objnum + 1u);
+		        num.Add(objnum);
 		        nadded += 1u;
-		        addedobjects[(int)(i++)] = num3;
-		        string text9 = "//ASIITEM___" + num3.ToString() + ":ACO=";
+		        addedobjects[(int)(i++)] = objnum;
+		        string text9 = "//ASIITEM___" + objnum.ToString() + ":ACO=";
 		        string value = getvalue(text9);
 		        if (value == null || value.Length == 0)
                 {
@@ -259,36 +259,36 @@ namespace lorvenor
 		        }
 		        else
                 {
-			        uint num18 = (uint)asiobjs.Count;
+			        uint newobj = (uint)asiobjs.Count;
 			        int num19 = addobject(value);
 			        if (num19 < 0)
                     {
 				        txt = list;
 				        return false;
 			        }
-			        IntPtr num20 = acodata[(int)num18];
+			        IntPtr num20 = acodata[(int)newobj];
 			        if (num20.ToPointer() != null)
                     {
 				        if (sz != 0u)
                         {
-					        uint num21 = Math.Min(sz, acodatasize[(int)num18]);
+					        uint num21 = Math.Min(sz, acodatasize[(int)newobj]);
 					        if (num21 > 0u)
                             {
-						        Marshal.Copy(array3, 0, acodata[(int)num18], (int)num21);
-                                asiobjs[(int)num18].validatedata___(false);
-						        SelectThisObject(num18, 0, false);
+						        Marshal.Copy(array3, 0, acodata[(int)newobj], (int)num21);
+                                asiobjs[(int)newobj].validatedata___(false);
+						        SelectThisObject(newobj, 0, false);
 					        }
 				        }
-                        asiobjs[(int)num3].setexternals___(num3);
-				        asiobjs[(int)num18].afterloadinit___();
-				        if (num6 != -1)
+                        asiobjs[(int)objnum].setexternals___(objnum);
+				        asiobjs[(int)newobj].afterloadinit___();
+				        if (group != -1)
                         {
-					        if (array5[num6] == null)
+					        if (groups[group] == null)
                             {
-						        array5[num6] = new List<uint>();
-						        grouplist.Add(array5[num6]);
+						        groups[group] = new List<uint>();
+						        grouplist.Add(groups[group]);
 					        }
-					        array5[num6].Add(num18);
+					        groups[group].Add(newobj);
 				        }
                     }
 		        }
@@ -303,33 +303,33 @@ namespace lorvenor
                     {
 				        int dx = 0, dy = 0;
 				        int rot = 0;
-				        int num22 = 0;
-				        int num23 = 0;
-				        GetObjectPos((int)addedobjects[0], ref num23, ref num22, ref rot);
+				        int minposy = 0;
+				        int minposx = 0;
+				        GetObjectPos((int)addedobjects[0], ref minposx, ref minposy, ref rot);
 				        uint num26;
 				        for (num26 = 1u; num26 < i; num26++)
                         {
 					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-					        if (dx < num23)
+					        if (dx < minposx)
                             {
-						        num23 = dx;
+						        minposx = dx;
 					        }
-					        if (dy < num22)
+					        if (dy < minposy)
                             {
-						        num22 = dy;
+						        minposy = dy;
 					        }
 				        }
                         num26 = 0u;
 				        while (num26 < i)
                         {
 					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-					        dx -= num23;
-					        dy -= num22;
+					        dx -= minposx;
+					        dy -= minposy;
 					        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
 					        num26++;
 				        }
-				        int num27 = 0;
-				        int num28 = 0;
+				        int shiftx = 0;
+				        int shifty = 0;
 				        if (putinafreeplace)
                         {
 					        // A part's size comes from init___, so the added parts get it before a place is sought.
@@ -342,8 +342,8 @@ namespace lorvenor
 					        int num31 = num29;
 					        int num34 = num30;
 					        GetObjectSize((int)addedobjects[0], ref num32, ref num33);
-					        int num35 = num31 + (int)num32 / 10;
-					        int num36 = num34 + (int)num33 / 10;
+					        int num35 = num31 + (int)num32 / ASIGRIDX;
+					        int num36 = num34 + (int)num33 / ASIGRIDY;
 				            for (num26 = 1u; num26 < i; num26++)
                             {
 						        GetObjectPos((int)addedobjects[(int)num26], ref num29, ref num30, ref rot);
@@ -356,8 +356,8 @@ namespace lorvenor
 							        num34 = num30;
 						        }
 						        GetObjectSize((int)addedobjects[(int)num26], ref num32, ref num33);
-						        num32 /= 10;
-						        num33 /= 10;
+						        num32 /= ASIGRIDX;
+						        num33 /= ASIGRIDY;
 						        if (num29 + (long)num32 > num35)
                                 {
 							        num35 = num29 + (int)num32;
@@ -370,7 +370,7 @@ namespace lorvenor
 
 					        while (true)
                             {
-						        Rect r1 = new Rect(num31 + num27, num34 + num28, num35 - num31, num36 - num34);
+						        Rect r1 = new Rect(num31 + shiftx, num34 + shifty, num35 - num31, num36 - num34);
 						        int num37 = (int)num4;
 						        int num38 = 0;
 						        while (num38 < num37)
@@ -381,8 +381,8 @@ namespace lorvenor
 							        uint width = 0;
 							        uint height = 0;
 							        GetObjectSize(num38, ref width, ref height);
-							        width /= 10;
-							        height /= 10;
+							        width /= ASIGRIDX;
+							        height /= ASIGRIDY;
 							        Rect r2 = new Rect(num39, y, (int)width, (int)height);
 							        // The place is taken when the two areas (left, top, width, height) overlap.
 							        if (r1.left < r2.left + r2.right && r2.left < r1.left + r1.right && r1.top < r2.top + r2.bottom && r2.top < r1.top + r1.bottom) break;
@@ -392,15 +392,15 @@ namespace lorvenor
                                 {
 							        break;
 						        }
-						        num27++;
-						        num28++;
+						        shiftx++;
+						        shifty++;
 					        }
 				            num26 = 0u;
 					        while (num26 < i)
                             {
 						        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
-						        dx += num27;
-						        dy += num28;
+						        dx += shiftx;
+						        dy += shifty;
 						        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
 						        num26++;
 					        }
@@ -409,7 +409,7 @@ namespace lorvenor
 			        uint num40 = 0;
 			        uint num41 = (uint)GetObjectNumber();
 			        uint num42 = 0u;
-			        while ((ulong)num42 < (ulong)num41)
+			        while (num42 < num41)
                     {
 				        if (IsSelectedObject(num42))
                         {
@@ -418,18 +418,18 @@ namespace lorvenor
 				        }
 				        num42++;
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)i; num42++)
+			        for (num42 = 0u; num42 < i; num42++)
                     {
 				        if (asiobjs[(int)addedobjects[(int)num42]].GetType() == typeof(asi_static))
                         {
 					        SelectThisObject(addedobjects[(int)num42], 1, false);
 				        }
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)i; num42++)
+			        for (num42 = 0u; num42 < i; num42++)
                     {
 				        SelectThisObject(addedobjects[(int)num42], 0, false);
 			        }
-			        for (num42 = 0u; (ulong)num42 < (ulong)num40; num42++)
+			        for (num42 = 0u; num42 < num40; num42++)
                     {
 				        SelectThisObject(selectedobject[(int)num42], 1, false);
 			        }
@@ -440,8 +440,8 @@ namespace lorvenor
 			        return true;
 		        }
 
-		        num3 = (uint)GetObjectNumber();
-		        if (num3 == 10000)
+		        objnum = (uint)GetObjectNumber();
+		        if (objnum == MAXASIOBJECT)
                 {
 			        break;
 		        }
@@ -532,26 +532,26 @@ namespace lorvenor
         public unsafe bool deleteobject(uint num)
         {
             {
-                uint num2 = (uint)num;
+                uint num2 = num;
                 SelectThisObject(num2, 0, true);
                 int i;
-                int num3 = -1;
-                int num4 = -1;
+                int beginline = -1;
+                int endline = -1;
                 string text = "//ASIITEM:BEGINOBJECT___" + num.ToString();
                 string text2 = "//ASIITEM:ENDOBJECT___" + num.ToString();
-                for (i = 0; i < txt.Count && (num3 == -1 || num4 == -1); i++)
+                for (i = 0; i < txt.Count && (beginline == -1 || endline == -1); i++)
                 {
                     if (txt[i] == text)
                     {
-                        num3 = i;
+                        beginline = i;
                     }
                     if (txt[i] == text2)
                     {
-                        num4 = i;
+                        endline = i;
                     }
                 }
 
-                if (num4 == -1 || num3 == -1)
+                if (endline == -1 || beginline == -1)
                 {
                     return false;
                 }
@@ -561,8 +561,8 @@ namespace lorvenor
                     UnityEngine.Object.Destroy(asiobjs[(int)num].linkedo);
                 }
 
-                i = num4;
-                while (i >= num3)
+                i = endline;
+                while (i >= beginline)
                 {
                     txt.RemoveAt(i);
                     i--;
@@ -659,8 +659,8 @@ namespace lorvenor
         /// </summary>
         private unsafe bool loadasifile(string name)
         {
-            int num = 0;
-            List<uint>[] array = new List<uint>[10000];
+            int group = 0;
+            List<uint>[] groups = new List<uint>[MAXASIOBJECT];
 
             string[] text;
             try
@@ -690,17 +690,14 @@ namespace lorvenor
             try
             {
                 byte[] array2 = File.ReadAllBytes(text2);
-                uint num3 = 28673;
+                uint version = 28673;
                 string automsimfilesign = AUTOMSIMFILESIGN;
                 num2 = 0;
                 int num4;
                 for (num4 = 0; num4 < automsimfilesign.Length; num4++)
                 {
                     char c = automsimfilesign[num4];
-                    byte[] array3 = array2;
-                    int num5 = num2;
-                    num2 = num5 + 1;
-                    if (c != array3[num5])
+                    if (c != array2[num2++])
                     {
                         break;
                     }
@@ -713,17 +710,17 @@ namespace lorvenor
                 else
                 {
                     num2++;
-                    num3 = BitConverter.ToUInt32(array2, num2);
+                    version = BitConverter.ToUInt32(array2, num2);
                     num2 += 4;
                 }
 
-                num = -1;
+                group = -1;
                 int objectNumber = GetObjectNumber();
                 for (int i = 0; i < objectNumber; i++)
                 {
-                    if (num3 >= 28674)
+                    if (version >= AUTOMSIMFILEVERSION)
                     {
-                        num = BitConverter.ToInt32(array2, num2);
+                        group = BitConverter.ToInt32(array2, num2);
                         num2 += 4;
                     }
 
@@ -759,15 +756,15 @@ namespace lorvenor
                         }
 
                         asiobjs[i].afterloadinit___();
-                        if (num != -1)
+                        if (group != -1)
                         {
-                            if (array[num] == null)
+                            if (groups[group] == null)
                             {
-                                array[num] = new List<uint>();
-                                grouplist.Add(array[num]);
+                                groups[group] = new List<uint>();
+                                grouplist.Add(groups[group]);
                             }
 
-                            array[num].Add((uint)i);
+                            groups[group].Add((uint)i);
                         }
                     }
                 }
@@ -781,7 +778,7 @@ namespace lorvenor
             return true;
         }
 
-        public void reserdlgbuffers()
+        public void resetdlgbuffers()
         {
             yphase_e = 0;
             yphase = 0;
@@ -807,7 +804,7 @@ namespace lorvenor
         public bool gotorunmode()
         {
             setmodified(true, true);
-            reserdlgbuffers();
+            resetdlgbuffers();
             asiinit(-1);
             runing = true;
             if (inityengine_e(0) < 0)
@@ -836,7 +833,7 @@ namespace lorvenor
         /// </summary>
         public bool gotostopmode()
         {
-            reserdlgbuffers();
+            resetdlgbuffers();
             setmodified(true, false);
             int count = asiobjs.Count;
             for (int i = 0; i < count; i++)
@@ -892,18 +889,15 @@ namespace lorvenor
         }
         x = (int)ob;
         asiobjs[o].getproperties___(6, ref ob);
-        int num;
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
         y = (int)ob;
         asiobjs[o].getproperties___(4, ref ob);
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
         rotation = Convert.ToInt32(ob);
         return true;
@@ -921,11 +915,9 @@ namespace lorvenor
 
         dx = (uint)ob;
         asiobjs[o].getproperties___(1, ref ob);
-        int num;
         if (ob == null)
         {
-            num = 0;
-            return num != 0;
+            return false;
         }
 
         dy = (uint)ob;
@@ -1144,12 +1136,12 @@ namespace lorvenor
                 int[] boxes = new int[1];
                 boxes[0] = 0;
                 asiobjs[(int)num3].getconnexion___(ref boxes, ref connexiontype, ref connexionx, ref connexiony);
-                uint num5 = width / 10;
-                uint num6 = height / 10;
+                uint num5 = width / ASIGRIDX;
+                uint num6 = height / ASIGRIDY;
                 for (int i = 0; i < boxes[0]; i++)
                 {
-                    int num7 = (int)(connexionx[i] / new decimal(10));
-                    int num8 = (int)(connexiony[i] / new decimal(10));
+                    int num7 = (int)(connexionx[i] / ASIGRIDX);
+                    int num8 = (int)(connexiony[i] / ASIGRIDY);
                     int num9 = 0;
                     int num10 = 0;
                     if (scalex < 0)

@@ -312,26 +312,13 @@ namespace lorvenor
         int GridX;
         int GridY;
         const uint DEFFONTSIZE = 8;
-        int TerminalX1, TerminalX2, TerminalX3;
-        uint static_unic;
-        int static_drvref;
-        int static_stat;
-        uint static_ncontacts;
-        uint static_cco;
         object inspectedobj;
         int eventobject;
-        long Attribute21;
-        long Attribute22;
-        long Attribute23;
-        long Attribute211;
-        long Attribute212;
-        long Attribute213;
         int GlobalTimer;
         int lastyeinforequesttime;
         double staticv0;
-        static uint ncontacts = 0, CcoCounter = 0;
         static int stat = 0;
-        static double savei, savev0;
+        static double savev0;
 
         /// <summary>
         /// Both engine channels start from the same unic value and phase 0.
@@ -570,7 +557,7 @@ namespace lorvenor
                 asisymbol sp = asisymbols[(int)i];
                 if (sp.symbol == s)
                 {
-                    sp.val = (int)val;
+                    sp.val = val;
                     // asisymbol is a struct, so sp is a copy and must be stored back for the
                     // change to stick.
                     asisymbols[(int)i] = sp;
@@ -592,8 +579,7 @@ namespace lorvenor
             {
                 if (key.Length <= txt[i].Length && txt[i].Substring(0, key.Length) == key)
                 {
-                    string s = key + szVal;
-                    txt[i] = s;
+                    txt[i] = key + szVal;
                     return true;
                 }
             }
@@ -628,8 +614,7 @@ namespace lorvenor
             uint nn = (UInt32)grouplist.Count;
             for (uint n = 0; n < nn; n++)
             {
-                List<uint> gro = new List<uint>();
-                gro = grouplist[(int)n];
+                List<uint> gro = grouplist[(int)n];
                 uint mm = (UInt32)gro.Count;
                 for (uint m = 0; m < mm; m++)
                 {
@@ -702,7 +687,7 @@ namespace lorvenor
                     n = (uint)thegroup.Count;
                     for (i = 0; i < n; i++)
                     {
-                        uint lastnum = (uint)thegroup[(int)i];
+                        uint lastnum = thegroup[(int)i];
                         if (num != lastnum)
                         {
                             // Passing false stops the group members from spreading the selection
@@ -913,8 +898,8 @@ namespace lorvenor
             int i;
             uint pos=0;
             i = getobjectgroup((uint)n, ref pos);
-            AppendValue(ref b, (int)i);
-            AppendValue(ref b, (UInt32)acodatasize[n]);
+            AppendValue(ref b, i);
+            AppendValue(ref b, acodatasize[n]);
             // Grows the buffer first so the unmanaged copy below has exactly acodatasize[n] bytes
             // to fill at the end.
             Array.Resize(ref b, b.Length + (int)acodatasize[n]);
@@ -925,34 +910,34 @@ namespace lorvenor
             // stay index-aligned with asiobjs.
             System.Runtime.InteropServices.Marshal.Copy(acodata[n], b, b.Length - (int)acodatasize[n], (int)acodatasize[n]);
             string s1, s2;
-            int xls1 = -1, xls2 = -1;
+            int beginline = -1, endline = -1;
             s1 = "//ASIITEM:BEGINOBJECT___" + n;
             s2 = "//ASIITEM:ENDOBJECT___" + n;
             int j;
             // Stops as soon as both marker lines are found, so only the first occurrence of each
             // is used.
-            for (j = 0; j < txt.Count && (xls1 == -1 || xls2 == -1); j++)
+            for (j = 0; j < txt.Count && (beginline == -1 || endline == -1); j++)
             {
                 if (txt[j] == s1)
                 {
-                    xls1 = j;
+                    beginline = j;
                 }
                 if (txt[j] == s2)
                 {
-                    xls2 = j;
+                    endline = j;
                 }
             }
-            if (xls2 == -1 || xls1 == -1)
+            if (endline == -1 || beginline == -1)
             {
                 return false;
             }
             // ndeb is the offset of the 4-byte length slot. It gets a placeholder first because
             // the text length is known only after the lines are appended.
             int ndeb = b.Length;
-            AppendValue(ref b, (int)ndeb);
+            AppendValue(ref b, ndeb);
             int k;
             // The range includes both marker lines, and each line is followed by "\n".
-            for (k = xls1; k < xls2 + 1; k++)
+            for (k = beginline; k < endline + 1; k++)
             {
                 AppendValue(ref b, txt[k]);
                 AppendValue(ref b, "\n");
