@@ -57,15 +57,15 @@ namespace lorvenor
         }
         /// <summary>
         /// Unpacks a 32-bit colour with alpha from the top byte, green from bit 8 up and blue from
-        /// the lowest bits. Red uses the ASI_DDRIVE_MSENSOR4 shift, and every channel is masked
-        /// with ASI_SCALEY_MASK before the byte cast.
+        /// the lowest bits. Red comes from bit 16 up, and every channel is masked with 0xFF before
+        /// the byte cast.
         /// </summary>
         Color32 Color32fromint(uint c)
         {
-            byte alpha = (byte)((c >> 24) & ASI_SCALEY_MASK);
-            byte red = (byte)((c >> ASI_DDRIVE_MSENSOR4) & ASI_SCALEY_MASK);
-            byte green = (byte)((c >> 8) & ASI_SCALEY_MASK);
-            byte blue = (byte)(c & ASI_SCALEY_MASK);
+            byte alpha = (byte)((c >> 24) & 0xFF);
+            byte red = (byte)((c >> 16) & 0xFF);
+            byte green = (byte)((c >> 8) & 0xFF);
+            byte blue = (byte)(c & 0xFF);
             return new Color32(red, green, blue, alpha);
         }
 

@@ -172,13 +172,13 @@ public partial class asi
                                         {
                                             if (IsSelectedObject((uint)o))
                                             {
-                                                // Properties 0x0005 and 0x0006 are read as the X and
+                                                // Properties POSX and POSY are read as the X and
                                                 // Y position and written back shifted by the move.
-                                                double setposx = getintproperty(o, 0x0005);
-                                                double setposy = getintproperty(o, 0x0006);
+                                                double setposx = getintproperty(o, asiobj.POSX);
+                                                double setposy = getintproperty(o, asiobj.POSY);
 
-                                                setintproperty(o, 0x0005, (int)setposx + (int)dx);
-                                                setintproperty(o, 0x0006, (int)setposy + (int)dy);
+                                                setintproperty(o, asiobj.POSX, (int)setposx + (int)dx);
+                                                setintproperty(o, asiobj.POSY, (int)setposy + (int)dy);
                                             }
                                         }
                                     }
@@ -457,11 +457,11 @@ public partial class asi
                                 // isagooddir is the direction value from the connection hit by
                                 // this press, and it picks the link variant. Any other value
                                 // leaves the name empty.
-                                if (isagooddir == 1)
+                                if (isagooddir == ASI_TECHNOLOGY_PNEU)
                                     vlinkaco = "vlink.aco";
-                                if (isagooddir == 2)
+                                if (isagooddir == ASI_TECHNOLOGY_ELEC)
                                     vlinkaco = "evlink.aco";
-                                if (isagooddir == 3)
+                                if (isagooddir == ASI_TECHNOLOGY_HYDR)
                                     vlinkaco = "vlinkh.aco";
                                 /* tres crade mais je n'ai pas le choix 
                                  * (car miscobjvlink... font des references par des chemins relatifs) */
@@ -506,11 +506,11 @@ public partial class asi
                                     hd = (int)(v1.x - v0.x);
                                 }
                                 string hlinkaco = "";
-                                if (isagooddir == 1)
+                                if (isagooddir == ASI_TECHNOLOGY_PNEU)
                                     hlinkaco = "hlink.aco";
-                                if (isagooddir == 2)
+                                if (isagooddir == ASI_TECHNOLOGY_ELEC)
                                     hlinkaco = "ehlink.aco";
-                                if (isagooddir == 3)
+                                if (isagooddir == ASI_TECHNOLOGY_HYDR)
                                     hlinkaco = "hlinkh.aco";
                                 /* tres crade mais je n'ai pas le choix 
                                  * (car miscobjhlink... font des references par des chemins relatifs) */
@@ -826,7 +826,7 @@ public partial class asi
                         if (!runing && nbend[j] > 0)
                         {
                             selectobject(truepen);
-                            Ellipse_(rotation, (int)connexionx[j] - ASI_DDRIVE_ELECDIRECTPLUG, (int)connexiony[j] - ASI_DDRIVE_ELECDIRECTPLUG, (int)connexionx[j] + ASI_DDRIVE_ELECDIRECTPLUG, (int)connexiony[j] + ASI_DDRIVE_ELECDIRECTPLUG);
+                            Ellipse_(rotation, (int)connexionx[j] - 12, (int)connexiony[j] - 12, (int)connexionx[j] + 12, (int)connexiony[j] + 12);
                             MoveToEx_(rotation, (int)connexionx[j]-7, (int)connexiony[j]-7);
                             LineTo_(rotation, (int)connexionx[j] + 7, (int)connexiony[j] + 7);
                         }
@@ -835,11 +835,11 @@ public partial class asi
                         // the current pen.
                         switch (connexiontype[j])
                         {
-                            case 1:
+                            case ASI_TECHNOLOGY_PNEU:
                                 selectobject(connexionpneupen); break;
-                            case 2:
+                            case ASI_TECHNOLOGY_ELEC:
                                 selectobject(connexionelecpen); break;
-                            case 3:
+                            case ASI_TECHNOLOGY_HYDR:
                                 selectobject(connexionhydrpen); break;
                         }
                         drawbrushcolor = 0;
@@ -870,12 +870,12 @@ public partial class asi
 	/// Type 1 sets pen style and colour, type 2 sets brush colour, and other types change nothing.
 	/// </summary>
 	public void SelectObject(asi.gdiobj o) {
-		switch((uint) o.type) {
-			case 1 : // pen
+		switch(o.type) {
+			case gdiobj.GDIPEN : // pen
 				drawpenstyle = o.style;
 				drawpencolor = o.value;
 				break;
-			case 2 : // brush
+			case gdiobj.GDIBRUSH : // brush
 				drawbrushcolor = o.value;
 				break;
 		}

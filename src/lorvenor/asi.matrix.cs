@@ -9,13 +9,13 @@ namespace lorvenor
     {
         /// <summary>
         /// Looks up the cell key for (x, y) without creating it. The key is y shifted left by
-        /// MAXCONTACT bits OR'd with x, so x must fit in MAXCONTACT bits or two points collide.
+        /// 32 bits OR'd with x, so x must fit in 32 bits or two points collide.
         /// Returns -1 with found false when the point has no entry.
         /// </summary>
         private long getmatrixnum(int x, int y, ref bool found)
         {
             ulong num = (uint)y;
-            num <<= MAXCONTACT;
+            num <<= 32;
             num |= (uint)x;
             if (asimatrix.TryGetValue(num, out _))
             {
@@ -73,7 +73,7 @@ namespace lorvenor
                 value.lastwrite = (int)lastwrite - 1;
                 value.lastaccess = GetTickCount();
                 matrixnum = (uint)y;
-                matrixnum <<= MAXCONTACT;
+                matrixnum <<= 32;
                 matrixnum |= (uint)x;
                 asimatrix.Add((ulong)matrixnum, value);
             }
@@ -150,7 +150,7 @@ namespace lorvenor
                     asimatrix[key].lastwrite = lastwrite;
                     asimatrix[key].lastaccess = tickCount;
                 }
-                else if (asimatrix[key].technologie != 2)
+                else if (asimatrix[key].technologie != ASI_TECHNOLOGY_ELEC)
                 {
                     asimatrix[key].lastwrite = lastwrite;
                 }
@@ -166,7 +166,7 @@ namespace lorvenor
                 for (uint num4 = 0u; num4 < num3; num4++)
                 {
                     // Links of technologie 2 or 3 are never averaged here.
-                    if (asimatrixconnexions[(int)num4].pleasedestroy != 0 || asimatrixconnexions[(int)num4].technologie == 2 || asimatrixconnexions[(int)num4].technologie == 3)
+                    if (asimatrixconnexions[(int)num4].pleasedestroy != 0 || asimatrixconnexions[(int)num4].technologie == ASI_TECHNOLOGY_ELEC || asimatrixconnexions[(int)num4].technologie == ASI_TECHNOLOGY_HYDR)
                     {
                         continue;
                     }
@@ -234,7 +234,7 @@ namespace lorvenor
         private double getmatrixcurvalue(int x, int y)
         {
             ulong num = (uint)y;
-            num <<= MAXCONTACT;
+            num <<= 32;
             num |= (uint)x;
             if (asimatrix.TryGetValue(num, out var value))
             {
@@ -246,7 +246,7 @@ namespace lorvenor
         private double getmatrixcurvalue(int x, int y, ref int lastwrite, ref ulong pos, ref int technologie, ref double value2)
         {
             ulong num = (uint)y;
-            num <<= MAXCONTACT;
+            num <<= 32;
             num |= (uint)x;
             if (asimatrix.TryGetValue(num, out var value))
             {
@@ -265,7 +265,7 @@ namespace lorvenor
         private double getmatrixcurvalue(int x, int y, ref int technologie)
         {
             ulong num = (uint)y;
-            num <<= MAXCONTACT;
+            num <<= 32;
             num |= (uint)x;
             if (asimatrix.TryGetValue(num, out var value))
             {
@@ -284,11 +284,11 @@ namespace lorvenor
         private bool setmatrixfuturevalue(int x, int y, double value, int technologie)
         {
             ulong key = (uint)y;
-            key <<= MAXCONTACT;
+            key <<= 32;
             key |= (uint)x;
             if (asimatrix.TryGetValue(key, out var value2))
             {
-                if (value2.nfuturevalues == 64)
+                if (value2.nfuturevalues == MAXFUTUREVALUES)
                 {
                     return false;
                 }
@@ -331,9 +331,9 @@ namespace lorvenor
             asiobjs[(int)num].getconnexion___(ref array, ref technology, ref connexionx, ref connexiony);
             for (uint num2 = 0u; num2 < array[0]; num2++)
             {
-                int num3 = (int)connexionx[(int)num2] / 10;
-                int num4 = (int)connexiony[(int)num2] / 10;
-                rotatepoint_((uint)commandr, ref num3, ref num4, commandl / 10u, commandh / 10u);
+                int num3 = (int)connexionx[(int)num2] / ASIGRIDX;
+                int num4 = (int)connexiony[(int)num2] / ASIGRIDY;
+                rotatepoint_((uint)commandr, ref num3, ref num4, commandl / ASIGRIDX, commandh / ASIGRIDY);
                 num3 += commandx;
                 num4 += commandy;
                 connexionx[(int)num2] = num3;
@@ -399,8 +399,8 @@ namespace lorvenor
                 // Positions are in tenths of the zone units, so they are scaled by 10 here. At
                 // each rotation the origin moves to the corner that stays top-left once the object
                 // is turned.
-                commandx *= 10;
-                commandy *= 10;
+                commandx *= ASIGRIDX;
+                commandy *= ASIGRIDY;
                 switch (commandr & 3)
                 {
                     case 1:
@@ -482,8 +482,8 @@ namespace lorvenor
             moving = true;
             startclickoverobject = true;
             LASTLDOWN = true;
-            MOVEX = X / 10;
-            MOVEY = Y / 10;
+            MOVEX = X / ASIGRIDX;
+            MOVEY = Y / ASIGRIDY;
         }
 
         public void askredraw()
@@ -493,7 +493,7 @@ namespace lorvenor
                 asiobjs[i].uninitvd___();
                 // Each object's drawing is torn down, given the same property, and rebuilt, and
                 // then it is marked as needing a redraw.
-                asiobjs[i].setproperties___(1342177279, (object)ASI_DDRIVE_MSENSOR3);
+                asiobjs[i].setproperties___(1342177279, asiobj.ONLYREDRAW + asiobj.ONLYVISUALISATION + asiobj.ONLYMODEL + asiobj.ONLYVALIDATEDATA);
                 asiobjs[i].initvd___();
                 asiobjs[i].d2dmiscneedrefresh = 1;
             }
@@ -572,7 +572,7 @@ namespace lorvenor
             string text = "";
             switch (tech)
             {
-                case 2:
+                case ASI_TECHNOLOGY_ELEC:
                     {
                         // Three precision bands are used. Values of 100 or more show no decimals,
                         // values from 0.01 up to 100 show two, and anything below 0.01 shows four,
@@ -592,9 +592,9 @@ namespace lorvenor
                         text += " V";
                         break;
                     }
-                case 1:
+                case ASI_TECHNOLOGY_PNEU:
                     {
-                        string pressureunit = asiproperties.getpressureunit(1);
+                        string pressureunit = asiproperties.getpressureunit(ASI_TECHNOLOGY_PNEU);
                         string text2 = pressureunit;
                         if (!(text2 == "psi"))
                         {
@@ -630,9 +630,9 @@ namespace lorvenor
                         text = text + " " + pressureunit;
                         break;
                     }
-                case 3:
+                case ASI_TECHNOLOGY_HYDR:
                     {
-                        string pressureunit2 = asiproperties.getpressureunit(3);
+                        string pressureunit2 = asiproperties.getpressureunit(ASI_TECHNOLOGY_HYDR);
                         string text2 = pressureunit2;
                         if (!(text2 == "psi"))
                         {
