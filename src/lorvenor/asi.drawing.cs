@@ -397,7 +397,7 @@ namespace lorvenor
                     break;
             }
             r = new Rect(Math.Min(left, right), Math.Min(top, bottom), Math.Max(left, right), Math.Max(top, bottom));
-            return DrawText(lp, nCount, ref r, (uint)0);
+            return DrawText(lp, nCount, ref r, 0);
         }
 
         /// <summary>
@@ -763,10 +763,6 @@ namespace lorvenor
         }
         public bool InitializeLists()
         {
-            List<xnode> oxnode = new List<xnode>();
-            List<CircuitSegment> oxsegs = new List<CircuitSegment>();
-            List<int> rxnode = new List<int>();
-            List<int> rxseg = new List<int>();
             return true;
         }
         /// <summary>

@@ -122,7 +122,7 @@ public partial class asi
                         // then the anchor is moved to the current pointer. For example, a width of
                         // 100 with the pointer going from 50 to 57 gives 107, and the next frame
                         // starts from 57.
-                        SetObjectSize(selectedobject[0], (int)((int)nobjw + (MOUSEX - MOUSEXLDOWN)), (int)((int)nobjh + (MOUSEY - MOUSEYLDOWN)));
+                        SetObjectSize(selectedobject[0], (int)nobjw + (MOUSEX - MOUSEXLDOWN), (int)nobjh + (MOUSEY - MOUSEYLDOWN));
                         MOUSEXLDOWN = MOUSEX;
                         MOUSEYLDOWN = MOUSEY;
                         asiobjs[(int)selectedobject[0]].d2dmiscneedrefresh = 1;
@@ -286,9 +286,9 @@ public partial class asi
             if (GetPtConnexion(MOUSEX, MOUSEY, ref sruid, ref connum, 1, ref isagoodx, ref isagoody, ref isagooddir))
             {
                 overobjinfos.SetActive(true);
-                // Connection coordinates are divided by 10 to index the value matrix; isagooddir
+                // Connection coordinates are divided by the grid step to index the value matrix; isagooddir
                 // selects the formatting.
-                overobjinfostxt.text = formattechval(getmatrixcurvalue((int)(isagoodx / 10), (int)(isagoody / 10)), (int)isagooddir);
+                overobjinfostxt.text = formattechval(getmatrixcurvalue(isagoodx / ASIGRIDX, isagoody / ASIGRIDY), isagooddir);
 
             }
             else
@@ -671,7 +671,7 @@ public partial class asi
 			nposx *= ASIGRIDX;
             nposy *= ASIGRIDY;
 
-            switch ((int)((uint)rotation & 0x3))
+            switch (rotation & 0x3)
 			{
 			case 1:						// adapt size (should be changed only in case of off rescaling...
                 nposx += (int)nobjh;
@@ -913,7 +913,7 @@ public partial class asi
 
             // Case 1 maps (x,y) to (-y,x), case 2 to (-x,-y) and case 3 to (y,-x). For example,
             // (3,1) under case 1 becomes (-1,3).
-            switch ((int)((uint)modifier & 0x3))
+            switch (modifier & 0x3)
             {
                 case 1:
                     {
@@ -986,7 +986,7 @@ public partial class asi
             if (sy != 0)
                 y2 = scale(y2, sy);
 
-            switch ((int)((uint)modifier & 0x3))
+            switch (modifier & 0x3)
             {
                 case 1:
                     {
@@ -1038,7 +1038,7 @@ public partial class asi
             if (sy != 0)
                 y2 = scale(y2, sy);
 
-            switch ((int)((uint)modifier & 0x3))
+            switch (modifier & 0x3)
             {
                 case 1:
                     {

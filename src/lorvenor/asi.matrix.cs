@@ -416,8 +416,6 @@ namespace lorvenor
                 }
                 commandx = (int)(commandx * zoomlevel);
                 commandy = (int)(commandy * zoomlevel);
-                commandx += 0;
-                commandy += 0;
                 commandl = (uint)(commandl * zoomlevel);
                 commandh = (uint)(commandh * zoomlevel);
                 // Each zone fills four ints (x1, y1, x2, y2) and has one id in array2, so at most
