@@ -409,16 +409,16 @@ namespace lorvenor
         {
 
 
-            float imodifier = 0;
+            float angle = 0;
             switch (modifier & 3)
             {
                 case 1:
-                    imodifier = 90; // extra angle of text
+                    angle = 90; // extra angle of text
                     break;
                 case 2:
                     break;
                 case 3:
-                    imodifier = 270; // extra angle of text
+                    angle = 270; // extra angle of text
                     break;
                 default:
                     break;
@@ -436,11 +436,11 @@ namespace lorvenor
                 top,
                 right,
                 bottom,
-                Color32fromint(drawtextcolor), fontsize, format, imodifier);
+                Color32fromint(drawtextcolor), fontsize, format, angle);
             }
             else
             {
-                curd2d.measureText(lp, ref lpRect, fontsize, format, imodifier);
+                curd2d.measureText(lp, ref lpRect, fontsize, format, angle);
             }
             return 0;
         }
@@ -997,21 +997,21 @@ namespace lorvenor
                 int ofimagebottomx = x + (int)cx;
                 int ofimagetopy = y;
                 int ofimagebottomy = y + (int)cy;
-                bool inverse1 = false;
-                bool inverse2 = false;
+                bool swappedx = false;
+                bool swappedy = false;
                 if (ofimagetopx > ofimagebottomx)
                 {
                     int tmp = ofimagetopx;
                     ofimagetopx = ofimagebottomx;
                     ofimagebottomx = tmp;
-                    inverse1 = true;
+                    swappedx = true;
                 }
                 if (ofimagetopy > ofimagebottomy)
                 {
                     int tmp = ofimagetopy;
                     ofimagetopy = ofimagebottomy;
                     ofimagebottomy = tmp;
-                    inverse2 = true;
+                    swappedy = true;
                 }
                 // Two extra pixels on every side make thin outlines easier to hit.
                 ofimagetopx -= 2;
@@ -1061,9 +1061,9 @@ namespace lorvenor
                                 // back. A swapped x exchanges 0 with 1 and 2 with 3, a swapped y
                                 // exchanges 0 with 3 and 1 with 2, and both exchange the
                                 // diagonals.
-                                if (inverse1)
+                                if (swappedx)
                                 {
-                                    if (inverse2)
+                                    if (swappedy)
                                     {
                                         switch (iOnSizer)
                                         {
@@ -1100,7 +1100,7 @@ namespace lorvenor
                                         }
                                     }
                                 }
-                                else if (inverse2)
+                                else if (swappedy)
                                 {
                                     switch (iOnSizer)
                                     {

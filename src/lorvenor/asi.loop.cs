@@ -280,15 +280,15 @@ public partial class asi
             drawlinephase = 0;
 
             uint connum = 0;
-            int isagoodx = 0, isagoody = 0;
-            int isagooddir = 0;
-            uint sruid = 0;
-            if (GetPtConnexion(MOUSEX, MOUSEY, ref sruid, ref connum, 1, ref isagoodx, ref isagoody, ref isagooddir))
+            int conx = 0, cony = 0;
+            int contechno = 0;
+            uint conobj = 0;
+            if (GetPtConnexion(MOUSEX, MOUSEY, ref conobj, ref connum, 1, ref conx, ref cony, ref contechno))
             {
                 overobjinfos.SetActive(true);
-                // Connection coordinates are divided by the grid step to index the value matrix; isagooddir
-                // selects the formatting.
-                overobjinfostxt.text = formattechval(getmatrixcurvalue(isagoodx / ASIGRIDX, isagoody / ASIGRIDY), isagooddir);
+                // Connection coordinates are divided by the grid step to index the value matrix;
+                // contechno selects the formatting.
+                overobjinfostxt.text = formattechval(getmatrixcurvalue(conx / ASIGRIDX, cony / ASIGRIDY), contechno);
 
             }
             else
@@ -303,12 +303,12 @@ public partial class asi
                     if (asiobjs[oldnumber].getproperties___((int)propertyfield.DATA_SIGNEDFLOAT, ref currval) == 1)
                     {
                         overobjinfos.SetActive(true);
-                        overobjinfostxt.text = formattechval2(Math.Abs(Convert.ToDouble(currval)));
+                        overobjinfostxt.text = formatflowval(Math.Abs(Convert.ToDouble(currval)));
                     }
                     else if (asiobjs[oldnumber].getproperties___((int)propertyfield.DATA_INTEGER, ref currval) == 1)
                     {
                         overobjinfos.SetActive(true);
-                        overobjinfostxt.text = formattechval3(Math.Abs(Convert.ToDouble(currval)));
+                        overobjinfostxt.text = formatcurrentval(Math.Abs(Convert.ToDouble(currval)));
                     }
                 }
 
@@ -326,10 +326,10 @@ public partial class asi
 		{ // because mouse down... on mouse up (real) stat is set to off (clicking integrator on then ont mouse up...)
             // change cursor...
             uint connum = 0;
-            int isagoodx = 0, isagoody = 0;
-            int isagooddir = 0;
-            uint sruid = 0;
-            if (GetPtConnexion(MOUSEX, MOUSEY, ref sruid, ref connum, 1, ref isagoodx, ref isagoody, ref isagooddir))
+            int conx = 0, cony = 0;
+            int contechno = 0;
+            uint conobj = 0;
+            if (GetPtConnexion(MOUSEX, MOUSEY, ref conobj, ref connum, 1, ref conx, ref cony, ref contechno))
             {
                 UnityEngine.Cursor.SetCursor(mainasi2.targetcursor, new Vector2(32, 32), CursorMode.Auto);
                 if (drawlinephase == 1)
@@ -392,18 +392,18 @@ public partial class asi
             else
             {
                 int objnum = -1;
-                int pwid = 0;
+                int sizercorner = 0;
                 startclickoverobject = false;
                 uint connum = 0;
-                int isagoodx = 0, isagoody = 0;
-                int isagooddir = 0;
-                uint sruid = 0;
+                int conx = 0, cony = 0;
+                int contechno = 0;
+                uint conobj = 0;
 
                 // A press on a connection point during line drawing finishes the link. With no
                 // line started, it starts one at that connection.
-                if (!moving && !selecting && GetPtConnexion(MOUSEX, MOUSEY, ref sruid, ref connum, 1, ref isagoodx, ref isagoody, ref isagooddir))
+                if (!moving && !selecting && GetPtConnexion(MOUSEX, MOUSEY, ref conobj, ref connum, 1, ref conx, ref cony, ref contechno))
                 {
-                    displayhelper2.addpoint(isagoodx, isagoody, false);
+                    displayhelper2.addpoint(conx, cony, false);
                     if (drawlinephase == 1)
                     {
                         setmodified(true, false);
@@ -413,8 +413,8 @@ public partial class asi
                         // Count-3 down to 0.
                         for (; ; )
                         {
-                            int j, cpcvpl = displayhelper2.createlinkpreview.Count;
-                            for (j = cpcvpl - 3; j >= 0; j--)
+                            int j, npoints = displayhelper2.createlinkpreview.Count;
+                            for (j = npoints - 3; j >= 0; j--)
                             {
                                 if (displayhelper2.createlinkpreview[j].x == displayhelper2.createlinkpreview[j + 1].x &&
                                  displayhelper2.createlinkpreview[j].x == displayhelper2.createlinkpreview[j + 2].x)
@@ -454,14 +454,14 @@ public partial class asi
                                     vd = (int)(v1.y - v0.y);
                                 }
                                 string vlinkaco = "";
-                                // isagooddir is the direction value from the connection hit by
-                                // this press, and it picks the link variant. Any other value
+                                // contechno is the technology of the connection hit by this
+                                // press, and it picks the link variant. Any other value
                                 // leaves the name empty.
-                                if (isagooddir == ASI_TECHNOLOGY_PNEU)
+                                if (contechno == ASI_TECHNOLOGY_PNEU)
                                     vlinkaco = "vlink.aco";
-                                if (isagooddir == ASI_TECHNOLOGY_ELEC)
+                                if (contechno == ASI_TECHNOLOGY_ELEC)
                                     vlinkaco = "evlink.aco";
-                                if (isagooddir == ASI_TECHNOLOGY_HYDR)
+                                if (contechno == ASI_TECHNOLOGY_HYDR)
                                     vlinkaco = "vlinkh.aco";
                                 /* tres crade mais je n'ai pas le choix 
                                  * (car miscobjvlink... font des references par des chemins relatifs) */
@@ -506,11 +506,11 @@ public partial class asi
                                     hd = (int)(v1.x - v0.x);
                                 }
                                 string hlinkaco = "";
-                                if (isagooddir == ASI_TECHNOLOGY_PNEU)
+                                if (contechno == ASI_TECHNOLOGY_PNEU)
                                     hlinkaco = "hlink.aco";
-                                if (isagooddir == ASI_TECHNOLOGY_ELEC)
+                                if (contechno == ASI_TECHNOLOGY_ELEC)
                                     hlinkaco = "ehlink.aco";
-                                if (isagooddir == ASI_TECHNOLOGY_HYDR)
+                                if (contechno == ASI_TECHNOLOGY_HYDR)
                                     hlinkaco = "hlinkh.aco";
                                 /* tres crade mais je n'ai pas le choix 
                                  * (car miscobjhlink... font des references par des chemins relatifs) */
@@ -542,7 +542,7 @@ public partial class asi
                     {
                         // The first point is the snapped connection position, not the raw pointer.
                         linedraw = new List<Vector2>();
-                        linedraw.Add(new Vector2(isagoodx, isagoody));
+                        linedraw.Add(new Vector2(conx, cony));
                         drawlinephase = 1;
                     }
                 }
@@ -553,7 +553,7 @@ public partial class asi
                 }
 
 
-                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref objnum, 1, ref pwid))			// detect mouse down, etap=0
+                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref objnum, 1, ref sizercorner))			// detect mouse down, etap=0
                 {
                         // En mode déplacement : si on est en mode déplacement on garde la selection si l'objet est déja selectionné...
                         startclickoverobject = true;
@@ -773,8 +773,8 @@ public partial class asi
                     }
                     asiobjs[i].getconnexion___(ref nconnexions, ref connexiontype, ref connexionx, ref connexiony);
 
-					int [] nbbeg = new int[128];
-					int [] nbend = new int[128];
+					int [] ncompatible = new int[128];
+					int [] nincompatible = new int[128];
                     decimal[] newconnexionx = new decimal[128];
                     decimal[] newconnexiony = new decimal[128];
                     int[] newqconnexiontype = new int[128];
@@ -786,8 +786,8 @@ public partial class asi
 					{
 						uint k;
 						// Every object, this one included, is scanned for connection points at the
-						// same coordinates. nbbeg counts compatible matches and nbend incompatible
-						// ones.
+						// same coordinates. ncompatible counts compatible matches and nincompatible
+						// incompatible ones.
 						for(uint j=0;j<c;j++)
 						{
 							// pour chaque connexion
@@ -802,10 +802,10 @@ public partial class asi
 								for(k=0;k<newqnconnexions;k++)
 								{
                                     if (qconnexionx[l] == newconnexionx[k] && qconnexiony[l] == newconnexiony[k] && compatibletechnology((uint)qconnexiontype[l], (uint)newqconnexiontype[k]) != 0)
-                                        nbbeg[k]++;
+                                        ncompatible[k]++;
 
                                     if (qconnexionx[l] == newconnexionx[k] && qconnexiony[l] == newconnexiony[k] && compatibletechnology((uint)qconnexiontype[l], (uint)newqconnexiontype[k])==0)
-                                        nbend[k]++;
+                                        nincompatible[k]++;
 								}
 							}
 						}
@@ -813,9 +813,9 @@ public partial class asi
 
                     for (uint j = 0; j < nconnexions[0]; j++)
                     {
-                        // Because a point always matches itself, nbbeg below 2 means nothing else
-                        // is attached. It then gets an open ring in edit mode.
-                        if (!runing && nbbeg[j] < 2)
+                        // Because a point always matches itself, ncompatible below 2 means nothing
+                        // else is attached. It then gets an open ring in edit mode.
+                        if (!runing && ncompatible[j] < 2)
                         {
                             selectobject(truepen);
                             Ellipse_(rotation, (int)connexionx[j] - 8, (int)connexiony[j] - 8, (int)connexionx[j] + 8, (int)connexiony[j] + 8);
@@ -823,7 +823,7 @@ public partial class asi
 
                         // A point that meets an incompatible technology gets a crossed circle in
                         // edit mode.
-                        if (!runing && nbend[j] > 0)
+                        if (!runing && nincompatible[j] > 0)
                         {
                             selectobject(truepen);
                             Ellipse_(rotation, (int)connexionx[j] - 12, (int)connexiony[j] - 12, (int)connexionx[j] + 12, (int)connexiony[j] + 12);

@@ -670,7 +670,7 @@ namespace lorvenor
             return text;
         }
 
-        private string formattechval2(double v)
+        private string formatflowval(double v)
         {
             string text = "";
             if (v >= 100.0)
@@ -689,7 +689,7 @@ namespace lorvenor
             return text;
         }
 
-        private string formattechval3(double v)
+        private string formatcurrentval(double v)
         {
             string text = "";
             if (v >= 100.0)
