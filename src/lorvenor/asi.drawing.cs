@@ -894,9 +894,9 @@ namespace lorvenor
         /// </summary>
         bool GetPtObject(int xp, int yp, ref int num, double zoomlevel, ref int iOnSizer)
         {
-            bool flag = true;
+            bool skipping = true;
             if (num == -1)
-                flag = false;
+                skipping = false;
             int count = GetObjectNumber();
             Vector2 resizeindex = new Vector2(0f, 0f);
             for (int index = count - 1; index >= 0; --index)
@@ -1021,11 +1021,11 @@ namespace lorvenor
 
                 if (xp >= ofimagetopx && yp >= ofimagetopy && xp <= ofimagebottomx && yp <= ofimagebottomy)
                 {
-                    // While flag is set, hits above the current num are ignored; the hit on num
-                    // itself only arms the search.
-                    if (flag && num == index)
-                        flag = false;
-                    else if (!flag)
+                    // While skipping is set, hits above the current num are ignored; the hit on
+                    // num itself only arms the search.
+                    if (skipping && num == index)
+                        skipping = false;
+                    else if (!skipping)
                     {
                         if (num != 0)
                             num = index;

@@ -260,11 +260,11 @@ public partial class asi
             List<uint> selectedobject = new();
             if (GetSelectedObjects(ref selectedobject) == 1)
             {
-                int nobjs, nnum;
-                nobjs = -1; nnum = -1;
-                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref nobjs, 1, ref nnum) && getintproperty(nobjs, 0x11111111) != 0 && nnum == 2)
+                int objnum, sizercorner;
+                objnum = -1; sizercorner = -1;
+                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref objnum, 1, ref sizercorner) && getintproperty(objnum, 0x11111111) != 0 && sizercorner == 2)
                 {
-                    sizernum = nnum;
+                    sizernum = sizercorner;
                     sizephase = 1;
                 }
             }
@@ -293,19 +293,19 @@ public partial class asi
             }
             else
             {
-                int oldnumber = -1;
-                int isonconnexion = -1;
-                if (GetPtObject(MOUSEX, MOUSEY, ref oldnumber, 1, ref isonconnexion))
+                int objnum = -1;
+                int sizercorner = -1;
+                if (GetPtObject(MOUSEX, MOUSEY, ref objnum, 1, ref sizercorner))
                 {
                     object currval = 0;
                     // A signed float value is preferred. An integer value is shown only when the
                     // object has no float. Both are shown as magnitudes.
-                    if (asiobjs[oldnumber].getproperties___((int)propertyfield.DATA_SIGNEDFLOAT, ref currval) == 1)
+                    if (asiobjs[objnum].getproperties___((int)propertyfield.DATA_SIGNEDFLOAT, ref currval) == 1)
                     {
                         overobjinfos.SetActive(true);
                         overobjinfostxt.text = formatflowval(Math.Abs(Convert.ToDouble(currval)));
                     }
-                    else if (asiobjs[oldnumber].getproperties___((int)propertyfield.DATA_INTEGER, ref currval) == 1)
+                    else if (asiobjs[objnum].getproperties___((int)propertyfield.DATA_INTEGER, ref currval) == 1)
                     {
                         overobjinfos.SetActive(true);
                         overobjinfostxt.text = formatcurrentval(Math.Abs(Convert.ToDouble(currval)));
@@ -370,11 +370,11 @@ public partial class asi
             List<uint> selectedobject = new();
             if (GetSelectedObjects(ref selectedobject) == 1)
             {
-                int nobjs, nnum;
-                nobjs = -1; nnum = -1;
-                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref nobjs, 1, ref nnum) && getintproperty(nobjs, 0x11111111) != 0 && nnum == 2)
+                int objnum, sizercorner;
+                objnum = -1; sizercorner = -1;
+                if (drawlinephase == 0 && GetPtObject(MOUSEX, MOUSEY, ref objnum, 1, ref sizercorner) && getintproperty(objnum, 0x11111111) != 0 && sizercorner == 2)
                 {
-                    sizernum = nnum;
+                    sizernum = sizercorner;
                     sizephase = 1;
                 }
             }
