@@ -57,15 +57,15 @@ namespace lorvenor
         }
         /// <summary>
         /// Unpacks a 32-bit colour with alpha from the top byte, green from bit 8 up and blue from
-        /// the lowest bits. Red uses the ASI_DDRIVE_MSENSOR4 shift, and every channel is masked
-        /// with ASI_SCALEY_MASK before the byte cast.
+        /// the lowest bits. Red comes from bit 16 up, and every channel is masked with 0xFF before
+        /// the byte cast.
         /// </summary>
         Color32 Color32fromint(uint c)
         {
-            byte alpha = (byte)((c >> 24) & ASI_SCALEY_MASK);
-            byte red = (byte)((c >> ASI_DDRIVE_MSENSOR4) & ASI_SCALEY_MASK);
-            byte green = (byte)((c >> 8) & ASI_SCALEY_MASK);
-            byte blue = (byte)(c & ASI_SCALEY_MASK);
+            byte alpha = (byte)((c >> 24) & 0xFF);
+            byte red = (byte)((c >> 16) & 0xFF);
+            byte green = (byte)((c >> 8) & 0xFF);
+            byte blue = (byte)(c & 0xFF);
             return new Color32(red, green, blue, alpha);
         }
 
@@ -397,7 +397,7 @@ namespace lorvenor
                     break;
             }
             r = new Rect(Math.Min(left, right), Math.Min(top, bottom), Math.Max(left, right), Math.Max(top, bottom));
-            return DrawText(lp, nCount, ref r, (uint)0);
+            return DrawText(lp, nCount, ref r, 0);
         }
 
         /// <summary>
@@ -409,16 +409,16 @@ namespace lorvenor
         {
 
 
-            float imodifier = 0;
+            float angle = 0;
             switch (modifier & 3)
             {
                 case 1:
-                    imodifier = 90; // extra angle of text
+                    angle = 90; // extra angle of text
                     break;
                 case 2:
                     break;
                 case 3:
-                    imodifier = 270; // extra angle of text
+                    angle = 270; // extra angle of text
                     break;
                 default:
                     break;
@@ -436,11 +436,11 @@ namespace lorvenor
                 top,
                 right,
                 bottom,
-                Color32fromint(drawtextcolor), fontsize, format, imodifier);
+                Color32fromint(drawtextcolor), fontsize, format, angle);
             }
             else
             {
-                curd2d.measureText(lp, ref lpRect, fontsize, format, imodifier);
+                curd2d.measureText(lp, ref lpRect, fontsize, format, angle);
             }
             return 0;
         }
@@ -763,10 +763,6 @@ namespace lorvenor
         }
         public bool InitializeLists()
         {
-            List<xnode> oxnode = new List<xnode>();
-            List<CircuitSegment> oxsegs = new List<CircuitSegment>();
-            List<int> rxnode = new List<int>();
-            List<int> rxseg = new List<int>();
             return true;
         }
         /// <summary>
@@ -898,9 +894,9 @@ namespace lorvenor
         /// </summary>
         bool GetPtObject(int xp, int yp, ref int num, double zoomlevel, ref int iOnSizer)
         {
-            bool flag = true;
+            bool skipping = true;
             if (num == -1)
-                flag = false;
+                skipping = false;
             int count = GetObjectNumber();
             Vector2 resizeindex = new Vector2(0f, 0f);
             for (int index = count - 1; index >= 0; --index)
@@ -1001,21 +997,21 @@ namespace lorvenor
                 int ofimagebottomx = x + (int)cx;
                 int ofimagetopy = y;
                 int ofimagebottomy = y + (int)cy;
-                bool inverse1 = false;
-                bool inverse2 = false;
+                bool swappedx = false;
+                bool swappedy = false;
                 if (ofimagetopx > ofimagebottomx)
                 {
                     int tmp = ofimagetopx;
                     ofimagetopx = ofimagebottomx;
                     ofimagebottomx = tmp;
-                    inverse1 = true;
+                    swappedx = true;
                 }
                 if (ofimagetopy > ofimagebottomy)
                 {
                     int tmp = ofimagetopy;
                     ofimagetopy = ofimagebottomy;
                     ofimagebottomy = tmp;
-                    inverse2 = true;
+                    swappedy = true;
                 }
                 // Two extra pixels on every side make thin outlines easier to hit.
                 ofimagetopx -= 2;
@@ -1025,11 +1021,11 @@ namespace lorvenor
 
                 if (xp >= ofimagetopx && yp >= ofimagetopy && xp <= ofimagebottomx && yp <= ofimagebottomy)
                 {
-                    // While flag is set, hits above the current num are ignored; the hit on num
-                    // itself only arms the search.
-                    if (flag && num == index)
-                        flag = false;
-                    else if (!flag)
+                    // While skipping is set, hits above the current num are ignored; the hit on
+                    // num itself only arms the search.
+                    if (skipping && num == index)
+                        skipping = false;
+                    else if (!skipping)
                     {
                         if (num != 0)
                             num = index;
@@ -1065,9 +1061,9 @@ namespace lorvenor
                                 // back. A swapped x exchanges 0 with 1 and 2 with 3, a swapped y
                                 // exchanges 0 with 3 and 1 with 2, and both exchange the
                                 // diagonals.
-                                if (inverse1)
+                                if (swappedx)
                                 {
-                                    if (inverse2)
+                                    if (swappedy)
                                     {
                                         switch (iOnSizer)
                                         {
@@ -1104,7 +1100,7 @@ namespace lorvenor
                                         }
                                     }
                                 }
-                                else if (inverse2)
+                                else if (swappedy)
                                 {
                                     switch (iOnSizer)
                                     {
