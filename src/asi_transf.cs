@@ -539,37 +539,37 @@ using static lorvenor.asi;
         {
           return 0;
         }
-        value = (UInt32)0x80000005;
+        value = 0x80000005;
         return 1;
 
-      case 0:
-        value = (UInt32)D.largeur___;
+      case LARGEUR:
+        value = D.largeur___;
         return 1 ;
-      case 1:
-        value = (UInt32)D.hauteur___;
+      case HAUTEUR:
+        value = D.hauteur___;
         return 1 ;
-      case 2:
+      case SELECT:
         value = D.selectionne___;
         return 1 ;
       case 3:
         value = 0 ;
         return 1 ;
-      case 4:
-        value = (UInt32)D.rotation___;
+      case ROTATION:
+        value = D.rotation___;
         return 1 ;
-      case 5:
-        value = (Int32)D.posx___;
+      case POSX:
+        value = D.posx___;
         return 1 ;
-      case 6:
-        value = (Int32)D.posy___;
+      case POSY:
+        value = D.posy___;
         return 1 ;
-      case 7:
+      case REF:
         value = D.ref___ ;
         return 1 ;
-      case 8:
+      case DESI:
         value = D.desi___;
         return 1 ;
-      case 9:
+      case FOURNI:
         value = D.fourni___;
         return 1;
 
@@ -630,31 +630,31 @@ using static lorvenor.asi;
         D.pleaseredraw___ = (Int32)value;
         return 1;
       // Size is fixed by the drawing, so width and height are refused.
-      case 0 : //ASIPROPOSITION_LARGEUR :
+      case LARGEUR : //ASIPROPOSITION_LARGEUR :
         return 0 ;
-      case 1 : //ASIPROPOSITION_HAUTEUR :
+      case HAUTEUR : //ASIPROPOSITION_HAUTEUR :
         return 0 ;
-      case 2 : //ASIPROPOSITION_SELECTIONNE :
+      case SELECT : //ASIPROPOSITION_SELECTIONNE :
         D.selectionne___ = (Int32)value ;
         return 1 ;
       case 3 : //ASIPROPOSITION_POINTILLE :
         return 1 ;
-      case 4 : //ASIPROPOSITION_ROTATION :
+      case ROTATION : //ASIPROPOSITION_ROTATION :
         D.rotation___ = (UInt32)(Int32)value ;
         return 1 ;
-      case 5: //ASIPROPOSITION_POSITIONX :
+      case POSX: //ASIPROPOSITION_POSITIONX :
         D.posx___ = (Int32)value ;
         return 1 ;
-      case 6: //ASIPROPOSITION_POSITIONY :
+      case POSY: //ASIPROPOSITION_POSITIONY :
         D.posy___ = (Int32)value ;
         return 1 ;
-      case 7 : //ASIPROPOSITION_REF :
+      case REF : //ASIPROPOSITION_REF :
         D.ref___ = asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
-      case 8 : //ASIPROPOSITION_DESI :
+      case DESI : //ASIPROPOSITION_DESI :
         D.desi___= asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
-      case 9 : //ASIPROPOSITION_FOURNISSEUR :
+      case FOURNI : //ASIPROPOSITION_FOURNISSEUR :
         D.fourni___ = asiproperties.stocs(new string((char[])value), 512) ;
         return 1 ;
       case 0x00000200 :
