@@ -529,7 +529,7 @@ public partial class asiproperties : MonoBehaviour
                 }
                 else
                 {
-                    _scv = (double)(_s[0].value);
+                    _scv = _s[0].value;
                 }
                 if (curval.GetType() == typeof(uint))
                 {
@@ -553,11 +553,11 @@ public partial class asiproperties : MonoBehaviour
                 }
                 else if (curval.GetType() == typeof(double))
                 {
-                    if ((double)(_scv) != Convert.ToDouble(curval))
+                    if (_scv != Convert.ToDouble(curval))
                     {
                         pleaseupdatefields = true;
                         FIPLEASEREDRAW.SetValue(destobj, 15);
-                        FI.SetValue(destobj, (double)(_scv));
+                        FI.SetValue(destobj, _scv);
                         setmodified();
                     }
                 }
@@ -578,7 +578,7 @@ public partial class asiproperties : MonoBehaviour
             fieldoptions _fo = fields[posfield].GetComponent<fieldoptions>();
             Image color = _fo.colorimg;
             uint value = Convert.ToUInt32(curval);
-            Color32 col = new Color32((byte)((value & 0xff)), (byte)((value >> 8) & 0xff), (byte)((value >> 16) & 0xff), (byte)(0xff));
+            Color32 col = new Color32((byte)((value & 0xff)), (byte)((value >> 8) & 0xff), (byte)((value >> 16) & 0xff), 0xff);
             color.color = col;
             uint res = (uint)((col.r << 0) | col.g << 8 | col.b << 16);
             if (res != value)
@@ -673,7 +673,7 @@ public partial class asiproperties : MonoBehaviour
                         {
                             if (_s[0] != null)
                             {
-                                _s[0].value = (float)(int)val;
+                                _s[0].value = val;
                             }
                         }
                     }
