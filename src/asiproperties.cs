@@ -521,53 +521,53 @@ public partial class asiproperties : MonoBehaviour
         {
             if (_s.Length > 0)
             {
-                double _scv;
+                double slidervalue;
                 if (type == Fieldtype._int)
                 {
                     // For _int the slider value is truncated to a whole number, keeping its sign.
-                    _scv = (int)(_s[0].value);
+                    slidervalue = (int)(_s[0].value);
                 }
                 else
                 {
-                    _scv = _s[0].value;
+                    slidervalue = _s[0].value;
                 }
                 if (curval.GetType() == typeof(uint))
                 {
-                    if ((uint)(_scv) != Convert.ToUInt32(curval))
+                    if ((uint)(slidervalue) != Convert.ToUInt32(curval))
                     {
                         setmodified();
                         pleaseupdatefields = true;
                         FIPLEASEREDRAW.SetValue(destobj, 15);
-                        FI.SetValue(destobj, Convert.ToUInt32(_scv));
+                        FI.SetValue(destobj, Convert.ToUInt32(slidervalue));
                     }
                 }
                 else if (curval.GetType() == typeof(int))
                 {
-                    if ((int)(_scv) != Convert.ToInt32(curval))
+                    if ((int)(slidervalue) != Convert.ToInt32(curval))
                     {
                         setmodified();
                         pleaseupdatefields = true;
                         FIPLEASEREDRAW.SetValue(destobj, 15);
-                        FI.SetValue(destobj, Convert.ToInt32(_scv));
+                        FI.SetValue(destobj, Convert.ToInt32(slidervalue));
                     }
                 }
                 else if (curval.GetType() == typeof(double))
                 {
-                    if (_scv != Convert.ToDouble(curval))
+                    if (slidervalue != Convert.ToDouble(curval))
                     {
                         pleaseupdatefields = true;
                         FIPLEASEREDRAW.SetValue(destobj, 15);
-                        FI.SetValue(destobj, _scv);
+                        FI.SetValue(destobj, slidervalue);
                         setmodified();
                     }
                 }
                 else if (curval.GetType() == typeof(float))
                 {
-                    if ((float)(_scv) != Convert.ToSingle(curval))
+                    if ((float)(slidervalue) != Convert.ToSingle(curval))
                     {
                         pleaseupdatefields = true;
                         FIPLEASEREDRAW.SetValue(destobj, 15);
-                        FI.SetValue(destobj, (float)(_scv));
+                        FI.SetValue(destobj, (float)(slidervalue));
                         setmodified();
                     }
                 }
@@ -685,8 +685,8 @@ public partial class asiproperties : MonoBehaviour
                 {
                     // A missing limit falls back to 0, but it is only applied below when that
                     // limit is not null, so the 0 is never used as a bound.
-                    double emx = (fields[posfield].GetComponent<fieldoptions>().max != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().max) : 0;
-                    double emn = (fields[posfield].GetComponent<fieldoptions>().min != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().min) : 0;
+                    double maxlimit = (fields[posfield].GetComponent<fieldoptions>().max != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().max) : 0;
+                    double minlimit = (fields[posfield].GetComponent<fieldoptions>().min != null) ? Convert.ToDouble(fields[posfield].GetComponent<fieldoptions>().min) : 0;
                     // The typed number is in the unit shown, so it is converted back to the stored
                     // scale before comparing and clamping; the limits are already in that scale, as
                     // the slider uses them. For _doublepressure in bar, 2.5 is stored as 250; for
@@ -759,17 +759,17 @@ public partial class asiproperties : MonoBehaviour
                         bool clamped = false;
                         if (fields[posfield].GetComponent<fieldoptions>().min != null)
                         {
-                            if (val0 < emn)
+                            if (val0 < minlimit)
                             {
-                                val0 = emn;
+                                val0 = minlimit;
                                 clamped = true;
                             }
                         }
                         if (fields[posfield].GetComponent<fieldoptions>().max != null)
                         {
-                            if (val0 > emx)
+                            if (val0 > maxlimit)
                             {
-                                val0 = emx;
+                                val0 = maxlimit;
                                 clamped = true;
                             }
                         }
