@@ -71,7 +71,7 @@ public class asi_flipflop : asiobj
   private int gcount___;
   private IntPtr acodata;
 
-  public override object getD() => (object) this.D;
+  public override object getD() => this.D;
 
   public override void draw___(
     gdiobj staticpen,
@@ -420,10 +420,8 @@ public class asi_flipflop : asiobj
   /// </summary>
   public override void animate___()
   {
-    asi_flipflop asiFlipflop = this;
-    int num = asiFlipflop.gcount___ + 1;
-    asiFlipflop.gcount___ = num;
-    if (num < 100)
+    ++this.gcount___;
+    if (this.gcount___ < 100)
       return;
     this.gcount___ = 0;
   }
@@ -496,47 +494,46 @@ public class asi_flipflop : asiobj
     switch (propertie)
     {
       case 0:
-        value = (object) this.D.largeur___;
+        value = this.D.largeur___;
         return 1;
       case 1:
         // Reported height is twice hauteur, so the default 20 gives 40, the box height; models
         // above 5 leave value unchanged.
-        uint model___ = this.D.model___;
-        if (model___ <= 5U)
-          value = (object) ((uint) this.D.hauteur___ * 2U);
+        if (this.D.model___ <= 5U)
+          value = this.D.hauteur___ * 2U;
         return 1;
       case 2:
-        value = (object) this.D.selectionne___;
+        value = this.D.selectionne___;
         return 1;
       case 3:
-        value = (object) 0;
+        value = 0;
         return 1;
       case 4:
-        value = (object) this.D.rotation___;
+        value = this.D.rotation___;
         return 1;
       case 5:
-        value = (object) this.D.posx___;
+        value = this.D.posx___;
         return 1;
       case 6:
-        value = (object) this.D.posy___;
+        value = this.D.posy___;
         return 1;
       case 7:
-        value = (object) this.D.ref___;
+        value = this.D.ref___;
         return 1;
       case 8:
-        value = (object) this.D.desi___;
+        value = this.D.desi___;
         return 1;
       case 9:
-        value = (object) this.D.fourni___;
+        value = this.D.fourni___;
         return 1;
       case 1342177279:
-        value = (object) this.D.pleaseredraw___;
+        value = this.D.pleaseredraw___;
         return 1;
       case 1342177280:
-        value = (object) this.D.model___;
+        value = this.D.model___;
         return 1;
       case 1432778632:
-        value = (object) 2147483672U;
+        value = 2147483672U;
         return 1;
       default:
         return 0;
@@ -649,7 +646,7 @@ public class asi_flipflop : asiobj
     asi_flipflop.properties properties = new asi_flipflop.properties();
     model = this.D.model___;
     nmodel = asi_flipflop.NMODELS;
-    return (object) properties;
+    return properties;
   }
 
   /// <summary>
