@@ -493,9 +493,9 @@ public class asi_miscelec : lorvenor.asi.asiobj
            {
                base.SelectObject(unknowpen);
                this.MoveToEx_(rotation, default(decimal), default(decimal), null);
-               this.LineTo_(rotation, (decimal)this.D.largeur___, (decimal)this.D.hauteur___);
-               this.MoveToEx_(rotation, (decimal)this.D.largeur___, default(decimal), null);
-               this.LineTo_(rotation, default(decimal), (decimal)this.D.hauteur___);
+               this.LineTo_(rotation, this.D.largeur___, this.D.hauteur___);
+               this.MoveToEx_(rotation, this.D.largeur___, default(decimal), null);
+               this.LineTo_(rotation, default(decimal), this.D.hauteur___);
                return;
            }
        }
@@ -526,7 +526,7 @@ public override void animate___()
     }
     this.gcount___ = 0;
     uint model = this.D.model___;
-    if (checked(model == 7u || model == 8u) || model == 9u)
+    if (model == 7u || model == 8u || model == 9u)
     {
         this.D.value___ = 1 - this.D.value___;
         return;
@@ -590,7 +590,7 @@ public override void animate___()
                             // with num ^ 1. For example, three contacts fill slots 0, 2 and 4 with
                             // 1, 3 and 5.
                             matrixwrite[(int)num * 2] = 2;
-                            matrixout[(int)num * 2] = (double)(num * 2u + 1u);
+                            matrixout[(int)num * 2] = num * 2u + 1u;
                         }
                     }
                     break;
@@ -622,7 +622,7 @@ public override void animate___()
                         int num = 0;
                         while (num < Math.Max(1, this.D.ncontact___))
                         {
-                            matrixout[num * 2] = (double)(num * 2 + 1);
+                            matrixout[num * 2] = num * 2 + 1;
                             matrixwrite[num * 2] = 2;
                             num++;
                         }
@@ -1377,7 +1377,6 @@ public override void animate___()
                            if (this.D.lastvalue___ != this.D.value___)
                            {
                                this.D.pleaseredraw___ |= 3;
-                               char[] text = this.D.symbol___;
                                int val;
                                if (Convert.ToInt32(value) == 0)
                                {
@@ -1387,7 +1386,7 @@ public override void animate___()
                                {
                                    val = 1;
                                }
-                               this.quickvarwrite(text, val);
+                               this.quickvarwrite(this.D.symbol___, val);
                                this.D.lastvalue___ = this.D.value___;
                            }
                            else if (num != this.D.value___)
@@ -1401,8 +1400,7 @@ public override void animate___()
                    }
                case 1342177281:
                    {
-                       float num3 = Convert.ToSingle(value);
-                       this.D.ncontact___ = (int)num3;
+                       this.D.ncontact___ = (int)Convert.ToSingle(value);
                        return 1;
                    }
            }
@@ -1548,7 +1546,7 @@ public override void animate___()
         // nmodel must match NMODELS and the number of model cases handled above.
         properties val = new properties();
         model = this.D.model___;
-        nmodel = 11;
+        nmodel = NMODELS;
         return val;
     }
     
