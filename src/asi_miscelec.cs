@@ -62,13 +62,13 @@ public class asi_miscelec : lorvenor.asi.asiobj
             {
                 lorvenor.asi.Rect rect2 = new lorvenor.asi.Rect();
                 // A contact count of zero or less is drawn as one.
-                uint num = (uint)Math.Max(1, this.D.ncontact___);
+                uint ncontact = (uint)Math.Max(1, this.D.ncontact___);
                 base.SelectObject(this.GetStockObject(NULL_BRUSH));
                 // The coil box widens by 20 per extra contact. One contact gives 30..70, three
                 // give 30..110.
-                this.Rectangle_(rotation, new decimal(30L), new decimal(35L), (decimal)checked(70U + (num - 1U) * 20U), new decimal(60L));
+                this.Rectangle_(rotation, new decimal(30L), new decimal(35L), (decimal)checked(70U + (ncontact - 1U) * 20U), new decimal(60L));
                 int num2 = 0;
-                while (num2 < num)
+                while (num2 < ncontact)
                 {
                     this.MoveToEx_(rotation, (decimal)checked(50U + num2 * 20U), new decimal(60L), null);
                     this.LineTo_(rotation, (decimal)checked(50U + num2 * 20U), new decimal(70L));
@@ -81,7 +81,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 this.Rectangle_(rotation, new decimal(10L), new decimal(10L), new decimal(30L), new decimal(30L));
                 this.SetBkMode(0);
                 rect2.left = 30;
-                rect2.right = 20 + (int)num * 20;
+                rect2.right = 20 + (int)ncontact * 20;
                 rect2.top = 35;
                 rect2.bottom = 60;
                 if (this.D.model___ == 7u)
@@ -101,7 +101,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 if (this.D.value___ == 0)
                 {
                     int num3 = 0;
-                    while (num3 < num)
+                    while (num3 < ncontact)
                     {
                         this.MoveToEx_(rotation, (decimal)checked(50U + num3 * 20U), new decimal(10L), null);
                         this.LineTo_(rotation, (decimal)checked(50U + num3 * 20U), new decimal(25L));
@@ -111,7 +111,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 else
                 {
                     int num3 = 0;
-                    while (num3 < num)
+                    while (num3 < ncontact)
                     {
                         this.MoveToEx_(rotation, (decimal)checked(50U + num3 * 20U), new decimal(25L), null);
                         this.LineTo_(rotation, (decimal)checked(45U + num3 * 20U), new decimal(10L));
@@ -127,7 +127,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 this.MoveToEx_(rotation, default(decimal), new decimal(15L), null);
                 this.LineTo_(rotation, default(decimal), new decimal(25L));
                 this.MoveToEx_(rotation, new decimal(30L), new decimal(20L), null);
-                this.LineTo_(rotation, (decimal)checked(20U + num * 20U), new decimal(20L));
+                this.LineTo_(rotation, (decimal)checked(20U + ncontact * 20U), new decimal(20L));
                 base.SelectObject(staticpen);
                 break;
             }
@@ -645,21 +645,21 @@ public override void animate___()
                 {
                     // Primary and secondary voltages are taken as magnitudes of the terminal
                     // differences.
-                    double num2 = Math.Abs(matrixin[0] - matrixin[1]);
-                    double num3 = Math.Abs(matrixin[2] - matrixin[3]);
+                    double primary = Math.Abs(matrixin[0] - matrixin[1]);
+                    double secondary = Math.Abs(matrixin[2] - matrixin[3]);
                     this.D.value___ = 0;
                     // Output appears only while the primary differs by more than 1 V from its slow
                     // average lastv1, so a steady input decays the output to zero. Example:
                     // v1=220, v2=24, a primary of 220 V with lastv1=0 gives 220/220*24 = 24 V on
                     // terminal 3, with terminal 2 held at 0.
-                    if (Math.Abs(num2 - this.D.lastv1) > 1.0)
+                    if (Math.Abs(primary - this.D.lastv1) > 1.0)
                     {
                         this.D.value___ = 1;
-                        double num4 = num2 / this.D.v1 * this.D.v2;
+                        double output = primary / this.D.v1 * this.D.v2;
                         matrixout[2] = 0.0;
                         matrixwrite[2] = 1;
-                        matrixout[3] = num4;
-                        this.D.outv2___ = (float)num4;
+                        matrixout[3] = output;
+                        this.D.outv2___ = (float)output;
                         matrixwrite[3] = 6;
                     }
                     else
@@ -674,8 +674,8 @@ public override void animate___()
                     }
                     // Exponential average with weight 1/100. From 0, a steady 220 V input gives
                     // 2.2 after one step and about 139 after 100 steps.
-                    this.D.lastv1 = (this.D.lastv1 * 99.0 + num2) / 100.0;
-                    this.D.lastv2 = num3;
+                    this.D.lastv1 = (this.D.lastv1 * 99.0 + primary) / 100.0;
+                    this.D.lastv2 = secondary;
                     // Each primary terminal is pulled 10% toward the other. Example: 10 V and 0 V
                     // become 9 V and 1 V.
                     matrixout[0] = (matrixin[0] * 9.0 + matrixin[1]) / 10.0;
@@ -694,25 +694,25 @@ public override void animate___()
                         matrixwrite[0] = 2;
                         matrixout[0] = 1.0;
                     }
-                    double num5 = Math.Abs(matrixin[0] - matrixin[1]);
-                    double num6 = Math.Abs(matrixin[2] - matrixin[3]);
+                    double primary = Math.Abs(matrixin[0] - matrixin[1]);
+                    double secondary = Math.Abs(matrixin[2] - matrixin[3]);
                     // Uses a 0.1 V threshold against the same 1/100 average as model 2.
-                    if (Math.Abs(num5 - this.D.lastv1) > 0.1)
+                    if (Math.Abs(primary - this.D.lastv1) > 0.1)
                     {
                         this.D.value___ = 1;
-                        double num7 = this.D.lastv1;
+                        double target = this.D.lastv1;
                         // Terminal 2 moves toward 0 at most 0.5 per step and is bounded to ±24.
                         // For example, an input of -5 clamps to a step of +0.5.
-                        double num8 = -matrixin[2];
-                        if (num8 < -1.0)
+                        double correction = -matrixin[2];
+                        if (correction < -1.0)
                         {
-                            num8 = -1.0;
+                            correction = -1.0;
                         }
-                        if (num8 > 1.0)
+                        if (correction > 1.0)
                         {
-                            num8 = 1.0;
+                            correction = 1.0;
                         }
-                        this.D.delta0___ += num8 / 2.0;
+                        this.D.delta0___ += correction / 2.0;
                         if (this.D.delta0___ > 24.0)
                         {
                             this.D.delta0___ = 24.0;
@@ -725,34 +725,34 @@ public override void animate___()
                         matrixwrite[2] = 4;
                         // The target output is twice the averaged primary, capped at v2. With
                         // lastv1=10 and v2=24 the target is 20.
-                        num7 *= 2.0;
-                        if (num7 > this.D.v2)
+                        target *= 2.0;
+                        if (target > this.D.v2)
                         {
-                            num7 = this.D.v2;
+                            target = this.D.v2;
                         }
                         // The correction is clamped to ±1 and halved, so delta___ moves at most
                         // 0.5 per step. delta___ is bounded by ±target, so terminal 3 stays within
                         // 0 to 2*target.
-                        num8 = num7 - matrixin[3];
-                        if (num8 < -1.0)
+                        correction = target - matrixin[3];
+                        if (correction < -1.0)
                         {
-                            num8 = -1.0;
+                            correction = -1.0;
                         }
-                        if (num8 > 1.0)
+                        if (correction > 1.0)
                         {
-                            num8 = 1.0;
+                            correction = 1.0;
                         }
-                        this.D.delta___ += num8 / 2.0;
-                        if (this.D.delta___ > num7)
+                        this.D.delta___ += correction / 2.0;
+                        if (this.D.delta___ > target)
                         {
-                            this.D.delta___ = num7;
+                            this.D.delta___ = target;
                         }
-                        if (this.D.delta___ < -num7)
+                        if (this.D.delta___ < -target)
                         {
-                            this.D.delta___ = -num7;
+                            this.D.delta___ = -target;
                         }
-                        this.D.outv2___ = (float)num7;
-                        matrixout[3] = num7 + this.D.delta___;
+                        this.D.outv2___ = (float)target;
+                        matrixout[3] = target + this.D.delta___;
                         matrixwrite[3] = 4;
                     }
                     else
@@ -763,8 +763,8 @@ public override void animate___()
                         matrixwrite[3] = 1;
                         this.D.outv2___ /= 2f;
                     }
-                    this.D.lastv1 = (this.D.lastv1 * 99.0 + num5) / 100.0;
-                    this.D.lastv2 = num6;
+                    this.D.lastv1 = (this.D.lastv1 * 99.0 + primary) / 100.0;
+                    this.D.lastv2 = secondary;
                     break;
                 }
             case 4u:
@@ -773,34 +773,34 @@ public override void animate___()
                     // [imin, imax] and mapped linearly onto [rmin, rmax] percent. With the
                     // defaults 0..10 A and 0..100%, an input of 5 gives 0.5, and prc___ becomes
                     // 50.
-                    double num9 = matrixin[4] - matrixin[3];
-                    if (num9 < this.D.imin___)
+                    double ratio = matrixin[4] - matrixin[3];
+                    if (ratio < this.D.imin___)
                     {
-                        num9 = this.D.imin___;
+                        ratio = this.D.imin___;
                     }
-                    if (num9 > this.D.imax___)
+                    if (ratio > this.D.imax___)
                     {
-                        num9 = this.D.imax___;
+                        ratio = this.D.imax___;
                     }
-                    num9 -= this.D.imin___;
-                    num9 /= this.D.imax___ - this.D.imin___;
-                    num9 *= (this.D.rmax___ - this.D.rmin___) / 100.0;
-                    num9 += this.D.rmin___ / 100.0;
-                    this.D.prc___ = num9 * 100.0;
+                    ratio -= this.D.imin___;
+                    ratio /= this.D.imax___ - this.D.imin___;
+                    ratio *= (this.D.rmax___ - this.D.rmin___) / 100.0;
+                    ratio += this.D.rmin___ / 100.0;
+                    this.D.prc___ = ratio * 100.0;
                     // A negative ratio (rmin below 0) swaps which input feeds outputs 5 and 6. The
                     // product stays negative.
-                    if (num9 < 0.0)
+                    if (ratio < 0.0)
                     {
-                        matrixout[5] = matrixin[1] * num9;
-                        matrixout[6] = matrixin[0] * num9;
+                        matrixout[5] = matrixin[1] * ratio;
+                        matrixout[6] = matrixin[0] * ratio;
                     }
                     else
                     {
-                        matrixout[5] = matrixin[0] * num9;
-                        matrixout[6] = matrixin[1] * num9;
+                        matrixout[5] = matrixin[0] * ratio;
+                        matrixout[6] = matrixin[1] * ratio;
                     }
                     // Only model 4 has the third phase, so it alone drives output 7 from input 2.
-                    matrixout[7] = matrixin[2] * num9;
+                    matrixout[7] = matrixin[2] * ratio;
                     matrixwrite[5] = 1;
                     matrixwrite[6] = 1;
                     matrixwrite[7] = 1;
@@ -810,31 +810,31 @@ public override void animate___()
                 {
                     // Model 5 has one terminal fewer than model 4, so the control current is read
                     // from terminals 3 and 2 and the outputs are 4 and 5.
-                    double num10 = matrixin[3] - matrixin[2];
-                    if (num10 < this.D.imin___)
+                    double ratio = matrixin[3] - matrixin[2];
+                    if (ratio < this.D.imin___)
                     {
-                        num10 = this.D.imin___;
+                        ratio = this.D.imin___;
                     }
-                    if (num10 > this.D.imax___)
+                    if (ratio > this.D.imax___)
                     {
-                        num10 = this.D.imax___;
+                        ratio = this.D.imax___;
                     }
-                    num10 -= this.D.imin___;
-                    num10 /= this.D.imax___ - this.D.imin___;
-                    num10 *= (this.D.rmax___ - this.D.rmin___) / 100.0;
-                    num10 += this.D.rmin___ / 100.0;
-                    this.D.prc___ = num10 * 100.0;
+                    ratio -= this.D.imin___;
+                    ratio /= this.D.imax___ - this.D.imin___;
+                    ratio *= (this.D.rmax___ - this.D.rmin___) / 100.0;
+                    ratio += this.D.rmin___ / 100.0;
+                    this.D.prc___ = ratio * 100.0;
                     // In the negative case the ratio is negated, so the swapped outputs carry a
                     // positive scale. Model 4 does not do this.
-                    if (num10 < 0.0)
+                    if (ratio < 0.0)
                     {
-                        matrixout[4] = matrixin[1] * -num10;
-                        matrixout[5] = matrixin[0] * -num10;
+                        matrixout[4] = matrixin[1] * -ratio;
+                        matrixout[5] = matrixin[0] * -ratio;
                     }
                     else
                     {
-                        matrixout[4] = matrixin[0] * num10;
-                        matrixout[5] = matrixin[1] * num10;
+                        matrixout[4] = matrixin[0] * ratio;
+                        matrixout[5] = matrixin[1] * ratio;
                     }
                     matrixwrite[4] = 1;
                     matrixwrite[5] = 1;
@@ -1414,7 +1414,7 @@ public override void animate___()
   /// </summary>
   public override void getactionzones___(int rotation, ref decimal[] nactionzones, ref int[] rect, ref int[] id)
   {
-        int num = 0;
+        int nzones = 0;
 
         uint model = this.D.model___;
         switch (model)
@@ -1426,7 +1426,7 @@ public override void animate___()
                     rect[1] = 0;
                     rect[2] = 25;
                     rect[3] = 30;
-                    num = 1;
+                    nzones = 1;
                     this.rotaterect_(rotation, ref rect[0], ref rect[1], ref rect[2], ref rect[3]);
                     id[0] = 1;
                     break;
@@ -1439,13 +1439,13 @@ public override void animate___()
                     rect[1] = 0;
                     rect[2] = (int)this.D.largeur___;
                     rect[3] = (int)this.D.hauteur___;
-                    num = 1;
+                    nzones = 1;
                     this.rotaterect_(rotation, ref rect[0], ref rect[1], ref rect[2], ref rect[3]);
                     id[0] = 1;
                     break;
                 }
         }
-        nactionzones[0] = new decimal(num);
+        nactionzones[0] = new decimal(nzones);
     }
 
   /// <summary>
