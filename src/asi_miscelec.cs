@@ -589,7 +589,7 @@ public override void animate___()
                             // code 2. This is the same pairing that getlinkedconnexion___ gives
                             // with num ^ 1. For example, three contacts fill slots 0, 2 and 4 with
                             // 1, 3 and 5.
-                            matrixwrite[(int)num * 2] = 2;
+                            matrixwrite[(int)num * 2] = asi.ASI_MATRIX_CONNECT;
                             matrixout[(int)num * 2] = num * 2u + 1u;
                         }
                     }
@@ -623,7 +623,7 @@ public override void animate___()
                         while (num < Math.Max(1, this.D.ncontact___))
                         {
                             matrixout[num * 2] = num * 2 + 1;
-                            matrixwrite[num * 2] = 2;
+                            matrixwrite[num * 2] = asi.ASI_MATRIX_CONNECT;
                             num++;
                         }
                     }
@@ -638,7 +638,7 @@ public override void animate___()
                         this.D.value___ = 1;
                     }
                     matrixout[0] = 1.0;
-                    matrixwrite[0] = 2;
+                    matrixwrite[0] = asi.ASI_MATRIX_CONNECT;
                     break;
                 }
             case 2u:
@@ -657,17 +657,17 @@ public override void animate___()
                         this.D.value___ = 1;
                         double output = primary / this.D.v1 * this.D.v2;
                         matrixout[2] = 0.0;
-                        matrixwrite[2] = 1;
+                        matrixwrite[2] = asi.ASI_MATRIX_WRITE;
                         matrixout[3] = output;
                         this.D.outv2___ = (float)output;
-                        matrixwrite[3] = 6;
+                        matrixwrite[3] = asi.ASI_MATRIX_WRITEAC;
                     }
                     else
                     {
                         matrixout[2] = 0.0;
-                        matrixwrite[2] = 1;
+                        matrixwrite[2] = asi.ASI_MATRIX_WRITE;
                         matrixout[3] = 0.0;
-                        matrixwrite[3] = 1;
+                        matrixwrite[3] = asi.ASI_MATRIX_WRITE;
                         // With no output, the displayed outv2___ halves each step instead of
                         // dropping straight to zero.
                         this.D.outv2___ /= 2f;
@@ -680,8 +680,8 @@ public override void animate___()
                     // become 9 V and 1 V.
                     matrixout[0] = (matrixin[0] * 9.0 + matrixin[1]) / 10.0;
                     matrixout[1] = (matrixin[1] * 9.0 + matrixin[0]) / 10.0;
-                    matrixwrite[0] = 1;
-                    matrixwrite[1] = 1;
+                    matrixwrite[0] = asi.ASI_MATRIX_WRITE;
+                    matrixwrite[1] = asi.ASI_MATRIX_WRITE;
                     break;
                 }
             case 3u:
@@ -691,7 +691,7 @@ public override void animate___()
                     // step still runs.
                     if (this.D.shortcircuit___ > 0)
                     {
-                        matrixwrite[0] = 2;
+                        matrixwrite[0] = asi.ASI_MATRIX_CONNECT;
                         matrixout[0] = 1.0;
                     }
                     double primary = Math.Abs(matrixin[0] - matrixin[1]);
@@ -722,7 +722,7 @@ public override void animate___()
                             this.D.delta0___ = -24.0;
                         }
                         matrixout[2] = this.D.delta0___;
-                        matrixwrite[2] = 4;
+                        matrixwrite[2] = asi.ASI_MATRIX_10WRITE;
                         // The target output is twice the averaged primary, capped at v2. With
                         // lastv1=10 and v2=24 the target is 20.
                         target *= 2.0;
@@ -753,14 +753,14 @@ public override void animate___()
                         }
                         this.D.outv2___ = (float)target;
                         matrixout[3] = target + this.D.delta___;
-                        matrixwrite[3] = 4;
+                        matrixwrite[3] = asi.ASI_MATRIX_10WRITE;
                     }
                     else
                     {
                         matrixout[2] = 0.0;
-                        matrixwrite[2] = 1;
+                        matrixwrite[2] = asi.ASI_MATRIX_WRITE;
                         matrixout[3] = 0.0;
-                        matrixwrite[3] = 1;
+                        matrixwrite[3] = asi.ASI_MATRIX_WRITE;
                         this.D.outv2___ /= 2f;
                     }
                     this.D.lastv1 = (this.D.lastv1 * 99.0 + primary) / 100.0;
@@ -801,9 +801,9 @@ public override void animate___()
                     }
                     // Only model 4 has the third phase, so it alone drives output 7 from input 2.
                     matrixout[7] = matrixin[2] * ratio;
-                    matrixwrite[5] = 1;
-                    matrixwrite[6] = 1;
-                    matrixwrite[7] = 1;
+                    matrixwrite[5] = asi.ASI_MATRIX_WRITE;
+                    matrixwrite[6] = asi.ASI_MATRIX_WRITE;
+                    matrixwrite[7] = asi.ASI_MATRIX_WRITE;
                     break;
                 }
             case 5u:
@@ -836,8 +836,8 @@ public override void animate___()
                         matrixout[4] = matrixin[0] * ratio;
                         matrixout[5] = matrixin[1] * ratio;
                     }
-                    matrixwrite[4] = 1;
-                    matrixwrite[5] = 1;
+                    matrixwrite[4] = asi.ASI_MATRIX_WRITE;
+                    matrixwrite[5] = asi.ASI_MATRIX_WRITE;
                     break;
                 }
         }
