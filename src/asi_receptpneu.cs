@@ -112,19 +112,19 @@ public class asi_receptpneu:asiobj
     		  double PI=3.1415926535;
     		  decimal[,] p=new decimal[3,2];
 
-	MoveToEx_(rotation,(decimal)20,(decimal)0,null);
-	LineTo_(rotation,(decimal)20,(decimal)10);
+	MoveToEx_(rotation,20,0,null);
+	LineTo_(rotation,20,10);
 
-	MoveToEx_(rotation,(decimal)20,(decimal)40,null);
-	LineTo_(rotation,(decimal)20,(decimal)50);
+	MoveToEx_(rotation,20,40,null);
+	LineTo_(rotation,20,50);
 
-	Ellipse_(rotation,(decimal)5,(decimal)10,(decimal)35,(decimal)40);
+	Ellipse_(rotation,5,10,35,40);
 
-	MoveToEx_(rotation,(decimal)34,(decimal)23,null);
-	LineTo_(rotation,(decimal)45,(decimal)23);
+	MoveToEx_(rotation,34,23,null);
+	LineTo_(rotation,45,23);
 
-	MoveToEx_(rotation,(decimal)34,(decimal)27,null);
-	LineTo_(rotation,(decimal)45,(decimal)27);
+	MoveToEx_(rotation,34,27,null);
+	LineTo_(rotation,45,27);
 
 		    SetArcDirection_(rotation,1);
 
@@ -155,8 +155,8 @@ public class asi_receptpneu:asiobj
 		    a7+=-20-35;
 
 		    SetArcDirection_(rotation,1);
-		    Arc_(rotation,(decimal)a1,(decimal)a2,(decimal)a3,(decimal)a4,(decimal)a5,(decimal)a6,
-		    (decimal)a7,(decimal)a8);
+		    Arc_(rotation,a1,a2,a3,a4,a5,a6,
+		    a7,a8);
 
 		    // Restores the caller's rotation so the shapes after the arc use the normal
 		    // orientation.
@@ -164,28 +164,28 @@ public class asi_receptpneu:asiobj
 
     	SelectObject(GetStockObject(BLACK_BRUSH));
 
-	    p[0,0]=(decimal)50;
-	    p[0,1]=(decimal)13;
+	    p[0,0]=50;
+	    p[0,1]=13;
 
-	    p[1,0]=(decimal)46;
-	    p[1,1]=(decimal)15;
+	    p[1,0]=46;
+	    p[1,1]=15;
 
-	    p[2,0]=(decimal)48;
-	    p[2,1]=(decimal)17;
+	    p[2,0]=48;
+	    p[2,1]=17;
 
 	    Polygon_(rotation,p,3);
 
     	SelectObject(GetStockObject(NULL_BRUSH));
 	    // Needle tip at radius 15 and base corners at radius 10, centred on (20,25); the Int32
 	    // casts truncate toward zero, so the shape can shift by a unit as the angle changes.
-	    p[0,0]=(decimal)(20+(Int32)(15*Math.Cos((D.fangle___)*PI/180)));
-	    p[0,1]=(decimal)(25+(Int32)(15*Math.Sin((D.fangle___)*PI/180)));
+	    p[0,0]=20+(Int32)(15*Math.Cos((D.fangle___)*PI/180));
+	    p[0,1]=25+(Int32)(15*Math.Sin((D.fangle___)*PI/180));
 
-	    p[1,0]=(decimal)(20+(Int32)(10*Math.Cos((D.fangle___+10)*PI/180)));
-	    p[1,1]=(decimal)(25+(Int32)(10*Math.Sin((D.fangle___+10)*PI/180)));
+	    p[1,0]=20+(Int32)(10*Math.Cos((D.fangle___+10)*PI/180));
+	    p[1,1]=25+(Int32)(10*Math.Sin((D.fangle___+10)*PI/180));
 
-	    p[2,0]=(decimal)(20+(Int32)(10*Math.Cos((D.fangle___-10)*PI/180)));
-	    p[2,1]=(decimal)(25+(Int32)(10*Math.Sin((D.fangle___-10)*PI/180)));
+	    p[2,0]=20+(Int32)(10*Math.Cos((D.fangle___-10)*PI/180));
+	    p[2,1]=25+(Int32)(10*Math.Sin((D.fangle___-10)*PI/180));
 
 	    Polygon_(rotation,p,3);
 
@@ -195,7 +195,7 @@ public class asi_receptpneu:asiobj
 	    Int32 y2=(Int32)(25+(Int32)(10*Math.Sin((D.fangle___+180)*PI/180)));
 
 	    SelectObject(connexionpen);
-	    Ellipse_(rotation,(decimal)(x2-2),(decimal)(y2-2),(decimal)(x2+2),(decimal)(y2+2));
+	    Ellipse_(rotation,x2-2,y2-2,x2+2,y2+2);
 
     	    break;
             }
@@ -203,22 +203,22 @@ public class asi_receptpneu:asiobj
     		  double PI=3.1415926535;
     		  decimal[,] p=new decimal[3,2];
 
-	MoveToEx_(rotation,(decimal)20,(decimal)0,null);
-	LineTo_(rotation,(decimal)20,(decimal)10);
+	MoveToEx_(rotation,20,0,null);
+	LineTo_(rotation,20,10);
 
-	MoveToEx_(rotation,(decimal)20,(decimal)40,null);
-	LineTo_(rotation,(decimal)20,(decimal)50);
+	MoveToEx_(rotation,20,40,null);
+	LineTo_(rotation,20,50);
 
-	Ellipse_(rotation,(decimal)5,(decimal)10,(decimal)35,(decimal)40);
+	Ellipse_(rotation,5,10,35,40);
 
-	MoveToEx_(rotation,(decimal)34,(decimal)23,null);
-	LineTo_(rotation,(decimal)45,(decimal)23);
+	MoveToEx_(rotation,34,23,null);
+	LineTo_(rotation,45,23);
 
-	MoveToEx_(rotation,(decimal)34,(decimal)27,null);
-	LineTo_(rotation,(decimal)45,(decimal)27);
+	MoveToEx_(rotation,34,27,null);
+	LineTo_(rotation,45,27);
 
-	MoveToEx_(rotation,(decimal)45,(decimal)20,null);
-	LineTo_(rotation,(decimal)45,(decimal)30);
+	MoveToEx_(rotation,45,20,null);
+	LineTo_(rotation,45,30);
 
 		    SetArcDirection_(rotation,1);
 
@@ -244,32 +244,32 @@ public class asi_receptpneu:asiobj
 		    a7+=-20-35;
 
 		    SetArcDirection_(rotation,1);
-		    Arc_(rotation,(decimal)a1,(decimal)a2,(decimal)a3,(decimal)a4,(decimal)a5,(decimal)a6,
-		    (decimal)a7,(decimal)a8);
+		    Arc_(rotation,a1,a2,a3,a4,a5,a6,
+		    a7,a8);
 
 		    rotation=rotationOLD;
 
         	SelectObject(GetStockObject(BLACK_BRUSH));
 
-	    p[0,0]=(decimal)50;
-	    p[0,1]=(decimal)13;
+	    p[0,0]=50;
+	    p[0,1]=13;
 
-	    p[1,0]=(decimal)46;
-	    p[1,1]=(decimal)15;
+	    p[1,0]=46;
+	    p[1,1]=15;
 
-	    p[2,0]=(decimal)48;
-	    p[2,1]=(decimal)17;
+	    p[2,0]=48;
+	    p[2,1]=17;
 
 	    Polygon_(rotation,p,3);
 
-	    p[0,0]=(decimal)50;
-	    p[0,1]=(decimal)37;
+	    p[0,0]=50;
+	    p[0,1]=37;
 
-	    p[1,0]=(decimal)46;
-	    p[1,1]=(decimal)35;
+	    p[1,0]=46;
+	    p[1,1]=35;
 
-	    p[2,0]=(decimal)48;
-	    p[2,1]=(decimal)33;
+	    p[2,0]=48;
+	    p[2,1]=33;
 
 	    Polygon_(rotation,p,3);
 
@@ -277,25 +277,25 @@ public class asi_receptpneu:asiobj
 
 	    // The two-way motor draws two arrows, at fangle___ and fangle___+180, pointing the other
 	    // way from model 0.
-	    p[0,0]=(decimal)(20+(Int32)(10*Math.Cos((D.fangle___)*PI/180)));
-	    p[0,1]=(decimal)(25+(Int32)(10*Math.Sin((D.fangle___)*PI/180)));
+	    p[0,0]=20+(Int32)(10*Math.Cos((D.fangle___)*PI/180));
+	    p[0,1]=25+(Int32)(10*Math.Sin((D.fangle___)*PI/180));
 
-	    p[1,0]=(decimal)(20+(Int32)(15*Math.Cos((D.fangle___+10)*PI/180)));
-	    p[1,1]=(decimal)(25+(Int32)(15*Math.Sin((D.fangle___+10)*PI/180)));
+	    p[1,0]=20+(Int32)(15*Math.Cos((D.fangle___+10)*PI/180));
+	    p[1,1]=25+(Int32)(15*Math.Sin((D.fangle___+10)*PI/180));
 
-	    p[2,0]=(decimal)(20+(Int32)(15*Math.Cos((D.fangle___-10)*PI/180)));
-	    p[2,1]=(decimal)(25+(Int32)(15*Math.Sin((D.fangle___-10)*PI/180)));
+	    p[2,0]=20+(Int32)(15*Math.Cos((D.fangle___-10)*PI/180));
+	    p[2,1]=25+(Int32)(15*Math.Sin((D.fangle___-10)*PI/180));
 
 	    Polygon_(rotation,p,3);
 
-	    p[0,0]=(decimal)(20+(Int32)(10*Math.Cos((D.fangle___+180)*PI/180)));
-	    p[0,1]=(decimal)(25+(Int32)(10*Math.Sin((D.fangle___+180)*PI/180)));
+	    p[0,0]=20+(Int32)(10*Math.Cos((D.fangle___+180)*PI/180));
+	    p[0,1]=25+(Int32)(10*Math.Sin((D.fangle___+180)*PI/180));
 
-	    p[1,0]=(decimal)(20+(Int32)(15*Math.Cos((D.fangle___+180+10)*PI/180)));
-	    p[1,1]=(decimal)(25+(Int32)(15*Math.Sin((D.fangle___+180+10)*PI/180)));
+	    p[1,0]=20+(Int32)(15*Math.Cos((D.fangle___+180+10)*PI/180));
+	    p[1,1]=25+(Int32)(15*Math.Sin((D.fangle___+180+10)*PI/180));
 
-	    p[2,0]=(decimal)(20+(Int32)(15*Math.Cos((D.fangle___+180-10)*PI/180)));
-	    p[2,1]=(decimal)(25+(Int32)(15*Math.Sin((D.fangle___+180-10)*PI/180)));
+	    p[2,0]=20+(Int32)(15*Math.Cos((D.fangle___+180-10)*PI/180));
+	    p[2,1]=25+(Int32)(15*Math.Sin((D.fangle___+180-10)*PI/180));
 
 	    Polygon_(rotation,p,3);
 
@@ -305,7 +305,7 @@ public class asi_receptpneu:asiobj
 	    Int32 y2=(Int32)(25+(Int32)(10*Math.Sin((D.fangle___+90)*PI/180)));
 
 	    SelectObject(connexionpen);
-	    Ellipse_(rotation,(decimal)(x2-2),(decimal)(y2-2),(decimal)(x2+2),(decimal)(y2+2));
+	    Ellipse_(rotation,x2-2,y2-2,x2+2,y2+2);
 
 	            break;
 		    }
@@ -313,41 +313,41 @@ public class asi_receptpneu:asiobj
     		  double PI=3.1415926535;
     		  decimal[,] P=new decimal[3,2];
 		    SetArcDirection_(rotation,1);
-		    Arc_(rotation,(decimal)5,(decimal)38,(decimal)55,(decimal)-20,(decimal)0,(decimal)5,(decimal)40,(decimal)5);
+		    Arc_(rotation,5,38,55,-20,0,5,40,5);
 
 	    SelectObject(GetStockObject(NULL_BRUSH));
-	    MoveToEx_(rotation,(decimal)5,(decimal)5,null);
-	    LineTo_(rotation,(decimal)55,(decimal)5);
-	    P[0,0]=(decimal)15;
-	    P[0,1]=(decimal)5;
-	    P[1,0]=(decimal)20;
-	    P[1,1]=(decimal)13;
-	    P[2,0]=(decimal)25;
-	    P[2,1]=(decimal)5;
+	    MoveToEx_(rotation,5,5,null);
+	    LineTo_(rotation,55,5);
+	    P[0,0]=15;
+	    P[0,1]=5;
+	    P[1,0]=20;
+	    P[1,1]=13;
+	    P[2,0]=25;
+	    P[2,1]=5;
 	    Polygon_(rotation,P,3);
-	    P[0,0]=(decimal)35;
-	    P[0,1]=(decimal)5;
-	    P[1,0]=(decimal)40;
-	    P[1,1]=(decimal)13;
-	    P[2,0]=(decimal)45;
-	    P[2,1]=(decimal)5;
+	    P[0,0]=35;
+	    P[0,1]=5;
+	    P[1,0]=40;
+	    P[1,1]=13;
+	    P[2,0]=45;
+	    P[2,1]=5;
             Polygon_(rotation,P,3);
 	    SelectObject(GetStockObject(NULL_BRUSH));
-	    MoveToEx_(rotation,(decimal)20,(decimal)5,null);
-	    LineTo_(rotation,(decimal)20,(decimal)0);
-	    MoveToEx_(rotation,(decimal)40,(decimal)5,null);
-	    LineTo_(rotation,(decimal)40,(decimal)0);
+	    MoveToEx_(rotation,20,5,null);
+	    LineTo_(rotation,20,0);
+	    MoveToEx_(rotation,40,5,null);
+	    LineTo_(rotation,40,0);
 
 	    // Arm of the swivel actuator pivoting at (30,5): inner radius 25, outer radius 40, and the
 	    // link marker at radius 35.
-	    MoveToEx_(rotation,(decimal)(30+(Int32)(25*Math.Cos((D.angle___+10)*PI/180))),(decimal)(5+(Int32)(25*Math.Sin((D.angle___+10)*PI/180))),null);
-	    LineTo_(rotation,(decimal)(30+(Int32)(40*Math.Cos((D.angle___+6)*PI/180))),(decimal)(5+(Int32)(40*Math.Sin((D.angle___+6)*PI/180))));
-	    LineTo_(rotation,(decimal)(30+(Int32)(40*Math.Cos((D.angle___-6)*PI/180))),(decimal)(5+(Int32)(40*Math.Sin((D.angle___-6)*PI/180))));
-	    LineTo_(rotation,(decimal)(30+(Int32)(25*Math.Cos((D.angle___-10)*PI/180))),(decimal)(5+(Int32)(25*Math.Sin((D.angle___-10)*PI/180))));
+	    MoveToEx_(rotation,30+(Int32)(25*Math.Cos((D.angle___+10)*PI/180)),5+(Int32)(25*Math.Sin((D.angle___+10)*PI/180)),null);
+	    LineTo_(rotation,30+(Int32)(40*Math.Cos((D.angle___+6)*PI/180)),5+(Int32)(40*Math.Sin((D.angle___+6)*PI/180)));
+	    LineTo_(rotation,30+(Int32)(40*Math.Cos((D.angle___-6)*PI/180)),5+(Int32)(40*Math.Sin((D.angle___-6)*PI/180)));
+	    LineTo_(rotation,30+(Int32)(25*Math.Cos((D.angle___-10)*PI/180)),5+(Int32)(25*Math.Sin((D.angle___-10)*PI/180)));
 
 		    SelectObject(connexionpen);
-		    Ellipse_(rotation,(decimal)(28+(Int32)(35*Math.Cos(D.angle___*PI/180))),(decimal)(3+(Int32)(35*Math.Sin(D.angle___*PI/180))),
-		    (decimal)(32+(Int32)(35*Math.Cos(D.angle___*PI/180))),(decimal)(7+(Int32)(35*Math.Sin(D.angle___*PI/180))));
+		    Ellipse_(rotation,28+(Int32)(35*Math.Cos(D.angle___*PI/180)),3+(Int32)(35*Math.Sin(D.angle___*PI/180)),
+		    32+(Int32)(35*Math.Cos(D.angle___*PI/180)),7+(Int32)(35*Math.Sin(D.angle___*PI/180)));
 	    break;
 	      }
               case 3: {
@@ -367,9 +367,9 @@ public class asi_receptpneu:asiobj
 		    SetArcDirection_(rotation,1);
 		    // The cup outline widens with etat1___. Example: etat1___=1 gives a box from y 25 to
 		    // 35 instead of 29 to 31.
-		    Arc_(rotation,0,(decimal)(29-D.etat1___*4),(decimal)60,(decimal)(31+D.etat1___*4),60,30,0,30);
+		    Arc_(rotation,0,29-D.etat1___*4,60,31+D.etat1___*4,60,30,0,30);
 
-		    Arc_(rotation,0,(decimal)(34-D.etat1___*6),(decimal)60,(decimal)(36+D.etat1___*6),60,35,0,35);
+		    Arc_(rotation,0,34-D.etat1___*6,60,36+D.etat1___*6,60,35,0,35);
 		      break;
 	      }
               case 4: {
@@ -378,11 +378,11 @@ public class asi_receptpneu:asiobj
 
 		      // Plates at 20+position and 40+2*position, so the lower plate moves at twice the
 		      // rate. Example: position 10 puts them at 30 and 60.
-		      MoveToEx_(rotation,0,(decimal)(20+D.position___),null);
-		      LineTo_(rotation,60,(decimal)(20+D.position___));
+		      MoveToEx_(rotation,0,20+D.position___,null);
+		      LineTo_(rotation,60,20+D.position___);
 
-		      MoveToEx_(rotation,0,(decimal)(40+D.position___*2),null);
-		      LineTo_(rotation,60,(decimal)(40+(D.position___)*2));
+		      MoveToEx_(rotation,0,40+D.position___*2,null);
+		      LineTo_(rotation,60,40+(D.position___)*2);
 
 		    SetArcDirection_(rotation,1);
 
@@ -457,8 +457,8 @@ public class asi_receptpneu:asiobj
 		    SelectObject(connexionpen);
 		    // Link markers at x 17 and 43 with the same y that getmecconnexion___ reports for
 		    // model 4.
-		    Ellipse_(rotation,(decimal)15,(decimal)(35+D.position___*2-2),(decimal)19,(decimal)(35+D.position___*2+2));
-		    Ellipse_(rotation,(decimal)41,(decimal)(35+D.position___*2-2),(decimal)45,(decimal)(35+D.position___*2+2));
+		    Ellipse_(rotation,15,35+D.position___*2-2,19,35+D.position___*2+2);
+		    Ellipse_(rotation,41,35+D.position___*2-2,45,35+D.position___*2+2);
 		      
 		      break;
 	      }
@@ -578,9 +578,9 @@ public class asi_receptpneu:asiobj
 	            LineTo_(rotation,30,10);
 
 		    SetArcDirection_(rotation,1);
-		    Arc_(rotation,0,(decimal)(29-D.etat1___*4),(decimal)60,(decimal)(31+D.etat1___*4),60,30,0,30);
+		    Arc_(rotation,0,29-D.etat1___*4,60,31+D.etat1___*4,60,30,0,30);
 
-		    Arc_(rotation,0,(decimal)(34-D.etat1___*6),(decimal)60,(decimal)(36+D.etat1___*6),60,35,0,35);
+		    Arc_(rotation,0,34-D.etat1___*6,60,36+D.etat1___*6,60,35,0,35);
 
 		    break;
 	      case 4:
@@ -1397,16 +1397,16 @@ public class asi_receptpneu:asiobj
 		value=D.selectionne___;
 		return(1);
 		 case ASI_NROTATIONS:
-		value=(Int32)0;
+		value=0;
 		return(1);
 		 case ASI_ROTATION:
 		value=D.rotation___;
 		return(1);
 		 case ASI_POSX:
-		value=(Int32)D.posx___;
+		value=D.posx___;
 		return(1);
 		 case ASI_POSY:
-		value=(Int32)D.posy___;
+		value=D.posy___;
 		return(1);
 		 case ASI_REF:
 		value=D.ref___;
@@ -1438,9 +1438,7 @@ public class asi_receptpneu:asiobj
 		 // below 20 until run___ clamps them.
 		 case 0x66000000:
 
-		        float frompress=0;
-
-			frompress=(float)Convert.ToSingle(value);
+			float frompress=Convert.ToSingle(value);
 
    		      frompress/=1000;
 
@@ -1487,9 +1485,7 @@ public class asi_receptpneu:asiobj
 		  return(1);
 		 case 0x60000003:
 
-   		  float valueFloat=0;
-   		  valueFloat=(float)Convert.ToSingle(value);
-   		  D.rspeed___=valueFloat;
+   		  D.rspeed___=Convert.ToSingle(value);
 		  return(1);
 		}
 
