@@ -118,13 +118,13 @@ public class asi_recepthydr : asiobj
             //le hachurage de la bille
             SetArcDirection_(rotation, 1);
 				   int oldrot = rotation;
-				   int x=( getscalex(rotation)!=0 ? 1:0), y=( getscaley(rotation)!=0 ? 1:0);
+				   int scalex=( getscalex(rotation)!=0 ? 1:0), scaley=( getscaley(rotation)!=0 ? 1:0);
 				   // The low two bits of rotation are the quarter-turn step; the arc is drawn one
 				   // quarter-turn further than the body, e.g. step 3 gives (3+1)&3 = 0.
 				   long ad = rotation & 3; ad++; ad &= 3;
 			      // A single mirror flips the turning sense, so the step moves two more quarters;
 			      // with both mirrors or none the extra quarter-turn is kept as it is.
-			      if ((x!=0) ^ (y!=0)) {ad += 2; ad &=3;} //mirroir horizontal ou vertical mais pas les deux
+			      if ((scalex!=0) ^ (scaley!=0)) {ad += 2; ad &=3;} //mirroir horizontal ou vertical mais pas les deux
 				   // Only the quarter-turn bits are replaced; the higher bits of rotation pass
 				   // through to Arc_ unchanged.
 				   rotation &= ~3; rotation |= (int)ad;
@@ -171,9 +171,9 @@ public class asi_recepthydr : asiobj
 
             //le hachurage de la bille
 				   oldrot = rotation;
-				   x=( getscalex(rotation)!=0 ? 1:0); y=( getscaley(rotation)!=0 ? 1:0);
+				   scalex=( getscalex(rotation)!=0 ? 1:0); scaley=( getscaley(rotation)!=0 ? 1:0);
 				   ad = rotation & 3; ad++; ad &= 3;
-			      if ((x!=0) ^ (y!=0)) {ad += 2; ad &=3;} //mirroir horizontal ou vertical mais pas les deux
+			      if ((scalex!=0) ^ (scaley!=0)) {ad += 2; ad &=3;} //mirroir horizontal ou vertical mais pas les deux
 				   rotation &= ~3; rotation |= (int)ad;
 				   cx1 = 90; cy1 = -5; cx2 = 40; cy2 = 45; cx3 = 3; cy3 = -20; cx4 = 50; cy4 = 70;
            
@@ -680,27 +680,22 @@ public class asi_recepthydr : asiobj
             value = (float)D.m___;
             return 1;
          case (int)propertiesname.adiabaticratio :
-            float v = (float)1000.0;
-            value = v;
+            value = (float)1000.0;
             return 1;
          case (int)propertiesname.volumecaracteristic :
-            float vc = (float)10.0;
-            value = vc;
+            value = (float)10.0;
             return 1;
          case (int)propertiesname.xc1 :
-            float xc1 = (float)0.0;
-            value = xc1;
+            value = (float)0.0;
             return 1;
          case (int)propertiesname.yc1 :
-            float yc1 = (float)0.0;
-            value = yc1;
+            value = (float)0.0;
             return 1;
          case (int)propertiesname.symbolslocal :
             value = 2;
             return 1;
          case (int)propertiesname.color :
-            float yc2 = (float)1000;
-            value = yc2;
+            value = (float)1000;
             return 1;
 
          case (int)propertiesname.width : //propriétés génériques
@@ -767,10 +762,9 @@ public class asi_recepthydr : asiobj
 
       switch (propertie){
          case (int)propertiesname.command :
-            float step = (float)0.0;
             // The command is scaled by 1000, so 0 gives angle 170 and 1000 gives 20; values
             // outside that range go past the sweep.
-            step = Convert.ToSingle(value);
+            float step = Convert.ToSingle(value);
             step /= (float)1000.0;
             D.angle___ = (int)(20 + 150 * (1 - step));
             return 1;
@@ -787,7 +781,7 @@ public class asi_recepthydr : asiobj
             D.selectionne___ = (int)value;
             return 1;
 
-         case 0x3 :
+         case (int)propertiesname.typeasi :
             return 1;
 
          case (int)asiconstants.ROTATION :
@@ -829,8 +823,7 @@ public class asi_recepthydr : asiobj
 
          //on intercepte les propriétés qui ne sont pas à simuler.   
          case (int)propertiesname.speed_rpm :
-            double sp = 0;
-            sp = Convert.ToSingle(value);
+            double sp = Convert.ToSingle(value);
             // Changes of 0.001 or less are ignored so redraws are not asked for; value 3 asks for
             // both the static and the state part.
             if (Math.Abs(D.rspeed___ - sp ) > 0.001 ){
@@ -881,10 +874,10 @@ public class asi_recepthydr : asiobj
 			D.largeur___ = 60;
          // The size comes from the sequential layout of datas, including the six 512-char blocks.
          datasize = (uint)Marshal.SizeOf(D);
-         IntPtr zae = Marshal.AllocHGlobal( (int)datasize );
+         IntPtr ptr = Marshal.AllocHGlobal( (int)datasize );
  	      // The copy is made before the char arrays below are allocated; validatedata___ later
  	      // keeps this block and D in step.
- 	      Marshal.StructureToPtr(D, zae, false);
+ 	      Marshal.StructureToPtr(D, ptr, false);
 
          D.etat1___ = -1;
 			D.etat2___ = -1;
@@ -899,8 +892,8 @@ public class asi_recepthydr : asiobj
 			D.ref___ = new char[ 512 ];
 			D.fourni___ = new char[ 512 ];
          // acodata owns the native block for the life of the object; it is never freed here.
-         acodata = zae;
-         return zae;
+         acodata = ptr;
+         return ptr;
    }
    public override void setexternals___(uint num){
       D.num___ = num;
