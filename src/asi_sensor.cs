@@ -46,7 +46,7 @@ public class datas
 
  public override Object getD()
  {
-  return(Object)D;
+  return(D);
  }
  
  public override void draw___(asi.gdiobj staticpen, asi.gdiobj mobilpen, asi.gdiobj connexionpen, int rotation)
@@ -64,17 +64,17 @@ public class datas
   {
    case asi.TELERUPTEUR :
   
-   MoveToEx_((int)rotation,10,0,null);
-   LineTo_((int)rotation,20,10);
-   LineTo_((int)rotation,10,20);
-   LineTo_((int)rotation,0,10);
-   LineTo_((int)rotation,10,0);
-   MoveToEx_((int)rotation,7,3,null);
-   LineTo_((int)rotation,7,17);
-   MoveToEx_((int)rotation,13,3,null);
-   LineTo_((int)rotation,13,17);
-   MoveToEx_((int)rotation,2,20,null);
-   LineTo_((int)rotation,18,20);
+   MoveToEx_(rotation,10,0,null);
+   LineTo_(rotation,20,10);
+   LineTo_(rotation,10,20);
+   LineTo_(rotation,0,10);
+   LineTo_(rotation,10,0);
+   MoveToEx_(rotation,7,3,null);
+   LineTo_(rotation,7,17);
+   MoveToEx_(rotation,13,3,null);
+   LineTo_(rotation,13,17);
+   MoveToEx_(rotation,2,20,null);
+   LineTo_(rotation,18,20);
   
   
  
@@ -87,26 +87,26 @@ SetTextColor(asi.RGB(0,0,0));
    case asi.TELECONTACT :
  SelectObject(GetStockObject(NULL_BRUSH));
    RoundRect_(rotation,0,5,20,20,20,10);
-   if (D.value___==(int)1) 
+   if (D.value___==1) 
     {
-	MoveToEx_((int)rotation,-10,9,null);
-   LineTo_((int)rotation,7,9);
-   LineTo_((int)rotation,15,16);
-   MoveToEx_((int)rotation,30,15,null);
-   LineTo_((int)rotation,13,15);
-   LineTo_((int)rotation,5,9);
+	MoveToEx_(rotation,-10,9,null);
+   LineTo_(rotation,7,9);
+   LineTo_(rotation,15,16);
+   MoveToEx_(rotation,30,15,null);
+   LineTo_(rotation,13,15);
+   LineTo_(rotation,5,9);
    
    
    
     }
 	else
 	{
-	MoveToEx_((int)rotation,-10,9,null);
-   LineTo_((int)rotation,7,9);
-   LineTo_((int)rotation,15,13);
-   MoveToEx_((int)rotation,30,15,null);
-   LineTo_((int)rotation,13,15);
-   LineTo_((int)rotation,5,11);
+	MoveToEx_(rotation,-10,9,null);
+   LineTo_(rotation,7,9);
+   LineTo_(rotation,15,13);
+   MoveToEx_(rotation,30,15,null);
+   LineTo_(rotation,13,15);
+   LineTo_(rotation,5,11);
 	  }
 	  
 	  asi.SetRect (ref rect,5,-20,10,-10); 
@@ -122,39 +122,39 @@ SetTextColor(asi.RGB(0,0,0));
 	  break;
 	  
      case asi.TELEDETECTEUR : 
- 	 if (D.value___==(int)1)
+ 	 if (D.value___==1)
  	  y=65;
  	 else
  	  y=75;
  	  
-    MoveToEx_((int)rotation,10,10,null);
-   LineTo_((int)rotation,50,10);
-   LineTo_((int)rotation,50,50);
-   LineTo_((int)rotation,45,50);
+    MoveToEx_(rotation,10,10,null);
+   LineTo_(rotation,50,10);
+   LineTo_(rotation,50,50);
+   LineTo_(rotation,45,50);
    
-   MoveToEx_((int)rotation,35,50,null);
-   LineTo_((int)rotation,10,50);
-   LineTo_((int)rotation,10,10);
+   MoveToEx_(rotation,35,50,null);
+   LineTo_(rotation,10,50);
+   LineTo_(rotation,10,10);
    
-   MoveToEx_((int)rotation,35,40,null);
-   LineTo_((int)rotation,35,y);
-   MoveToEx_((int)rotation,45,40,null);
-   LineTo_((int)rotation,45,y);
-   SetArcDirection_((int)rotation,1);
-   Arc_((int)rotation,35,y-5,45,y+5,35,y,45,y);
+   MoveToEx_(rotation,35,40,null);
+   LineTo_(rotation,35,y);
+   MoveToEx_(rotation,45,40,null);
+   LineTo_(rotation,45,y);
+   SetArcDirection_(rotation,1);
+   Arc_(rotation,35,y-5,45,y+5,35,y,45,y);
    
-   MoveToEx_((int)rotation,0,30,null);
-   LineTo_((int)rotation,20,30);
+   MoveToEx_(rotation,0,30,null);
+   LineTo_(rotation,20,30);
    
-   MoveToEx_((int)rotation,40,30,null);
-   LineTo_((int)rotation,60,30);
-   MoveToEx_((int)rotation,35,20,null);
-   LineTo_((int)rotation,60,20);
-   MoveToEx_((int)rotation,20,30,null);
+   MoveToEx_(rotation,40,30,null);
+   LineTo_(rotation,60,30);
+   MoveToEx_(rotation,35,20,null);
+   LineTo_(rotation,60,20);
+   MoveToEx_(rotation,20,30,null);
    if (D.value___==1)
-    LineTo_((int)rotation,35,20);
+    LineTo_(rotation,35,20);
    else
-    LineTo_((int)rotation,39,30);
+    LineTo_(rotation,39,30);
    
    asi.SetRect (ref rect,25,-30,30,-20); 
 SetBkMode(0);
@@ -176,7 +176,7 @@ SetTextColor(asi.RGB(0,0,0));
    x=40;y=80;
   }
   
-  Ellipse_((int)rotation,x-6,y-6,x+6,y+6 );
+  Ellipse_(rotation,x-6,y-6,x+6,y+6 );
 }
  public override void visudraw___(asi.gdiobj truepen,asi.gdiobj falsepen,asi.gdiobj unknowpen,int rotation)
 
@@ -197,42 +197,42 @@ SetTextColor(asi.RGB(0,0,0));
   {
    case asi.TELERUPTEUR :
   
-   MoveToEx_((int)rotation,10,0,null);
-   LineTo_((int)rotation,20,10);
-   LineTo_((int)rotation,10,20);
-   LineTo_((int)rotation,0,10);
-   LineTo_((int)rotation,10,0);
-   MoveToEx_((int)rotation,7,3,null);
-   LineTo_((int)rotation,7,17);
-   MoveToEx_((int)rotation,13,3,null);
-   LineTo_((int)rotation,13,17);
-   MoveToEx_((int)rotation,2,20,null);
-   LineTo_((int)rotation,18,20);
+   MoveToEx_(rotation,10,0,null);
+   LineTo_(rotation,20,10);
+   LineTo_(rotation,10,20);
+   LineTo_(rotation,0,10);
+   LineTo_(rotation,10,0);
+   MoveToEx_(rotation,7,3,null);
+   LineTo_(rotation,7,17);
+   MoveToEx_(rotation,13,3,null);
+   LineTo_(rotation,13,17);
+   MoveToEx_(rotation,2,20,null);
+   LineTo_(rotation,18,20);
    break;
 
    case asi.TELECONTACT :
  SelectObject(GetStockObject(NULL_BRUSH));
    RoundRect_(rotation,0,5,20,20,20,10);
-   if (D.value___==(int)1) 
+   if (D.value___==1) 
     {
-	MoveToEx_((int)rotation,-10,9,null);
-   LineTo_((int)rotation,7,9);
-   LineTo_((int)rotation,15,16);
-   MoveToEx_((int)rotation,30,15,null);
-   LineTo_((int)rotation,13,15);
-   LineTo_((int)rotation,5,9);
+	MoveToEx_(rotation,-10,9,null);
+   LineTo_(rotation,7,9);
+   LineTo_(rotation,15,16);
+   MoveToEx_(rotation,30,15,null);
+   LineTo_(rotation,13,15);
+   LineTo_(rotation,5,9);
    
    
    
     }
 	else
 	{
-	MoveToEx_((int)rotation,-10,9,null);
-   LineTo_((int)rotation,7,9);
-   LineTo_((int)rotation,15,13);
-   MoveToEx_((int)rotation,30,15,null);
-   LineTo_((int)rotation,13,15);
-   LineTo_((int)rotation,5,11);
+	MoveToEx_(rotation,-10,9,null);
+   LineTo_(rotation,7,9);
+   LineTo_(rotation,15,13);
+   MoveToEx_(rotation,30,15,null);
+   LineTo_(rotation,13,15);
+   LineTo_(rotation,5,11);
 	  }
 	  break;
 	  
@@ -242,21 +242,21 @@ SetTextColor(asi.RGB(0,0,0));
      y=75;
    else y=65;
    
-    MoveToEx_((int)rotation,10,10,null);
-   LineTo_((int)rotation,50,10);
-   LineTo_((int)rotation,50,50);
-   LineTo_((int)rotation,45,50);
+    MoveToEx_(rotation,10,10,null);
+   LineTo_(rotation,50,10);
+   LineTo_(rotation,50,50);
+   LineTo_(rotation,45,50);
    
-   MoveToEx_((int)rotation,35,50,null);
-   LineTo_((int)rotation,10,50);
-   LineTo_((int)rotation,10,10);
+   MoveToEx_(rotation,35,50,null);
+   LineTo_(rotation,10,50);
+   LineTo_(rotation,10,10);
    
-   MoveToEx_((int)rotation,35,40,null);
-   LineTo_((int)rotation,35,y);
-   MoveToEx_((int)rotation,45,40,null);
-   LineTo_((int)rotation,45,y);
-   SetArcDirection_((int)rotation,1);
-   Arc_((int)rotation,35,y-5,45,y+5,35,y,45,y);
+   MoveToEx_(rotation,35,40,null);
+   LineTo_(rotation,35,y);
+   MoveToEx_(rotation,45,40,null);
+   LineTo_(rotation,45,y);
+   SetArcDirection_(rotation,1);
+   Arc_(rotation,35,y-5,45,y+5,35,y,45,y);
     break;
   
   }   
@@ -322,7 +322,7 @@ SetTextColor(asi.RGB(0,0,0));
      if (D.value___!=D.lastvalue___)
 	 {
 	  D.lastvalue___=D.value___;
-      yfastevent___(gasi,0,(int)D.value___);
+      yfastevent___(gasi,0,D.value___);
 	  D.pleaseredraw___ |= ONLYVISUALISATION+ONLYREDRAW;
 	 }
 	}
@@ -392,7 +392,7 @@ SetTextColor(asi.RGB(0,0,0));
        {
 	   
 	        
-		     case AUTROIDU+POINTEURDE+ONLYREDRAW : value=(Object)D.pleaseredraw___;return(1);
+		     case AUTROIDU+POINTEURDE+ONLYREDRAW : value=D.pleaseredraw___;return(1);
 			 
 			  case ASIOBJ+NPARAM+READONLY :
 	        if (D.model___==asi.TELEDETECTEUR)
@@ -442,7 +442,7 @@ SetTextColor(asi.RGB(0,0,0));
 	         
 	      
         case ASIOBJ+SELECT:value=D.selectionne___;return(1);
-        case ASIOBJ+NBDYNAMICLABEL:value=(int)0;return(1);
+        case ASIOBJ+NBDYNAMICLABEL:value=0;return(1);
         case ASIOBJ+ROTATION:value=D.rotation___;return(1);
         case ASIOBJ+POSX:value=D.posx___;return(1);
         case ASIOBJ+POSY:value=D.posy___;return(1);
@@ -509,7 +509,7 @@ SetTextColor(asi.RGB(0,0,0));
        datasize=(uint)Marshal.SizeOf(D);
        // The unmanaged block holds the datas layout and is kept in acodata for validatedata___.
        IntPtr ptr=Marshal.AllocHGlobal((int)datasize);
-       Marshal.StructureToPtr((asi_sensor.datas)D,ptr,false);
+       Marshal.StructureToPtr(D,ptr,false);
        D.symbol___ = new char[512];
        D.desi___ = new char[512];
        D.ref___ = new char[512];
@@ -524,7 +524,7 @@ SetTextColor(asi.RGB(0,0,0));
    	// When read is true, the managed fields are copied into the unmanaged block. Otherwise the
    	// block is copied back into D.
    	if (read) 
-   	 {Marshal.StructureToPtr((asi_sensor.datas)D,acodata,false);
+   	 {Marshal.StructureToPtr(D,acodata,false);
    	 }
    	else 
    	  Marshal.PtrToStructure(acodata,D);
@@ -535,7 +535,7 @@ SetTextColor(asi.RGB(0,0,0));
        
        model=D.model___;
        nmodel=NMODELS;
-       return((Object)cf);
+       return(cf);
   }
   
     

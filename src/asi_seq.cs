@@ -836,7 +836,7 @@ public class asi_seq : asiobj
                 
             
             case 2: value = D.selectionne___; return 1; // selected
-            case 3: value = (int)0; return 1; // we give here only the new instance point of view; the management of old instance point of view is automatically perfomed by asi (4 next lines)
+            case 3: value = 0; return 1; // we give here only the new instance point of view; the management of old instance point of view is automatically perfomed by asi (4 next lines)
             case 4:	value = D.rotation___; return 1; // rotation
             case 5: value = D.posx___; return 1; // x position
             case 6: value = D.posy___; return 1; // y position
