@@ -333,12 +333,12 @@ SetTextColor(asi.RGB(0,0,0));
 	 // Output 1 means the on branch is active and 2 means the off branch. This matches the pairs
 	 // returned by getlinkedconnexion___.
 	 matrixout[0]=1;
-	 matrixwrite[0]=ONLYVISUALISATION;
+	 matrixwrite[0]=2;
 	}
   else
    {
     matrixout[0]=2;
-	 matrixwrite[0]=ONLYVISUALISATION;
+	 matrixwrite[0]=2;
    }
   }
  }
