@@ -397,16 +397,16 @@ public class asi_refreh : lorvenor.asi.asiobj
                 if(v != D.etat1___)
                 {
                     D.etat1___ = v;
-                    // A value of 3 sets bits 0 and 1, so both the symbol and the port colours are
+                    // Bits 0 and 1 are both set, so both the symbol and the port colours are
                     // redrawn.
-                    D.pleaseredraw___ |= 3;
+                    D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                 }
                 
                 v = matrixin[1] > D.seuilpression___ ? 1 : 0;
                 if(v != D.etat2___)
                 {
                     D.etat2___ = v;
-                    D.pleaseredraw___ |= 3;
+                    D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                 }
                 break;
         }
@@ -503,7 +503,7 @@ public class asi_refreh : lorvenor.asi.asiobj
     public override void init___()
     {
         // Bit 0 asks for the static symbol to be drawn once after init.
-        D.pleaseredraw___ |= 1;
+        D.pleaseredraw___ |= ONLYREDRAW;
         D.etat1___ = -1; 
         D.etat2___ = -1; 
         // The default switching threshold is 400.0, in the same units as matrixin.
@@ -579,9 +579,9 @@ public class asi_refreh : lorvenor.asi.asiobj
         {
             if(D.model___ != model)
             {
-                // A value of 15 sets the four low redraw bits, so every layer is refreshed after a
+                // The four low redraw bits are set, so every layer is refreshed after a
                 // model switch.
-                D.pleaseredraw___ |= 15;
+                D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION + ONLYMODEL + ONLYVALIDATEDATA;
                 D.model___ = model;
                 rt |= 2;
             }

@@ -432,25 +432,25 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value2 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value2 != D.value2___)
                     {
                         D.value2___ = value2;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value3 = matrixin[2] >= D.seuilpression___ ? 1 : 0;
                     if (value3 != D.value3___)
                     {
                         D.value3___ = value3;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value4 = matrixin[3] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     // The order of the set and reset tests decides which wins when both inputs are
@@ -460,14 +460,14 @@ public class asi_seq : asiobj
                     {
                         if (D.value1___ != 0 && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
 
                         if (D.value2___ != 0 && D.value___ != 0)
                         {
 
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 0;
                         }
                     }
@@ -476,13 +476,13 @@ public class asi_seq : asiobj
                         if (D.value2___ != 0 && D.value___ != 0)
                         {
 
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 0;
                         }
 
                         if (D.value1___ != 0 && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
                     }
@@ -522,14 +522,14 @@ public class asi_seq : asiobj
                     if (valuet != D.valuet___)
                     {
                         D.valuet___ = valuet;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int valuea = matrixin[0] >= D.seuilpression___ ? 1 : 0;
                     if (valuea != D.valuea___)
                     {
                         D.valuea___ = valuea;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
 
@@ -544,7 +544,7 @@ public class asi_seq : asiobj
                         // when both are on in the same call.
                         if (matrixin[4] >= D.seuilpression___ && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
 
@@ -553,7 +553,7 @@ public class asi_seq : asiobj
                             // desec ou fermeture C0
                             if (D.value___ != 0)
                             {
-                                D.pleaseredraw___ |= 1 + 2;
+                                D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                                 D.value___ = 0;
                             }
                         }
@@ -596,28 +596,28 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value2 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value2 != D.value2___)
                     {
                         D.value2___ = value2;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value3 = matrixin[2] >= D.seuilpression___ ? 1 : 0;
                     if (value3 != D.value3___)
                     {
                         D.value3___ = value3;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value4 = matrixin[3] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     // Constant values 4 to 7 with write code 2 are written on every call. The
@@ -639,14 +639,14 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value4 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     matrixout[0] = 2; matrixwrite[0] = 2;
@@ -917,7 +917,7 @@ public class asi_seq : asiobj
     public override void init___()
     {
         // Only bit 0 is set here. The state overlay is requested later by run___ or setconf___.
-        D.pleaseredraw___ |= 1; // redraw at start
+        D.pleaseredraw___ |= ONLYREDRAW; // redraw at start
         // Default threshold. With it, an input of 100 counts as on and 99 counts as off.
         D.seuilpression___ = 100;
 
@@ -1031,7 +1031,7 @@ public class asi_seq : asiobj
         {
             // Bits 0 to 3 are all set so that everything is redrawn. Returning 2 reports that the
             // model changed.
-            D.pleaseredraw___ |= 1 + 2 + 4 + 8;
+            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION + ONLYMODEL + ONLYVALIDATEDATA;
             D.model___ = model;
             returncode |= 2;
         }
