@@ -79,7 +79,7 @@ public class datas
   
  
  asi.SetRect (ref rect,5,-20,10,-10); 
- SetBkMode(0);
+ SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
  DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
    break;
@@ -110,7 +110,7 @@ SetTextColor(asi.RGB(0,0,0));
 	  }
 	  
 	  asi.SetRect (ref rect,5,-20,10,-10); 
- SetBkMode(0);
+ SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
  DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
 	  
@@ -140,7 +140,7 @@ SetTextColor(asi.RGB(0,0,0));
    LineTo_(rotation,35,y);
    MoveToEx_(rotation,45,40,null);
    LineTo_(rotation,45,y);
-   SetArcDirection_(rotation,1);
+   SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
    Arc_(rotation,35,y-5,45,y+5,35,y,45,y);
    
    MoveToEx_(rotation,0,30,null);
@@ -157,7 +157,7 @@ SetTextColor(asi.RGB(0,0,0));
     LineTo_(rotation,39,30);
    
    asi.SetRect (ref rect,25,-30,30,-20); 
-SetBkMode(0);
+SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
  DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
      break;
@@ -255,7 +255,7 @@ SetTextColor(asi.RGB(0,0,0));
    LineTo_(rotation,35,y);
    MoveToEx_(rotation,45,40,null);
    LineTo_(rotation,45,y);
-   SetArcDirection_(rotation,1);
+   SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
    Arc_(rotation,35,y-5,45,y+5,35,y,45,y);
     break;
   
@@ -543,9 +543,9 @@ SetTextColor(asi.RGB(0,0,0));
       {
 	  int ret=0;
        
-       // 0xFFFFFFFF leaves the model unchanged. Bit 2 of the result reports that the model was
+       // uint.MaxValue leaves the model unchanged. Bit 2 of the result reports that the model was
        // changed, and all redraw and validation flags are raised so the new symbol is rebuilt.
-       if (model!=0xFFFFFFFF)
+       if (model!=uint.MaxValue)
         {
          if (D.model___!=model)
 	      {

@@ -132,9 +132,7 @@ public class asi_seq : asiobj
                     pointArray[2, 0] = 40; pointArray[2, 1] = 85;
                     Polygon_(rotation, pointArray, 3);
 
-                    // Mode 0 is passed straight through. The comment on this line relies on it
-                    // being the transparent background mode.
-                    SetBkMode(0);  // for DrawText to be transparent
+                    SetBkMode(TRANSPARENT);  // for DrawText to be transparent
                     rc.right = 40; rc.top = 0; rc.left = 60; rc.bottom = 20;
                     DrawText_(rotation, "B", 1, ref rc, (uint)(Format.DT_SINGLELINE | Format.DT_VCENTER | Format.DT_CENTER));
                     rc.right = 40; rc.top = 20; rc.left = 60; rc.bottom = 40;
@@ -175,7 +173,7 @@ public class asi_seq : asiobj
                     Polygon_(rotation, pointArray, 3);
 
 
-                    SetBkMode(0);  // for DrawText to be transparent
+                    SetBkMode(TRANSPARENT);  // for DrawText to be transparent
                     rc.right = 40; rc.top = 0; rc.left = 60; rc.bottom = 20;
                     DrawText_(rotation, "B", 1, ref rc, (uint)(Format.DT_SINGLELINE | Format.DT_VCENTER | Format.DT_CENTER));
                     rc.right = 40; rc.top = 60; rc.left = 60; rc.bottom = 80;
