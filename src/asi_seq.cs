@@ -132,9 +132,7 @@ public class asi_seq : asiobj
                     pointArray[2, 0] = 40; pointArray[2, 1] = 85;
                     Polygon_(rotation, pointArray, 3);
 
-                    // Mode 0 is passed straight through. The comment on this line relies on it
-                    // being the transparent background mode.
-                    SetBkMode(0);  // for DrawText to be transparent
+                    SetBkMode(TRANSPARENT);  // for DrawText to be transparent
                     rc.right = 40; rc.top = 0; rc.left = 60; rc.bottom = 20;
                     DrawText_(rotation, "B", 1, ref rc, (uint)(Format.DT_SINGLELINE | Format.DT_VCENTER | Format.DT_CENTER));
                     rc.right = 40; rc.top = 20; rc.left = 60; rc.bottom = 40;
@@ -175,7 +173,7 @@ public class asi_seq : asiobj
                     Polygon_(rotation, pointArray, 3);
 
 
-                    SetBkMode(0);  // for DrawText to be transparent
+                    SetBkMode(TRANSPARENT);  // for DrawText to be transparent
                     rc.right = 40; rc.top = 0; rc.left = 60; rc.bottom = 20;
                     DrawText_(rotation, "B", 1, ref rc, (uint)(Format.DT_SINGLELINE | Format.DT_VCENTER | Format.DT_CENTER));
                     rc.right = 40; rc.top = 60; rc.left = 60; rc.bottom = 80;
@@ -432,25 +430,25 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value2 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value2 != D.value2___)
                     {
                         D.value2___ = value2;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value3 = matrixin[2] >= D.seuilpression___ ? 1 : 0;
                     if (value3 != D.value3___)
                     {
                         D.value3___ = value3;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
                     int value4 = matrixin[3] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     // The order of the set and reset tests decides which wins when both inputs are
@@ -460,14 +458,14 @@ public class asi_seq : asiobj
                     {
                         if (D.value1___ != 0 && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
 
                         if (D.value2___ != 0 && D.value___ != 0)
                         {
 
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 0;
                         }
                     }
@@ -476,13 +474,13 @@ public class asi_seq : asiobj
                         if (D.value2___ != 0 && D.value___ != 0)
                         {
 
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 0;
                         }
 
                         if (D.value1___ != 0 && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
                     }
@@ -522,14 +520,14 @@ public class asi_seq : asiobj
                     if (valuet != D.valuet___)
                     {
                         D.valuet___ = valuet;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int valuea = matrixin[0] >= D.seuilpression___ ? 1 : 0;
                     if (valuea != D.valuea___)
                     {
                         D.valuea___ = valuea;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
 
@@ -544,7 +542,7 @@ public class asi_seq : asiobj
                         // when both are on in the same call.
                         if (matrixin[4] >= D.seuilpression___ && D.value___ != 1)
                         {
-                            D.pleaseredraw___ |= 1 + 2;
+                            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                             D.value___ = 1;
                         }
 
@@ -553,7 +551,7 @@ public class asi_seq : asiobj
                             // desec ou fermeture C0
                             if (D.value___ != 0)
                             {
-                                D.pleaseredraw___ |= 1 + 2;
+                                D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                                 D.value___ = 0;
                             }
                         }
@@ -596,28 +594,28 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value2 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value2 != D.value2___)
                     {
                         D.value2___ = value2;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value3 = matrixin[2] >= D.seuilpression___ ? 1 : 0;
                     if (value3 != D.value3___)
                     {
                         D.value3___ = value3;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value4 = matrixin[3] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     // Constant values 4 to 7 with write code 2 are written on every call. The
@@ -639,14 +637,14 @@ public class asi_seq : asiobj
                     if (value1 != D.value1___)
                     {
                         D.value1___ = value1;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     int value4 = matrixin[1] >= D.seuilpression___ ? 1 : 0;
                     if (value4 != D.value4___)
                     {
                         D.value4___ = value4;
-                        D.pleaseredraw___ |= 1 + 2;
+                        D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION;
                     }
 
                     matrixout[0] = 2; matrixwrite[0] = 2;
@@ -836,7 +834,7 @@ public class asi_seq : asiobj
                 
             
             case 2: value = D.selectionne___; return 1; // selected
-            case 3: value = (int)0; return 1; // we give here only the new instance point of view; the management of old instance point of view is automatically perfomed by asi (4 next lines)
+            case 3: value = 0; return 1; // we give here only the new instance point of view; the management of old instance point of view is automatically perfomed by asi (4 next lines)
             case 4:	value = D.rotation___; return 1; // rotation
             case 5: value = D.posx___; return 1; // x position
             case 6: value = D.posy___; return 1; // y position
@@ -917,7 +915,7 @@ public class asi_seq : asiobj
     public override void init___()
     {
         // Only bit 0 is set here. The state overlay is requested later by run___ or setconf___.
-        D.pleaseredraw___ |= 1; // redraw at start
+        D.pleaseredraw___ |= ONLYREDRAW; // redraw at start
         // Default threshold. With it, an input of 100 counts as on and 99 counts as off.
         D.seuilpression___ = 100;
 
@@ -1031,7 +1029,7 @@ public class asi_seq : asiobj
         {
             // Bits 0 to 3 are all set so that everything is redrawn. Returning 2 reports that the
             // model changed.
-            D.pleaseredraw___ |= 1 + 2 + 4 + 8;
+            D.pleaseredraw___ |= ONLYREDRAW + ONLYVISUALISATION + ONLYMODEL + ONLYVALIDATEDATA;
             D.model___ = model;
             returncode |= 2;
         }
