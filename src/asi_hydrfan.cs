@@ -52,7 +52,7 @@ public class asi_hydrfan : asiobj
   private IntPtr acodata;
   private const int NMODELS = 1;
 
-  public override object getD() => (object) this.D;
+  public override object getD() => this.D;
 
   public override void draw___(
     gdiobj staticpen,
@@ -65,24 +65,24 @@ public class asi_hydrfan : asiobj
     SelectObject(staticpen);
     SelectObject(staticpen);
     SelectObject(GetStockObject(NULL_BRUSH));
-    MoveToEx_(rotation, new Decimal(0), new Decimal(10L), null);
-    LineTo_(rotation, new Decimal(25L), new Decimal(10L));
-    MoveToEx_(rotation, new Decimal(0), new Decimal(30L), null);
-    LineTo_(rotation, new Decimal(25L), new Decimal(30L));
-    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
-    MoveToEx_(rotation, new Decimal(30L), new Decimal(25L), null);
-    LineTo_(rotation, new Decimal(30L), new Decimal(15L));
-    LineTo_(rotation, new Decimal(35L), new Decimal(20L));
-    LineTo_(rotation, new Decimal(40L), new Decimal(15L));
-    LineTo_(rotation, new Decimal(40L), new Decimal(25L));
-    MoveToEx_(rotation, new Decimal(48L), new Decimal(15L), null);
-    LineTo_(rotation, new Decimal(62L), new Decimal(15L));
-    MoveToEx_(rotation, new Decimal(48L), new Decimal(25L), null);
-    LineTo_(rotation, new Decimal(62L), new Decimal(25L));
+    MoveToEx_(rotation, 0m, 10m, null);
+    LineTo_(rotation, 25m, 10m);
+    MoveToEx_(rotation, 0m, 30m, null);
+    LineTo_(rotation, 25m, 30m);
+    Ellipse_(rotation, 20m, 5m, 50m, 35m);
+    MoveToEx_(rotation, 30m, 25m, null);
+    LineTo_(rotation, 30m, 15m);
+    LineTo_(rotation, 35m, 20m);
+    LineTo_(rotation, 40m, 15m);
+    LineTo_(rotation, 40m, 25m);
+    MoveToEx_(rotation, 48m, 15m, null);
+    LineTo_(rotation, 62m, 15m);
+    MoveToEx_(rotation, 48m, 25m, null);
+    LineTo_(rotation, 62m, 25m);
     // Both small ellipses share a box edge at x 60 to 70; the second has its bottom at 0, so it
     // spans y 0 to 20 above the first.
-    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal(40L));
-    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal());
+    Ellipse_(rotation, 60m, 20m, 70m, 40m);
+    Ellipse_(rotation, 60m, 20m, 70m, 0m);
   }
 
   public override void visudraw___(
@@ -95,19 +95,19 @@ public class asi_hydrfan : asiobj
     SelectObject(GetStockObject(NULL_BRUSH));
     // The symbol is redrawn in the pen of the part's state: unknown, true or false.
     SelectObject(this.D.etat1___ == -1 ? unknowpen : (this.D.etat1___ != 0 ? truepen : falsepen));
-    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
-    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal(40L));
-    Ellipse_(rotation, new Decimal(60L), new Decimal(20L), new Decimal(70L), new Decimal());
-    MoveToEx_(rotation, new Decimal(0), new Decimal(10L), null);
-    LineTo_(rotation, new Decimal(25L), new Decimal(10L));
-    MoveToEx_(rotation, new Decimal(0), new Decimal(30L), null);
-    LineTo_(rotation, new Decimal(25L), new Decimal(30L));
-    Ellipse_(rotation, new Decimal(20L), new Decimal(5L), new Decimal(50L), new Decimal(35L));
-    MoveToEx_(rotation, new Decimal(30L), new Decimal(25L), null);
-    LineTo_(rotation, new Decimal(30L), new Decimal(15L));
-    LineTo_(rotation, new Decimal(35L), new Decimal(20L));
-    LineTo_(rotation, new Decimal(40L), new Decimal(15L));
-    LineTo_(rotation, new Decimal(40L), new Decimal(25L));
+    Ellipse_(rotation, 20m, 5m, 50m, 35m);
+    Ellipse_(rotation, 60m, 20m, 70m, 40m);
+    Ellipse_(rotation, 60m, 20m, 70m, 0m);
+    MoveToEx_(rotation, 0m, 10m, null);
+    LineTo_(rotation, 25m, 10m);
+    MoveToEx_(rotation, 0m, 30m, null);
+    LineTo_(rotation, 25m, 30m);
+    Ellipse_(rotation, 20m, 5m, 50m, 35m);
+    MoveToEx_(rotation, 30m, 25m, null);
+    LineTo_(rotation, 30m, 15m);
+    LineTo_(rotation, 35m, 20m);
+    LineTo_(rotation, 40m, 15m);
+    LineTo_(rotation, 40m, 25m);
   }
 
   /// <summary>
@@ -115,10 +115,9 @@ public class asi_hydrfan : asiobj
   /// </summary>
   public override void animate___()
   {
-    asi_hydrfan asiHydrfan = this;
-    int num = asiHydrfan.gcount___ + 1;
-    asiHydrfan.gcount___ = num;
-    if (num < 20)
+    int count = this.gcount___ + 1;
+    this.gcount___ = count;
+    if (count < 20)
       return;
     this.D.etat1___ = this.D.etat1___ != 0 ? 0 : 1;
     this.gcount___ = 0;
@@ -131,7 +130,7 @@ public class asi_hydrfan : asiobj
     ref int[] matrixwrite)
   {
     // Writes only the first output, with mode 2, and the value is 1.0 whatever the inputs.
-    matrixwrite[0] = 2;
+    matrixwrite[0] = ASI_MATRIX_CONNECT;
     matrixout[0] = 1.0;
   }
 
@@ -143,13 +142,13 @@ public class asi_hydrfan : asiobj
   {
     uint index = 0;
     // Both ports sit on the left edge at y 10 and y 30, matching the drawn lines.
-    connexiontype[(int) index] = 3;
-    connexionsx[(int) index] = new Decimal();
-    connexionsy[(int) index] = new Decimal(10L);
+    connexiontype[index] = 3;
+    connexionsx[index] = 0m;
+    connexionsy[index] = 10m;
     ++index;
-    connexiontype[(int) index] = 3;
-    connexionsx[(int) index] = new Decimal();
-    connexionsy[(int) index] = new Decimal(30L);
+    connexiontype[index] = 3;
+    connexionsx[index] = 0m;
+    connexionsy[index] = 30m;
     ++index;
     nconnexion[0] = (int) index;
   }
@@ -159,40 +158,40 @@ public class asi_hydrfan : asiobj
     switch (propertie)
     {
       case 0:
-        value = (object) this.D.largeur___;
+        value = this.D.largeur___;
         return 1;
       case 1:
-        value = (object) ((uint) this.D.hauteur___ * 2U);
+        value = this.D.hauteur___ * 2U;
         return 1;
       case 2:
-        value = (object) this.D.selectionne___;
+        value = this.D.selectionne___;
         return 1;
       case 3:
-        value = (object) 0;
+        value = 0;
         return 1;
       case 4:
-        value = (object) this.D.rotation___;
+        value = this.D.rotation___;
         return 1;
       case 5:
-        value = (object) this.D.posx___;
+        value = this.D.posx___;
         return 1;
       case 6:
-        value = (object) this.D.posy___;
+        value = this.D.posy___;
         return 1;
       case 7:
-        value = (object) this.D.ref___;
+        value = this.D.ref___;
         return 1;
       case 8:
-        value = (object) this.D.desi___;
+        value = this.D.desi___;
         return 1;
       case 9:
-        value = (object) this.D.fourni___;
+        value = this.D.fourni___;
         return 1;
       case 1342177279:
-        value = (object) this.D.pleaseredraw___;
+        value = this.D.pleaseredraw___;
         return 1;
       case 1719109785:
-        value = (object) 2147483650U;
+        value = 2147483650U;
         return 1;
       default:
         return 0;
@@ -262,7 +261,7 @@ public class asi_hydrfan : asiobj
     ref int[] rect,
     ref int[] id)
   {
-    nactionzones[0] = new Decimal();
+    nactionzones[0] = 0m;
   }
 
   public override void init___()
@@ -311,8 +310,8 @@ public class asi_hydrfan : asiobj
   {
     asi_hydrfan.properties properties = new asi_hydrfan.properties();
     model = this.D.model___;
-    nmodel = 1;
-    return (object) properties;
+    nmodel = NMODELS;
+    return properties;
   }
 
   /// <summary>
@@ -320,13 +319,13 @@ public class asi_hydrfan : asiobj
   /// </summary>
   public override int setconf___(uint model, object P)
   {
-    int num = 0;
+    int ret = 0;
     if (model != uint.MaxValue && this.D.model___ != model)
     {
       this.D.pleaseredraw___ |= 15;
       this.D.model___ = model;
-      num |= 2;
+      ret |= 2;
     }
-    return num;
+    return ret;
   }
 }
