@@ -84,7 +84,7 @@ using static lorvenor.asi;
       // The text rectangle is shifted by one width whenever an axis scale is negative, so mirrored
       // text still lands on the object's box. For example, with largeur 40, quarter 0 and scaley <
       // 0, the rectangle 0..40 becomes 40..80.
-      switch( (int)( rotation & 3))
+      switch( rotation & 3)
       {
         default :
             break ;
@@ -148,7 +148,7 @@ using static lorvenor.asi;
             break ;
       }
       // The whole 512-char buffer length is passed, not the length of the text held in it.
-      DrawText_( rotation, asiproperties.cstos( D.symbol___), D.symbol___.Length, ref rc, 0x120) ;
+      DrawText_( rotation, asiproperties.cstos( D.symbol___), D.symbol___.Length, ref rc, DT_SINGLELINE | DT_NOCLIP) ;
       break ;
     case 1 :
     case 2 :

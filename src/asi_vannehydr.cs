@@ -225,17 +225,17 @@ public class asi_vannehydr : asiobj
 		return 1;
     
     case propertyname.etat1:
-        int x = Convert.ToInt32(value);
-    if (x != D.etat1___) {
-        D.etat1___ =x;
+        int v1 = Convert.ToInt32(value);
+    if (v1 != D.etat1___) {
+        D.etat1___ =v1;
         D.pleaseredraw___ = 3;
     }
     return 1;
 
     case propertyname.etat2:
-        int y = Convert.ToInt32(value);
-    if (y != D.etat2___) {
-        D.etat2___ =y;
+        int v2 = Convert.ToInt32(value);
+    if (v2 != D.etat2___) {
+        D.etat2___ =v2;
         D.pleaseredraw___ = 3;
     }
     return 1;
@@ -277,7 +277,7 @@ public class asi_vannehydr : asiobj
 	    id[0] = 1;
 	}
 	// The zone count goes out even for an unknown model, which gives 0 zones.
-	nactionzones[0] = (decimal)nlocalzones;
+	nactionzones[0] = nlocalzones;
     }
     
     // ------------------------------------------------------------- 

@@ -166,14 +166,14 @@ public class asi_vannepneu : asiobj
         // 1 with mode 3. The mode codes are the ones this simulator's matrix expects.
         if (D.etatvanne == 0)
         {
-	        matrixwrite[0] = 2;
+	        matrixwrite[0] = ASI_MATRIX_CONNECT;
 	        matrixout[0] = 1.0;
 	    }
         if (D.etatvanne == 1)
         {
-	        matrixwrite[0] = 3;
+	        matrixwrite[0] = ASI_MATRIX_BLOCK;
 	        matrixout[0] = 0.0;
-	        matrixwrite[1] = 3;
+	        matrixwrite[1] = ASI_MATRIX_BLOCK;
 	        matrixout[1] = 0.0;
 	    }
 	    // algo de gestion 
@@ -245,18 +245,18 @@ public class asi_vannepneu : asiobj
 	    // from the double-click and from run___.
 	    switch ((propertyname)propertie)
 	    {
-		    case (propertyname)propertyname.pleaseredraw___: D.pleaseredraw___ = (int)value; return 1;
+		    case propertyname.pleaseredraw___: D.pleaseredraw___ = (int)value; return 1;
 		    // Size is fixed at 40 x 20 by dllinit___; width and height cannot be set.
-		    case (propertyname)propertyname.largeur___: return 0;
-		    case (propertyname)propertyname.hauteur___: return 0;
-		    case (propertyname)propertyname.selectionne___: D.selectionne___ = (int)value; return 1;
-		    case (propertyname)propertyname.horizontal___: return 1;
-		    case (propertyname)propertyname.rotation___: D.rotation___ = (uint)((int)value); return 1;
-		    case (propertyname)propertyname.posx___: D.posx___ = (int)value; return 1;
-		    case (propertyname)propertyname.posy___: D.posy___ = (int)value; return 1;
-		    case (propertyname)propertyname.ref___: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
-		    case (propertyname)propertyname.desi___: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
-		    case (propertyname)propertyname.fourni___: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+		    case propertyname.largeur___: return 0;
+		    case propertyname.hauteur___: return 0;
+		    case propertyname.selectionne___: D.selectionne___ = (int)value; return 1;
+		    case propertyname.horizontal___: return 1;
+		    case propertyname.rotation___: D.rotation___ = (uint)((int)value); return 1;
+		    case propertyname.posx___: D.posx___ = (int)value; return 1;
+		    case propertyname.posy___: D.posy___ = (int)value; return 1;
+		    case propertyname.ref___: D.ref___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+		    case propertyname.desi___: D.desi___ = asiproperties.stocs(new string((char[])value), 512); return 1;
+		    case propertyname.fourni___: D.fourni___ = asiproperties.stocs(new string((char[])value), 512); return 1;
 	    }
         return 0;
     }
@@ -278,7 +278,7 @@ public class asi_vannepneu : asiobj
 	    // Zone 0 has id 1.
 	    id[0] = 1;
 	}
-	nactionzones[0] = (decimal)nlocalzones;
+	nactionzones[0] = nlocalzones;
     }
     
     // ------------------------------------------------------------- 
