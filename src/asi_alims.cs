@@ -28,7 +28,7 @@ public class asi_alim<T> : asi_elecpart<T> where T : asi_elecdatas, new()
     SetRect(ref rect, -10, 0, 30, 8);
     SetBkMode(0);
     string s = text();
-    DrawText_(rotation, s, s.Length, ref rect, 293u);
+    DrawText_(rotation, s, s.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
     MoveToEx_(rotation, 2, 10, null);
     LineTo_(rotation, 18, 10);
     MoveToEx_(rotation, 10, 10, null);

@@ -43,9 +43,9 @@ public class asi_conn : asi_elecpart<asi_conndatas>
     SetBkMode(0);
     string name = tostr(D.symbol___), joined = tostr(D.refsymbol___);
     SetRect(ref rect, -10, -10, 30, 2);
-    DrawText_(rotation, name, name.Length, ref rect, 293u);
+    DrawText_(rotation, name, name.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
     SetRect(ref rect, -10, 18, 30, 30);
-    DrawText_(rotation, joined, joined.Length, ref rect, 293u);
+    DrawText_(rotation, joined, joined.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
   }
 
   public override int getproperties___(int propertie, ref object value)

@@ -29,7 +29,7 @@ public class asi_link : asi_part<asi_stddatas>
   /// </summary>
   public override void run___(int iEllapsed, ref double[] matrixin, ref double[] matrixout, ref int[] matrixwrite)
   {
-    matrixwrite[0] = 2;
+    matrixwrite[0] = ASI_MATRIX_CONNECT;
     matrixout[0] = 1;
   }
 
