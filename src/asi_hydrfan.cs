@@ -47,7 +47,7 @@ public class asi_hydrfan : asiobj
   {
   }
 
-  public asi_hydrfan.datas D = new asi_hydrfan.datas();
+  public datas D = new datas();
   private int gcount___;
   private IntPtr acodata;
   private const int NMODELS = 1;
@@ -285,15 +285,15 @@ public class asi_hydrfan : asiobj
     this.gasi = asi;
     this.D.hauteur___ = 20U;
     this.D.largeur___ = 70U;
-    datasize = (uint) Marshal.SizeOf<asi_hydrfan.datas>(this.D);
+    datasize = (uint) Marshal.SizeOf<datas>(this.D);
     IntPtr pData = Marshal.AllocHGlobal((int) datasize);
     this.D.etat1___ = -1;
     this.D.etat2___ = -1;
-    this.D.color___ = lorvenor.asi.RGB(255U, 0U, 0U);
+    this.D.color___ = RGB(255U, 0U, 0U);
     this.D.desi___ = new char[512];
     this.D.ref___ = new char[512];
     this.D.fourni___ = new char[512];
-    Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, pData, false);
+    Marshal.StructureToPtr<datas>(this.D, pData, false);
     this.acodata = pData;
     return pData;
   }
@@ -301,17 +301,17 @@ public class asi_hydrfan : asiobj
   public override void validatedata___(bool read)
   {
     if (read)
-      Marshal.StructureToPtr<asi_hydrfan.datas>(this.D, this.acodata, false);
+      Marshal.StructureToPtr<datas>(this.D, this.acodata, false);
     else
-      Marshal.PtrToStructure<asi_hydrfan.datas>(this.acodata, this.D);
+      Marshal.PtrToStructure<datas>(this.acodata, this.D);
   }
 
   public override object getconf___(out uint model, out int nmodel)
   {
-    asi_hydrfan.properties properties = new asi_hydrfan.properties();
+    properties P = new properties();
     model = this.D.model___;
     nmodel = NMODELS;
-    return properties;
+    return P;
   }
 
   /// <summary>
