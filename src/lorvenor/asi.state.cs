@@ -312,13 +312,26 @@ namespace lorvenor
         int GridX;
         int GridY;
         const uint DEFFONTSIZE = 8;
+        int TerminalX1, TerminalX2, TerminalX3;
+        uint static_unic;
+        int static_drvref;
+        int static_stat;
+        uint static_ncontacts;
+        uint static_cco;
         object inspectedobj;
         int eventobject;
+        long Attribute21;
+        long Attribute22;
+        long Attribute23;
+        long Attribute211;
+        long Attribute212;
+        long Attribute213;
         int GlobalTimer;
         int lastyeinforequesttime;
         double staticv0;
+        static uint ncontacts = 0, CcoCounter = 0;
         static int stat = 0;
-        static double savev0;
+        static double savei, savev0;
 
         /// <summary>
         /// Both engine channels start from the same unic value and phase 0.
