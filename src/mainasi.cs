@@ -63,7 +63,7 @@ public class mainasi : MonoBehaviour
         int x = (int)((Input.mousePosition.x - orgpos.x) / (zoom * draw2d.screencoef.x));
         int y = (int)((orgpos.y - Input.mousePosition.y) / (zoom * draw2d.screencoef.y));
         asi.loop(x, y, Input.GetMouseButton(0), Input.GetMouseButton(1));
-        if (asi.runing)
+        if (asi.running)
         {
             asi.run();
             pipe.transfer();

@@ -26,9 +26,9 @@ public class mainasi2 : MonoBehaviour
         if (pleaseupdatebuttons <= 0) return;
         pleaseupdatebuttons--;
         asi a = mainasi.asi;
-        deletebutton.SetActive(!a.runing && a.nselectedobjects > 0);
-        runbutton.SetActive(!a.runing);
-        stopbutton.SetActive(a.runing);
+        deletebutton.SetActive(!a.running && a.nselectedobjects > 0);
+        runbutton.SetActive(!a.running);
+        stopbutton.SetActive(a.running);
     }
 
     /// <summary>

@@ -118,11 +118,11 @@ public class StartTests
     public void RunModeSwitchesOnAndOffWithItsButtons()
     {
         scene s = Run(Two(), "click run", "pointer 400 400");
-        Assert.True(A(s).runing);
+        Assert.True(A(s).running);
         Assert.Equal("run is not shown", s.command("click run"));
         Assert.False(A(s).asiobjs[0].d2ddrawmisc.gameObject.activeSelf);
         Run(s, "click stop", "pointer 400 400");
-        Assert.False(A(s).runing);
+        Assert.False(A(s).running);
         Assert.True(s.main2.runbutton.activeSelf && !s.main2.stopbutton.activeSelf);
     }
 

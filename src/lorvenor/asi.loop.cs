@@ -28,7 +28,7 @@ public partial class asi
         int i, c;
         bool actionclick = false;
         
-        if (runing)
+        if (running)
 		{
 			// The expression groups as (!LDOWN == LASTLDOWN) & LDOWN, so it is true only when the
 			// left button is down now and was up last frame: a press edge.
@@ -274,7 +274,7 @@ public partial class asi
         // The probe shows live values either on a touchscreen after a hold longer than 500 ms, or
         // while running with no line drawing or resizing and the pointer over the diagram.
         if ((lbuttondownduration > 500 && mainasi.thisistouchscreen) ||
-            (drawlinephase == 0 && runing && sizephase==0 && !library.over && !asiproperties.overproperties && !graph.over && !mainasi.filebrowsercanvas.activeSelf))
+            (drawlinephase == 0 && running && sizephase==0 && !library.over && !asiproperties.overproperties && !graph.over && !mainasi.filebrowsercanvas.activeSelf))
         {
             // On the touchscreen branch this also cancels any link being drawn.
             drawlinephase = 0;
@@ -724,7 +724,7 @@ public partial class asi
                     asiobjs[i].drawdyn___(curd2d, staticpen, mobilepen, connexionpen, rotation);
 				}
 				// The running-state layers are skipped while gpleaseredraw is 2 or more.
-				if (runing && gpleaseredraw<2)
+				if (running && gpleaseredraw<2)
 				{
 					if (gpleaseredraw>0 || ((int)dynchg & 0x2)!=0)
 					{
@@ -815,7 +815,7 @@ public partial class asi
                     {
                         // Because a point always matches itself, ncompatible below 2 means nothing
                         // else is attached. It then gets an open ring in edit mode.
-                        if (!runing && ncompatible[j] < 2)
+                        if (!running && ncompatible[j] < 2)
                         {
                             selectobject(truepen);
                             Ellipse_(rotation, (int)connexionx[j] - 8, (int)connexiony[j] - 8, (int)connexionx[j] + 8, (int)connexiony[j] + 8);
@@ -823,7 +823,7 @@ public partial class asi
 
                         // A point that meets an incompatible technology gets a crossed circle in
                         // edit mode.
-                        if (!runing && nincompatible[j] > 0)
+                        if (!running && nincompatible[j] > 0)
                         {
                             selectobject(truepen);
                             Ellipse_(rotation, (int)connexionx[j] - 12, (int)connexiony[j] - 12, (int)connexionx[j] + 12, (int)connexiony[j] + 12);
@@ -850,7 +850,7 @@ public partial class asi
                 if (curd2d != null)
                 {
                     // While running, the misc layer shows only for selected objects.
-                    if (runing)
+                    if (running)
                         curd2d.gameObject.SetActive(IsSelectedObject((uint)i));
                     else
                         curd2d.gameObject.SetActive(true);

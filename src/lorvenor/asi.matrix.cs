@@ -513,7 +513,7 @@ namespace lorvenor
             // Every change pushes a full snapshot, so popundo can return the state from before the
             // last change.
             pushundo(SaveBytes(-2));
-            refreshsnelectedobjects();
+            refreshselectedobjects();
             if (!dontsetmodifiedflag)
             {
                 modified = true;

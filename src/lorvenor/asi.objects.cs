@@ -806,7 +806,7 @@ namespace lorvenor
             setmodified(true, true);
             resetdlgbuffers();
             asiinit(-1);
-            runing = true;
+            running = true;
             if (inityengine_e(0) < 0)
             {
                 yphase_e = 4;
@@ -841,7 +841,7 @@ namespace lorvenor
                 asiobjs[i].uninitvd___();
             }
 
-            runing = false;
+            running = false;
             gpleaseredraw = 20;
             asimatrix = new Dictionary<ulong, asimatrixitem>(1024);
             asimatrixconnexions = new List<asimatrixconnexion>(1024);

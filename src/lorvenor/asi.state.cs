@@ -169,7 +169,7 @@ namespace lorvenor
         UInt32 dwLastRun;
         int speed;
         bool bStop;
-        public bool runing;
+        public bool running;
         public Material highlightmaterial;
         public Material regularmaterial;
 
@@ -542,7 +542,7 @@ namespace lorvenor
         /// <summary>
         /// Recounts from the flags and raises no OnSelectedObjectsChanged event.
         /// </summary>
-        public void refreshsnelectedobjects()
+        public void refreshselectedobjects()
         {
             nselectedobjects = 0;
             int nn = GetObjectNumber();
@@ -756,7 +756,7 @@ namespace lorvenor
 
         /// <summary>
         /// The array is sized from nselectedobjects, so that counter must equal the number of
-        /// objects with a nonzero selection flag. refreshsnelectedobjects recounts it.
+        /// objects with a nonzero selection flag. refreshselectedobjects recounts it.
         /// </summary>
         public UInt32 GetSelectedObjects(ref List<UInt32> list)
         {

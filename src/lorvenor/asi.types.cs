@@ -666,7 +666,7 @@ namespace lorvenor
 
             public bool getisruning___()
             {
-                return gasi.runing;
+                return gasi.running;
             }
 
             public void SetArcDirection_(int modifier, int a)
