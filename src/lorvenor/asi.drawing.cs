@@ -147,8 +147,8 @@ namespace lorvenor
                 default:
                     break;
             }
-            GridX = x;
-            GridY = y;
+            penx = x;
+            peny = y;
         }
         public void LineTo_(int modifier, int x, int y)
         {
@@ -181,23 +181,23 @@ namespace lorvenor
         }
         void MoveToEx(int x, int y)
         {
-            GridX = x;
-            GridY = y;
+            penx = x;
+            peny = y;
 
         }
         /// <summary>
         /// Draws from the current position and then makes the end point current, so consecutive
-        /// calls form a chain. GridX and GridY stay in model units and are multiplied by screencoef
+        /// calls form a chain. penx and peny stay in model units and are multiplied by screencoef
         /// only when drawn.
         /// </summary>
         void LineTo(int x, int y)
         {
-            curd2d.addline(GridX * draw2d.screencoef.x, GridY * draw2d.screencoef.y,
+            curd2d.addline(penx * draw2d.screencoef.x, peny * draw2d.screencoef.y,
              draw2d.screencoef.x * x, draw2d.screencoef.y * y,
              Color32fromint(drawpencolor),
              defaultthickness);
-            GridX = x;
-            GridY = y;
+            penx = x;
+            peny = y;
 
         }
         /// <summary>

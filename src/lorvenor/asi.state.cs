@@ -309,8 +309,8 @@ namespace lorvenor
         uint drawpenstyle;
         float DeltaX;
         float DeltaY;
-        int GridX;
-        int GridY;
+        int penx;
+        int peny;
         const uint DEFFONTSIZE = 8;
         int TerminalX1, TerminalX2, TerminalX3;
         uint static_unic;
