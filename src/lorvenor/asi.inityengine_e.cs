@@ -409,16 +409,16 @@ namespace lorvenor
 	 if(ooindex==0)
 	  return 0;
 
-	 if(gbbe.Length<bytescount)
-	  gbbe=new byte[bytescount];
+	 if(ByteBuffer_e.Length<bytescount)
+	  ByteBuffer_e=new byte[bytescount];
 
 	 // header
 	 int ooky=0;
-	 Array.Copy(BitConverter.GetBytes(303213260u),0,gbbe,ooky,4); ooky+=4;
-	 Array.Copy(BitConverter.GetBytes(bytescount),0,gbbe,ooky,4); ooky+=4;
-	 Array.Copy(BitConverter.GetBytes(1u),0,gbbe,ooky,4); ooky+=4;
-	 Array.Copy(BitConverter.GetBytes(reason),0,gbbe,ooky,4); ooky+=4;
-	 Array.Copy(BitConverter.GetBytes(ooindex),0,gbbe,ooky,4); ooky+=4;
+	 Array.Copy(BitConverter.GetBytes(303213260u),0,ByteBuffer_e,ooky,4); ooky+=4;
+	 Array.Copy(BitConverter.GetBytes(bytescount),0,ByteBuffer_e,ooky,4); ooky+=4;
+	 Array.Copy(BitConverter.GetBytes(1u),0,ByteBuffer_e,ooky,4); ooky+=4;
+	 Array.Copy(BitConverter.GetBytes(reason),0,ByteBuffer_e,ooky,4); ooky+=4;
+	 Array.Copy(BitConverter.GetBytes(ooindex),0,ByteBuffer_e,ooky,4); ooky+=4;
 
 	 int yocheck=0;
 
@@ -440,11 +440,11 @@ namespace lorvenor
 	     case 2147483651:
 	      uint dcv_yc=0;
 	      getmatrixconnexions((uint)o,ref dcv_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,ElementDcVoltage,o,connexionx[0],connexiony[0],1u,false);
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,ElementDcVoltage,o,connexionx[0],connexiony[0],1u,false);
 	      double dcvalue=0.0;
 	      if(property==2147483649) dcvalue=24.0;
 	      else if(property==2147483650) dcvalue=getdoubleproperty(o,1024);
-	      Array.Copy(BitConverter.GetBytes(dcvalue),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes(dcvalue),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("error#"+(property-2147483647)); return -1; }
 	      break;
 	     case 2147483652:
@@ -452,27 +452,27 @@ namespace lorvenor
 	     case 2147483654:
 	      uint acv_yc=0;
 	      getmatrixconnexions((uint)o,ref acv_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,ElementAcVoltage,o,connexionx[0],connexiony[0],3u,false);
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,ElementAcVoltage,o,connexionx[0],connexiony[0],3u,false);
 	      double acphase=0.0;
 	      if(property==2147483653) acphase=120.0;
 	      else if(property==2147483654) acphase=240.0;
-	      Array.Copy(BitConverter.GetBytes(220.0),0,gbbe,ooky,8); ooky+=8;  // v1
-	      Array.Copy(BitConverter.GetBytes((double)YacFrequency),0,gbbe,ooky,8); ooky+=8;  // fq
-	      Array.Copy(BitConverter.GetBytes(acphase),0,gbbe,ooky,8); ooky+=8;  // phi1
+	      Array.Copy(BitConverter.GetBytes(220.0),0,ByteBuffer_e,ooky,8); ooky+=8;  // v1
+	      Array.Copy(BitConverter.GetBytes((double)YacFrequency),0,ByteBuffer_e,ooky,8); ooky+=8;  // fq
+	      Array.Copy(BitConverter.GetBytes(acphase),0,ByteBuffer_e,ooky,8); ooky+=8;  // phi1
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("error#"+(property-2147483647)); return -1; }
 	      break;
 	     case 2147483656:
 	      uint coil_yc=0;
 	      getmatrixconnexions((uint)o,ref coil_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_ECOIL,o,coil_yc,connexionx,connexiony,3u,false);
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ECOIL,o,coil_yc,connexionx,connexiony,3u,false);
 	      int coilst=getintproperty(o,1342177280);  // ASiSubtype
-	      Array.Copy(BitConverter.GetBytes((double)coilst),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)coilst),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      double coilvalue;
 	      if(coilst==10)
 	       coilvalue=getintproperty(o,1342177281);
 	      else
 	       coilvalue=getdoubleproperty(o,1342177281);
-	      Array.Copy(BitConverter.GetBytes(coilvalue),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes(coilvalue),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      string coilref=getstrproperty(o,1342177282);
 	      int coilfile=-1;
 	      if(coilref!=null && coilref!="")
@@ -490,13 +490,13 @@ namespace lorvenor
 		   }
 		 }
 	       }
-	      Array.Copy(BitConverter.GetBytes((double)coilfile),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)coilfile),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("error#8"); return -1; }
 	      break;
 	     case 2147483658:
 	      uint zh_w_yc=0;
 	      getmatrixconnexions((uint)o, ref zh_w_yc, ref connexionx, ref connexiony, ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EWIRE,o,zh_w_yc,connexionx,connexiony,0u,false);
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EWIRE,o,zh_w_yc,connexionx,connexiony,0u,false);
 	      if(ooky!=bytescounts[yocheck++])
 	       {
 		Debug.LogError("Error #10");
@@ -506,9 +506,9 @@ namespace lorvenor
 	     case 2147483660:
 	      uint zh_oe_yc=0;
 	      getmatrixconnexions((uint)o,ref zh_oe_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EOUT,o,zh_oe_yc,connexionx,connexiony,2u,false);
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EOUT,o,zh_oe_yc,connexionx,connexiony,2u,false);
 	      int zh_oe_st=getintproperty(o, 1342177280);  // ASiSubtype
-	      Array.Copy(BitConverter.GetBytes((double)zh_oe_st),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)zh_oe_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      double zh_oe_value;
 	      switch(zh_oe_st)
 	       {
@@ -522,7 +522,7 @@ namespace lorvenor
 		 zh_oe_value=getdoubleproperty(o, 256 /* indexfix */);
 		 break;
 	       }
-	      Array.Copy(BitConverter.GetBytes(zh_oe_value),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes(zh_oe_value),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++])
 	       {
 		Debug.LogError("Error #10123");
@@ -533,8 +533,8 @@ namespace lorvenor
 	      uint zh_d_yc=0;
 	      int zh_d_st=getintproperty(o, 1342177280);
 	      getmatrixconnexions((uint)o,ref zh_d_yc,ref connexionx,ref connexiony,ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EDIODE,o,zh_d_yc,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)zh_d_st),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EDIODE,o,zh_d_yc,connexionx,connexiony,1u,false);
+	      Array.Copy(BitConverter.GetBytes((double)zh_d_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++])
 	       {
 		Debug.LogError("Error #441823");
@@ -551,10 +551,10 @@ namespace lorvenor
 	       { planenet=unic_e; unics_e[o]=planenet; }
 	      else  // mixint should use the old value to avoid corruption of simulation values !
 	       planenet=unics_e[o];
-	      Array.Copy(BitConverter.GetBytes(1u),0,gbbe,ooky,4); ooky+=4;
-	      Array.Copy(BitConverter.GetBytes(Y_EMISCELEC),0,gbbe,ooky,4); ooky+=4;
-	      Array.Copy(BitConverter.GetBytes((uint)o),0,gbbe,ooky,4); ooky+=4;
-	      Array.Copy(BitConverter.GetBytes(planenet&0x7FFFFFFF),0,gbbe,ooky,4); ooky+=4;
+	      Array.Copy(BitConverter.GetBytes(1u),0,ByteBuffer_e,ooky,4); ooky+=4;
+	      Array.Copy(BitConverter.GetBytes(Y_EMISCELEC),0,ByteBuffer_e,ooky,4); ooky+=4;
+	      Array.Copy(BitConverter.GetBytes((uint)o),0,ByteBuffer_e,ooky,4); ooky+=4;
+	      Array.Copy(BitConverter.GetBytes(planenet&0x7FFFFFFF),0,ByteBuffer_e,ooky,4); ooky+=4;
 
 	      uint mec_yc=0;
 	      getmatrixconnexions((uint)o,ref mec_yc,ref connexionx,ref connexiony,ref technology);
@@ -602,20 +602,20 @@ namespace lorvenor
 	       }
 	      if(mec_values!=null)
 	       {
-		Array.Copy(BitConverter.GetBytes((uint)mec_npoints),0,gbbe,ooky,4); ooky+=4;  // number of values
+		Array.Copy(BitConverter.GetBytes((uint)mec_npoints),0,ByteBuffer_e,ooky,4); ooky+=4;  // number of values
 		for(int k=0;k<mec_npoints;k++)
 		 {
-		  Array.Copy(BitConverter.GetBytes((int)connexionx[k]),0,gbbe,ooky,4); ooky+=4;
-		  Array.Copy(BitConverter.GetBytes((int)connexiony[k]),0,gbbe,ooky,4); ooky+=4;
+		  Array.Copy(BitConverter.GetBytes((int)connexionx[k]),0,ByteBuffer_e,ooky,4); ooky+=4;
+		  Array.Copy(BitConverter.GetBytes((int)connexiony[k]),0,ByteBuffer_e,ooky,4); ooky+=4;
 		 }
-		Array.Copy(BitConverter.GetBytes(mec_nparams),0,gbbe,ooky,4); ooky+=4;
+		Array.Copy(BitConverter.GetBytes(mec_nparams),0,ByteBuffer_e,ooky,4); ooky+=4;
 		if(reason==0) unic_e++;
 
-		Array.Copy(BitConverter.GetBytes(mec_first),0,gbbe,ooky,8); ooky+=8;
-		Array.Copy(BitConverter.GetBytes((double)mec_vptype),0,gbbe,ooky,8); ooky+=8;
+		Array.Copy(BitConverter.GetBytes(mec_first),0,ByteBuffer_e,ooky,8); ooky+=8;
+		Array.Copy(BitConverter.GetBytes((double)mec_vptype),0,ByteBuffer_e,ooky,8); ooky+=8;
 		foreach(double v in mec_values)
 		 {
-		  Array.Copy(BitConverter.GetBytes(v),0,gbbe,ooky,8); ooky+=8;
+		  Array.Copy(BitConverter.GetBytes(v),0,ByteBuffer_e,ooky,8); ooky+=8;
 		 }
 	       }
 	      if(ooky!=bytescounts[yocheck++])
@@ -632,22 +632,22 @@ namespace lorvenor
 	       {
 		case 0:
 		case 6:
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_EMOT,o,3u,connexionx,connexiony,3u,false);
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EMOT,o,3u,connexionx,connexiony,3u,false);
 		 break;
 		case 1:
 		case 3:
 		case 4:
 		case 5:
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_EMOT,o,2u,connexionx,connexiony,3u,false);
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EMOT,o,2u,connexionx,connexiony,3u,false);
 		 break;
 		case 2:
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_EMOT,o,6u,connexionx,connexiony,3u,false);
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EMOT,o,6u,connexionx,connexiony,3u,false);
 		 break;
 	       }
 
-	      Array.Copy(BitConverter.GetBytes((double)zj_m_st),0,gbbe,ooky,8); ooky+=8;
-	      Array.Copy(BitConverter.GetBytes(getdoubleproperty(o,1342177281)),0,gbbe,ooky,8); ooky+=8;
-	      Array.Copy(BitConverter.GetBytes(getdoubleproperty(o,1342177282)),0,gbbe,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)zj_m_st),0,ByteBuffer_e,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes(getdoubleproperty(o,1342177281)),0,ByteBuffer_e,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes(getdoubleproperty(o,1342177282)),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++])
 	       {
 		Debug.LogError("Error #110");
@@ -657,9 +657,9 @@ namespace lorvenor
 	     case 2147483665:
 	      uint yy_ercu_yc=0;
 	      getmatrixconnexions((uint)o,ref yy_ercu_yc,ref connexionx, ref connexiony, ref technology);
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_ERCODEUSE,o,yy_ercu_yc,connexionx,connexiony,2u,false);
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,gbbe,ooky,8); ooky+=8;  // this is the type
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177281)),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ERCODEUSE,o,yy_ercu_yc,connexionx,connexiony,2u,false);
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;  // this is the type
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177281)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -672,9 +672,9 @@ namespace lorvenor
 	      getmatrixconnexions((uint)o,ref yz_cpt_yc,ref connexionx,ref connexiony,ref technology);
 	      int zh_cpt_st=getintproperty(o, 1342177280);  // ASiSubtype
 	      if(zh_cpt_st>=0 && zh_cpt_st<=4)
-	       addyo_e(reason,o,ref gbbe,ref ooky,Y_ECPT,o,yz_cpt_yc,connexionx,connexiony,2u,false);
-	      Array.Copy(BitConverter.GetBytes((double)zh_cpt_st),0,gbbe,ooky,8); ooky+=8;  // this is the type
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177281)),0,gbbe,ooky,8); ooky+=8;
+	       addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ECPT,o,yz_cpt_yc,connexionx,connexiony,2u,false);
+	      Array.Copy(BitConverter.GetBytes((double)zh_cpt_st),0,ByteBuffer_e,ooky,8); ooky+=8;  // this is the type
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177281)),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++])
 	       {
 		Debug.LogError("Error #4482110");
@@ -685,8 +685,8 @@ namespace lorvenor
 	      uint yz_comp4bits_yc=0;
 	      getmatrixconnexions((uint)o,ref yz_comp4bits_yc,ref connexionx,ref connexiony,ref technology);
 
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_ERCOMP4BITS,o,yz_comp4bits_yc,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ERCOMP4BITS,o,yz_comp4bits_yc,connexionx,connexiony,1u,false);
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -700,8 +700,8 @@ namespace lorvenor
 
 	      int flipfloptype=getintproperty(o, 1342177280 /* numtype*/ );
 
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EFLIPFLOP,o,yz_flopflop,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)flipfloptype),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EFLIPFLOP,o,yz_flopflop,connexionx,connexiony,1u,false);
+	      Array.Copy(BitConverter.GetBytes((double)flipfloptype),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -715,9 +715,9 @@ namespace lorvenor
 
 	      int yz_hor_type=getintproperty(o, 1342177280 /* type*/ );
 
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EHORLOGE,o,yz_hor,connexionx,connexiony,2u,false);
-	      Array.Copy(BitConverter.GetBytes((double)yz_hor_type),0,gbbe,ooky,8); ooky+=8;
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177281 /* period*/)),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EHORLOGE,o,yz_hor,connexionx,connexiony,2u,false);
+	      Array.Copy(BitConverter.GetBytes((double)yz_hor_type),0,ByteBuffer_e,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177281 /* period*/)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -731,9 +731,9 @@ namespace lorvenor
 
 	      int yz_logic_type=getintproperty(o, 1342177280 /* type*/ );
 
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_ELOGIC,o,yz_logic,connexionx,connexiony,2u,false);
-	      Array.Copy(BitConverter.GetBytes((double)yz_logic_type),0,gbbe,ooky,8); ooky+=8;
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177281 /* nb inputs*/)),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ELOGIC,o,yz_logic,connexionx,connexiony,2u,false);
+	      Array.Copy(BitConverter.GetBytes((double)yz_logic_type),0,ByteBuffer_e,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177281 /* nb inputs*/)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -781,10 +781,10 @@ namespace lorvenor
 	   else  // mixint should use the old value to avoid corruption of simulation values !
 	    nettype=unics_e[o];
 
-	   Array.Copy(BitConverter.GetBytes(1u),0,gbbe,ooky,4); ooky+=4;
-	   Array.Copy(BitConverter.GetBytes(Y_ECONTACT),0,gbbe,ooky,4); ooky+=4;
-	   Array.Copy(BitConverter.GetBytes((uint)o),0,gbbe,ooky,4); ooky+=4;
-	   Array.Copy(BitConverter.GetBytes(nettype&0x7FFFFFFF),0,gbbe,ooky,4); ooky+=4;
+	   Array.Copy(BitConverter.GetBytes(1u),0,ByteBuffer_e,ooky,4); ooky+=4;
+	   Array.Copy(BitConverter.GetBytes(Y_ECONTACT),0,ByteBuffer_e,ooky,4); ooky+=4;
+	   Array.Copy(BitConverter.GetBytes((uint)o),0,ByteBuffer_e,ooky,4); ooky+=4;
+	   Array.Copy(BitConverter.GetBytes(nettype&0x7FFFFFFF),0,ByteBuffer_e,ooky,4); ooky+=4;
 
 	   uint contact_yc=0;
 	   getmatrixconnexions((uint)o,ref contact_yc,ref connexionx,ref connexiony,ref technology);
@@ -794,28 +794,28 @@ namespace lorvenor
 	   int npoints;
 	   if(threepoints)
 	    {
-	     Array.Copy(BitConverter.GetBytes((uint)(nvalues*3)),0,gbbe,ooky,4); ooky+=4;
+	     Array.Copy(BitConverter.GetBytes((uint)(nvalues*3)),0,ByteBuffer_e,ooky,4); ooky+=4;
 	     npoints=3;
 	    }
 	   else
 	    {
-	     Array.Copy(BitConverter.GetBytes((uint)(nvalues*2)),0,gbbe,ooky,4); ooky+=4;
+	     Array.Copy(BitConverter.GetBytes((uint)(nvalues*2)),0,ByteBuffer_e,ooky,4); ooky+=4;
 	     npoints=nvalues*2;
 	    }
 	   for(int k=0;k<npoints;k++)
 	    {
-	     Array.Copy(BitConverter.GetBytes((int)connexionx[k]),0,gbbe,ooky,4); ooky+=4;
-	     Array.Copy(BitConverter.GetBytes((int)connexiony[k]),0,gbbe,ooky,4); ooky+=4;
+	     Array.Copy(BitConverter.GetBytes((int)connexionx[k]),0,ByteBuffer_e,ooky,4); ooky+=4;
+	     Array.Copy(BitConverter.GetBytes((int)connexiony[k]),0,ByteBuffer_e,ooky,4); ooky+=4;
 	    }
 
-	   Array.Copy(BitConverter.GetBytes(5u),0,gbbe,ooky,4); ooky+=4;
+	   Array.Copy(BitConverter.GetBytes(5u),0,ByteBuffer_e,ooky,4); ooky+=4;
 	   if(reason==0) unic_e++;
 
-	   Array.Copy(BitConverter.GetBytes((double)linkednet),0,gbbe,ooky,8); ooky+=8;
-	   Array.Copy(BitConverter.GetBytes((double)nvalues),0,gbbe,ooky,8); ooky+=8;
-	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177280)),0,gbbe,ooky,8); ooky+=8;  // start position
-	   Array.Copy(BitConverter.GetBytes(getdoubleproperty(o, 1342177282)),0,gbbe,ooky,8); ooky+=8;  // final position
-	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177283)),0,gbbe,ooky,8); ooky+=8;  // value mode
+	   Array.Copy(BitConverter.GetBytes((double)linkednet),0,ByteBuffer_e,ooky,8); ooky+=8;
+	   Array.Copy(BitConverter.GetBytes((double)nvalues),0,ByteBuffer_e,ooky,8); ooky+=8;
+	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;  // start position
+	   Array.Copy(BitConverter.GetBytes(getdoubleproperty(o, 1342177282)),0,ByteBuffer_e,ooky,8); ooky+=8;  // final position
+	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177283)),0,ByteBuffer_e,ooky,8); ooky+=8;  // value mode
 	   if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #9"); return -1; }
 	  } // end loop for contacts
 
@@ -846,7 +846,7 @@ namespace lorvenor
 		    uint lk2_yc=0;
 		    getmatrixconnexions((uint)index,ref lk2_yc,ref connexionx2,ref connexiony2,ref technology2);
 		    if(lk2_yc==1 && technology2[0]==technology[0])
-		     addyo_e(reason,o,ref gbbe,ref ooky,Y_EWIRE,o,connexionx[k],connexiony[k],connexionx2[0],connexiony2[0],0u,false);
+		     addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EWIRE,o,connexionx[k],connexiony[k],connexionx2[0],connexiony2[0],0u,false);
 		   }
 		 }
 	       }
@@ -875,21 +875,21 @@ namespace lorvenor
 		 {
 		  if(sw_co[k]==3)
 		   {
-		    addyo_e(reason,o,ref gbbe,ref ooky,Y_EVALDRVANA,o,
+		    addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EVALDRVANA,o,
 		            connexionx[cs],connexiony[cs],
 		            connexionx[cs+1],connexiony[cs+1],
 		            2u,false);
-		    Array.Copy(BitConverter.GetBytes((double)k),0,gbbe,ooky,8); ooky+=8;  // driver
-		    Array.Copy(BitConverter.GetBytes((double)swsupstyle),0,gbbe,ooky,8); ooky+=8;
+		    Array.Copy(BitConverter.GetBytes((double)k),0,ByteBuffer_e,ooky,8); ooky+=8;  // driver
+		    Array.Copy(BitConverter.GetBytes((double)swsupstyle),0,ByteBuffer_e,ooky,8); ooky+=8;
 		   }
 		 }
 		else if(sw_co[k]==ASI_DDRIVE_ELECDIRECTPLUG) // electrical connect
 		 {
-		  addyo_e(reason,o,ref gbbe,ref ooky,Y_EVALDRVANA,o,
+		  addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EVALDRVANA,o,
 		          connexionx[cs],connexiony[cs],
 		          connexionx[cs+1],connexiony[cs+1],
 		          1u,false);
-		  Array.Copy(BitConverter.GetBytes((double)k),0,gbbe,ooky,8); ooky+=8;  // driver
+		  Array.Copy(BitConverter.GetBytes((double)k),0,ByteBuffer_e,ooky,8); ooky+=8;  // driver
 		 }
 	       }
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #987855"); return -1; }
@@ -904,12 +904,12 @@ namespace lorvenor
 		case 2:
 		case 3:
 		case 6:
-		 addyo_e(reason,o,ref gbbe,ref ooky,ElementDcVoltage,o,1u,connexionx,connexiony,1u,false);
-		 Array.Copy(BitConverter.GetBytes(sub==3 ? 24.0 : 0.0),0,gbbe,ooky,8); ooky+=8;
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,ElementDcVoltage,o,1u,connexionx,connexiony,1u,false);
+		 Array.Copy(BitConverter.GetBytes(sub==3 ? 24.0 : 0.0),0,ByteBuffer_e,ooky,8); ooky+=8;
 		 break;
 		case 1:
 		case 7:
-		 addyo_e(reason,o,ref gbbe,ref ooky,ElementInput,o,1u,connexionx,connexiony,0u,false);
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,ElementInput,o,1u,connexionx,connexiony,0u,false);
 		 break;
 		case 5:
 		 string planevalref=getstrproperty(o,1177);
@@ -920,17 +920,17 @@ namespace lorvenor
 		   if(planevalref!=null && planevalref!="" && getintproperty(k,asiobj.NPARAM)==-1073741806 && getstrproperty(k,asiobj.SYMBOL)==planevalref)
 		    vss=k;
 		  }
-		 addyo_e(reason,o,ref gbbe,ref ooky,Y_ECON,o,1u,connexionx,connexiony,2u,false);
-		 Array.Copy(BitConverter.GetBytes((double)sub),0,gbbe,ooky,8); ooky+=8;
-		 Array.Copy(BitConverter.GetBytes((double)vss),0,gbbe,ooky,8); ooky+=8;
+		 addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ECON,o,1u,connexionx,connexiony,2u,false);
+		 Array.Copy(BitConverter.GetBytes((double)sub),0,ByteBuffer_e,ooky,8); ooky+=8;
+		 Array.Copy(BitConverter.GetBytes((double)vss),0,ByteBuffer_e,ooky,8); ooky+=8;
 		 if(vss!=-1)
 		  {
 		   uint ref_yc=0;
 		   getmatrixconnexions((uint)vss,ref ref_yc,ref connexionx2,ref connexiony2,ref technology2);
 		   connexionx[1]=connexionx2[0];
 		   connexiony[1]=connexiony2[0];
-		   addyo_e(reason,o,ref gbbe,ref ooky,ElementResistor,o,2u,connexionx,connexiony,1u,false);
-		   Array.Copy(BitConverter.GetBytes(1e8),0,gbbe,ooky,8); ooky+=8;
+		   addyo_e(reason,o,ref ByteBuffer_e,ref ooky,ElementResistor,o,2u,connexionx,connexiony,1u,false);
+		   Array.Copy(BitConverter.GetBytes(1e8),0,ByteBuffer_e,ooky,8); ooky+=8;
 		  }
 		 break;
 	       } // end switch
@@ -941,16 +941,16 @@ namespace lorvenor
 	      uint detect_yc=0;
 	      getmatrixconnexions((uint)o,ref detect_yc,ref connexionx,ref connexiony,ref technology);
 	      int detect_st=getintproperty(o,1342177280);  // ASiSubtype
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_EDETECT,o,detect_yc,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)detect_st),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EDETECT,o,detect_yc,connexionx,connexiony,1u,false);
+	      Array.Copy(BitConverter.GetBytes((double)detect_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #9924"); return -1; }
 	      continue;
 	     case 3221225500:
 	      uint sensor_yc=0;
 	      getmatrixconnexions((uint)o,ref sensor_yc,ref connexionx,ref connexiony,ref technology);
 	      int sensor_st=getintproperty(o,1342177280);  // ASiSubtype
-	      addyo_e(reason,o,ref gbbe,ref ooky,Y_ESENSOR,o,sensor_yc,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)sensor_st),0,gbbe,ooky,8); ooky+=8;
+	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ESENSOR,o,sensor_yc,connexionx,connexiony,1u,false);
+	      Array.Copy(BitConverter.GetBytes((double)sensor_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #65184"); return -1; }
 	      continue;
 	     default:
@@ -962,7 +962,7 @@ namespace lorvenor
 	 if(ooky!=bytescount) { Debug.LogError("inityengine-e error #100"); return -100; }
 
 
-	 writepipeclient_e((uint)ooky,gbbe);    // write the bytes from C#
+	 writepipeclient_e((uint)ooky,ByteBuffer_e);    // write the bytes from C#
 
 	 yphase_e=1;
 	 return 0;

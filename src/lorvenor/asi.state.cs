@@ -196,7 +196,7 @@ namespace lorvenor
         List<int> AsrList = new List<int>();
         int[] nconnexions = new int[1];
         byte[] ByteBuffer = new byte[8];
-        byte[] gbbe = new byte[8];
+        byte[] ByteBuffer_e = new byte[8];
         decimal[] connexionx = new decimal[256];
         decimal[] connexiony = new decimal[256];
         int[] connexiontype = new int[256];

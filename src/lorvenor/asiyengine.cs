@@ -67,14 +67,14 @@ namespace lorvenor
         /// </summary>
         void ygetanswer_e()
         {
-            if (leninpipeclient_e() <= 8 || readpipeclient_e(8, 8, ref gbbe) != 8)
+            if (leninpipeclient_e() <= 8 || readpipeclient_e(8, 8, ref ByteBuffer_e) != 8)
                 return;
-            uint t = BitConverter.ToUInt32(gbbe, 0);
-            uint s = BitConverter.ToUInt32(gbbe, 4);
+            uint t = BitConverter.ToUInt32(ByteBuffer_e, 0);
+            uint s = BitConverter.ToUInt32(ByteBuffer_e, 4);
             if (s <= 8 || s >= 0x10000000)
                 return;
             s -= 8;
-            if ((uint)leninpipeclient_e() < s || readpipeclient_e((int)s, (int)s, ref gbbe) != s)
+            if ((uint)leninpipeclient_e() < s || readpipeclient_e((int)s, (int)s, ref ByteBuffer_e) != s)
                 return;
             if (t == 0x2222AB11)
             {
@@ -83,24 +83,24 @@ namespace lorvenor
                     UnityEngine.Debug.LogError("ygetanswer_e error#1");
                     return;
                 }
-                uint sync = BitConverter.ToUInt32(gbbe, 4);
+                uint sync = BitConverter.ToUInt32(ByteBuffer_e, 4);
                 if (sync == 1)
                     ydynmodifrequired_e = 1;
                 if (sync != 0 && sync != 1)
                     return; /* can not corect syncronzie */
-                gesyengine_e = BitConverter.ToDouble(gbbe, 8);
-                gmatsizeyengine_e = BitConverter.ToInt32(gbbe, 16);
-                int nobjects = BitConverter.ToInt32(gbbe, 20);
+                gesyengine_e = BitConverter.ToDouble(ByteBuffer_e, 8);
+                gmatsizeyengine_e = BitConverter.ToInt32(ByteBuffer_e, 16);
+                int nobjects = BitConverter.ToInt32(ByteBuffer_e, 20);
                 int offset = 24;
                 for (int k = 0; k < nobjects; ++k)
                 {
-                    uint userparam = BitConverter.ToUInt32(gbbe, offset + 4);
+                    uint userparam = BitConverter.ToUInt32(ByteBuffer_e, offset + 4);
                     if (userparam >= GetObjectNumber())
                     {
                         yphase_e = 4;
                         return;
                     }
-                    int numbervalue = BitConverter.ToInt32(gbbe, offset + 8);
+                    int numbervalue = BitConverter.ToInt32(ByteBuffer_e, offset + 8);
                     offset += 12;
                     uint order = 0;
                     bool known = yekind((uint)getintproperty((int)userparam, asiobj.NPARAM));
@@ -108,7 +108,7 @@ namespace lorvenor
                         getmatrixconnexions(userparam, ref order, ref connexionx, ref connexiony, ref technology);
                     for (int ly = 0; ly < numbervalue; ly++, offset += 8)
                     {
-                        double valued = BitConverter.ToDouble(gbbe, offset);
+                        double valued = BitConverter.ToDouble(ByteBuffer_e, offset);
                         if (ly == 0 && known)
                             setdoubleproperty(userparam, 0x000202, valued);
                         else if (ly > 0 && ly <= order)
@@ -132,9 +132,9 @@ namespace lorvenor
                     UnityEngine.Debug.LogError("ygetanswer_e error#5");
                     return;
                 }
-                if (BitConverter.ToUInt32(gbbe, 4) != 0)
+                if (BitConverter.ToUInt32(ByteBuffer_e, 4) != 0)
                 {
-                    UnityEngine.Debug.LogError("ygetanswer_e error#4:" + (int)BitConverter.ToUInt32(gbbe, 4));
+                    UnityEngine.Debug.LogError("ygetanswer_e error#4:" + (int)BitConverter.ToUInt32(ByteBuffer_e, 4));
                     return;
                 }
                 yphase_e = 2;
