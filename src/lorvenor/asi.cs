@@ -188,8 +188,8 @@ namespace lorvenor
 
 								uint nconnexionsl = (uint)(asimatrixconnexions.Count);
 								uint numloop = 0;
-								var koord = new List<int>();
-								var koord2 = new List<int>();
+								var visitedx = new List<int>();
+								var visitedy = new List<int>();
 								bool moved = true;
 								// Each pass takes the first wire found at the current node and not
 								// yet visited, then starts the scan again. This follows one path
@@ -204,15 +204,13 @@ namespace lorvenor
 										// what the first one left.
 										if ((++numloop) > 0x1400)
 											break;
-										int X1t = X;
-										int Y1t = Y;
 										var currentconnexion = asimatrixconnexions[(int)j];
 										bool visited = false;
-										uint nvisited = (uint)koord.Count;
+										uint nvisited = (uint)visitedx.Count;
 										for (uint p = 0; p < nvisited; p++)
 										{
-											int aa = koord[(int)p];
-											int bb = koord2[(int)p];
+											int aa = visitedx[(int)p];
+											int bb = visitedy[(int)p];
 											if ((currentconnexion.x1 == aa && currentconnexion.y1 == bb) || (currentconnexion.x2 == aa && currentconnexion.y2 == bb))
 											{
 												visited = true;
@@ -226,8 +224,8 @@ namespace lorvenor
 										// a wire it already took.
 										if (currentconnexion.x1 == X && currentconnexion.y1 == Y)
 										{
-											koord.Add(X1t);
-											koord2.Add(Y1t);
+											visitedx.Add(X);
+											visitedy.Add(Y);
 											X = currentconnexion.x2;
 											Y = currentconnexion.y2;
 											int technologie = 0;
@@ -239,8 +237,8 @@ namespace lorvenor
 										}
 										else if (currentconnexion.x2 == X && currentconnexion.y2 == Y)
 										{
-											koord.Add(X1t);
-											koord2.Add(Y1t);
+											visitedx.Add(X);
+											visitedy.Add(Y);
 											X = currentconnexion.x1;
 											Y = currentconnexion.y1;
 											int technologie = 0;
@@ -258,8 +256,8 @@ namespace lorvenor
 								// and the second walk starts from there.
 								setmatrixfuturevalue(X, Y, v0, connexiontype[i]);
 								nconnexionsl = (uint)(asimatrixconnexions.Count);
-								var koord3 = new List<int>();
-								var koord4 = new List<int>();
+								var visitedx2 = new List<int>();
+								var visitedy2 = new List<int>();
 								moved = true;
 								while (moved)
 								{
@@ -268,15 +266,13 @@ namespace lorvenor
 									{
 										if ((++numloop) > 0x1400)
 											break;
-										int X1t = X;
-										int Y1t = Y;
 										var currentconnexion = asimatrixconnexions[j];
 										bool visited = false;
-										uint nvisited = (uint)koord3.Count;
+										uint nvisited = (uint)visitedx2.Count;
 										for (uint p = 0; p < nvisited; p++)
 										{
-											int aa = koord3[(int)p];
-											int bb = koord4[(int)p];
+											int aa = visitedx2[(int)p];
+											int bb = visitedy2[(int)p];
 											if ((currentconnexion.x1 == aa && currentconnexion.y1 == bb) || (currentconnexion.x2 == aa && currentconnexion.y2 == bb))
 											{
 												visited = true;
@@ -287,8 +283,8 @@ namespace lorvenor
 											continue;
 										if (currentconnexion.x1 == X && currentconnexion.y1 == Y)
 										{
-											koord3.Add(X1t);
-											koord4.Add(Y1t);
+											visitedx2.Add(X);
+											visitedy2.Add(Y);
 											X = currentconnexion.x2;
 											Y = currentconnexion.y2;
 											int technologie = 0;
@@ -301,8 +297,8 @@ namespace lorvenor
 										}
 										else if (currentconnexion.x2 == X && currentconnexion.y2 == Y)
 										{
-											koord3.Add(X1t);
-											koord4.Add(Y1t);
+											visitedx2.Add(X);
+											visitedy2.Add(Y);
 											X = currentconnexion.x1;
 											Y = currentconnexion.y1;
 											int technologie = 0;
@@ -510,30 +506,30 @@ namespace lorvenor
 										UnityEngine.Debug.LogError("yhetanswer error#1");
 										return;
 									}
-									int FFFF = 0;
-									uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
-									FFFF += 4;
-									uint sync = BitConverter.ToUInt32(ByteBuffer, FFFF);
+									int offset = 0;
+									uint userparam = BitConverter.ToUInt32(ByteBuffer, offset);
+									offset += 4;
+									uint sync = BitConverter.ToUInt32(ByteBuffer, offset);
 									// Sync flag 1 asks for re-init in phase 4, 0 is normal, and
 									// any other value drops the message without changing the
 									// phase.
 									if (sync == 1)
 										ydynmodifrequired = 1;
-									FFFF += 4;
+									offset += 4;
 									if (sync != 0 && sync != 1)
 										return; /* can not corect syncronzie */
-									gesyengine = BitConverter.ToDouble(ByteBuffer, FFFF);
-									FFFF += 8;
-									gmatsizeyengine = BitConverter.ToInt32(ByteBuffer, FFFF);
-									FFFF += 4;
-									int nobjects = BitConverter.ToInt32(ByteBuffer, FFFF);
-									FFFF += 4;
+									gesyengine = BitConverter.ToDouble(ByteBuffer, offset);
+									offset += 8;
+									gmatsizeyengine = BitConverter.ToInt32(ByteBuffer, offset);
+									offset += 4;
+									int nobjects = BitConverter.ToInt32(ByteBuffer, offset);
+									offset += 4;
 									int k;
 									for (k = 0; k < nobjects; ++k)
 									{
-										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
-										FFFF += 4;
-										userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
+										userparam = BitConverter.ToUInt32(ByteBuffer, offset);
+										offset += 4;
+										userparam = BitConverter.ToUInt32(ByteBuffer, offset);
 										// A component index past the last object is taken to mean
 										// the engine is out of step, so the phase goes to 4, where
 										// it re-inits or asks again.
@@ -542,15 +538,15 @@ namespace lorvenor
 											yphase = 4;
 											return;
 										}
-										FFFF += 4;
-										int numbervalue = BitConverter.ToInt32(ByteBuffer, FFFF);
-										FFFF += 4;
+										offset += 4;
+										int numbervalue = BitConverter.ToInt32(ByteBuffer, offset);
+										offset += 4;
 										int ly;
 										int asiobjtype = getintproperty((int)userparam, 0x66778899);
 										for (ly = 0; ly < numbervalue; ly++)
 										{
-											double valued = BitConverter.ToDouble(ByteBuffer, FFFF);
-											FFFF += 8;
+											double valued = BitConverter.ToDouble(ByteBuffer, offset);
+											offset += 8;
 
 											// Each value goes to the property or pin picked by its
 											// position ly within the type. Types that are not
@@ -797,10 +793,10 @@ namespace lorvenor
 									}
 									if (s == 8)
 									{
-										int FFFF = 0;
-										uint userparam = BitConverter.ToUInt32(ByteBuffer, FFFF);
-										FFFF += 4;
-										uint status = BitConverter.ToUInt32(ByteBuffer, FFFF);
+										int offset = 0;
+										uint userparam = BitConverter.ToUInt32(ByteBuffer, offset);
+										offset += 4;
+										uint status = BitConverter.ToUInt32(ByteBuffer, offset);
 										if (status != 0)
 										{
 											UnityEngine.Debug.LogError("ygetanswer error#4:" + (int)status);
