@@ -55,7 +55,7 @@ namespace lorvenor
 	      ooindex++;bytescount+=56;
 	      break;
 	     case 2147483656:
-	      int st=getintproperty(o, 1342177280);  // ASiSubtype
+	      int st=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 	      if(st==2 || st==9 || st==10)
@@ -70,7 +70,7 @@ namespace lorvenor
 	      ooindex++;bytescount+=56;
 	      break;
 	     case 2147483661:
-	      int diodetype=getintproperty(o, 1342177280);  // ASiSubtype
+	      int diodetype=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 
@@ -82,7 +82,7 @@ namespace lorvenor
 	     case 2147483663:
 	      int subtype,nvalues;
 	      subtype=0;
-	      subtype=getintproperty(o,1342177280);  // ASiSubtype
+	      subtype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      nvalues=1;
 	      nvalues=getintproperty(o,1342177281);  // ASiCmdNact
 	      if(nvalues<1) nvalues=1;
@@ -118,7 +118,7 @@ namespace lorvenor
 	     case 2147483664:
 	      int motortype;
 	      motortype=0;
-	      motortype=getintproperty(o,1342177280);  // ASiSubtype
+	      motortype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 
@@ -142,7 +142,7 @@ namespace lorvenor
 	     case 2147483665:
 	      int codeusetype;
 	      codeusetype=0;
-	      codeusetype=getintproperty(o,1342177280);  // ASiSubtype
+	      codeusetype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 
@@ -151,7 +151,7 @@ namespace lorvenor
 	      break;
 	     case 2147483667:
 	      int ptype=0;
-	      ptype=getintproperty(o,1342177280);  // ASiSubtype
+	      ptype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 	      switch(ptype)
@@ -170,7 +170,7 @@ namespace lorvenor
 		  }
 	      break;
 	     case 2147483671:
-	      int comptype=getintproperty(o, 1342177280);  // ASiSubtype
+	      int comptype=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 
@@ -179,7 +179,7 @@ namespace lorvenor
 	      break;
 	     case 2147483672:
 	      int flipfloptype=0;
-	      flipfloptype=getintproperty(o, 1342177280);  // ASiSubtype
+	      flipfloptype=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 
 	      ooindex++;
 	      switch(flipfloptype)
@@ -201,7 +201,7 @@ namespace lorvenor
 	      break;
 	     case 2147483675:
 	      int nsubtype=0;
-	      nsubtype=getintproperty(o,1342177280);  // ASiSubtype
+	      nsubtype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      ooindex++;
 	      int nact1=getintproperty(o,1342177281);  // ASiCmdNact
 
@@ -245,7 +245,7 @@ namespace lorvenor
 	   nvalues=getintproperty(o,1342177281);  // ASiCmdNact
 	   int cmdpostype;
 	   cmdpostype=0;
-	   cmdpostype=getintproperty(o,1342177280);  // ASiSubtype
+	   cmdpostype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	   if(nvalues<1) nvalues=1;
 	   if(nvalues>128) nvalues=128;
 
@@ -349,7 +349,7 @@ namespace lorvenor
 	      break;
 	     case 3221225490:
 	      int insub=0;
-	      insub=getintproperty(o,1342177280);  // ASiSubtype
+	      insub=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      ooindex++;
 	      switch(insub)
 	       {
@@ -389,12 +389,12 @@ namespace lorvenor
 	       }
 	      break;
 	     case 3221225497:
-	      getintproperty(o, 1342177280);  // ASiSubtype
+	      getintproperty(o, asiobj.TYPE);  // ASiSubtype
 	      ooindex++;
 	      bytescount+=64;
 	      break;
 	     case 3221225500:
-	      int sensortype=getintproperty(o, 1342177280);  // ASiSubtype
+	      int sensortype=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 	      ooindex++;
 	      if(sensortype==2)
 	       bytescount+=56;
@@ -465,7 +465,7 @@ namespace lorvenor
 	      uint coil_yc=0;
 	      getmatrixconnexions((uint)o,ref coil_yc,ref connexionx,ref connexiony,ref technology);
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ECOIL,o,coil_yc,connexionx,connexiony,3u,false);
-	      int coilst=getintproperty(o,1342177280);  // ASiSubtype
+	      int coilst=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      Array.Copy(BitConverter.GetBytes((double)coilst),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      double coilvalue;
 	      if(coilst==10)
@@ -507,7 +507,7 @@ namespace lorvenor
 	      uint zh_oe_yc=0;
 	      getmatrixconnexions((uint)o,ref zh_oe_yc,ref connexionx,ref connexiony,ref technology);
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EOUT,o,zh_oe_yc,connexionx,connexiony,2u,false);
-	      int zh_oe_st=getintproperty(o, 1342177280);  // ASiSubtype
+	      int zh_oe_st=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 	      Array.Copy(BitConverter.GetBytes((double)zh_oe_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      double zh_oe_value;
 	      switch(zh_oe_st)
@@ -531,7 +531,7 @@ namespace lorvenor
 	      break;
 	     case 2147483661:
 	      uint zh_d_yc=0;
-	      int zh_d_st=getintproperty(o, 1342177280);
+	      int zh_d_st=getintproperty(o, asiobj.TYPE);
 	      getmatrixconnexions((uint)o,ref zh_d_yc,ref connexionx,ref connexiony,ref technology);
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EDIODE,o,zh_d_yc,connexionx,connexiony,1u,false);
 	      Array.Copy(BitConverter.GetBytes((double)zh_d_st),0,ByteBuffer_e,ooky,8); ooky+=8;
@@ -542,7 +542,7 @@ namespace lorvenor
 	       }
 	      break;
 	     case 2147483663:
-	      int mec_vptype=getintproperty(o,1342177280);  // ASiSubtype
+	      int mec_vptype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      int mec_vpnbk=getintproperty(o,1342177281);
 	      if(mec_vpnbk<1) mec_vpnbk=1;
 	      if(mec_vpnbk>128) mec_vpnbk=128;
@@ -627,7 +627,7 @@ namespace lorvenor
 	     case 2147483664:
 	      uint zj_m_yc=0;
 	      getmatrixconnexions((uint)o,ref zj_m_yc,ref connexionx,ref connexiony,ref technology);
-	      int zj_m_st=getintproperty(o,1342177280);
+	      int zj_m_st=getintproperty(o,asiobj.TYPE);
 	      switch(zj_m_st)
 	       {
 		case 0:
@@ -658,7 +658,7 @@ namespace lorvenor
 	      uint yy_ercu_yc=0;
 	      getmatrixconnexions((uint)o,ref yy_ercu_yc,ref connexionx, ref connexiony, ref technology);
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ERCODEUSE,o,yy_ercu_yc,connexionx,connexiony,2u,false);
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;  // this is the type
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,asiobj.TYPE)),0,ByteBuffer_e,ooky,8); ooky+=8;  // this is the type
 	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177281)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
@@ -670,7 +670,7 @@ namespace lorvenor
 	     case 2147483667:
 	      uint yz_cpt_yc=0;
 	      getmatrixconnexions((uint)o,ref yz_cpt_yc,ref connexionx,ref connexiony,ref technology);
-	      int zh_cpt_st=getintproperty(o, 1342177280);  // ASiSubtype
+	      int zh_cpt_st=getintproperty(o, asiobj.TYPE);  // ASiSubtype
 	      if(zh_cpt_st>=0 && zh_cpt_st<=4)
 	       addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ECPT,o,yz_cpt_yc,connexionx,connexiony,2u,false);
 	      Array.Copy(BitConverter.GetBytes((double)zh_cpt_st),0,ByteBuffer_e,ooky,8); ooky+=8;  // this is the type
@@ -686,7 +686,7 @@ namespace lorvenor
 	      getmatrixconnexions((uint)o,ref yz_comp4bits_yc,ref connexionx,ref connexiony,ref technology);
 
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ERCOMP4BITS,o,yz_comp4bits_yc,connexionx,connexiony,1u,false);
-	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;
+	      Array.Copy(BitConverter.GetBytes((double)getintproperty(o,asiobj.TYPE)),0,ByteBuffer_e,ooky,8); ooky+=8;
 
 	      if(ooky!=bytescounts[yocheck++])
 	       {
@@ -698,7 +698,7 @@ namespace lorvenor
 	      uint yz_flopflop=0;
 	      getmatrixconnexions((uint)o,ref yz_flopflop,ref connexionx,ref connexiony,ref technology);
 
-	      int flipfloptype=getintproperty(o, 1342177280 /* numtype*/ );
+	      int flipfloptype=getintproperty(o, asiobj.TYPE /* numtype*/ );
 
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EFLIPFLOP,o,yz_flopflop,connexionx,connexiony,1u,false);
 	      Array.Copy(BitConverter.GetBytes((double)flipfloptype),0,ByteBuffer_e,ooky,8); ooky+=8;
@@ -713,7 +713,7 @@ namespace lorvenor
 	      uint yz_hor=0;
 	      getmatrixconnexions((uint)o,ref yz_hor,ref connexionx,ref connexiony,ref technology);
 
-	      int yz_hor_type=getintproperty(o, 1342177280 /* type*/ );
+	      int yz_hor_type=getintproperty(o, asiobj.TYPE /* type*/ );
 
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EHORLOGE,o,yz_hor,connexionx,connexiony,2u,false);
 	      Array.Copy(BitConverter.GetBytes((double)yz_hor_type),0,ByteBuffer_e,ooky,8); ooky+=8;
@@ -729,7 +729,7 @@ namespace lorvenor
 	      uint yz_logic=0;
 	      getmatrixconnexions((uint)o,ref yz_logic,ref connexionx,ref connexiony,ref technology);
 
-	      int yz_logic_type=getintproperty(o, 1342177280 /* type*/ );
+	      int yz_logic_type=getintproperty(o, asiobj.TYPE /* type*/ );
 
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ELOGIC,o,yz_logic,connexionx,connexiony,2u,false);
 	      Array.Copy(BitConverter.GetBytes((double)yz_logic_type),0,ByteBuffer_e,ooky,8); ooky+=8;
@@ -754,7 +754,7 @@ namespace lorvenor
 	    continue;
 
 	   int cmdpostype=0;
-	   cmdpostype=getintproperty(o,1342177280);  // ASiSubtype
+	   cmdpostype=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	   int nvalues=1;
 	   nvalues=getintproperty(o,1342177281);  // ASiCmdNact
 	   if(nvalues<1) nvalues=1;
@@ -813,7 +813,7 @@ namespace lorvenor
 
 	   Array.Copy(BitConverter.GetBytes((double)linkednet),0,ByteBuffer_e,ooky,8); ooky+=8;
 	   Array.Copy(BitConverter.GetBytes((double)nvalues),0,ByteBuffer_e,ooky,8); ooky+=8;
-	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177280)),0,ByteBuffer_e,ooky,8); ooky+=8;  // start position
+	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, asiobj.TYPE)),0,ByteBuffer_e,ooky,8); ooky+=8;  // start position
 	   Array.Copy(BitConverter.GetBytes(getdoubleproperty(o, 1342177282)),0,ByteBuffer_e,ooky,8); ooky+=8;  // final position
 	   Array.Copy(BitConverter.GetBytes((double)getintproperty(o, 1342177283)),0,ByteBuffer_e,ooky,8); ooky+=8;  // value mode
 	   if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #9"); return -1; }
@@ -897,7 +897,7 @@ namespace lorvenor
 	     case 3221225490:
 	      uint in_yc=0;
 	      getmatrixconnexions((uint)o,ref in_yc,ref connexionx,ref connexiony,ref technology);
-	      int sub=getintproperty(o,1342177280);  // ASiSubtype
+	      int sub=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      switch(sub)
 	       {
 		case 0:
@@ -940,7 +940,7 @@ namespace lorvenor
 	     case 3221225497:
 	      uint detect_yc=0;
 	      getmatrixconnexions((uint)o,ref detect_yc,ref connexionx,ref connexiony,ref technology);
-	      int detect_st=getintproperty(o,1342177280);  // ASiSubtype
+	      int detect_st=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_EDETECT,o,detect_yc,connexionx,connexiony,1u,false);
 	      Array.Copy(BitConverter.GetBytes((double)detect_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #9924"); return -1; }
@@ -948,7 +948,7 @@ namespace lorvenor
 	     case 3221225500:
 	      uint sensor_yc=0;
 	      getmatrixconnexions((uint)o,ref sensor_yc,ref connexionx,ref connexiony,ref technology);
-	      int sensor_st=getintproperty(o,1342177280);  // ASiSubtype
+	      int sensor_st=getintproperty(o,asiobj.TYPE);  // ASiSubtype
 	      addyo_e(reason,o,ref ByteBuffer_e,ref ooky,Y_ESENSOR,o,sensor_yc,connexionx,connexiony,1u,false);
 	      Array.Copy(BitConverter.GetBytes((double)sensor_st),0,ByteBuffer_e,ooky,8); ooky+=8;
 	      if(ooky!=bytescounts[yocheck++]) { Debug.LogError("Error #65184"); return -1; }
