@@ -46,7 +46,7 @@ public class Motor : asi_elecpart<Motor.datas>
       LineTo_(rotation, 20, 10);
     }
     Rect rect = new Rect();
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     SetRect(ref rect, 0, 15, 40, 35);
     DrawText_(rotation, "M", 1, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
     if (D.model___ == 0)

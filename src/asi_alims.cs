@@ -26,7 +26,7 @@ public class asi_alim<T> : asi_elecpart<T> where T : asi_elecdatas, new()
   {
     Rect rect = new Rect();
     SetRect(ref rect, -10, 0, 30, 8);
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     string s = text();
     DrawText_(rotation, s, s.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
     MoveToEx_(rotation, 2, 10, null);

@@ -40,7 +40,7 @@ public class asi_coil : asi_elecpart<asi_coil.datas>
     Rectangle_(rotation, 0, 10, 20, 30);
     Rect rect = new Rect();
     SetRect(ref rect, 24, 10, 60, 30);
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     DrawText_(rotation, tostr(D.symbol___), D.symbol___.Length, ref rect, DT_LEFT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
   }
 

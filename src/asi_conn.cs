@@ -40,7 +40,7 @@ public class asi_conn : asi_elecpart<asi_conndatas>
     LineTo_(rotation, 6, 16);
     LineTo_(rotation, 6, 10);
     Rect rect = new Rect();
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     string name = tostr(D.symbol___), joined = tostr(D.refsymbol___);
     SetRect(ref rect, -10, -10, 30, 2);
     DrawText_(rotation, name, name.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);

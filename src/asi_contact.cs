@@ -55,7 +55,7 @@ public class asi_contact : asi_elecpart<asi_contact.datas>
     blade(rotation);
     Rect rect = new Rect();
     SetRect(ref rect, 18, 10, 60, 30);
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     DrawText_(rotation, tostr(D.symbol___), D.symbol___.Length, ref rect, DT_LEFT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
   }
 

@@ -91,7 +91,7 @@ public class asi_flipflop : asiobj
       case 0:
       case 1:
         Rect lpRect1 = new Rect();
-        SetBkMode(0);
+        SetBkMode(TRANSPARENT);
         lpRect1.left = 14;
         lpRect1.right = 19;
         lpRect1.top = 7;
@@ -156,7 +156,7 @@ public class asi_flipflop : asiobj
         break;
       case 2:
         Rect lpRect2 = new Rect();
-        SetBkMode(0);
+        SetBkMode(TRANSPARENT);
         lpRect2.left = 14;
         lpRect2.right = 19;
         lpRect2.top = 7;
@@ -191,7 +191,7 @@ public class asi_flipflop : asiobj
       case 3:
       case 4:
         Rect lpRect3 = new Rect();
-        SetBkMode(0);
+        SetBkMode(TRANSPARENT);
         lpRect3.left = 14;
         lpRect3.right = 19;
         lpRect3.top = 7;
@@ -238,7 +238,7 @@ public class asi_flipflop : asiobj
         break;
       case 5:
         Rect lpRect4 = new Rect();
-        SetBkMode(0);
+        SetBkMode(TRANSPARENT);
         lpRect4.left = 14;
         lpRect4.right = 19;
         lpRect4.top = 17;

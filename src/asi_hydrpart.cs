@@ -59,7 +59,7 @@ public abstract class asi_hydrpart<T> : asi_part<T> where T : asi_hydrdatas, new
   protected void text(int rotation, int x, int y, double v)
   {
     string text = v.ToString("0.00");
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     SetTextColor(RGB(0, 0, 0));
     gasi.TextOut_(rotation, x, y, text, text.Length);
   }

@@ -34,7 +34,7 @@ public class asi_manod : asi_pneupart<asi_stddatas>
   {
     D.pleaseredraw___ &= 0xFD;
     SelectObject(truepen);
-    SetBkMode(0);
+    SetBkMode(TRANSPARENT);
     Rect rc = new Rect(0, 5, 40, 25);
     DrawText_(rotation, shown, shown.Length, ref rc, (uint)(Format.DT_SINGLELINE | Format.DT_VCENTER | Format.DT_CENTER));
   }

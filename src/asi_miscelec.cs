@@ -42,7 +42,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 this.LineTo_(rotation, new decimal(20L), new decimal(60L));
                 this.MoveToEx_(rotation, new decimal(40L), new decimal(45L), null);
                 this.LineTo_(rotation, new decimal(40L), new decimal(60L));
-                this.SetBkMode(0);
+                this.SetBkMode(TRANSPARENT);
                 rect.left = 5;
                 rect.right = 15;
                 rect.top = 15;
@@ -79,7 +79,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     num2++;
                 }
                 this.Rectangle_(rotation, new decimal(10L), new decimal(10L), new decimal(30L), new decimal(30L));
-                this.SetBkMode(0);
+                this.SetBkMode(TRANSPARENT);
                 rect2.left = 30;
                 rect2.right = 20 + (int)ncontact * 20;
                 rect2.top = 35;
@@ -118,7 +118,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                         num3++;
                     }
                 }
-                this.SetBkMode(0);
+                this.SetBkMode(TRANSPARENT);
                 this.MoveToEx_(rotation, new decimal(30L), new decimal(45L), null);
                 this.LineTo_(rotation, new decimal(20L), new decimal(45L));
                 this.LineTo_(rotation, new decimal(20L), new decimal(30L));
@@ -142,7 +142,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 if (this.D.symbol___[0] != 0)
                 {
                     lorvenor.asi.Rect rect3 = new lorvenor.asi.Rect();
-                    this.SetBkMode(0);
+                    this.SetBkMode(TRANSPARENT);
                     rect3.left = 0;
                     rect3.right = 0;
                     rect3.top = 0;
@@ -204,7 +204,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 {
                     lorvenor.asi.Rect rect4 = new lorvenor.asi.Rect();
                     base.SelectObject(staticpen);
-                    this.SetBkMode(0);
+                    this.SetBkMode(TRANSPARENT);
                     asi.SetRect(ref rect4, new decimal(-10), new decimal(10), default(decimal), new decimal(20));
                     this.DrawText_(rotation, "1", 2, ref rect4, 261u);
                     asi.SetRect(ref rect4, new decimal(30), new decimal(10), new decimal(40), new decimal(20));
@@ -232,7 +232,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                         {
                             this.MoveToEx_(rotation, default(decimal), checked((decimal)(10 + 20 * num4)), null);
                             this.LineTo_(rotation, new decimal(10), checked((decimal)(10 + 20 * num4)));
-                            this.SetArcDirection_(rotation, 1);
+                            this.SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
                             this.Arc_(rotation, new decimal(10), checked((decimal)(20 * num4)), new decimal(20), checked((decimal)(20 * num4 + 20)), default(decimal), checked((decimal)(20 * num4 + 10)), new decimal(30), checked((decimal)(20 * num4 + 10)));
                             this.MoveToEx_(rotation, new decimal(20), checked((decimal)(10 + 20 * num4)), null);
                             this.LineTo_(rotation, new decimal(30), checked((decimal)(10 + 20 * num4)));
@@ -247,7 +247,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 if (this.D.model___ == 2u)
                 {
                     lorvenor.asi.Rect rect5 = new lorvenor.asi.Rect();
-                    this.SetBkMode(0);
+                    this.SetBkMode(TRANSPARENT);
                     // Shows the configured primary and secondary ratings beside the coils. The
                     // rectangles depend on rotation so that the text stays readable.
                     string s = this.D.v1.ToString("0.0V");
@@ -318,7 +318,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 if (this.D.symbol___[0] != 0)
                 {
                     lorvenor.asi.Rect rect6 = new lorvenor.asi.Rect();
-                    this.SetBkMode(0);
+                    this.SetBkMode(TRANSPARENT);
                     rect6.left = 0;
                     rect6.right = 0;
                     rect6.top = 0;
@@ -398,7 +398,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     this.LineTo_(rotation, new decimal(10L), new decimal(60L));
                     this.MoveToEx_(rotation, new decimal(20L), new decimal(45L), null);
                     this.LineTo_(rotation, new decimal(20L), new decimal(60L));
-                    this.SetBkMode(0);
+                    this.SetBkMode(TRANSPARENT);
                     rect7.left = 0;
                     rect7.right = 10;
                     rect7.top = 15;
@@ -454,7 +454,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 }
                 this.MoveToEx_(rotation, new decimal(60L), new decimal(100L), null);
                 this.LineTo_(rotation, new decimal(60L), new decimal(110L));
-                this.SetBkMode(0);
+                this.SetBkMode(TRANSPARENT);
                 rect8.left = 10;
                 rect8.right = 20;
                 rect8.top = 20;
@@ -508,7 +508,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
            rect.right = 120;
            rect.top = 90;
            rect.bottom = 100;
-           this.SetBkMode(0);
+           this.SetBkMode(TRANSPARENT);
            this.DrawText_(rotation, s, s.Length, ref rect, 293u);
            return;
        }

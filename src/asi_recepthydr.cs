@@ -116,7 +116,7 @@ public class asi_recepthydr : asiobj
             
             
             //le hachurage de la bille
-            SetArcDirection_(rotation, 1);
+            SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   int oldrot = rotation;
 				   int scalex=( getscalex(rotation)!=0 ? 1:0), scaley=( getscaley(rotation)!=0 ? 1:0);
 				   // The low two bits of rotation are the quarter-turn step; the arc is drawn one
@@ -135,7 +135,7 @@ public class asi_recepthydr : asiobj
             cy1 -= 37;cy2 -= 29;cy3 -= 29;cy4 -= 37;
             cx1 -= 55;cx2 -= 25;cx3 -= 25;cx4 -= 55;
             
-            SetArcDirection_(rotation, 1);
+            SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, cx1, cy1, cx2, cy2, cx3, cy3, cx4, cy4);
 				   // The local rotation must be restored before the arrows below, which use the
 				   // symbol's own orientation.
@@ -180,7 +180,7 @@ public class asi_recepthydr : asiobj
             cy1 -= 37;cy2 -= 29;cy3 -= 29;cy4 -= 37;
             cx1 -= 55;cx2 -= 25;cx3 -= 25;cx4 -= 55;
             
-            SetArcDirection_(rotation, 1);
+            SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, cx1, cy1, cx2, cy2, cx3, cy3, cx4, cy4);
 				   rotation = oldrot;
 
@@ -226,7 +226,7 @@ public class asi_recepthydr : asiobj
 				   Ellipse_(rotation, ex-2,ey-2,ex+2,ey+2);
             break;
          case 2: //vissole
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
             Arc_(rotation,5,30,55,-20,0,5,40,5);
             //flèches du haut
 				   SelectObject(GetStockObject(BLACK_BRUSH));
@@ -291,7 +291,7 @@ public class asi_recepthydr : asiobj
 				   LineTo_(rotation, 40, 10);
 				   LineTo_(rotation, 30, 10);
 
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   // etat1___ sets the arc height: -1 bends it one way, 0 draws it flat and 1
 				   // bends it the other way, so values other than -1, 0 and 1 bow it further.
 				   Arc_(rotation, 0, 29 - D.etat1___ * 4, 60, 31 + D.etat1___ * 4, 60, 30, 0, 30);
@@ -308,7 +308,7 @@ public class asi_recepthydr : asiobj
 				   LineTo_(rotation, 60, 20+D.position___);
 				   MoveToEx_( rotation, 0, 40+ D.position___*2);
 				   LineTo_(rotation, 60, 40+  D.position___*2);
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 0, 0, 20, 20+D.position___, 10, 0, 10, 20+D.position___);
 				   Arc_(rotation, 0, 20+D.position___, 20, 40+ D.position___*2 , 10, 20+D.position___, 10, 40+D.position___*2);
 				   Arc_(rotation, 60, 0, 40, 20+D.position___, 50, 20+D.position___, 50, 0);
@@ -335,9 +335,9 @@ public class asi_recepthydr : asiobj
 
 				   MoveToEx_(rotation, 30, 15);
 				   LineTo_(rotation, 30, 30);
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 20, -5, 40, 8, 10, 5, 50, 5);
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 20, 14, 40, 25, 50, 15, 10, 15);
             break;
          case 6: //vanne 3 voies;
@@ -346,9 +346,9 @@ public class asi_recepthydr : asiobj
 				   LineTo_(rotation, 60, 10);
 				   MoveToEx_(rotation, 30, 15);
 				   LineTo_(rotation, 30, 30);
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 20, -5, 40, 8, 10, 5, 50, 5);
-				   SetArcDirection_(rotation, 1);
+				   SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 20, 14, 40, 25, 50, 15, 10, 15);
 				   MoveToEx_(rotation, 55, 7);
             LineTo_(rotation, 60, 10);
@@ -392,7 +392,7 @@ public class asi_recepthydr : asiobj
             if (Math.Abs(D.lastrspeed___ - D.rspeed___) > 0.001 ) D.pleaseredraw___ |= 2;
 				   // The 0 sets the text background mode before the speed is drawn in black at
 				   // (50,10).
-				   SetBkMode(0);
+				   SetBkMode(TRANSPARENT);
 				   SetTextColor(RGB(0,0,0));
 				   gasi.TextOut_(rotation, 50, 10, text,text.Length);
             break;
@@ -412,7 +412,7 @@ public class asi_recepthydr : asiobj
             MoveToEx_(rotation, 30, 0);
             LineTo_(rotation, 30, 10);
 
-            SetArcDirection_(rotation, 1);
+            SetArcDirection_(rotation, AD_COUNTERCLOCKWISE);
 				   Arc_(rotation, 0, 29 - D.etat1___ * 4, 60, 31 + D.etat1___ * 4, 60, 30, 0, 30);
 				   Arc_(rotation, 0, 34 - D.etat1___ * 6 , 60, 36 + D.etat1___ * 6 , 60, 35, 0, 35);
             break;

@@ -126,7 +126,7 @@ public class asi_receptpneu:asiobj
 	MoveToEx_(rotation,34,27,null);
 	LineTo_(rotation,45,27);
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 
 		    int scalex=getscalex(rotation);
 		    int scaley=getscaley(rotation);
@@ -154,7 +154,7 @@ public class asi_receptpneu:asiobj
 		    a5+=-20-5;
 		    a7+=-20-35;
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    Arc_(rotation,a1,a2,a3,a4,a5,a6,
 		    a7,a8);
 
@@ -220,7 +220,7 @@ public class asi_receptpneu:asiobj
 	MoveToEx_(rotation,45,20,null);
 	LineTo_(rotation,45,30);
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 
 		    int scalex=getscalex(rotation);
 		    int scaley=getscaley(rotation);
@@ -243,7 +243,7 @@ public class asi_receptpneu:asiobj
 		    a5+=-20-5;
 		    a7+=-20-35;
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    Arc_(rotation,a1,a2,a3,a4,a5,a6,
 		    a7,a8);
 
@@ -312,7 +312,7 @@ public class asi_receptpneu:asiobj
 	      case 2: {
     		  double PI=3.1415926535;
     		  decimal[,] P=new decimal[3,2];
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    Arc_(rotation,5,38,55,-20,0,5,40,5);
 
 	    SelectObject(GetStockObject(NULL_BRUSH));
@@ -364,7 +364,7 @@ public class asi_receptpneu:asiobj
 		      LineTo_(rotation,40,10);
 		      LineTo_(rotation,30,10);
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    // The cup outline widens with etat1___. Example: etat1___=1 gives a box from y 25 to
 		    // 35 instead of 29 to 31.
 		    Arc_(rotation,0,29-D.etat1___*4,60,31+D.etat1___*4,60,30,0,30);
@@ -384,7 +384,7 @@ public class asi_receptpneu:asiobj
 		      MoveToEx_(rotation,0,40+D.position___*2,null);
 		      LineTo_(rotation,60,40+(D.position___)*2);
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 
 		    int scalex=getscalex(rotation);
 		    int scaley=getscaley(rotation);
@@ -415,7 +415,7 @@ public class asi_receptpneu:asiobj
 		    a5+=-40;
 		    a7+=-40;
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    Arc_(rotation,a1,a2,a3,a4,a5,a6,a7,a8);
 
 		    // Each arc is drawn again shifted by 20+position to give the second fold, then
@@ -475,9 +475,9 @@ public class asi_receptpneu:asiobj
 	      MoveToEx_(rotation,30,15,null);
 	      LineTo_(rotation,30,30);
 
-	    SetArcDirection_(rotation,0); 
+	    SetArcDirection_(rotation,AD_CLOCKWISE); 
 	    Arc_(rotation,20,-5,40,8,10,5,50,5);
-	    SetArcDirection_(rotation,1); 
+	    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE); 
 	    Arc_(rotation,20,14,40,25,50,15,10,15);
 		      break;
 	      }
@@ -490,9 +490,9 @@ public class asi_receptpneu:asiobj
 	      MoveToEx_(rotation,30,15,null);
 	      LineTo_(rotation,30,30);
 
-	    SetArcDirection_(rotation,0); 
+	    SetArcDirection_(rotation,AD_CLOCKWISE); 
 	    Arc_(rotation,20,-5,40,8,10,5,50,5);
-	    SetArcDirection_(rotation,1); 
+	    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE); 
 	    Arc_(rotation,20,14,40,25,50,15,10,15);
 
 	      MoveToEx_(rotation,55,7,null);
@@ -577,7 +577,7 @@ public class asi_receptpneu:asiobj
 	            MoveToEx_(rotation,30,0,null);
 	            LineTo_(rotation,30,10);
 
-		    SetArcDirection_(rotation,1);
+		    SetArcDirection_(rotation,AD_COUNTERCLOCKWISE);
 		    Arc_(rotation,0,29-D.etat1___*4,60,31+D.etat1___*4,60,30,0,30);
 
 		    Arc_(rotation,0,34-D.etat1___*6,60,36+D.etat1___*6,60,35,0,35);

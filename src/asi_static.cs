@@ -77,7 +77,7 @@ using static lorvenor.asi;
       rc.top = 0 ;
       rc.bottom = (Int32)D.hauteur___ ;
       SetTextColor( D.color___) ;
-      SetBkMode( 0) ;
+      SetBkMode( TRANSPARENT) ;
 
       Int32 scalex = getscalex( rotation) ;
       Int32 scaley = getscaley( rotation) ;
@@ -152,7 +152,7 @@ using static lorvenor.asi;
       break ;
     case 1 :
     case 2 :
-      SetBkMode( 0) ;
+      SetBkMode( TRANSPARENT) ;
       // Model 1 draws a rectangle and model 2 an ellipse, both over the same largeur × hauteur
       // box.
       if( D.model___ == 1)
