@@ -47,12 +47,12 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 rect.right = 15;
                 rect.top = 15;
                 rect.bottom = 25;
-                this.DrawText_(rotation, "220", 3, ref rect, 293u);
+                this.DrawText_(rotation, "220", 3, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 rect.left = 25;
                 rect.right = 35;
                 rect.top = 35;
                 rect.bottom = 45;
-                this.DrawText_(rotation, "380", 3, ref rect, 293u);
+                this.DrawText_(rotation, "380", 3, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 break;
             }
         
@@ -86,15 +86,15 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 rect2.bottom = 60;
                 if (this.D.model___ == 7u)
                 {
-                    this.DrawText_(rotation, "U<", 2, ref rect2, 293u);
+                    this.DrawText_(rotation, "U<", 2, ref rect2, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 }
                 if (this.D.model___ == 8u)
                 {
-                    this.DrawText_(rotation, "Id>", 3, ref rect2, 293u);
+                    this.DrawText_(rotation, "Id>", 3, ref rect2, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 }
                 if (this.D.model___ == 9u)
                 {
-                    this.DrawText_(rotation, "I>", 2, ref rect2, 293u);
+                    this.DrawText_(rotation, "I>", 2, ref rect2, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 }
                 // value 0 draws closed contacts as straight lines. Any other value draws them as
                 // slanted open blades.
@@ -147,7 +147,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     rect3.right = 0;
                     rect3.top = 0;
                     rect3.bottom = 0;
-                    this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, 1318u);
+                    this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP | DT_CALCRECT);
                     int right = rect3.right;
                     int left = rect3.left;
                     checked
@@ -161,7 +161,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect3.right = ((this.D.model___ == 6u) ? 50 : 30);
                                 rect3.top = -left - 10;
                                 rect3.bottom = 0;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 1L:
                                 this.MoveToEx_(rotation, unchecked((decimal)((this.D.model___ == 6u) ? 25L : 15L)), unchecked((decimal)(-(decimal)right - new decimal(3))), null);
@@ -170,7 +170,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect3.right = ((this.D.model___ == 6u) ? 50 : 30);
                                 rect3.top = 0;
                                 rect3.bottom = -right;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, 294u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 2L:
                                 this.MoveToEx_(rotation, unchecked((decimal)((this.D.model___ == 6u) ? 25L : 15L)), unchecked((decimal)(-(decimal)left - new decimal(13))), null);
@@ -179,7 +179,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect3.right = ((this.D.model___ == 6u) ? 50 : 30);
                                 rect3.top = -left - 10;
                                 rect3.bottom = 0;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 3L:
                                 this.MoveToEx_(rotation, unchecked((decimal)((this.D.model___ == 6u) ? 25L : 15L)), unchecked((decimal)(-(decimal)right - new decimal(3))), null);
@@ -188,7 +188,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect3.right = ((this.D.model___ == 6u) ? 50 : 30);
                                 rect3.top = -right;
                                 rect3.bottom = 0;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, 294u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect3, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                         }
                     }
@@ -206,9 +206,9 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     base.SelectObject(staticpen);
                     this.SetBkMode(TRANSPARENT);
                     asi.SetRect(ref rect4, new decimal(-10), new decimal(10), default(decimal), new decimal(20));
-                    this.DrawText_(rotation, "1", 2, ref rect4, 261u);
+                    this.DrawText_(rotation, "1", 2, ref rect4, DT_CENTER | DT_VCENTER | DT_NOCLIP);
                     asi.SetRect(ref rect4, new decimal(30), new decimal(10), new decimal(40), new decimal(20));
-                    this.DrawText_(rotation, "2", 2, ref rect4, 261u);
+                    this.DrawText_(rotation, "2", 2, ref rect4, DT_CENTER | DT_VCENTER | DT_NOCLIP);
                     // The body length grows by 20 per contact. One contact gives 10..30.
                     this.MoveToEx_(rotation, new decimal(15), checked((decimal)(10 + Math.Max(1, this.D.ncontact___ * 20))), null);
                     this.LineTo_(rotation, new decimal(15), checked((decimal)(10 + Math.Max(1, this.D.ncontact___ * 20) + 15)));
@@ -281,7 +281,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 break;
                         }
                     }
-                    this.DrawText_(rotation, s, s.Length, ref rect5, 294u);
+                    this.DrawText_(rotation, s, s.Length, ref rect5, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                     s = this.D.v2.ToString("0.0V");
                     checked
                     {
@@ -313,7 +313,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 break;
                         }
                     }
-                    this.DrawText_(rotation, s, s.Length, ref rect5, 294u);
+                    this.DrawText_(rotation, s, s.Length, ref rect5, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 }
                 if (this.D.symbol___[0] != 0)
                 {
@@ -323,7 +323,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     rect6.right = 0;
                     rect6.top = 0;
                     rect6.bottom = 0;
-                    this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, 1318u);
+                    this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, DT_RIGHT | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP | DT_CALCRECT);
                     int right2 = rect6.right;
                     int left2 = rect6.left;
                     checked
@@ -337,7 +337,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect6.right = 0;
                                 rect6.top = 25;
                                 rect6.bottom = 35;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 1L:
                                 this.MoveToEx_(rotation, unchecked((decimal)(-(decimal)left2 - new decimal(13))), new decimal(30L), null);
@@ -346,7 +346,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect6.right = 0;
                                 rect6.top = 0;
                                 rect6.bottom = 60;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 2L:
                                 this.MoveToEx_(rotation, unchecked((decimal)(-(decimal)right2 - new decimal(13))), new decimal(30L), null);
@@ -355,7 +355,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect6.right = 0;
                                 rect6.top = 25;
                                 rect6.bottom = 35;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                             case 3L:
                                 this.MoveToEx_(rotation, unchecked((decimal)(-(decimal)left2 - new decimal(13))), new decimal(30L), null);
@@ -364,7 +364,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
                                 rect6.right = 0;
                                 rect6.top = 0;
                                 rect6.bottom = 60;
-                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, 293u);
+                                this.DrawText_(rotation, lorvenor.asi.asiobj.tostr(this.D.symbol___), this.D.symbol___.Length, ref rect6, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                                 break;
                         }
                     }
@@ -403,22 +403,22 @@ public class asi_miscelec : lorvenor.asi.asiobj
                     rect7.right = 10;
                     rect7.top = 15;
                     rect7.bottom = 25;
-                    this.DrawText_(rotation, "~", 1, ref rect7, 293u);
+                    this.DrawText_(rotation, "~", 1, ref rect7, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                     rect7.left = 20;
                     rect7.right = 30;
                     rect7.top = 15;
                     rect7.bottom = 25;
-                    this.DrawText_(rotation, "~", 1, ref rect7, 293u);
+                    this.DrawText_(rotation, "~", 1, ref rect7, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                     rect7.left = 0;
                     rect7.right = 10;
                     rect7.top = 35;
                     rect7.bottom = 45;
-                    this.DrawText_(rotation, "-", 1, ref rect7, 293u);
+                    this.DrawText_(rotation, "-", 1, ref rect7, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                     rect7.left = 20;
                     rect7.right = 30;
                     rect7.top = 35;
                     rect7.bottom = 45;
-                    this.DrawText_(rotation, "+", 1, ref rect7, 293u);
+                    this.DrawText_(rotation, "+", 1, ref rect7, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 }
                 break;
             }
@@ -459,22 +459,22 @@ public class asi_miscelec : lorvenor.asi.asiobj
                 rect8.right = 20;
                 rect8.top = 20;
                 rect8.bottom = 30;
-                this.DrawText_(rotation, (this.D.model___ == 4u) ? "~" : "=", 1, ref rect8, 293u);
+                this.DrawText_(rotation, (this.D.model___ == 4u) ? "~" : "=", 1, ref rect8, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 rect8.left = 60;
                 rect8.right = 70;
                 rect8.top = 80;
                 rect8.bottom = 90;
-                this.DrawText_(rotation, (this.D.model___ == 4u) ? "~" : "=", 1, ref rect8, 293u);
+                this.DrawText_(rotation, (this.D.model___ == 4u) ? "~" : "=", 1, ref rect8, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 rect8.left = 100;
                 rect8.right = 110;
                 rect8.top = 15;
                 rect8.bottom = 25;
-                this.DrawText_(rotation, "-", 1, ref rect8, 293u);
+                this.DrawText_(rotation, "-", 1, ref rect8, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 rect8.left = 100;
                 rect8.right = 110;
                 rect8.top = 35;
                 rect8.bottom = 45;
-                this.DrawText_(rotation, "+", 1, ref rect8, 293u);
+                this.DrawText_(rotation, "+", 1, ref rect8, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
                 break;
             }
     }
@@ -509,7 +509,7 @@ public class asi_miscelec : lorvenor.asi.asiobj
            rect.top = 90;
            rect.bottom = 100;
            this.SetBkMode(TRANSPARENT);
-           this.DrawText_(rotation, s, s.Length, ref rect, 293u);
+           this.DrawText_(rotation, s, s.Length, ref rect, DT_CENTER | DT_VCENTER | DT_SINGLELINE | DT_NOCLIP);
            return;
        }
   }

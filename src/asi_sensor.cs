@@ -81,7 +81,7 @@ public class datas
  asi.SetRect (ref rect,5,-20,10,-10); 
  SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
- DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
+ DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,DT_CENTER|DT_VCENTER|DT_NOCLIP);
    break;
 
    case asi.TELECONTACT :
@@ -112,7 +112,7 @@ SetTextColor(asi.RGB(0,0,0));
 	  asi.SetRect (ref rect,5,-20,10,-10); 
  SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
- DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
+ DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,DT_CENTER|DT_VCENTER|DT_NOCLIP);
 	  
 	  
 	  
@@ -159,7 +159,7 @@ SetTextColor(asi.RGB(0,0,0));
    asi.SetRect (ref rect,25,-30,30,-20); 
 SetBkMode(TRANSPARENT);
 SetTextColor(asi.RGB(0,0,0));
- DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,261u);
+ DrawText_(rotation,tostr(D.symbol___),D.symbol___.Length,ref rect,DT_CENTER|DT_VCENTER|DT_NOCLIP);
      break;
   
   }
