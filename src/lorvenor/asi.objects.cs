@@ -882,19 +882,19 @@ namespace lorvenor
         {
             object ob = null;
         x = ( y = ( rotation = 0));
-        asiobjs[o].getproperties___(5, ref ob);
+        asiobjs[o].getproperties___(asiobj.POSX, ref ob);
         if (ob == null)
         {
             return false;
         }
         x = (int)ob;
-        asiobjs[o].getproperties___(6, ref ob);
+        asiobjs[o].getproperties___(asiobj.POSY, ref ob);
         if (ob == null)
         {
             return false;
         }
         y = (int)ob;
-        asiobjs[o].getproperties___(4, ref ob);
+        asiobjs[o].getproperties___(asiobj.ROTATION, ref ob);
         if (ob == null)
         {
             return false;
@@ -907,14 +907,14 @@ namespace lorvenor
         {
             object ob = null;
 
-            asiobjs[o].getproperties___(0, ref ob);
+            asiobjs[o].getproperties___(asiobj.LARGEUR, ref ob);
         if (ob == null)
         {
             return false;
         }
 
         dx = (uint)ob;
-        asiobjs[o].getproperties___(1, ref ob);
+        asiobjs[o].getproperties___(asiobj.HAUTEUR, ref ob);
         if (ob == null)
         {
             return false;

@@ -46,16 +46,16 @@ namespace lorvenor
         public static byte[] fromyengine_e;
         public static UInt32 fromyenginelen_e;
         public static int fromyenginepos_e;
-        public gdiobj staticpen = new gdiobj(1, Color.black);
-        public gdiobj mobilepen = new gdiobj(1, Color.blue);
-        public gdiobj connexionpen = new gdiobj(1, Color.grey);
-        public gdiobj truepen = new gdiobj(1, Color.red);
-        public gdiobj falsepen = new gdiobj(1, Color.blue);
-        public gdiobj NULL_BRUSH = new gdiobj(2, 0u);
-        public gdiobj WHITE_BRUSH = new gdiobj(2, 0xFFFFFFFF);
-        public gdiobj BLACK_BRUSH = new gdiobj(2, 0xFF000000);
-        public gdiobj NULL_PEN = new gdiobj(1, 0u);
-        public gdiobj BLACK_PEN = new gdiobj(1, 0xFF000000);
+        public gdiobj staticpen = new gdiobj(gdiobj.GDIPEN, Color.black);
+        public gdiobj mobilepen = new gdiobj(gdiobj.GDIPEN, Color.blue);
+        public gdiobj connexionpen = new gdiobj(gdiobj.GDIPEN, Color.grey);
+        public gdiobj truepen = new gdiobj(gdiobj.GDIPEN, Color.red);
+        public gdiobj falsepen = new gdiobj(gdiobj.GDIPEN, Color.blue);
+        public gdiobj NULL_BRUSH = new gdiobj(gdiobj.GDIBRUSH, 0u);
+        public gdiobj WHITE_BRUSH = new gdiobj(gdiobj.GDIBRUSH, 0xFFFFFFFF);
+        public gdiobj BLACK_BRUSH = new gdiobj(gdiobj.GDIBRUSH, 0xFF000000);
+        public gdiobj NULL_PEN = new gdiobj(gdiobj.GDIPEN, 0u);
+        public gdiobj BLACK_PEN = new gdiobj(gdiobj.GDIPEN, 0xFF000000);
         static int minx;
         static int miny;
         static int maxx;
@@ -173,15 +173,15 @@ namespace lorvenor
         public Material highlightmaterial;
         public Material regularmaterial;
 
-        public gdiobj unknowpen = new gdiobj(1, new Color32(128, 128, 128, 255));
-        public gdiobj connexionpneupen = new gdiobj(1, new Color32(0, 255, 255, 255));
-        public gdiobj connexionelecpen = new gdiobj(1, new Color32(0, 128, 0, 255));
-        public gdiobj connexionhydrpen = new gdiobj(1, new Color32(128, 128, 0, 255));
-        public gdiobj connexionsfcapen = new gdiobj(1, new Color32(255, 0, 0, 255));
-        public gdiobj connexionsfcdpen = new gdiobj(1, new Color32(255, 0, 0, 255));
-        public gdiobj connexionsfcpen = new gdiobj(1, new Color32(255, 255, 0, 255));
-        public gdiobj connexionalpen = new gdiobj(1, new Color32(255, 255, 255, 255));
-        public gdiobj connexionaqpen = new gdiobj(1, new Color32(255, 0, 255, 255));
+        public gdiobj unknowpen = new gdiobj(gdiobj.GDIPEN, new Color32(128, 128, 128, 255));
+        public gdiobj connexionpneupen = new gdiobj(gdiobj.GDIPEN, new Color32(0, 255, 255, 255));
+        public gdiobj connexionelecpen = new gdiobj(gdiobj.GDIPEN, new Color32(0, 128, 0, 255));
+        public gdiobj connexionhydrpen = new gdiobj(gdiobj.GDIPEN, new Color32(128, 128, 0, 255));
+        public gdiobj connexionsfcapen = new gdiobj(gdiobj.GDIPEN, new Color32(255, 0, 0, 255));
+        public gdiobj connexionsfcdpen = new gdiobj(gdiobj.GDIPEN, new Color32(255, 0, 0, 255));
+        public gdiobj connexionsfcpen = new gdiobj(gdiobj.GDIPEN, new Color32(255, 255, 0, 255));
+        public gdiobj connexionalpen = new gdiobj(gdiobj.GDIPEN, new Color32(255, 255, 255, 255));
+        public gdiobj connexionaqpen = new gdiobj(gdiobj.GDIPEN, new Color32(255, 0, 255, 255));
         Dictionary<UInt64, asimatrixitem> asimatrix = new Dictionary<UInt64, asimatrixitem>(1024);
         List<asimatrixconnexion> asimatrixconnexions = new List<asimatrixconnexion>(1024);
         public List<asiobj> asiobjs = new List<asiobj>();
@@ -667,7 +667,7 @@ namespace lorvenor
         /// </summary>
         public bool SelectThisObject(UInt32 num, int select, bool selectgroupobject = true)
         {
-            if (getintproperty((int)num, 2) != select)
+            if (getintproperty((int)num, asiobj.SELECT) != select)
             {
                 asiobjs[(int)num].d2dmiscneedrefresh = 1;
                 if (select == 0)
@@ -678,7 +678,7 @@ namespace lorvenor
                 {
                     nselectedobjects++;
                 }
-                asiobjs[(int)num].setproperties___(2, select);
+                asiobjs[(int)num].setproperties___(asiobj.SELECT, select);
                 if (OnSelectedObjectsChanged != null)
                 {
                     OnSelectedObjectsChanged(nselectedobjects);
@@ -719,9 +719,9 @@ namespace lorvenor
         public bool SetObjectPos(UInt32 _object, int x, int y, int rotation)
         {
             bool ret = true;
-            asiobjs[(int)_object].setproperties___(4, rotation);
-            asiobjs[(int)_object].setproperties___(5, x);
-            asiobjs[(int)_object].setproperties___(6, y);
+            asiobjs[(int)_object].setproperties___(asiobj.ROTATION, rotation);
+            asiobjs[(int)_object].setproperties___(asiobj.POSX, x);
+            asiobjs[(int)_object].setproperties___(asiobj.POSY, y);
             return ret;
         }
 
@@ -731,8 +731,8 @@ namespace lorvenor
         public bool SetObjectSize(UInt32 _object, int dx, int dy)
         {
             bool ret = true;
-            asiobjs[(int)_object].setproperties___(0, dx);
-            asiobjs[(int)_object].setproperties___(1, dy);
+            asiobjs[(int)_object].setproperties___(asiobj.LARGEUR, dx);
+            asiobjs[(int)_object].setproperties___(asiobj.HAUTEUR, dy);
             return ret;
         }
 
@@ -743,7 +743,7 @@ namespace lorvenor
         public bool IsSelectedObject(UInt32 num)
         {
             object o = 0;
-            if (asiobjs[(int)num].getproperties___(2, ref o) == 0)
+            if (asiobjs[(int)num].getproperties___(asiobj.SELECT, ref o) == 0)
             {
                 return false;
             }

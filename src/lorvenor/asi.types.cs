@@ -367,12 +367,12 @@ namespace lorvenor
             public asiobj()
             {
                 yengineref = -1;
-                NULL_BRUSH = new gdiobj(2, 0U);
-                WHITE_BRUSH = new gdiobj(2, uint.MaxValue);
-                BLACK_BRUSH = new gdiobj(2, 4278190080U);
-                NULL_PEN = new gdiobj(1, 0U);
-                BLACK_PEN = new gdiobj(1, 4278190080U);
-                WHITE_PEN = new gdiobj(1, uint.MaxValue);
+                NULL_BRUSH = new gdiobj(gdiobj.GDIBRUSH, 0U);
+                WHITE_BRUSH = new gdiobj(gdiobj.GDIBRUSH, uint.MaxValue);
+                BLACK_BRUSH = new gdiobj(gdiobj.GDIBRUSH, 4278190080U);
+                NULL_PEN = new gdiobj(gdiobj.GDIPEN, 0U);
+                BLACK_PEN = new gdiobj(gdiobj.GDIPEN, 4278190080U);
+                WHITE_PEN = new gdiobj(gdiobj.GDIPEN, uint.MaxValue);
             }
 
             /// <summary>
