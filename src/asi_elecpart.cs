@@ -69,7 +69,7 @@ public abstract class asi_elecpart<T> : asi_part<T> where T : asi_elecdatas, new
   }
 
   /// <summary>
-  /// A fixed size is the drawing's, so width and height are refused, as the first commit's parts
+  /// A fixed size is the drawing's, so width and height are refused, as the other parts
   /// do.
   /// </summary>
   public override int setproperties___(int propertie, object value)
