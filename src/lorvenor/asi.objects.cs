@@ -30,16 +30,16 @@ namespace lorvenor
             if (objnum == MAXASIOBJECT) return false;
 
             string text = "";
-            byte[] array;
+            byte[] buff;
             if (objectfile == null)
             {
-		        array = objectbuff;
+		        buff = objectbuff;
             }
             else
             {
 		        try
                 {
-			        array = File.ReadAllBytes(objectfile);
+			        buff = File.ReadAllBytes(objectfile);
 		        }
 		        catch (Exception)
                 {
@@ -47,7 +47,7 @@ namespace lorvenor
 		        }
             }
 
-            bsz = array.Length;
+            bsz = buff.Length;
             byte[] array2 = new byte[AUTOMSIMFILESIGN.Length];
             byte[] array3 = null;
             byte[] array4 = null;
@@ -57,7 +57,7 @@ namespace lorvenor
             List<uint>[] groups = new List<uint>[MAXASIOBJECT];
             int k = 0;
             bool b = false;
-            Array.Copy(array, k, array2, 0, AUTOMSIMFILESIGN.Length);
+            Array.Copy(buff, k, array2, 0, AUTOMSIMFILESIGN.Length);
             k += AUTOMSIMFILESIGN.Length + 1;
             int num7;
             for (num7 = 0; num7 < AUTOMSIMFILESIGN.Length; num7++)
@@ -75,39 +75,39 @@ namespace lorvenor
                 {
 			        if (!b)
                     {
-				        version = BitConverter.ToUInt32(array, k);
+				        version = BitConverter.ToUInt32(buff, k);
 				        k += 4;
 				        AsnList = new List<int>();
 				        AsrList = new List<int>();
 			        }
 			        group = -1;
-			        if (k == array.Length)
+			        if (k == buff.Length)
                     {
 				        nadded = 0u;
 				        return true;
 			        }
 			        if (version >= AUTOMSIMFILEVERSION)
                     {
-				        group = BitConverter.ToInt32(array, k);
+				        group = BitConverter.ToInt32(buff, k);
 				        k += 4;
 			        }
 
-			        sz = BitConverter.ToUInt32(array, k);
+			        sz = BitConverter.ToUInt32(buff, k);
 			        k += 4;
 			        if (sz > 0u)
                     {
 				        array3 = new byte[(int)sz];
-				        Array.Copy(array, k, array3, 0, (int)sz);
+				        Array.Copy(buff, k, array3, 0, (int)sz);
 				        k += (int)sz;
 				        int num9 = k;
-				        uint num10 = BitConverter.ToUInt32(array, k);
+				        uint num10 = BitConverter.ToUInt32(buff, k);
 				        k += 4;
 				        if (num10 == 305419896u)
                         {
-					        num5 = BitConverter.ToUInt32(array, k);
+					        num5 = BitConverter.ToUInt32(buff, k);
 					        k++;
 					        array4 = new byte[(int)num5];
-					        Array.Copy(array, k, array4, 0, (int)num5);
+					        Array.Copy(buff, k, array4, 0, (int)num5);
 					        k += (int)num5;
 					        num9 += (int)num5 + 8;
 				        }
@@ -118,20 +118,20 @@ namespace lorvenor
 			        byte[] array6 = new byte[0];
 			        if (version >= 28673u)
                     {
-				        uint num11 = BitConverter.ToUInt32(array, k);
+				        uint num11 = BitConverter.ToUInt32(buff, k);
 				        k += 4;
 				        for (uint num12 = 0u; num12 < num11; num12++)
                         {
-					        byte b2 = array[k++];
+					        byte b2 = buff[k++];
 					        Array.Resize(ref array6, array6.Length + 1);
 					        array6[array6.Length - 1] = b2;
 				        }
 			        }
 			        else
                     {
-				        while (k < array.Length)
+				        while (k < buff.Length)
                         {
-					        byte b3 = array[k++];
+					        byte b3 = buff[k++];
 					        Array.Resize(ref array6, array6.Length + 1);
 					        array6[array6.Length - 1] = b3;
 				        }
@@ -306,10 +306,10 @@ namespace lorvenor
 				        int minposy = 0;
 				        int minposx = 0;
 				        GetObjectPos((int)addedobjects[0], ref minposx, ref minposy, ref rot);
-				        uint num26;
-				        for (num26 = 1u; num26 < i; num26++)
+				        uint j;
+				        for (j = 1u; j < i; j++)
                         {
-					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
+					        GetObjectPos((int)addedobjects[(int)j], ref dx, ref dy, ref rot);
 					        if (dx < minposx)
                             {
 						        minposx = dx;
@@ -319,21 +319,21 @@ namespace lorvenor
 						        minposy = dy;
 					        }
 				        }
-                        num26 = 0u;
-				        while (num26 < i)
+                        j = 0u;
+				        while (j < i)
                         {
-					        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
+					        GetObjectPos((int)addedobjects[(int)j], ref dx, ref dy, ref rot);
 					        dx -= minposx;
 					        dy -= minposy;
-					        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
-					        num26++;
+					        SetObjectPos(addedobjects[(int)j], dx, dy, rot);
+					        j++;
 				        }
 				        int shiftx = 0;
 				        int shifty = 0;
 				        if (putinafreeplace)
                         {
 					        // A part's size comes from init___, so the added parts get it before a place is sought.
-					        for (num26 = 0u; num26 < i; num26++) asiobjs[(int)addedobjects[(int)num26]].init___();
+					        for (j = 0u; j < i; j++) asiobjs[(int)addedobjects[(int)j]].init___();
 					        int num29 = 0;
 					        int num30 = 0;
 					        uint num32 = 0;
@@ -344,9 +344,9 @@ namespace lorvenor
 					        GetObjectSize((int)addedobjects[0], ref num32, ref num33);
 					        int num35 = num31 + (int)num32 / ASIGRIDX;
 					        int num36 = num34 + (int)num33 / ASIGRIDY;
-				            for (num26 = 1u; num26 < i; num26++)
+				            for (j = 1u; j < i; j++)
                             {
-						        GetObjectPos((int)addedobjects[(int)num26], ref num29, ref num30, ref rot);
+						        GetObjectPos((int)addedobjects[(int)j], ref num29, ref num30, ref rot);
 						        if (num29 < num31)
                                 {
 							        num31 = num29;
@@ -355,7 +355,7 @@ namespace lorvenor
                                 {
 							        num34 = num30;
 						        }
-						        GetObjectSize((int)addedobjects[(int)num26], ref num32, ref num33);
+						        GetObjectSize((int)addedobjects[(int)j], ref num32, ref num33);
 						        num32 /= ASIGRIDX;
 						        num33 /= ASIGRIDY;
 						        if (num29 + (long)num32 > num35)
@@ -395,47 +395,47 @@ namespace lorvenor
 						        shiftx++;
 						        shifty++;
 					        }
-				            num26 = 0u;
-					        while (num26 < i)
+				            j = 0u;
+					        while (j < i)
                             {
-						        GetObjectPos((int)addedobjects[(int)num26], ref dx, ref dy, ref rot);
+						        GetObjectPos((int)addedobjects[(int)j], ref dx, ref dy, ref rot);
 						        dx += shiftx;
 						        dy += shifty;
-						        SetObjectPos(addedobjects[(int)num26], dx, dy, rot);
-						        num26++;
+						        SetObjectPos(addedobjects[(int)j], dx, dy, rot);
+						        j++;
 					        }
 				        }
 			        }
 			        uint num40 = 0;
 			        uint num41 = (uint)GetObjectNumber();
-			        uint num42 = 0u;
-			        while (num42 < num41)
+			        uint n = 0u;
+			        while (n < num41)
                     {
-				        if (IsSelectedObject(num42))
+				        if (IsSelectedObject(n))
                         {
-					        selectedobject[(int)(num40++)] = num42;
-					        SelectThisObject(num42, 0, false);
+					        selectedobject[(int)(num40++)] = n;
+					        SelectThisObject(n, 0, false);
 				        }
-				        num42++;
+				        n++;
 			        }
-			        for (num42 = 0u; num42 < i; num42++)
+			        for (n = 0u; n < i; n++)
                     {
-				        if (asiobjs[(int)addedobjects[(int)num42]].GetType() == typeof(asi_static))
+				        if (asiobjs[(int)addedobjects[(int)n]].GetType() == typeof(asi_static))
                         {
-					        SelectThisObject(addedobjects[(int)num42], 1, false);
+					        SelectThisObject(addedobjects[(int)n], 1, false);
 				        }
 			        }
-			        for (num42 = 0u; num42 < i; num42++)
+			        for (n = 0u; n < i; n++)
                     {
-				        SelectThisObject(addedobjects[(int)num42], 0, false);
+				        SelectThisObject(addedobjects[(int)n], 0, false);
 			        }
-			        for (num42 = 0u; num42 < num40; num42++)
+			        for (n = 0u; n < num40; n++)
                     {
-				        SelectThisObject(selectedobject[(int)num42], 1, false);
+				        SelectThisObject(selectedobject[(int)n], 1, false);
 			        }
-			        for (num42 = 0; num42 < i; num42 += 1u)
+			        for (n = 0; n < i; n += 1u)
                     {
-                        asiobjs[(int)addedobjects[(int)num42]].init___();
+                        asiobjs[(int)addedobjects[(int)n]].init___();
 			        }
 			        return true;
 		        }
