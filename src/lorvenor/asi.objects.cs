@@ -679,10 +679,10 @@ namespace lorvenor
             }
 
             string text2 = name;
-            int num2 = text2.Length - Path.GetExtension(text2).Length;
-            if (num2 >= 0)
+            int pos = text2.Length - Path.GetExtension(text2).Length;
+            if (pos >= 0)
             {
-                text2 = text2.Substring(0, num2);
+                text2 = text2.Substring(0, pos);
             }
 
             // typical AGN7 studio stores a binary file with same name as ASI script but with .BIN ext, of *_all_* data for ALL objects from a ASI studio
@@ -692,12 +692,12 @@ namespace lorvenor
                 byte[] array2 = File.ReadAllBytes(text2);
                 uint version = 28673;
                 string automsimfilesign = AUTOMSIMFILESIGN;
-                num2 = 0;
+                pos = 0;
                 int num4;
                 for (num4 = 0; num4 < automsimfilesign.Length; num4++)
                 {
                     char c = automsimfilesign[num4];
-                    if (c != array2[num2++])
+                    if (c != array2[pos++])
                     {
                         break;
                     }
@@ -705,13 +705,13 @@ namespace lorvenor
 
                 if (num4 < automsimfilesign.Length)
                 {
-                    num2 = 0;
+                    pos = 0;
                 }
                 else
                 {
-                    num2++;
-                    version = BitConverter.ToUInt32(array2, num2);
-                    num2 += 4;
+                    pos++;
+                    version = BitConverter.ToUInt32(array2, pos);
+                    pos += 4;
                 }
 
                 group = -1;
@@ -720,37 +720,37 @@ namespace lorvenor
                 {
                     if (version >= AUTOMSIMFILEVERSION)
                     {
-                        group = BitConverter.ToInt32(array2, num2);
-                        num2 += 4;
+                        group = BitConverter.ToInt32(array2, pos);
+                        pos += 4;
                     }
 
                     if (acodatasize[i] > 0L)
                     {
-                        uint num6 = BitConverter.ToUInt32(array2, num2);
-                        num2 += 4;
+                        uint num6 = BitConverter.ToUInt32(array2, pos);
+                        pos += 4;
                         if (acodata[i] != IntPtr.Zero && num6 > acodatasize[i])
                         {
                             byte* ptr = (byte*)acodata[i].ToPointer();
                             for (int j = 0; j < acodatasize[i]; j++)
                             {
-                                *(byte*)(ptr + j) = array2[num2 + j];
+                                *(byte*)(ptr + j) = array2[pos + j];
                             }
 
                             asiobjs[i].validatedata___(false);
-                            num2 += (int)acodatasize[i];
+                            pos += (int)acodatasize[i];
                             for (long num7 = acodatasize[i]; num7 < num6; num7++)
                             {
-                                num2++;
+                                pos++;
                             }
                         }
                         else
                         {
-                            Marshal.Copy(array2, num2, acodata[i], (int)num6);
+                            Marshal.Copy(array2, pos, acodata[i], (int)num6);
                             asiobjs[i].validatedata___(false);
-                            num2 += (int)num6;
+                            pos += (int)num6;
                         }
 
-                        if (acodata[i] != IntPtr.Zero && asiobjs[i].load___(array2, ref num2) < 0)
+                        if (acodata[i] != IntPtr.Zero && asiobjs[i].load___(array2, ref pos) < 0)
                         {
                             return false;
                         }
