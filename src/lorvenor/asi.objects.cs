@@ -532,20 +532,19 @@ namespace lorvenor
         public unsafe bool deleteobject(uint num)
         {
             {
-                uint num2 = num;
-                SelectThisObject(num2, 0, true);
+                SelectThisObject(num, 0, true);
                 int i;
                 int beginline = -1;
                 int endline = -1;
-                string text = "//ASIITEM:BEGINOBJECT___" + num.ToString();
-                string text2 = "//ASIITEM:ENDOBJECT___" + num.ToString();
+                string beginmark = "//ASIITEM:BEGINOBJECT___" + num.ToString();
+                string endmark = "//ASIITEM:ENDOBJECT___" + num.ToString();
                 for (i = 0; i < txt.Count && (beginline == -1 || endline == -1); i++)
                 {
-                    if (txt[i] == text)
+                    if (txt[i] == beginmark)
                     {
                         beginline = i;
                     }
-                    if (txt[i] == text2)
+                    if (txt[i] == endmark)
                     {
                         endline = i;
                     }
@@ -570,44 +569,44 @@ namespace lorvenor
 
                 for (i = 0; i < txt.Count; i++)
                 {
-                    int num5;
-                    string text3 = txt[i];
-                    num5 = text3.IndexOf("___");
-                    while (text3.Length > num5 + 3 && num5 >= 0 && text3[num5 + 3] >= '0' && text3[num5 + 3] <= '9')
+                    int pos;
+                    string line = txt[i];
+                    pos = line.IndexOf("___");
+                    while (line.Length > pos + 3 && pos >= 0 && line[pos + 3] >= '0' && line[pos + 3] <= '9')
                     {
-                        string text4;
-                        int num6 = 1;
-                        while (text3.Length > num5 + 3 + num6 && text3[num5 + 3 + num6] >= '0' && text3[num5 + 3 + num6] <= '9')
+                        string newtext;
+                        int ndigits = 1;
+                        while (line.Length > pos + 3 + ndigits && line[pos + 3 + ndigits] >= '0' && line[pos + 3 + ndigits] <= '9')
                         {
-                            num6++;
+                            ndigits++;
                         }
 
-                        uint num7 = 0;
-                        uint.TryParse(text3.Substring(num5 + 3, num6), out num7);
-                        if (num7 > num2)
+                        uint refnum = 0;
+                        uint.TryParse(line.Substring(pos + 3, ndigits), out refnum);
+                        if (refnum > num)
                         {
-                            string text5 = text3.Substring(num5 + 3 + num6);
-                            text3 = text3.Substring(0, num5 + 3);
-                            text4 = text3 + (num7 - 1).ToString() + text5;
-                            txt[i] = text4;
-                            text3 = text4;
-                            num5 = text3.IndexOf("___", num5 + 3);
+                            string tail = line.Substring(pos + 3 + ndigits);
+                            line = line.Substring(0, pos + 3);
+                            newtext = line + (refnum - 1).ToString() + tail;
+                            txt[i] = newtext;
+                            line = newtext;
+                            pos = line.IndexOf("___", pos + 3);
                         }
                         else
                         {
-                            num5 = text3.IndexOf("___", num5 + 3);
+                            pos = line.IndexOf("___", pos + 3);
                         }
                     }
                 }
 
                 // Aici dlluninit trebuie ...!
-                IntPtr asoobjptr = acodata[(int)num2];
-                asiobjs[(int)num2].dlluninit___(asoobjptr);
-                acodata[(int)num2] = new IntPtr(0u);
-                asiobjs[(int)num2] = null;
-                asiobjs.RemoveAt((int)num2);
-                acodata.RemoveAt((int)num2);
-                acodatasize.RemoveAt((int)num2);
+                IntPtr asoobjptr = acodata[(int)num];
+                asiobjs[(int)num].dlluninit___(asoobjptr);
+                acodata[(int)num] = new IntPtr(0u);
+                asiobjs[(int)num] = null;
+                asiobjs.RemoveAt((int)num);
+                acodata.RemoveAt((int)num);
+                acodatasize.RemoveAt((int)num);
                 return true;
             }
         }
