@@ -677,18 +677,18 @@ namespace lorvenor
                 return false;
             }
 
-            string text2 = name;
-            int pos = text2.Length - Path.GetExtension(text2).Length;
+            string binname = name;
+            int pos = binname.Length - Path.GetExtension(binname).Length;
             if (pos >= 0)
             {
-                text2 = text2.Substring(0, pos);
+                binname = binname.Substring(0, pos);
             }
 
             // typical AGN7 studio stores a binary file with same name as ASI script but with .BIN ext, of *_all_* data for ALL objects from a ASI studio
-            text2 = text2 + ".bin";
+            binname = binname + ".bin";
             try
             {
-                byte[] array2 = File.ReadAllBytes(text2);
+                byte[] bindata = File.ReadAllBytes(binname);
                 uint version = 28673;
                 string automsimfilesign = AUTOMSIMFILESIGN;
                 pos = 0;
@@ -696,7 +696,7 @@ namespace lorvenor
                 for (num4 = 0; num4 < automsimfilesign.Length; num4++)
                 {
                     char c = automsimfilesign[num4];
-                    if (c != array2[pos++])
+                    if (c != bindata[pos++])
                     {
                         break;
                     }
@@ -709,7 +709,7 @@ namespace lorvenor
                 else
                 {
                     pos++;
-                    version = BitConverter.ToUInt32(array2, pos);
+                    version = BitConverter.ToUInt32(bindata, pos);
                     pos += 4;
                 }
 
@@ -719,37 +719,37 @@ namespace lorvenor
                 {
                     if (version >= AUTOMSIMFILEVERSION)
                     {
-                        group = BitConverter.ToInt32(array2, pos);
+                        group = BitConverter.ToInt32(bindata, pos);
                         pos += 4;
                     }
 
                     if (acodatasize[i] > 0L)
                     {
-                        uint num6 = BitConverter.ToUInt32(array2, pos);
+                        uint datasize = BitConverter.ToUInt32(bindata, pos);
                         pos += 4;
-                        if (acodata[i] != IntPtr.Zero && num6 > acodatasize[i])
+                        if (acodata[i] != IntPtr.Zero && datasize > acodatasize[i])
                         {
                             byte* ptr = (byte*)acodata[i].ToPointer();
                             for (int j = 0; j < acodatasize[i]; j++)
                             {
-                                *(byte*)(ptr + j) = array2[pos + j];
+                                *(byte*)(ptr + j) = bindata[pos + j];
                             }
 
                             asiobjs[i].validatedata___(false);
                             pos += (int)acodatasize[i];
-                            for (long num7 = acodatasize[i]; num7 < num6; num7++)
+                            for (long k = acodatasize[i]; k < datasize; k++)
                             {
                                 pos++;
                             }
                         }
                         else
                         {
-                            Marshal.Copy(array2, pos, acodata[i], (int)num6);
+                            Marshal.Copy(bindata, pos, acodata[i], (int)datasize);
                             asiobjs[i].validatedata___(false);
-                            pos += (int)num6;
+                            pos += (int)datasize;
                         }
 
-                        if (acodata[i] != IntPtr.Zero && asiobjs[i].load___(array2, ref pos) < 0)
+                        if (acodata[i] != IntPtr.Zero && asiobjs[i].load___(bindata, ref pos) < 0)
                         {
                             return false;
                         }
