@@ -406,14 +406,14 @@ namespace lorvenor
 					        }
 				        }
 			        }
-			        uint num40 = 0;
+			        uint nselected = 0;
 			        uint num41 = (uint)GetObjectNumber();
 			        uint n = 0u;
 			        while (n < num41)
                     {
 				        if (IsSelectedObject(n))
                         {
-					        selectedobject[(int)(num40++)] = n;
+					        selectedobject[(int)(nselected++)] = n;
 					        SelectThisObject(n, 0, false);
 				        }
 				        n++;
@@ -429,7 +429,7 @@ namespace lorvenor
                     {
 				        SelectThisObject(addedobjects[(int)n], 0, false);
 			        }
-			        for (n = 0u; n < num40; n++)
+			        for (n = 0u; n < nselected; n++)
                     {
 				        SelectThisObject(selectedobject[(int)n], 1, false);
 			        }
