@@ -90,12 +90,12 @@ namespace lorvenor
                     continue;
                 }
                 bool alreadyagregated = false;
-                uint num2 = nconnexionagrega;
+                uint nconnexion = nconnexionagrega;
                 // This linear scan of the links already gathered is what stops the recursion from
                 // looping forever on a cycle of links.
-                for (uint num3 = 0u; num3 < num2; num3++)
+                for (uint j = 0u; j < nconnexion; j++)
                 {
-                    if (i == connexionagrega[num3])
+                    if (i == connexionagrega[j])
                     {
                         alreadyagregated = true;
                         break;
@@ -136,16 +136,16 @@ namespace lorvenor
             {
                 if (asimatrix[key].nfuturevalues > 0)
                 {
-                    double num = 0.0;
+                    double sum = 0.0;
                     uint nfuturevalues = asimatrix[key].nfuturevalues;
-                    for (uint num2 = 0u; num2 < nfuturevalues; num2++)
+                    for (uint j = 0u; j < nfuturevalues; j++)
                     {
-                        num += asimatrix[key].futurevalues[num2];
+                        sum += asimatrix[key].futurevalues[j];
                     }
                     // Pending values are averaged, so {2, 4, 6} gives curvalue 4. The count then
                     // resets for the next step.
-                    num /= asimatrix[key].nfuturevalues;
-                    asimatrix[key].curvalue = num;
+                    sum /= asimatrix[key].nfuturevalues;
+                    asimatrix[key].curvalue = sum;
                     asimatrix[key].nfuturevalues = 0u;
                     asimatrix[key].lastwrite = lastwrite;
                     asimatrix[key].lastaccess = tickCount;
@@ -162,11 +162,11 @@ namespace lorvenor
             do
             {
                 agregated = false;
-                uint num3 = (uint)asimatrixconnexions.Count;
-                for (uint num4 = 0u; num4 < num3; num4++)
+                uint count = (uint)asimatrixconnexions.Count;
+                for (uint linknum = 0u; linknum < count; linknum++)
                 {
                     // Links of technologie 2 or 3 are never averaged here.
-                    if (asimatrixconnexions[(int)num4].pleasedestroy != 0 || asimatrixconnexions[(int)num4].technologie == ASI_TECHNOLOGY_ELEC || asimatrixconnexions[(int)num4].technologie == ASI_TECHNOLOGY_HYDR)
+                    if (asimatrixconnexions[(int)linknum].pleasedestroy != 0 || asimatrixconnexions[(int)linknum].technologie == ASI_TECHNOLOGY_ELEC || asimatrixconnexions[(int)linknum].technologie == ASI_TECHNOLOGY_HYDR)
                     {
                         continue;
                     }
@@ -174,11 +174,11 @@ namespace lorvenor
                     nconnexionagrega = 0u;
                     // The starting link is recorded up front so that the recursion will not walk
                     // back into it.
-                    connexionagrega[(int)nconnexionagrega++] = num4;
+                    connexionagrega[(int)nconnexionagrega++] = linknum;
                     double cumul = 0.0;
                     int nvalue = 0;
-                    collecttimeagregamatrix((uint)lastwrite, num4, 1, ref cumul, ref nvalue);
-                    collecttimeagregamatrix((uint)lastwrite, num4, 2, ref cumul, ref nvalue);
+                    collecttimeagregamatrix((uint)lastwrite, linknum, 1, ref cumul, ref nvalue);
+                    collecttimeagregamatrix((uint)lastwrite, linknum, 2, ref cumul, ref nvalue);
                     // A network with no fresh point is set to 0.
                     if (nvalue == 0)
                     {
@@ -192,14 +192,14 @@ namespace lorvenor
                     uint nmatrix = nmatrixagrega;
                     for (uint i = 0u; i < nmatrix; i++)
                     {
-                        ulong key2 = matrixagrega[(int)i];
-                        asimatrix[key2].curvalue = cumul;
+                        ulong key = matrixagrega[(int)i];
+                        asimatrix[key].curvalue = cumul;
                     }
                     uint nconnexion = nconnexionagrega;
                     for (uint i = 0u; i < nconnexion; i++)
                     {
-                        uint key3 = connexionagrega[(int)i];
-                        asimatrixconnexions[(int)key3].pleasedestroy = 1;
+                        uint link = connexionagrega[(int)i];
+                        asimatrixconnexions[(int)link].pleasedestroy = 1;
                     }
                     agregated = true;
                     break;
@@ -209,20 +209,20 @@ namespace lorvenor
             // Keys are gathered first and removed afterwards, because removing from a Dictionary
             // while enumerating its Keys throws.
             List<ulong> list = new List<ulong>();
-            foreach (ulong key4 in asimatrix.Keys)
+            foreach (ulong key in asimatrix.Keys)
             {
-                double curvalue = asimatrix[key4].curvalue;
+                double curvalue = asimatrix[key].curvalue;
                 // A point is dropped only when its value is within EPSILON of zero and it has had
                 // no write for more than 1000 ticks. Unsigned subtraction keeps this elapsed time
                 // correct when the tick counter wraps.
-                if (curvalue < EPSILON && curvalue > -EPSILON && tickCount - asimatrix[key4].lastaccess > 1000)
+                if (curvalue < EPSILON && curvalue > -EPSILON && tickCount - asimatrix[key].lastaccess > 1000)
                 {
-                    list.Add(key4);
+                    list.Add(key);
                 }
             }
-            for (int num5 = 0; num5 < list.Count; num5++)
+            for (int i = 0; i < list.Count; i++)
             {
-                asimatrix.Remove(list[num5]);
+                asimatrix.Remove(list[i]);
             }
             // Links are rebuilt each step, so the list is replaced after every step.
             asimatrixconnexions = new List<asimatrixconnexion>(1024);
@@ -326,20 +326,20 @@ namespace lorvenor
             uint commandh = 0u;
             GetObjectPos((int)num, ref commandx, ref commandy, ref commandr);
             GetObjectSize((int)num, ref commandl, ref commandh);
-            int[] array = new int[1];
-            array[0] = 0;
-            asiobjs[(int)num].getconnexion___(ref array, ref technology, ref connexionx, ref connexiony);
-            for (uint num2 = 0u; num2 < array[0]; num2++)
+            int[] nbconnexion = new int[1];
+            nbconnexion[0] = 0;
+            asiobjs[(int)num].getconnexion___(ref nbconnexion, ref technology, ref connexionx, ref connexiony);
+            for (uint i = 0u; i < nbconnexion[0]; i++)
             {
-                int num3 = (int)connexionx[(int)num2] / ASIGRIDX;
-                int num4 = (int)connexiony[(int)num2] / ASIGRIDY;
-                rotatepoint_((uint)commandr, ref num3, ref num4, commandl / ASIGRIDX, commandh / ASIGRIDY);
-                num3 += commandx;
-                num4 += commandy;
-                connexionx[(int)num2] = num3;
-                connexiony[(int)num2] = num4;
+                int x = (int)connexionx[(int)i] / ASIGRIDX;
+                int y = (int)connexiony[(int)i] / ASIGRIDY;
+                rotatepoint_((uint)commandr, ref x, ref y, commandl / ASIGRIDX, commandh / ASIGRIDY);
+                x += commandx;
+                y += commandy;
+                connexionx[(int)i] = x;
+                connexiony[(int)i] = y;
             }
-            ncon = (uint)array[0];
+            ncon = (uint)nbconnexion[0];
         }
 
         private int compatibletechnology(uint tech1, uint tech2)
