@@ -593,18 +593,17 @@ namespace lorvenor
                 case ASI_TECHNOLOGY_PNEU:
                     {
                         string pressureunit = asiproperties.getpressureunit(ASI_TECHNOLOGY_PNEU);
-                        string text2 = pressureunit;
-                        if (!(text2 == "psi"))
+                        if (!(pressureunit == "psi"))
                         {
-                            if (text2 == "bar")
+                            if (pressureunit == "bar")
                             {
                                 v /= 100.0;
                             }
-                            else if (text2 == "hPa")
+                            else if (pressureunit == "hPa")
                             {
                                 v /= 0.1f;
                             }
-                            else if (text2 == "mPa")
+                            else if (pressureunit == "mPa")
                             {
                                 v /= 1000.0;
                             }
@@ -630,19 +629,18 @@ namespace lorvenor
                     }
                 case ASI_TECHNOLOGY_HYDR:
                     {
-                        string pressureunit2 = asiproperties.getpressureunit(ASI_TECHNOLOGY_HYDR);
-                        string text2 = pressureunit2;
-                        if (!(text2 == "psi"))
+                        string pressureunit = asiproperties.getpressureunit(ASI_TECHNOLOGY_HYDR);
+                        if (!(pressureunit == "psi"))
                         {
-                            if (text2 == "bar")
+                            if (pressureunit == "bar")
                             {
                                 v /= 100.0;
                             }
-                            else if (text2 == "hPa")
+                            else if (pressureunit == "hPa")
                             {
                                 v /= 0.1f;
                             }
-                            else if (text2 == "mPa")
+                            else if (pressureunit == "mPa")
                             {
                                 v /= 1000.0;
                             }
@@ -663,7 +661,7 @@ namespace lorvenor
                         {
                             text = v.ToString("0.00");
                         }
-                        text = text + " " + pressureunit2;
+                        text = text + " " + pressureunit;
                         break;
                     }
             }
