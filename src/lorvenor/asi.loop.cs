@@ -471,11 +471,11 @@ public partial class asi
                                 List<uint> newobjects = new();
                                 // The object description is built as text and copied one byte per
                                 // char. This holds only for chars below 256.
-                                string a = "//ASIITEM:BEGINOBJECT___$\r\n//ASIITEM___$:ACO="+ vlinkaco + "\r\n//ASIITEM:ENDOBJECT___$";
-                                byte[] sal = new byte[a.Length];
-                                for (int k = 0; k < a.Length; k++)
-                                    sal[k] = (byte)a[k];
-                                mainasi2.addaso(null, sal, ref newobjects);
+                                string asotext = "//ASIITEM:BEGINOBJECT___$\r\n//ASIITEM___$:ACO="+ vlinkaco + "\r\n//ASIITEM:ENDOBJECT___$";
+                                byte[] asodata = new byte[asotext.Length];
+                                for (int k = 0; k < asotext.Length; k++)
+                                    asodata[k] = (byte)asotext[k];
+                                mainasi2.addaso(null, asodata, ref newobjects);
 
                                 // The new object is expected at index wasobjectno, so position and
                                 // size are applied only if exactly one object was added.
@@ -517,11 +517,11 @@ public partial class asi
                                 int wasobjectno = GetObjectNumber();
                                 // ajout objet...
                                 List<uint> newobjects = new();
-                                string a = "//ASIITEM:BEGINOBJECT___$\r\n//ASIITEM___$:ACO=" + hlinkaco + "\r\n//ASIITEM:ENDOBJECT___$";
-                                byte[] sal = new byte[a.Length];
-                                for (int k = 0; k < a.Length; k++)
-                                    sal[k] = (byte)a[k];
-                                mainasi2.addaso(null, sal, ref newobjects);
+                                string asotext = "//ASIITEM:BEGINOBJECT___$\r\n//ASIITEM___$:ACO=" + hlinkaco + "\r\n//ASIITEM:ENDOBJECT___$";
+                                byte[] asodata = new byte[asotext.Length];
+                                for (int k = 0; k < asotext.Length; k++)
+                                    asodata[k] = (byte)asotext[k];
+                                mainasi2.addaso(null, asodata, ref newobjects);
                                 if (GetObjectNumber() - wasobjectno == 1)
                                 {
                                     SetObjectPos((uint)wasobjectno, x, y, 0);
