@@ -817,8 +817,8 @@ namespace lorvenor
                 // cx and cy are unsigned, so dividing by 10 here and multiplying back below rounds
                 // the size down to a multiple of 10: a width of 57 becomes 50. The zoomed hit
                 // position uses xsize and ysize, taken before this rounding.
-                cy = cy / 10;
-                cx = cx / 10;
+                cy = cy / ASIGRIDY;
+                cx = cx / ASIGRIDX;
 
 
 
@@ -852,21 +852,21 @@ namespace lorvenor
                             int ixc = xc;
                             // Example for quarter turn 1 with a height of 20 and a point at (10,
                             // 5): xc = xpos + 20 - 5 = xpos + 15 and yc = ypos + 10.
-                            xc = xpos + (int)(cy * 10 - yc);
+                            xc = xpos + (int)(cy * ASIGRIDY - yc);
                             yc = ypos + ixc;
                             break;
                         case 2:
                             x1 = (int)(x + xsize - xconnexion);
                             y1 = (int)(y + ysize - yconnexion);
-                            xc = xpos + (int)(cx * 10 - xc);
-                            yc = ypos + (int)(cy * 10 - yc);
+                            xc = xpos + (int)(cx * ASIGRIDX - xc);
+                            yc = ypos + (int)(cy * ASIGRIDY - yc);
                             break;
                         case 3:
                             x1 = (int)(x + yconnexion);
                             y1 = (int)(y + xsize - xconnexion);
                             ixc = xc;
                             xc = xpos + yc;
-                            yc = ypos + (int)(cx * 10 - ixc);
+                            yc = ypos + (int)(cx * ASIGRIDX - ixc);
                             break;
                         default:
                             break;
