@@ -27,7 +27,7 @@ public class asi_stddatas
 }
 
 /// <summary>
-/// Base of the library parts that share the standard data block. It holds the data block D, answers
+/// Base of the library parts built on the standard data block D. It holds D, answers
 /// and writes the standard properties, and copies D to and from the block that the diagram saves
 /// and loads. A part answers its own properties first and passes the others to these.
 /// </summary>
